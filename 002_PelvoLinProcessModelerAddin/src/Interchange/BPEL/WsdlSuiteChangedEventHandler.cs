@@ -1,0 +1,4 @@
+namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
+{
+	public delegate void WsdlSuiteChangedEventHandler();
+}

@@ -1,0 +1,26 @@
+using System.Collections;
+using System.IO;
+using System.Text;
+using System.Xml;
+using PelvoLin.ProcessModeler.Interchange.WSDL;
+
+namespace PelvoLin.ProcessModeler.Interchange.BPEL.Oracle
+{
+	public class SuitcaseXmlDocument : XmlDocument {
+		public SuitcaseXmlDocument(ICollection bpelProcesses, WSDLSuite wsdlSuite) : base() {
+            AppendChild(new XmlBPELSuitcase(bpelProcesses, wsdlSuite, this));
+        }
+
+		public void Save(string filename, Encoding encoding) {
+			// The declaration and comment go in at save time, so saving the same document twice
+			// would insert them twice.
+			InsertBefore(CreateXmlDeclaration("1.0", encoding.WebName, null), DocumentElement);
+            InsertBefore(CreateComment(Constants.XML_COMMENT), DocumentElement);
+			// The writer overwrites the file and uses the same encoding named in the declaration,
+			// keeping the two consistent.
+			StreamWriter sw = new StreamWriter(filename, false, encoding);
+			base.Save(sw);
+			sw.Close();
+        }
+    }
+}

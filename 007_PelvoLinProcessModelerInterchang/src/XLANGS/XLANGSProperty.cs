@@ -1,0 +1,89 @@
+namespace PelvoLin.ProcessModeler.Interchange.XLANGS
+{
+    /// <summary>
+    /// this class represents a Property Element
+    /// a Property is a name/value pair.
+    /// </summary>
+    public class XLANGSProperty : XLANGSXmlElement
+    {
+        /// <summary>
+        /// returns a new Property
+        /// </summary>
+        public XLANGSProperty(XLANGSDocument document, bool isLoading)
+            : base(XLANGSWellKnown.PropertyName, document, isLoading)
+        {
+
+        }
+        
+        /// <summary>
+        /// Sets only the name; the value attribute stays unset.
+        /// </summary>
+        public XLANGSProperty(string name, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        {
+            this.NameAttr = name;
+        }
+        public XLANGSProperty(string name, string val, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        {
+            this.NameAttr = name;
+            this.ValueAttr = val;
+        }
+        public XLANGSProperty(string name, bool val, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        {
+            this.NameAttr = name;
+            // A bool is stored as the TRUE_VALUE or FALSE_VALUE string.
+            this.BoolValueAttr = val;
+        }
+
+        #region Properties
+
+        public string NameAttr
+        {
+            get
+            {
+                return GetAttribute(XLANGSWellKnown.NameAttributeName);
+            }
+            set
+            {
+                SetAttribute(XLANGSWellKnown.NameAttributeName, value);
+            }
+        }
+        public string ValueAttr
+        {
+            get
+            {
+                return GetAttribute(XLANGSWellKnown.ValueAttributeName);
+            }
+            set
+            {
+                SetAttribute(XLANGSWellKnown.ValueAttributeName, value);
+            }
+        }
+        public bool BoolValueAttr
+        {
+            get
+            {
+                // Only an exact match with TRUE_VALUE reads as true; a missing or any other value
+                // reads as false.
+                return XLANGSWellKnown.TRUE_VALUE.Equals(ValueAttr);
+            }
+            set
+            {
+                ValueAttr = (value) ? XLANGSWellKnown.TRUE_VALUE : XLANGSWellKnown.FALSE_VALUE;
+            }
+        }
+
+        #endregion
+
+        #region Create-Operator
+
+        /// <summary>
+        /// Creates a Property for the given document through the loading-aware constructor.
+        /// </summary>
+        public static XLANGSProperty CreateElement(XLANGSDocument xlangsDocument, bool isLoading)
+        {
+            return new XLANGSProperty(xlangsDocument, isLoading);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,126 @@
+using System.Collections;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core;
+using PelvoLin.ProcessModeler.Core.FlowAnalyser;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
+using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
+using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
+
+namespace PelvoLin.ProcessModeler.Interchange.XPDL
+{
+  public partial class FAFlowToXPDL
+  {
+    private XPDLDocument xpdlDocument;
+    System.Collections.Hashtable faObjectToActivity = new Hashtable();
+
+    /// <summary>
+    /// Builds a complete document up front: one package whose id and name come from the diagram,
+    /// then one workflow process per graphical elements collection.
+    /// </summary>
+    public FAFlowToXPDL(BPMNDiagram bpmnDiagram)
+    {
+      xpdlDocument = new XPDLDocument();
+      XPDLPackage xpdlPackage =
+        new XPDLPackage(bpmnDiagram.GetId(), bpmnDiagram.GetName(), xpdlDocument);
+      xpdlDocument.AppendChild(xpdlPackage);
+
+      foreach (IBPMNGraphicalElementsCollection collection
+        in bpmnDiagram.ElementModel.GetGraphicalElementsCollections())
+      {
+        // MakeProcess returns null when the flow analyser finds no start, and that null is still
+        // appended here.
+        xpdlPackage.MakeOrGetWorkflowProcesses().AppendChild(
+          MakeProcess(new FlowAnalyser().CreateFAFlow(collection), (BPMNElement)collection));
+      }
+    }
+
+    public XPDLDocument XpdlDocument
+    {
+      get { return xpdlDocument; }
+    }
+
+    /// <summary>
+    /// Returns null for a collection with no start, so callers get no process rather than an empty
+    /// one.
+    /// </summary>
+    private XPDLWorkflowProcess MakeProcess(FAStart faStart , BPMNElement processOrSubProcess)
+    {
+      XPDLWorkflowProcess xpdlWorkflowProcess = null;
+      if (faStart != null)
+      {
+        xpdlWorkflowProcess = new XPDLWorkflowProcess(xpdlDocument, false);
+        xpdlWorkflowProcess.SetIdAndName(processOrSubProcess.GetId(), processOrSubProcess.DisplayText);
+        MakeObject(faStart, xpdlWorkflowProcess);
+      }
+      return xpdlWorkflowProcess;
+    }
+
+    /// <summary>
+    /// Conversion of a single-output node simply continues with its one successor.
+    /// </summary>
+    private XPDLActivity MakeSingle(IFASingleOutput faSingleOutput, XPDLWorkflowProcess xpdlWorkflowProcess)
+    {
+      return MakeObject(faSingleOutput.Next, xpdlWorkflowProcess);
+    }
+
+    /// <summary>
+    /// Collects the activities made from the normal outgoing branches; branches that yield no
+    /// activity are dropped, so the list can be shorter than NextFlow.
+    /// </summary>
+    private System.Collections.ArrayList MakeSplit(FASplit faSplit, XPDLWorkflowProcess xpdlWorkflowProcess)
+    {
+      System.Collections.ArrayList retValue = new System.Collections.ArrayList();
+      XPDLActivity xpdlActivity;
+      foreach (FAObject faObjectInSplit in faSplit.NextFlow)
+      {
+        xpdlActivity = MakeObject(faObjectInSplit, xpdlWorkflowProcess);
+        if (xpdlActivity != null)
+        {
+          retValue.Add(xpdlActivity);
+        }
+      }
+      return retValue;
+    }
+
+    /// <summary>
+    /// Same as MakeSplit but walks the error branches (NextError) instead of the normal ones.
+    /// </summary>
+    private System.Collections.ArrayList MakeSplitError(FASplit faSplit, XPDLWorkflowProcess xpdlWorkflowProcess)
+    {
+      System.Collections.ArrayList retValue = new System.Collections.ArrayList();
+      XPDLActivity xpdlActivity;
+      foreach (FAObject faObjectInSplit in faSplit.NextError)
+      {
+        xpdlActivity = MakeObject(faObjectInSplit, xpdlWorkflowProcess);
+        if (xpdlActivity != null)
+        {
+          retValue.Add(xpdlActivity);
+        }
+      }
+      return retValue;
+    }
+
+    /// <summary>
+    /// A null source or target leaves that end of the transition unset rather than failing.
+    /// </summary>
+    private void MakeTransition(XPDLActivity source, XPDLActivity target, XPDLWorkflowProcess xpdlWorkflowProcess, bool exceptionFlow)
+    {
+      XPDLTransition xpdlTransition = new XPDLTransition(xpdlDocument, false);
+      if (source != null)
+      {
+        xpdlTransition.From = source.Id;
+      }
+      if (target != null)
+      {
+        xpdlTransition.To = target.Id;
+      }
+      if (exceptionFlow)
+      {
+        // Exception flows carry an EXCEPTION condition with no expression, which Update records as
+        // an empty element.
+        xpdlTransition.MakeOrGetCondition().Update(XPDLCondition.ConditionType.EXCEPTION , null);
+      }
+      xpdlWorkflowProcess.MakeOrGetTransitions().AppendChild(xpdlTransition);
+    }
+  }
+}

@@ -1,0 +1,158 @@
+using System;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
+using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
+
+namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
+{
+    /// <summary>
+    /// this class represents an XPDLAssociation Element
+    /// an XPDLAssociation is a XPDLConnectingObject that represents a BPMNAssociation
+    /// and that contains graphical information.
+    /// </summary>
+    public class XPDLAssociation : XPDLConnectingObject, IRelationUpdatable
+    {
+        public XPDLAssociation(XPDLDocument document, bool isLoading)
+            : base(XPDLWellKnown.AssociationName, document,isLoading)
+        {
+        }
+
+        #region BPMNAssociation
+
+        /// <summary>
+        /// The Object child has to come before ConnectorGraphicsInfo; ChildNameOrder is what
+        /// enforces this order.
+        /// </summary>
+        private static string[] AssociationChildNameOrder =
+        new string[] { XPDLWellKnown.ObjectName, XPDLWellKnown.ConnectorGraphicsInfoName };
+
+        /// <summary>
+        /// specifies the necessary order of the child elements
+        /// </summary>
+        protected override string[] ChildNameOrder
+        {
+            get { return AssociationChildNameOrder; }
+        }
+
+        /// <summary>
+        /// updates this XPDLAssociation to represent the given bpmnAssociation
+        /// </summary>
+        /// <param name="bpmnAssociation"></param>
+        public void Update(BPMNAssociation bpmnAssociation)
+        {
+            UpdateBPMNObject(bpmnAssociation);
+
+            // A missing source or target is written as an empty id, never as a missing attribute.
+            SetAttribute(XPDLWellKnown.SourceAttributeName, bpmnAssociation.HasSource() ? bpmnAssociation.GetSource().GetExternalId() : String.Empty);
+            SetAttribute(XPDLWellKnown.TargetAttributeName, bpmnAssociation.HasTarget() ? bpmnAssociation.GetTarget().GetExternalId() : String.Empty);
+
+            String xpdlAssociationDirection;
+            // "Both" maps to both directions and "One" to the from direction; any other value,
+            // including null, is written as none.
+            switch (bpmnAssociation.GetDirection())
+            {
+                case "Both":
+                    xpdlAssociationDirection = XPDLWellKnown.BOTH_XPDLWITHDIRECTION;
+                    break;
+                case "One":
+                    xpdlAssociationDirection = XPDLWellKnown.FROM_XPDLWITHDIRECTION;
+                    break;
+                default:
+                    xpdlAssociationDirection = XPDLWellKnown.NONE_XPDLWITHDIRECTION;
+                    break;
+            }
+            SetAttribute(XPDLWellKnown.AssociationDirectionName, xpdlAssociationDirection);
+
+            // The connector layout is rebuilt from the association's shapes after the attributes
+            // are set.
+            MakeOrGetConnectorGraphicsInfos().Update(bpmnAssociation.PMShapes);
+        }
+
+        // necessary for multi-page processes
+        public bool ImportTo(BPMNAssociation bpmnAssociation, XPDLRelationUpdater xpdlRelationUpdater)
+        {
+            // Source and target are not resolved here. They are linked later in UpdateRelations,
+            // once every element of a multi-page process exists.
+            xpdlRelationUpdater.RegisterForRelationUpdate(this, bpmnAssociation);
+            bool retValue = ImportBPMNObjectTo(bpmnAssociation);
+
+            // The direction defaults to None, so a missing or unknown XPDL value leaves it at
+            // None.
+            bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
+                "None");
+            string xpdlAssociationDirection = GetAttribute(XPDLWellKnown.AssociationDirectionName);
+           
+            switch (xpdlAssociationDirection)
+            {
+                case XPDLWellKnown.BOTH_XPDLWITHDIRECTION:
+                    bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
+                        "Both");
+                    break;
+                case XPDLWellKnown.FROM_XPDLWITHDIRECTION:
+                    bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
+                        "One");
+                    break;
+                case XPDLWellKnown.TO_XPDLWITHDIRECTION:
+                    bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
+                        "One");
+                    // this.Source and this.Target have to be switched here
+                    String tmpTarget = GetAttribute(XPDLWellKnown.SourceAttributeName);
+                    String tmpSource = GetAttribute(XPDLWellKnown.TargetAttributeName);
+                    // The swap changes the XPDL attributes themselves, and UpdateRelations later
+                    // reads these swapped ids.
+                    SetAttribute(XPDLWellKnown.SourceAttributeName, tmpSource);
+                    SetAttribute(XPDLWellKnown.TargetAttributeName, tmpTarget);
+                    break;
+                default:
+                    // none
+                    break;
+            }
+            return retValue;
+        }
+
+        // necessary for multi-page processes
+        /// <summary>
+        /// updates the related objects of the given bpmnAttrValue.
+        /// </summary>
+        /// <param name="bpmnAttrValue"></param>
+        /// <param name="bpmnElementModel"></param>
+        public void UpdateRelations(IBPMNAttributeValue bpmnAttrValue, BPMNElementModel bpmnElementModel)
+        {
+            // important - checks if the given bpmnAttrValue is an instance of BPMNAssociation
+            if (bpmnAttrValue is BPMNAssociation)
+            {
+                BPMNAssociation bpmnAssociation = (BPMNAssociation)bpmnAttrValue;
+
+                string sourceId = GetAttribute(XPDLWellKnown.SourceAttributeName);
+                string targetId = GetAttribute(XPDLWellKnown.TargetAttributeName);
+                // Every element is checked, so if an id occurs twice the last match wins. An
+                // unmatched id leaves the current source or target unchanged.
+                foreach (BPMNElement bpmnElement in bpmnElementModel.Elements)
+                {
+                    if (bpmnElement.GetExternalId() == sourceId)
+                    {
+                        bpmnAssociation.SetSource(bpmnElement);
+                    }
+                    if (bpmnElement.GetExternalId() == targetId)
+                    {
+                        bpmnAssociation.SetTarget(bpmnElement);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates a new association, imports this element into it and registers the result with
+        /// the converter.
+        /// </summary>
+        public void ConvertInto(XPDLConverter xpdlConverter)
+        {
+            BPMNAssociation bpmnAssociation = BPMNElementFactory.GetInstance().CreateAssociation();
+            ImportTo(bpmnAssociation, xpdlConverter.XpdlRelationUpdater);
+            xpdlConverter.UpdateConvertedBpmnElement(bpmnAssociation, this);
+        }
+
+        #endregion
+    }
+
+}
