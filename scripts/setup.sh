@@ -1,0 +1,8 @@
+# Installs the Debian packages that a new machine lacks (sourced by the test and start scripts).
+need=""
+for p in mono-devel xvfb xauth; do dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"; done
+if [ -n "$need" ]; then
+  apt-get update -qq
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+export MONO_IOMAP=all

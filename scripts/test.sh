@@ -1,0 +1,16 @@
+#!/bin/bash
+# Installs what a new machine lacks, builds every project and runs the tests under Mono and Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+source scripts/setup.sh
+dotnet build ProcessModeler.sln -c Release -nologo -v q
+runner="$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+result=$(mktemp -d)/result.xml
+status=0
+xvfb-run -a mono "$runner" tests/ProcessModeler.Tests/bin/Release/ProcessModeler.Tests.dll -noappdomain -xml "$result" "$@" || status=$?
+python3 - "$result" <<'PY'
+import sys, xml.etree.ElementTree as ET
+a = ET.parse(sys.argv[1]).getroot().find('assembly')
+print(f"{a.get('passed')} passed, {a.get('failed')} failed, {a.get('skipped')} skipped")
+PY
+exit $status
