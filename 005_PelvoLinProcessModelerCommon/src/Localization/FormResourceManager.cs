@@ -249,6 +249,14 @@ namespace PelvoLin.ProcessModeler.Common.Localization
 		}
 
 		/// <summary>
+		/// The string of the key, or empty when the key is not found.
+		/// </summary>
+		public string GetString(string aKey)
+		{
+			return GetString(this, aKey);
+		}
+
+		/// <summary>
 		/// Accepts a null manager and returns empty in that case, as it does for any unresolved
 		/// key.
 		/// </summary>

@@ -1,0 +1,365 @@
+using System;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using PelvoLin.ProcessModeler.Common.Localization;
+using PelvoLin.ProcessModeler.Common.Logger;
+
+namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
+{
+	/// <summary>
+	/// Dialog that runs an IProgressJob once it is shown and shows the job's info and progress
+	/// with a button to cancel. Visio 2007 and later take calls from another thread, so there the
+	/// job runs on a thread of its own; with earlier versions it runs on the dialog's thread, which
+	/// handles the dialog's events whenever the job sets its progress or asks for UserCanceled.
+	/// Either way ShowDialog returns once the job has ended.
+	/// </summary>
+	public class AdvancedProgessForm : Form
+	{
+		private Label infoLabel;
+		private ProgressBar progressBar;
+		private Button cancelButton;
+
+		private readonly IProgressJob job;
+		private readonly bool isVisio2007;
+		private Thread jobThread;
+		private volatile bool userCanceled;
+		private volatile bool jobEnded;
+		private bool jobStarted;
+
+		public AdvancedProgessForm(IProgressJob job, string caption, bool isVisio2007)
+			: this(job, caption, string.Empty, isVisio2007)
+		{
+		}
+
+		public AdvancedProgessForm(IProgressJob job, string caption, string text, bool isVisio2007)
+		{
+			this.job = job;
+			this.isVisio2007 = isVisio2007;
+			InitializeComponent();
+			Text = caption;
+			infoLabel.Text = text;
+			cancelButton.Text = CommonResourceHelper.Instance.GetStringValue(Constants.KEYS_PM_PROGRESS_FORM_BUTTON_CANCEL);
+			if (job.ReportsProgress)
+			{
+				progressBar.Style = ProgressBarStyle.Blocks;
+				progressBar.Minimum = 0;
+				progressBar.Maximum = 100;
+				progressBar.Step = 1;
+			}
+			else
+			{
+				progressBar.Style = ProgressBarStyle.Marquee;
+			}
+		}
+
+		private void InitializeComponent()
+		{
+			infoLabel = new Label();
+			progressBar = new ProgressBar();
+			cancelButton = new Button();
+			SuspendLayout();
+
+			infoLabel.Location = new Point(12, 12);
+			infoLabel.Size = new Size(376, 36);
+			infoLabel.Name = "infoLabel";
+
+			progressBar.Location = new Point(12, 54);
+			progressBar.Size = new Size(376, 20);
+			progressBar.Name = "progressBar";
+
+			cancelButton.Location = new Point(313, 84);
+			cancelButton.Size = new Size(75, 23);
+			cancelButton.Name = "cancelButton";
+			cancelButton.Click += new EventHandler(cancelButton_Click);
+
+			ClientSize = new Size(400, 118);
+			Controls.Add(infoLabel);
+			Controls.Add(progressBar);
+			Controls.Add(cancelButton);
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterScreen;
+			Name = "AdvancedProgessForm";
+			ResumeLayout(false);
+		}
+
+		#region Running the job
+
+		/// <summary>
+		/// Shows the dialog and runs the job; returns when the job has ended (also when the job
+		/// closed the dialog before).
+		/// </summary>
+		public new DialogResult ShowDialog()
+		{
+			return WaitForJob(base.ShowDialog());
+		}
+
+		public new DialogResult ShowDialog(IWin32Window owner)
+		{
+			return WaitForJob(base.ShowDialog(owner));
+		}
+
+		private DialogResult WaitForJob(DialogResult result)
+		{
+			while (jobStarted && !jobEnded)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+			return result;
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			if (jobStarted)
+			{
+				return;
+			}
+			jobStarted = true;
+			if (isVisio2007)
+			{
+				jobThread = new Thread(new ThreadStart(RunJob));
+				jobThread.IsBackground = true;
+				jobThread.SetApartmentState(ApartmentState.STA);
+				jobThread.Start();
+			}
+			else
+			{
+				RunJob();
+			}
+		}
+
+		private void RunJob()
+		{
+			try
+			{
+				job.RunJob(this);
+			}
+			catch (Exception exception)
+			{
+				PMLogger.Instance.Log(exception);
+				if (!userCanceled)
+				{
+					ShowException(Text, exception);
+				}
+			}
+			finally
+			{
+				jobEnded = true;
+				OnFormThread(new MethodInvoker(JobEnded));
+			}
+		}
+
+		private void JobEnded()
+		{
+			if (!Visible)
+			{
+				return;
+			}
+			if (userCanceled)
+			{
+				DialogResult = DialogResult.Cancel;
+			}
+			else if (job.Successful)
+			{
+				DialogResult = DialogResult.OK;
+			}
+			else
+			{
+				DialogResult = DialogResult.Abort;
+			}
+			Close();
+		}
+
+		/// <summary>
+		/// Runs the method on the dialog's thread while the dialog is open; returns false when the
+		/// dialog is closed.
+		/// </summary>
+		private bool OnFormThread(MethodInvoker method)
+		{
+			if (IsDisposed || !IsHandleCreated)
+			{
+				return false;
+			}
+			try
+			{
+				if (InvokeRequired)
+				{
+					Invoke(method);
+				}
+				else
+				{
+					method();
+				}
+				return true;
+			}
+			catch (ObjectDisposedException)
+			{
+				return false;
+			}
+			catch (InvalidOperationException)
+			{
+				// The window was destroyed between the check and the call.
+				return false;
+			}
+		}
+
+		private void cancelButton_Click(object sender, EventArgs e)
+		{
+			userCanceled = true;
+			cancelButton.Enabled = false;
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			// Closing the dialog while the job runs asks the job to cancel.
+			if (!jobEnded && e.CloseReason == CloseReason.UserClosing && DialogResult == DialogResult.None)
+			{
+				userCanceled = true;
+			}
+			base.OnFormClosing(e);
+		}
+
+		#endregion
+
+		#region What the job calls
+
+		/// <summary>
+		/// True once the user cancelled. On the dialog's own thread the pending events are handled
+		/// first, so a click on the button is seen.
+		/// </summary>
+		public bool UserCanceled
+		{
+			get
+			{
+				if (!InvokeRequired && IsHandleCreated)
+				{
+					Application.DoEvents();
+				}
+				return userCanceled;
+			}
+		}
+
+		/// <summary>
+		/// The message with which a job reports that it was cancelled.
+		/// </summary>
+		public string CancelText
+		{
+			get
+			{
+				return CommonResourceHelper.Instance.GetStringValue(Constants.OPERATION_CANCELLED);
+			}
+		}
+
+		/// <summary>
+		/// Reports one step of progress and ends a hold: a job that reports progress moves the bar
+		/// on by one step, the others keep the bar running.
+		/// </summary>
+		public void SetProgress()
+		{
+			OnFormThread(delegate
+			{
+				EndHold();
+				if (job.ReportsProgress && progressBar.Value < progressBar.Maximum)
+				{
+					progressBar.PerformStep();
+				}
+				Application.DoEvents();
+			});
+		}
+
+		public void SetInfo(string text)
+		{
+			OnFormThread(delegate
+			{
+				EndHold();
+				infoLabel.Text = text;
+				Application.DoEvents();
+			});
+		}
+
+		/// <summary>
+		/// Sets the info text and the dialog's caption; an empty caption keeps the caption.
+		/// </summary>
+		public void SetInfo(string text, string caption)
+		{
+			OnFormThread(delegate
+			{
+				EndHold();
+				infoLabel.Text = text;
+				if (caption != null && caption.Length > 0)
+				{
+					Text = caption;
+				}
+				Application.DoEvents();
+			});
+		}
+
+		/// <summary>
+		/// Holds the dialog: the bar stops and the button is disabled until the job sets its
+		/// progress or info again (while it shows an error, for example).
+		/// </summary>
+		public void SetOnHold()
+		{
+			OnFormThread(delegate
+			{
+				progressBar.MarqueeAnimationSpeed = 0;
+				cancelButton.Enabled = false;
+			});
+		}
+
+		private void EndHold()
+		{
+			progressBar.MarqueeAnimationSpeed = 100;
+			cancelButton.Enabled = !userCanceled;
+		}
+
+		public DialogResult ShowMessage(string text, string caption)
+		{
+			return ShowMessage(text, caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+		}
+
+		/// <summary>
+		/// Shows a message box owned by the dialog (on the dialog's thread), or alone when the dialog
+		/// is closed.
+		/// </summary>
+		public DialogResult ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+		{
+			DialogResult result = DialogResult.None;
+			if (!OnFormThread(delegate { result = MessageBox.Show(this, text, caption, buttons, icon); }))
+			{
+				result = MessageBox.Show(text, caption, buttons, icon);
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Shows the form modally, owned by the dialog (on the dialog's thread), or alone when the
+		/// dialog is closed.
+		/// </summary>
+		public DialogResult ShowForm(Form form)
+		{
+			DialogResult result = DialogResult.None;
+			if (!OnFormThread(delegate { result = form.ShowDialog(this); }))
+			{
+				result = form.ShowDialog();
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Logs the exception and shows its message.
+		/// </summary>
+		public void ShowException(string caption, Exception exception)
+		{
+			PMLogger.Instance.Log(exception);
+			ShowMessage(exception.Message, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace PelvoLin.ProcessModeler.Core.ObjectModel
+{
+	public interface IRelationUpdatable { void UpdateRelations(IBPMNAttributeValue bpmnAttrValue, BPMNElementModel bpmnElementModel); }
+}
