@@ -10,7 +10,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Event;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.Util;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Core.Utils;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 
 namespace PelvoLin.ProcessModeler.Interchange

@@ -6,7 +6,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Util;
 
 
 namespace PelvoLin.ProcessModeler.Interchange

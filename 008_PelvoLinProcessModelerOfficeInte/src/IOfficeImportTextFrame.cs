@@ -1,3 +1,5 @@
+using Office = Microsoft.Office.Core;
+
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import
 {
   public enum ImportVerticalAlignment

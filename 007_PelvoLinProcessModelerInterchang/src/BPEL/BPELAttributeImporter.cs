@@ -1,15 +1,12 @@
 using System;
 using System.Xml;
 using System.Text.RegularExpressions;
-using PelvoLin.ProcessModeler.Core.ObjectModel.BaseObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Attribute.BaseType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity.BPELSwitch;
-using PelvoLin.ProcessModeler.Interchange.Abstraction.PropertyHandler;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity;
 using PelvoLin.ProcessModeler.Interchange.XPDL;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Collections;
 using PelvoLin.ProcessModeler.Interchange.BPEL;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Exceptions;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity;

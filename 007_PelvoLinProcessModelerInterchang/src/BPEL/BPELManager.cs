@@ -8,7 +8,6 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL
     using PelvoLin.ProcessModeler.Core.FlowAnalyser;
     using PelvoLin.ProcessModeler.Core.Util;
     using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
-    using PelvoLin.ProcessModeler.Interchange.BPEL.Logging;
     using PelvoLin.ProcessModeler.Interchange.BPEL.Oracle;
     using PelvoLin.ProcessModeler.Interchange.WSDL;
 

@@ -5,8 +5,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Ws_Bpel_2;
-using PelvoLin.ProcessModeler.Interchange.BPEL.DevelopProject.Community;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL {
     public sealed class BPELUtil {

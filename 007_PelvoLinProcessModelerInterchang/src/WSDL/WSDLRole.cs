@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 
-using PelvoLin.ProcessModeler.Core.ToolUtil;
 
 namespace PelvoLin.ProcessModeler.Interchange.WSDL
 {

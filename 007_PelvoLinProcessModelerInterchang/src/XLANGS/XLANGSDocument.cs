@@ -4,12 +4,10 @@ using System.Collections;
 using System.Text;
 using System.IO;
 
-using PelvoLin.ProcessModeler.Common.Tools;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject; 
-using PelvoLin.ProcessModeler.Core.ObjectModel.Process;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS {

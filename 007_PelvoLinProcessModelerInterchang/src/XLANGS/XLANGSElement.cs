@@ -2,7 +2,6 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS
 {
 	using System;
 	using System.Xml;
-    using PelvoLin.ProcessModeler.Common.Xml;
 	using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 	using PelvoLin.ProcessModeler.Core.ObjectModel;
 	using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;

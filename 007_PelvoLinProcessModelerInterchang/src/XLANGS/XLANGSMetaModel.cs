@@ -1,5 +1,4 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ToolUtil;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Elements;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure;
 using PelvoLin.ProcessModeler.Interchange.WSDL;

@@ -1,13 +1,8 @@
 using System;
 
-using PelvoLin.ProcessModeler.Core.Logging;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Data;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Event;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Message;
-using PelvoLin.ProcessModeler.Core.ObjectModel.MiscArtifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Validation;

@@ -9,8 +9,6 @@ using System.Collections;
 using System.Linq;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Artifacts;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Connection;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20

@@ -1,7 +1,5 @@
 using System.Drawing;
-using PelvoLin.ProcessModeler.Core.DataModel;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Common;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20 {

@@ -9,9 +9,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.CarnotExtensions;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.Deprecated;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20
 {

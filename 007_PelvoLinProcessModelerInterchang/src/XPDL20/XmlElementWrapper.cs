@@ -4,7 +4,6 @@ using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Common.Configuration;
 using PelvoLin.ProcessModeler.Common.Logger;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20

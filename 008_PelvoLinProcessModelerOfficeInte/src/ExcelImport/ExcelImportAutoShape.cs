@@ -1,5 +1,3 @@
-using Interop = Microsoft.Office.Interop;
-
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 {
   /// <summary>

@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Globalization;
 
-using Excel = Microsoft.Office.Interop.Excel;
+using Excel = Interop.Excel;
 using Office = Microsoft.Office.Core;
 
 using PelvoLin.ProcessModeler.Common.BackgroundProgress;

@@ -1,6 +1,5 @@
 using System;
-using Excel = Microsoft.Office.Interop.Excel;
-using TD = VisioMasterRegistry.TemplateDescriptor;
+using Excel = Interop.Excel;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 {

@@ -1,5 +1,5 @@
 using System;
-using Excel = Microsoft.Office.Interop.Excel;
+using Excel = Interop.Excel;
 using Office = Microsoft.Office.Core;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport

@@ -1,8 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using Excel = Microsoft.Office.Interop.Excel;
-using TD = VisioMasterRegistry.TemplateDescriptor;
+using Excel = Interop.Excel;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 {

@@ -1,6 +1,7 @@
 using System;
 using PelvoLin.ProcessModeler.OfficeInterface.Util;
 using Excel = Interop.Excel;
+using Office = Microsoft.Office.Core;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 {

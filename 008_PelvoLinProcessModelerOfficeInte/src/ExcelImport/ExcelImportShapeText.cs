@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using Excel = Microsoft.Office.Interop.Excel;
+using Excel = Interop.Excel;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 {

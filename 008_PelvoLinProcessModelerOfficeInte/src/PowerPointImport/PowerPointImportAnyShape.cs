@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using Office = Microsoft.Office.Core;
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Interop.PowerPoint;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
 {

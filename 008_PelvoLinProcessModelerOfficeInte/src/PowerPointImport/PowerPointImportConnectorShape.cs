@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Office = Microsoft.Office.Core;
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Interop.PowerPoint;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
 {

@@ -1,4 +1,4 @@
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Interop.PowerPoint;
 using Office = Microsoft.Office.Core;
 
 namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using Office = Microsoft.Office.Core;
-using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using PowerPoint = Interop.PowerPoint;
 
 using PelvoLin.ProcessModeler.Common.Logger;
 

@@ -491,6 +491,16 @@ namespace PelvoLin.ProcessModeler.Core.Input
 			{
 				format.CustomFormat = node.GetAttribute("custom-format");
 			}
+			format.IsKPI = node.GetAttribute("kpi") == Boolean.TrueString;
+			double number;
+			if (double.TryParse(node.GetAttribute("critical-value"), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+			{
+				format.CriticalValue = number;
+			}
+			if (double.TryParse(node.GetAttribute("standard-deviation"), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+			{
+				format.StandardDeviationInPercent = number;
+			}
 			if (node.HasAttribute("formula"))
 			{
 				format.Formula = node.GetAttribute("formula");

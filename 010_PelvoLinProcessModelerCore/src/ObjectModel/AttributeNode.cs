@@ -104,6 +104,18 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			get { return false; }
 		}
 
+		/// <summary>Renames the node; false when it is not renamed (e.g. a sibling has the name).</summary>
+		public virtual bool ANRename(string newName)
+		{
+			return false;
+		}
+
+		/// <summary>Whether other nodes apply or not depending on the node's value (a change shows or hides them).</summary>
+		public virtual bool ANIsConditional
+		{
+			get { return false; }
+		}
+
 		/// <summary>Adds a child node; false when the node takes no such child.</summary>
 		public virtual bool ANAddNode(AttributeNode attributeNode)
 		{

@@ -423,14 +423,45 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			set { SetBasicTypeAttributeValue(value); }
 		}
 
+		/// <summary>The kind of value the attribute explorer edits: dates, documentation texts, other basic values.</summary>
 		public override Type ANType
 		{
-			get { return definition.Kind == DefinitionKind.Basic ? BPMNBasicType.ClrType(TypeRefName) : typeof(object); }
+			get
+			{
+				if (definition.Kind != DefinitionKind.Basic)
+					return typeof(object);
+				Type clrType = BPMNBasicType.ClrType(TypeRefName);
+				if (clrType == typeof(DateTime))
+					return typeof(PelvoLin.ProcessModeler.Core.Util.PMDateTime);
+				if (clrType == typeof(string))
+					return typeof(StringDoc);
+				return clrType;
+			}
 		}
 
 		public override bool ANVisible
 		{
 			get { return ConditionsFulfilled(); }
+		}
+
+		public override bool ANUserView
+		{
+			get { return true; }
+		}
+
+		/// <summary>Whether an attribute of the owner applies only for some values of this one.</summary>
+		public override bool ANIsConditional
+		{
+			get
+			{
+				if (owner == null)
+					return false;
+				foreach (BPMNAttribute other in owner.GetAttributesCollection())
+					foreach (KeyValuePair<string, string> condition in other.definition.Conditions)
+						if (condition.Key == Name)
+							return true;
+				return false;
+			}
 		}
 
 		public override bool ANIsCollection

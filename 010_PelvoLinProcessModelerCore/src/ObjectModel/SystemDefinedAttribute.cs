@@ -100,8 +100,43 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			private string value = string.Empty;
 			private SystemDefinedAttribute owner;
 
+			/// <summary>The values an implementation may take: none (empty) and the technologies.</summary>
+			private static readonly string[] allowedValues = { "", "XPDL10", "XPDL20", "BPEL", "XLANGS" };
+
 			public Implementation()
 			{
+			}
+
+			/// <summary>The implementation of a value or of its localized text (an unknown text gives none).</summary>
+			public Implementation(string valueOrLocalizedValue)
+			{
+				string text = valueOrLocalizedValue ?? string.Empty;
+				foreach (string allowed in allowedValues)
+					if (allowed == text || Localize(allowed) == text)
+						value = allowed;
+			}
+
+			private static string Localize(string allowedValue)
+			{
+				string key = "pm.diagram.implementation." + (allowedValue.Length == 0 ? "none" : allowedValue.ToLower(CultureInfo.InvariantCulture));
+				return CoreResourceHelper.Instance.GetStringValue(key);
+			}
+
+			/// <summary>The localized texts of the values an implementation may take.</summary>
+			public ArrayList LocalizedAllowedValues
+			{
+				get
+				{
+					ArrayList result = new ArrayList();
+					foreach (string allowed in allowedValues)
+						result.Add(Localize(allowed));
+					return result;
+				}
+			}
+
+			public string LocalizedValue
+			{
+				get { return Localize(value); }
 			}
 
 			internal Implementation(SystemDefinedAttribute owner)
@@ -595,6 +630,11 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 						return BPMNBasicType.ClrType(ValType == "Float" ? "Double" : ValType);
 				}
 			}
+		}
+
+		public override bool ANUserView
+		{
+			get { return true; }
 		}
 
 		public override bool ANReadOnly

@@ -400,6 +400,25 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			get { return true; }
 		}
 
+		/// <summary>Renames the attribute; refused (false) when a sibling has the name or the name is empty.</summary>
+		public override bool ANRename(string newName)
+		{
+			if (newName == null || newName.Trim().Length == 0)
+				return false;
+			ArrayList siblings = Siblings;
+			if (siblings != null)
+				foreach (UserDefinedAttribute sibling in siblings)
+					if (sibling != this && sibling.name == newName)
+						return false;
+			Name = newName;
+			return true;
+		}
+
+		public override bool ANUserView
+		{
+			get { return true; }
+		}
+
 		public override bool ANAddNode(AttributeNode attributeNode)
 		{
 			UserDefinedAttribute child = attributeNode as UserDefinedAttribute;

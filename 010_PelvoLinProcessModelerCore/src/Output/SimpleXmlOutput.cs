@@ -416,9 +416,21 @@ namespace PelvoLin.ProcessModeler.Core.Output
 			{
 				node.SetAttribute("custom-format", format.CustomFormat);
 			}
+			if (format.IsKPI)
+			{
+				node.SetAttribute("kpi", Boolean.TrueString);
+			}
+			if (format.CriticalValue != 0)
+			{
+				node.SetAttribute("critical-value", format.CriticalValue.ToString("R", CultureInfo.InvariantCulture));
+			}
+			if (format.StandardDeviationInPercent != 0)
+			{
+				node.SetAttribute("standard-deviation", format.StandardDeviationInPercent.ToString("R", CultureInfo.InvariantCulture));
+			}
 			if (format.Formula != null)
 			{
-				node.SetAttribute("formula", format.Formula);
+				node.SetAttribute("formula", format.Formula.ToString());
 			}
 		}
 

@@ -6,7 +6,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core
 {

@@ -4,7 +4,6 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Validation
 	using PelvoLin.ProcessModeler.Core.ObjectModel;
 	using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 	using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-	using PelvoLin.ProcessModeler.Core.ObjectModel.NonFlowObject;
 	using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 	using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 	using PelvoLin.ProcessModeler.Core.Validation;

@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
-using PelvoLin.ProcessModeler.Common.Core;
-using PelvoLin.ProcessModeler.Common.Xml;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Validation.Violations;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Artifacts;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;

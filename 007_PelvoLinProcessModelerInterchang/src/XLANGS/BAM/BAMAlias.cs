@@ -5,8 +5,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Interchange.XLANGS.Core;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.BAM
 {

@@ -1,11 +1,9 @@
 using System;
 
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Attribute;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Interchange.XLANGS.Document;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element
 {

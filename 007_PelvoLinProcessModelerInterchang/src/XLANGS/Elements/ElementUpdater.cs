@@ -1,7 +1,6 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Port;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements

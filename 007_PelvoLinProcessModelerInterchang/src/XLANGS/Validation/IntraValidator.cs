@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using PelvoLin.ProcessModeler.Core.Constants;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Hierarchy;
 using PelvoLin.ProcessModeler.Core.Validation.Violations;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Validation

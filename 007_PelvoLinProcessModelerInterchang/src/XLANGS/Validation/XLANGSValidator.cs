@@ -3,7 +3,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.Validation.Violations;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType.AttributeEditor;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Interchange.WSDL;
 

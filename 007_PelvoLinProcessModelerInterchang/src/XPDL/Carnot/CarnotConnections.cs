@@ -1,6 +1,5 @@
 using System.Xml;
 using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
-using PelvoLin.ProcessModeler.Interchange.XPDL.Util;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL.Carnot
 {

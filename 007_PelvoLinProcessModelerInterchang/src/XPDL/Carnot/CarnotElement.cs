@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Core.XmlUtil;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL.Carnot
 {

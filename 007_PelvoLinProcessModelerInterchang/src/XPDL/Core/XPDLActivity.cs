@@ -8,8 +8,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.ArtifactObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.DataObject;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
     {

@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using System.Xml;
 
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
-using PelvoLin.ProcessModeler.Core.ModelElement;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.XmlUtil;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 {

@@ -4,26 +4,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Validation
 
   using PelvoLin.ProcessModeler.Core;
   using PelvoLin.ProcessModeler.Core.ObjectModel;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Activity;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Application;
   using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact.Annotation;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact.Group;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact.Shape;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Connection;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Data;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Essential;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Essential.Extended;
   using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Invoke;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Process;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Question;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Role;
   using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Task.Task;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Type;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Type.Data;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.XML;
   using PelvoLin.ProcessModeler.Core.Validation;
   #endregion // Using Directives
 

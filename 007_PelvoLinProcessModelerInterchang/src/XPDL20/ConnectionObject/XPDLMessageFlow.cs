@@ -8,7 +8,6 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
     using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
     using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
     using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
-    using PelvoLin.ProcessModeler.Interchange.XPDL20.Core.DataType;
 
     public class XPDLMessageFlow : XPDLConnectingObject, IRelationUpdatable
     {

@@ -7,10 +7,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 
   using PelvoLin.ProcessModeler.Core.ObjectModel;
   using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Essential.Extended;
   using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
   using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-  using PelvoLin.ProcessModeler.Core.ObjectModel.Process;
   using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 
   using PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event;

@@ -1,7 +1,6 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane.SwimlaneCharacteristics;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 {

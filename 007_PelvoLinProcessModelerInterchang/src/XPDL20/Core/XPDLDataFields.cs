@@ -4,11 +4,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject ;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane ;
 
-using PelvoLin.ProcessModeler.Interchange.BPDM.CarnotExtensions ;
-using PelvoLin.ProcessModeler.Interchange.BPDM.CarnotExtensions.IadAttribute ;
 
-using PelvoLin.ProcessModeler.Interchange.XPDL20.CarnotExtensions;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.CarnotExtensions.Primitive ;
 
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

@@ -1,4 +1,3 @@
-using PelvoLin.ProcessModeler.Interchange.XPDL20.CarnotExtensions;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 {

@@ -1,6 +1,4 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.VisualCustomization;
-using PelvoLin.ProcessModeler.Core.VisualFrames;
 using PelvoLin.ProcessModeler.Interchange.XPDL.Carnot;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

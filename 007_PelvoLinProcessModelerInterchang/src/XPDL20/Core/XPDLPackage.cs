@@ -9,7 +9,6 @@ using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Connection;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
@@ -17,7 +16,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Swimlane;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.Artifact;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.Position;
 
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

@@ -1,6 +1,4 @@
 using System.Drawing.Drawing2D;
-using PelvoLin.ProcessModeler.Common.Core;
-using PelvoLin.ProcessModeler.Common.Xml;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel;

@@ -1,4 +1,3 @@
-using PelvoLin.ProcessModeler.Common.Xml;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

@@ -3,7 +3,6 @@ using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 using PelvoLin.ProcessModeler.Core;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

@@ -7,7 +7,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.BAM;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core

@@ -1,5 +1,6 @@
 using System;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 
 namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 {
@@ -60,6 +61,16 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 		public void SetExpressionBody(BPMNAttribute expressionAttribute, string body)
 		{
 			SetText(expressionAttribute, "ExpressionBody", body);
+		}
+
+		/// <summary>The sequence flow gets the condition: its condition type becomes Expression with the body.</summary>
+		public void SetExpressionBody(BPMNSequenceFlow sequenceFlow, string body)
+		{
+			if (sequenceFlow == null)
+				return;
+			if (!sequenceFlow.IsConditionTypeExpression())
+				sequenceFlow.SetConditionTypeExpression();
+			SetExpressionBody(sequenceFlow.GetAttributeByName("ConditionExpression"), body);
 		}
 
 		public bool HasEmptyExpressionBody(BPMNAttribute expressionAttribute)

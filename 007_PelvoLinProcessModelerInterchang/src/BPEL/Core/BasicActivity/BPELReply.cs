@@ -7,7 +7,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Interchange.WSDL;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.Utility;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;

@@ -1,10 +1,7 @@
-using PelvoLin.ProcessModeler.Common.Log;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType.AttributeEditor;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Core.ConnectingObject;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity
 {

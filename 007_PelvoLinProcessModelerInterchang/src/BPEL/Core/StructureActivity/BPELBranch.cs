@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Xml;
-using PelvoLin.ProcessModeler.Common.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;

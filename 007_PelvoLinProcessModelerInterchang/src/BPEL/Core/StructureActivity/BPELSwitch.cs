@@ -8,7 +8,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Core.InformationSet;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity {
 

@@ -2,8 +2,6 @@ using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
-using PelvoLin.ProcessModeler.Core.FlowAnalyser.SupportingType;
-using PelvoLin.ProcessModeler.Core.BPELGenerator;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity

@@ -8,10 +8,8 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Elements;
-using PelvoLin.ProcessModeler.Interchange.XLANGS.Core;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.BAM;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure;
-using PelvoLin.ProcessModeler.Common.LogUtility;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.General
 {

@@ -4,7 +4,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Element;
-using PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Type;
 
 
 

@@ -4,10 +4,8 @@ using System.Xml.XPath;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Port;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
-using PelvoLin.ProcessModeler.Core.Interfaces;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Elements;
 using PelvoLin.ProcessModeler.Interchange.XLANGS.Element.General;
 

@@ -2,7 +2,6 @@ using System;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Common.LogMessage;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 
 namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure

@@ -1,7 +1,6 @@
 using System;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Data;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 {

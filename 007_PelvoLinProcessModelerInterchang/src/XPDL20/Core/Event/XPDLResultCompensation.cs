@@ -2,7 +2,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact.ArtifactCharacteristics;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 {

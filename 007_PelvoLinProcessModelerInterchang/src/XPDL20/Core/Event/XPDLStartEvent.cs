@@ -2,7 +2,6 @@ using System;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Core.Extension.DocumentExtension;
 
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event

@@ -3,7 +3,6 @@ using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Core.Extension.DocumentExtension;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 {

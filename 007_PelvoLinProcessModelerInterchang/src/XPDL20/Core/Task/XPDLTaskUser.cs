@@ -1,6 +1,5 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.Core.DataField.Expression;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 {
