@@ -50,19 +50,20 @@ namespace PelvoLin.ProcessModeler.Database
         }
         #endregion Nested types
         #region Constants
-        private const string HIBERNATE_CONNECTION_DIALECT = "hibernate.dialect";
+        // NHibernate names its settings without a "hibernate." prefix.
+        private const string HIBERNATE_CONNECTION_DIALECT = "dialect";
 
-        private const string HIBERNATE_CONNECTION_DRIVER = "hibernate.connection.driver_class";
+        private const string HIBERNATE_CONNECTION_DRIVER = "connection.driver_class";
 
-        private const string HIBERNATE_CONNECTION_PROVIDER = "hibernate.connection.provider";
+        private const string HIBERNATE_CONNECTION_PROVIDER = "connection.provider";
 
-        private const string HIBERNATE_CONNECTION_STRING = "hibernate.connection.connection_string";
+        private const string HIBERNATE_CONNECTION_STRING = "connection.connection_string";
 
-        private const string HIBERNATE_DEFAULT_SCHEMA = "hibernate.default_schema";
+        private const string HIBERNATE_DEFAULT_SCHEMA = "default_schema";
 
-        private const string HIBERNATE_REFLECTION_OPTIMIZER = "hibernate.use_reflection_optimizer";
+        private const string HIBERNATE_REFLECTION_OPTIMIZER = "use_reflection_optimizer";
 
-        private const string HIBERNATE_SHOW_SQL = "hibernate.show_sql";
+        private const string HIBERNATE_SHOW_SQL = "show_sql";
 
         /// <summary>
         /// Name given to an unnamed thread the first time the singleton is built.
@@ -406,7 +407,7 @@ namespace PelvoLin.ProcessModeler.Database
                 configuration.SetProperty(HIBERNATE_REFLECTION_OPTIMIZER, "false");
 
                 //Alias name for generic NHibernate connection dialect.
-                if (!configuration.Properties.Contains(HIBERNATE_CONNECTION_DIALECT))
+                if (!configuration.Properties.ContainsKey(HIBERNATE_CONNECTION_DIALECT))
                     configuration.Properties.Add(HIBERNATE_CONNECTION_DIALECT, "NHibernate.Dialect.GenericDialect");
 
                 // Mappings must be added before BuildSessionFactory. Each mapping's schema

@@ -256,7 +256,7 @@ namespace PelvoLin.ProcessModeler.Interchange {
 			Hashtable assignableImplementationElements = new Hashtable();
 			foreach (ImplementationElement implementationElement in directImplementationElements.Values) {
 				if (implementationElement.IsVisible) {
-					ImplementationElement[] temporaryAssignableImplementationElements = implementationElement.GetPreAssignableElements(directImplementationElements, this.ImplementationGuidRegistry);
+					ICollection temporaryAssignableImplementationElements = implementationElement.GetPreAssignableElements(directImplementationElements, this.ImplementationGuidRegistry);
 					foreach (ImplementationElement assignableImplementationElement in temporaryAssignableImplementationElements) {
 						if (!assignableImplementationElements.Contains(assignableImplementationElement.Id)) {
 							assignableImplementationElements.Add(assignableImplementationElement.Id, assignableImplementationElement);

@@ -150,7 +150,7 @@ namespace Interop.Excel
 		{
 			get
 			{
-				if (!Data.HasTextFrame) throw new COMException("This shape has no text frame.");
+				// a line, connector or picture has a text frame too, which holds no text
 				return new TextFrame(sheet, Data);
 			}
 		}

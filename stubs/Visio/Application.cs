@@ -1,8 +1,9 @@
 // Stand-in for the Visio application (Microsoft.Office.Interop.Visio IVApplication, Application,
 // IVInvisibleApp, InvisibleApp, InvisibleAppClass): the open documents and their windows, the
-// active window, page and document, the Office command bars of the menus, the search paths, unit
-// conversion, and the events (EApplication_*) that it raises when documents, pages, shapes, cells,
-// connections, windows and the selection change, when it becomes idle and before it quits.
+// active window, page and document, the Office command bars of the menus, the search paths, the
+// options (ApplicationSettings), unit conversion, and the events (EApplication_*) that it raises
+// when documents, pages, shapes, cells, connections, windows and the selection change, when it
+// becomes idle and before it quits.
 // The host program creates it with new Application() (visible) or new InvisibleApp().
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,7 @@ namespace Microsoft.Office.Interop.Visio
 		private EApplication_VisioIsIdleEventHandler visioIsIdle;
 		private bool idleHooked;
 		private string templatePaths = "", stencilPaths = "", helpPaths = "";
+		private readonly ApplicationSettings settings = new ApplicationSettings();
 
 		internal IVApplication(bool visible)
 		{
@@ -83,6 +85,12 @@ namespace Microsoft.Office.Interop.Visio
 		}
 
 		public short AlertResponse { get; set; }
+
+		/// <summary>The application's options (Tools > Options).</summary>
+		public ApplicationSettings Settings
+		{
+			get { return settings; }
+		}
 
 		public short DeferRecalc { get; set; }
 
@@ -654,6 +662,13 @@ namespace Microsoft.Office.Interop.Visio
 					OnWindowTurnedToPage(window);
 				}
 		}
+	}
+
+	/// <summary>The options of the application that the add-in sets.</summary>
+	public class ApplicationSettings
+	{
+		/// <summary>Whether shapes dropped next to a shape are connected to it (AutoConnect).</summary>
+		public bool EnableAutoConnect { get; set; }
 	}
 
 	/// <summary>The visible Visio application.</summary>

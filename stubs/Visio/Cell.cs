@@ -387,6 +387,8 @@ namespace Microsoft.Office.Interop.Visio
 			AddRow(23, "ShapePermeableX", "ShapePermeableY", "ShapePermeablePlace", "ShapeFixedCode", "ShapePlowCode", "ShapeRouteStyle",
 				"", "ConLineJumpCode", "ConLineJumpStyle", "", "ConFixedCode", "ConLineJumpDirX", "ConLineJumpDirY", "ShapePlaceFlip",
 				"ConLineRouteExt", "", "", "", "", "", "ShapeSplit", "ShapeSplittable");
+			// of the page's layout row only the cell that lets dropped shapes split connectors
+			AddCell(24, 42, "PageShapeSplit");
 
 			Default(1, 4, "Width*0.5");
 			Default(1, 5, "Height*0.5");
@@ -418,6 +420,12 @@ namespace Microsoft.Office.Interop.Visio
 				objectCells[names[column]] = new short[] { row, column };
 				objectNames[row * 1000 + column] = names[column];
 			}
+		}
+
+		private static void AddCell(short row, short column, string name)
+		{
+			objectCells[name] = new short[] { row, column };
+			objectNames[row * 1000 + column] = name;
 		}
 
 		private static void Default(int row, int column, string formula)

@@ -1,7 +1,8 @@
 // Stand-in for what Visio does when shapes are drawn, dropped, copied and glued (part of the
 // Microsoft.Office.Interop.Visio stand-in): new rectangles, ovals, lines and arcs with their
-// geometry, instances of masters, copies with their formulas re-pointed to the copied shapes, and
-// the glue of connector ends to connection points with the Connects it makes and breaks.
+// geometry, instances of masters, pictures of clipboard data, copies with their formulas
+// re-pointed to the copied shapes, and the glue of connector ends to connection points with the
+// Connects it makes and breaks.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -172,13 +173,33 @@ namespace Microsoft.Office.Interop.Visio
 			}
 			else if (objectToDrop is IVShape)
 				dropped = ShapeCopier.CopySet(new List<IVShape> { (IVShape)objectToDrop }, parent)[0];
+			else if (objectToDrop is System.Windows.Forms.IDataObject)
+				dropped = Picture(parent, (System.Windows.Forms.IDataObject)objectToDrop);
 			else
-				throw new COMException("Only masters and shapes can be dropped.");
+				throw new COMException("Only masters, shapes and clipboard data can be dropped.");
 			double centerX = dropped.oneD ? (dropped.CellValue("BeginX") + dropped.CellValue("EndX")) / 2 : dropped.CellValue("PinX");
 			double centerY = dropped.oneD ? (dropped.CellValue("BeginY") + dropped.CellValue("EndY")) / 2 : dropped.CellValue("PinY");
 			dropped.MoveBy(x - centerX, y - centerY);
 			dropped.RaiseAdded();
 			return dropped;
+		}
+
+		/// <summary>The picture of clipboard data (as Visio pastes it) as a foreign shape, as large as the picture at 96 pixels an inch.</summary>
+		private static Shape Picture(IVShape parent, System.Windows.Forms.IDataObject data)
+		{
+			System.Drawing.Image image = data.GetData(System.Windows.Forms.DataFormats.Bitmap, true) as System.Drawing.Image;
+			if (image == null)
+				throw new COMException("The clipboard data holds no picture.");
+			Shape shape = NewShape(parent);
+			shape.type = (short)VisShapeTypes.visTypeForeignObject;
+			using (System.IO.MemoryStream png = new System.IO.MemoryStream())
+			{
+				image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+				shape.foreignData = png.ToArray();
+			}
+			shape.foreignType = ".png";
+			Place2D(shape, 0, 0, image.Width / 96.0, image.Height / 96.0);
+			return shape;
 		}
 
 		/// <summary>

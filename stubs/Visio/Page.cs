@@ -504,8 +504,10 @@ namespace Microsoft.Office.Interop.Visio
 		{
 			if (Index is string)
 			{
+				// a name, or the unique ID of a master ("{...}")
 				foreach (Master master in document.masters)
-					if (string.Equals(master.Name, (string)Index, StringComparison.OrdinalIgnoreCase))
+					if (string.Equals(master.Name, (string)Index, StringComparison.OrdinalIgnoreCase)
+						|| string.Equals(master.uniqueId, (string)Index, StringComparison.OrdinalIgnoreCase))
 						return master;
 				throw new COMException("Object name not found.");
 			}

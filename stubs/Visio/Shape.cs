@@ -1155,6 +1155,8 @@ namespace Microsoft.Office.Interop.Visio
 				return (bool)value ? "TRUE" : "FALSE";
 			if (value is double || value is float || value is decimal)
 				return Units.FormatNumber(Convert.ToDouble(value, CultureInfo.InvariantCulture));
+			if (value is Enum)
+				return Convert.ToInt64(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
 

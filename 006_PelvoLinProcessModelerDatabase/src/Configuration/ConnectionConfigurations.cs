@@ -183,11 +183,14 @@ namespace PelvoLin.ProcessModeler.Database.Configuration
 
 			try
 			{
+				// Read before the subkey is opened: under Mono, reading a value closes the key
+				// handle that is open on the same path.
+				string defaultId = RegistryHelper.GetStringValueDataOrEmpty(this.registryBase + @"\Default");
 				RegistryKey subKey = RegistryHelper.GetSubKey(this.registryBase, false);
 				
 				if (subKey != null)
 				{
-					this.defaultConnectionConfigId = RegistryHelper.GetStringValueDataOrEmpty(this.registryBase + @"\Default");
+					this.defaultConnectionConfigId = defaultId;
 						
 					foreach(string id in subKey.GetSubKeyNames())
 					{

@@ -1,6 +1,5 @@
 using System.Xml;
 using PelvoLin.ProcessModeler.Database.Configuration;
-using PelvoLin.ProcessModeler.Common.Configuration;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Database.Configuration

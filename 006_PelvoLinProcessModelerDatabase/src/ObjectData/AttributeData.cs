@@ -1,8 +1,5 @@
 using System;
 using System.Collections;
-using PelvoLin.ProcessModeler.Database.Utils;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Meta;
-using PelvoLin.ProcessModeler.Database.Export;
 using PelvoLin.ProcessModeler.Database.Transport;
 
 namespace PelvoLin.ProcessModeler.Database.ObjectData

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using PelvoLin.ProcessModeler.Database.Queries;
-using PelvoLin.ProcessModeler.Database.Configuration.Impl;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.Exceptions;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Database.Transport;
-using PelvoLin.ProcessModeler.Database.Xml;
-using PelvoLin.ProcessModeler.Database.Localization;
 using PelvoLin.ProcessModeler.Database.Util;
 using PelvoLin.ProcessModeler.Database.License;
 using PelvoLin.ProcessModeler.Core.Exception;
@@ -16,17 +13,6 @@ using NHibernate;
 
 namespace PelvoLin.ProcessModeler.Database.ObjectData
 {
-    /// <summary>
-    /// The numeric values are part of the enum contract; Location decides which table and concrete
-    /// type (TDocument, TDocumentHi, TDocumentRe) a document belongs to.
-    /// </summary>
-    public enum DocumentLocation
-    {
-        Repository = 0,
-        History = 1,
-        Restore = 2
-    }
-
     public abstract partial class DocumentData : CommonMembers, IEquatable<DocumentData>
     {
         protected string name = string.Empty;
@@ -1270,6 +1256,9 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
         }
 
         public abstract DocumentLocation Location { get; }
+
+        /// <summary>Deletes the rows of the document's elements, attributes and element references.</summary>
+        public abstract void RemoveElementRelation();
 
         public abstract int LocalId { get; }
 

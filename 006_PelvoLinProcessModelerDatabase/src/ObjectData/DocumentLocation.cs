@@ -12,6 +12,9 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
         /// Selects whether queries target the document table or the history table.
         /// </summary>
         Current = 0,
+        // The live document table; callers name it in these three ways.
+        Repository = Current,
+        User = Current,
         Restore = 1,
         History = 2
     }

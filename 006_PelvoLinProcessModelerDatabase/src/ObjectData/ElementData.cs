@@ -1,22 +1,11 @@
 using System;
 using System.Collections;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.Configuration;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Database.Configuration;
-using PelvoLin.ProcessModeler.Database.Export;
-using PelvoLin.ProcessModeler.Database.Archiver;
-using PelvoLin.ProcessModeler.Database.Import;
 using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.Transport;
-using PelvoLin.ProcessModeler.Database.Util.Delete;
-using PelvoLin.ProcessModeler.Database.Util.Move;
-using PelvoLin.ProcessModeler.Database.Backup;
-using PelvoLin.ProcessModeler.Core.Format;
-using PelvoLin.ProcessModeler.Database.Util.Export;
-using PelvoLin.ProcessModeler.Database.Util.Import;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.DeleteStrategy;
 
 namespace PelvoLin.ProcessModeler.Database.ObjectData
 {

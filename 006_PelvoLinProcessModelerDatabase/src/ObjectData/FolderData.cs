@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using PelvoLin.ProcessModeler.Database.OnlineManager;
 using PelvoLin.ProcessModeler.Core.Util;
 
 using PelvoLin.ProcessModeler.Database.Transport;

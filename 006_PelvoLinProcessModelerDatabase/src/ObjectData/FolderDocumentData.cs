@@ -4,7 +4,6 @@ using PelvoLin.ProcessModeler.Database.Transport;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Database.Util.Export;
 
 namespace PelvoLin.ProcessModeler.Database.ObjectData
 {

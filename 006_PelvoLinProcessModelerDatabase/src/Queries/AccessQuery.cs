@@ -9,6 +9,9 @@ using PelvoLin.ProcessModeler.Database.Transport;
 
 namespace PelvoLin.ProcessModeler.Database.Queries
 {
+	// The licence of Core; the namespace Database.License would hide it otherwise.
+	using License = PelvoLin.ProcessModeler.Core.License.License;
+
 	/// <summary>
 	/// Responsible for accessing static access information
 	/// </summary>

@@ -1,9 +1,7 @@
 using System;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Filesystem;
 using PelvoLin.ProcessModeler.Database.Configuration;
-using PelvoLin.ProcessModeler.Database.Perf;
 
 
 namespace PelvoLin.ProcessModeler.Database.Transport

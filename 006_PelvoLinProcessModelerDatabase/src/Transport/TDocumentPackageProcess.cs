@@ -1,7 +1,6 @@
 using System;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Configuration;
-using PelvoLin.ProcessModeler.Database.Perf;
 
 namespace PelvoLin.ProcessModeler.Database.Transport
 {

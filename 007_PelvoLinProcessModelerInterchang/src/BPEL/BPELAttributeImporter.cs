@@ -6,7 +6,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity.BPELSwitch;
+using static PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity.BPELSwitch;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity;
 using PelvoLin.ProcessModeler.Interchange.XPDL;
 

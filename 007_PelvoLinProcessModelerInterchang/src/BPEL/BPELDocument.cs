@@ -87,7 +87,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL
                     // XPath queries follow that namespace.
                     bpelNamespaceManager.AddNamespace("bpws", NamespaceURI);
                     bpelNamespaceManager.AddNamespace("pm",
-                        "http://www.pm-schemas.example/schemas/bpel/pm/");
+                        BPELConstants.NAMESPACE_PROCESS_MODELER);
                 }
                 return bpelNamespaceManager;
             }

@@ -6,7 +6,7 @@ using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity;
-using PelvoLin.ProcessModeler.Interchange.BPEL.Core.BPELFaultHandlers;
+using static PelvoLin.ProcessModeler.Interchange.BPEL.Core.BPELFaultHandlers;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.GeneralActivity;
 using PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity;
 

@@ -32,12 +32,12 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL
         #region Constructors
 
         public WSDLOperation(WSDLDocument wsdlDocument)
-            : base(wsdlDocument, "wsdl", "operation", WSDLWellKnown.XmlNamespace)
+            : base(wsdlDocument, "wsdl", "operation", WSDLConstants.NAMESPACE_WSDL)
         {
         }
 
         public WSDLOperation(WSDLDocument wsdlDocument, String attrName, String inputMessage, String outputMessage)
-            : base(wsdlDocument, "wsdl", "operation", WSDLWellKnown.XmlNamespace, attrName)
+            : base(wsdlDocument, "wsdl", "operation", WSDLConstants.NAMESPACE_WSDL, attrName)
         {
             // A null or empty message name leaves out that child, so the resulting type can be
             // OneWay, Notification or Empty.
@@ -202,7 +202,7 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL
         /// <returns></returns>
         private string GetMessageName(String elementName)
         {
-            XmlNodeList result = GetElements(elementName, WSDLWellKnown.XmlNamespace);
+            XmlNodeList result = GetElements(elementName, WSDLConstants.NAMESPACE_WSDL);
             // Returns null when the element is missing or repeated, and drops any prefix from the
             // message attribute.
             if (result.Count == 1)

@@ -10,7 +10,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS
         /// returns a new Property
         /// </summary>
         public XLANGSProperty(XLANGSDocument document, bool isLoading)
-            : base(XLANGSWellKnown.PropertyName, document, isLoading)
+            : base("Property", document, isLoading)
         {
 
         }
@@ -18,19 +18,19 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS
         /// <summary>
         /// Sets only the name; the value attribute stays unset.
         /// </summary>
-        public XLANGSProperty(string name, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        public XLANGSProperty(string name, XLANGSDocument document) : base("Property", document, false)
         {
             this.NameAttr = name;
         }
-        public XLANGSProperty(string name, string val, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        public XLANGSProperty(string name, string val, XLANGSDocument document) : base("Property", document, false)
         {
             this.NameAttr = name;
             this.ValueAttr = val;
         }
-        public XLANGSProperty(string name, bool val, XLANGSDocument document) : base(XLANGSWellKnown.PropertyName, document, false)
+        public XLANGSProperty(string name, bool val, XLANGSDocument document) : base("Property", document, false)
         {
             this.NameAttr = name;
-            // A bool is stored as the TRUE_VALUE or FALSE_VALUE string.
+            // A bool is stored as the string "True" or "False".
             this.BoolValueAttr = val;
         }
 
@@ -40,35 +40,35 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS
         {
             get
             {
-                return GetAttribute(XLANGSWellKnown.NameAttributeName);
+                return GetAttribute("Name");
             }
             set
             {
-                SetAttribute(XLANGSWellKnown.NameAttributeName, value);
+                SetAttribute("Name", value);
             }
         }
         public string ValueAttr
         {
             get
             {
-                return GetAttribute(XLANGSWellKnown.ValueAttributeName);
+                return GetAttribute("Value");
             }
             set
             {
-                SetAttribute(XLANGSWellKnown.ValueAttributeName, value);
+                SetAttribute("Value", value);
             }
         }
         public bool BoolValueAttr
         {
             get
             {
-                // Only an exact match with TRUE_VALUE reads as true; a missing or any other value
+                // Only an exact match with "True" reads as true; a missing or any other value
                 // reads as false.
-                return XLANGSWellKnown.TRUE_VALUE.Equals(ValueAttr);
+                return "True".Equals(ValueAttr);
             }
             set
             {
-                ValueAttr = (value) ? XLANGSWellKnown.TRUE_VALUE : XLANGSWellKnown.FALSE_VALUE;
+                ValueAttr = (value) ? "True" : "False";
             }
         }
 

@@ -87,7 +87,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL {
 			}
 			if (xpdlActivity.HasChildElement("Implementation")) 
 			{
-				XPDLImplementation implementation = (XPDLImplementation)xpdlActivity.GetChildElement("Implementation");
+				Core.XPDLImplementation implementation = (Core.XPDLImplementation)xpdlActivity.GetChildElement("Implementation");
 				if (implementation.HasChildElement("Tool")) 
 				{
 					return activityTool;

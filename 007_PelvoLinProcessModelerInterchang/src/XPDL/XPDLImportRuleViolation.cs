@@ -11,7 +11,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Interchange;
 using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
-using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL
 {

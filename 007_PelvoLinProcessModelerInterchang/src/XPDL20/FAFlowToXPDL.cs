@@ -53,6 +53,60 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20
         }
 
 
+        /// <summary>
+        /// Makes the activity of an analyser object once (a merge reached again, or the head of a
+        /// loop, gives the activity made first) and then the activities that follow it, joined to it
+        /// by transitions. An end gives null; a start, or a split without flow object, gives null too,
+        /// but the flow behind it is made all the same.
+        /// </summary>
+        private XPDLActivity MakeObject(FAObject faObject, XPDLWorkflowProcess xpdlWorkflowProcess)
+        {
+          if (faObject == null || faObject is FAEnd)
+          {
+            return null;
+          }
+          if (faObjectToActivity.Contains(faObject))
+          {
+            return (XPDLActivity)faObjectToActivity[faObject];
+          }
+
+          XPDLActivity xpdlActivity = null;
+          if (faObject is FAFlowObject && ((FAFlowObject)faObject).GetBPMNFlowObject() != null)
+          {
+            BPMNFlowObject bpmnFlowObject = ((FAFlowObject)faObject).GetBPMNFlowObject();
+            xpdlActivity = new XPDLActivity(bpmnFlowObject.GetId(), bpmnFlowObject.DisplayText, xpdlDocument);
+            xpdlWorkflowProcess.MakeOrGetActivities().AppendChild(xpdlActivity);
+            // Registered before the successors are made, so a loop back to it ends here.
+            faObjectToActivity[faObject] = xpdlActivity;
+          }
+
+          if (faObject is FASplit)
+          {
+            ArrayList targets = MakeSplit((FASplit)faObject, xpdlWorkflowProcess);
+            ArrayList errorTargets = MakeSplitError((FASplit)faObject, xpdlWorkflowProcess);
+            if (xpdlActivity != null)
+            {
+              foreach (XPDLActivity target in targets)
+              {
+                MakeTransition(xpdlActivity, target, xpdlWorkflowProcess, false);
+              }
+              foreach (XPDLActivity target in errorTargets)
+              {
+                MakeTransition(xpdlActivity, target, xpdlWorkflowProcess, true);
+              }
+            }
+          }
+          else if (faObject is IFASingleOutput)
+          {
+            XPDLActivity next = MakeSingle((IFASingleOutput)faObject, xpdlWorkflowProcess);
+            if (xpdlActivity != null && next != null)
+            {
+              MakeTransition(xpdlActivity, next, xpdlWorkflowProcess, false);
+            }
+          }
+          return xpdlActivity;
+        }
+
         private XPDLActivity MakeSingle(IFASingleOutput faSingleOutput, XPDLWorkflowProcess xpdlWorkflowProcess)
         {
             return MakeObject(faSingleOutput.Next, xpdlWorkflowProcess);

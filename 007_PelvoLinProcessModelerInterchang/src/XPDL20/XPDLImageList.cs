@@ -89,13 +89,13 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20 {
       } else if ( xpdlActivity.HasChildElement("Implementation") ) {
         // The first match among No, Task, SubFlow and Reference wins. An Implementation holding
         // none of these falls through to activityNo at the end.
-        if ( ( (XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("No") ) {
+        if ( ( (Core.XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("No") ) {
           return activityNo;
-        } else if ( ( (XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("Task") ) {
+        } else if ( ( (Core.XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("Task") ) {
           return activityTask;
-        } else if ( ( (XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("SubFlow") ) {
+        } else if ( ( (Core.XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("SubFlow") ) {
           return activitySubFlow;
-        } else if ( ( (XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("Reference") ) {
+        } else if ( ( (Core.XPDLImplementation)xpdlActivity.GetChildElement("Implementation") ).HasChildElement("Reference") ) {
           return activityReference;
         }
       } else {

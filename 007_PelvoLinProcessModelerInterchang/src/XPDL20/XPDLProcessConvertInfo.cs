@@ -5,7 +5,6 @@ using System.Collections;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
 using PelvoLin.ProcessModeler.Interchange.XPDL20.Core;
 
 #endregion

@@ -28,13 +28,13 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
       Excel.Characters excelFullOrPartialBlockOfText;
       for (int i = 0; i < fullBlocks; i++)
       {
-        excelFullOrPartialBlockOfText = excelTextFrame.Characters(i*excelTextBlockLength, excelTextBlockLength);
+        excelFullOrPartialBlockOfText = excelTextFrame.Characters(i*excelTextBlockLength + 1, excelTextBlockLength);
         text += excelFullOrPartialBlockOfText.Text;
       }
       // deal with partially-filled last block
       if (excelCharacterCount%excelTextBlockLength != 0)
       {
-        excelFullOrPartialBlockOfText = excelTextFrame.Characters(fullBlocks*excelTextBlockLength, excelCharacterCount%excelTextBlockLength);
+        excelFullOrPartialBlockOfText = excelTextFrame.Characters(fullBlocks*excelTextBlockLength + 1, excelCharacterCount%excelTextBlockLength);
         text += excelFullOrPartialBlockOfText.Text;
       }
     }

@@ -109,10 +109,19 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			set { standardDeviationInPercent = value; }
 		}
 
-		/// <summary>The number format of currencies: the current culture's, with the custom format as the currency symbol.</summary>
+		/// <summary>
+		/// The number format of currencies: that of the currency of the attribute's diagram (the
+		/// current culture's when it is in none), with the custom format as the currency symbol.
+		/// </summary>
 		public NumberFormatInfo GetCurrencyFormatProvider()
 		{
-			NumberFormatInfo info = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
+			BPMNObject holder = owner is UserDefinedAttribute ? ((UserDefinedAttribute)owner).AttributeHolder
+				: owner is SystemDefinedAttribute ? ((SystemDefinedAttribute)owner).AttributeHolder : null;
+			BPMNDiagram diagram = holder != null && holder.ElementModel != null ? holder.ElementModel.Diagram : null;
+			SystemDefinedAttribute currency = diagram != null ? diagram.GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.Currency) : null;
+			CultureInfo culture = currency != null && currency.Value is SystemDefinedAttribute.Currency
+				? ((SystemDefinedAttribute.Currency)currency.Value).CultureInfo : CultureInfo.CurrentCulture;
+			NumberFormatInfo info = (NumberFormatInfo)culture.NumberFormat.Clone();
 			if (type == FormatType.Currency && customFormat != null && customFormat.Length > 0)
 				info.CurrencySymbol = customFormat;
 			return info;

@@ -529,7 +529,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 		/// formulas that use computed values follow. A formula that can not be computed leaves
 		/// its value as it is.
 		/// </summary>
-		public void RecalculateFormulas(BPMNElementModel model)
+		private void RecalculateFormulas(BPMNElementModel model)
 		{
 			if (recalculating || model == null)
 				return;

@@ -139,6 +139,15 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			return (SystemDefinedAttribute.Implementation)sda.Value;
 		}
 
+		/// <summary>The currency of the diagram's amounts (kept in a system-defined attribute; the current culture's at first).</summary>
+		public SystemDefinedAttribute.Currency UpdateCurrency()
+		{
+			SystemDefinedAttribute sda = GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.Currency);
+			if (sda == null)
+				sda = SystemDefinedAttribute.CreateByType(SystemDefinedAttribute.AttributeType.Currency, this, System.Globalization.CultureInfo.CurrentCulture.Name);
+			return (SystemDefinedAttribute.Currency)sda.Value;
+		}
+
 		/// <summary>Sets the revision the diagram has in the repository.</summary>
 		public void SetSDARevision(string revision)
 		{

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
@@ -307,6 +308,26 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				if (cost != null)
 					RemoveSystemDefinedAttribute(cost);
 			}
+		}
+
+		/// <summary>The key figures of the element: its user- and system-defined attributes (children included) whose format marks them as KPIs.</summary>
+		public ArrayList GetKPIAttributes()
+		{
+			ArrayList result = new ArrayList();
+			foreach (UserDefinedAttribute uda in GetUserDefinedAttributesCollection())
+				AddKPIAttributes(uda, result);
+			foreach (SystemDefinedAttribute sda in GetSystemDefinedAttributesCollection(true))
+				if (sda.Format != null && sda.Format.IsKPI)
+					result.Add(new KpiAttribute(sda));
+			return result;
+		}
+
+		private static void AddKPIAttributes(UserDefinedAttribute uda, ArrayList result)
+		{
+			if (uda.Format != null && uda.Format.IsKPI)
+				result.Add(new KpiAttribute(uda));
+			foreach (UserDefinedAttribute child in uda.GetChildsCollection())
+				AddKPIAttributes(child, result);
 		}
 
 		/// <summary>The probability (percent) with which the simulation takes the element; Double.MinValue when none is set.</summary>

@@ -175,6 +175,67 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			}
 		}
 
+		/// <summary>
+		/// The value of the Currency attribute of a diagram: the culture whose currency the
+		/// diagram's amounts are in (kept by the culture's name, e.g. "de-DE").
+		/// </summary>
+		public class Currency
+		{
+			private static ArrayList cultureNames;
+			private CultureInfo cultureInfo;
+
+			/// <summary>The currency of the culture of the name; the current culture's for an unknown or empty name.</summary>
+			public Currency(string cultureName)
+			{
+				cultureInfo = CultureInfo.CurrentCulture;
+				if (cultureName != null && cultureName.Length > 0)
+				{
+					try
+					{
+						cultureInfo = CultureInfo.GetCultureInfo(cultureName);
+					}
+					catch (ArgumentException)
+					{
+					}
+				}
+			}
+
+			public CultureInfo CultureInfo
+			{
+				get { return cultureInfo; }
+			}
+
+			/// <summary>The names of the cultures (with a country, so with a currency) a currency may be chosen from.</summary>
+			internal static ArrayList CultureNames
+			{
+				get
+				{
+					if (cultureNames == null)
+					{
+						ArrayList names = new ArrayList();
+						foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
+							if (culture.Name.Length > 0)
+								names.Add(culture.Name);
+						names.Sort(StringComparer.Ordinal);
+						cultureNames = names;
+					}
+					return cultureNames;
+				}
+			}
+
+			/// <summary>The text that shows a culture's currency: its symbol and the culture's name.</summary>
+			internal static string DisplayText(string cultureName)
+			{
+				CultureInfo culture = new Currency(cultureName).CultureInfo;
+				return culture.NumberFormat.CurrencySymbol + " (" + culture.DisplayName + ")";
+			}
+
+			public override string ToString()
+			{
+				return cultureInfo.Name;
+			}
+		}
+
 		/// <summary>The value of a timestamp attribute: whether the time is taken before, after or before and after the element.</summary>
 		public class Timestamp
 		{
@@ -232,7 +293,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 					sda.AddChild(Make(AttributeType.KPIDurationActiveTime));
 					sda.AddChild(Make(AttributeType.KPIDurationWaitTime));
 					break;
-				case AttributeType.Currency:
 				case AttributeType.KPICost:
 				case AttributeType.TotalCost:
 				case AttributeType.OPERATION_COST:
@@ -341,7 +401,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 					case AttributeType.Float:
 					case AttributeType.Date:
 					case AttributeType.Time:
-					case AttributeType.Currency:
 					case AttributeType.Duration:
 					case AttributeType.Simulation_Probability:
 					case AttributeType.KPIDuration:
@@ -393,11 +452,13 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				object newValue;
 				if (value is Timestamp)
 					newValue = value;
+				else if (attrType == AttributeType.Currency)
+					newValue = value is Currency ? value : new Currency(Convert.ToString(value, CultureInfo.InvariantCulture));
 				else if (attrType == AttributeType.ProcessInstanceTimestamp && value is string && ((string)value).Length > 0)
 					newValue = new Timestamp((Timestamp.Kind)Enum.Parse(typeof(Timestamp.Kind), (string)value, true));
 				else
 					newValue = BPMNBasicType.Convert(ValType == "Integer" ? "Integer" : ValType == "Float" ? "Double" : ValType, value);
-				if (object.Equals(newValue, this.value))
+				if (object.Equals(newValue, this.value) || (newValue is Currency && this.value is Currency && newValue.ToString() == this.value.ToString()))
 					return;
 				BPMNElementModel model = AttributeHolder != null ? AttributeHolder.ElementModel : null;
 				if (model != null)
@@ -580,6 +641,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				}
 				return text.ToString();
 			}
+			if (value is Currency)
+				return Currency.DisplayText(value.ToString());
 			if (attrType == AttributeType.Resource && AttributeHolder is BPMNFlowObject)
 				return ((BPMNFlowObject)AttributeHolder).GetPerformerAssignmentsAsText();
 			if (format != null && !(value is string))
@@ -605,6 +668,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			{
 				if (attrType == AttributeType.Hyperlink || attrType == AttributeType.Resource)
 					return ToString();
+				if (value is Currency)
+					return value.ToString();
 				return value;
 			}
 			set { Value = value; }
@@ -635,6 +700,25 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 		public override bool ANUserView
 		{
 			get { return true; }
+		}
+
+		/// <summary>The currency of a diagram is chosen from the cultures' currencies.</summary>
+		public override IList ANAllowedValues
+		{
+			get { return attrType == AttributeType.Currency ? Currency.CultureNames : null; }
+		}
+
+		public override IList ANLocalizedAllowedValues
+		{
+			get
+			{
+				if (attrType != AttributeType.Currency)
+					return null;
+				ArrayList texts = new ArrayList();
+				foreach (string name in Currency.CultureNames)
+					texts.Add(Currency.DisplayText(name));
+				return texts;
+			}
 		}
 
 		public override bool ANReadOnly

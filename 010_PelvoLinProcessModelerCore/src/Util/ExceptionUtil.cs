@@ -36,10 +36,23 @@ namespace PelvoLin.ProcessModeler.Core.Util
 		}
 
 		/// <summary>
+		/// Shows the exception under the given message, which tells what the user's action failed at.
+		/// </summary>
+		public void ShowException(System.Exception exception, string message)
+		{
+			ShowException(null, exception, message);
+		}
+
+		public void ShowException(IWin32Window owner, System.Exception exception)
+		{
+			ShowException(owner, exception, null);
+		}
+
+		/// <summary>
 		/// Shows the exception modal to the given owner window (or to the active window when
 		/// owner is null).
 		/// </summary>
-		public void ShowException(IWin32Window owner, System.Exception exception)
+		private void ShowException(IWin32Window owner, System.Exception exception, string leadMessage)
 		{
 			if (exception == null)
 			{
@@ -71,6 +84,10 @@ namespace PelvoLin.ProcessModeler.Core.Util
 				// Wrapped exceptions (from reflection or worker threads) carry the cause inside;
 				// its message tells the user what went wrong.
 				message += Environment.NewLine + exception.InnerException.Message;
+			}
+			if (!String.IsNullOrEmpty(leadMessage))
+			{
+				message = leadMessage + Environment.NewLine + message;
 			}
 
 			if (owner != null)

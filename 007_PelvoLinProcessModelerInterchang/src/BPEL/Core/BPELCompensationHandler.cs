@@ -1,5 +1,4 @@
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;

@@ -72,12 +72,12 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core {
 				targetNamespace=(string)tnsAttr.Value;
 			}
 			else {
-				targetNamespace="http://www.modeler.example/sample/";
+				targetNamespace=PelvoLin.ProcessModeler.Interchange.Constants.DEFAULT_TARGET_NAMESPACE;
 			}
 
 			// A fresh internal WSDL document is made on every update, so messages and default port
 			// types from an earlier update are not carried over.
-			internalWsdlDocument=new WSDLDocument(wsdlSuite.CreatePrefixForBpel(), "http://www.modeler.example/default/");
+			internalWsdlDocument=new WSDLDocument(wsdlSuite.CreatePrefixForBpel(), PelvoLin.ProcessModeler.Interchange.Constants.NAMESPACE_INTERNAL_WSDL);
 
 			//first delete existing activity
 			BPELActivity existingActivity=GetActivity();
@@ -301,7 +301,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core {
 			SetAttribute("xmlns", "http://schemas.xmlsoap.org/ws/2003/03/business-process/");
 			SetAttribute("xmlns:xsd", "http://www.w3.org/2001/XMLSchema");
 			SetAttribute("xmlns:bpws", "http://schemas.xmlsoap.org/ws/2003/03/business-process/");
-			SetAttribute("xmlns:pm", "http://www.modeler.example/schemas/bpel/pm/");
+			SetAttribute("xmlns:pm", BPELConstants.NAMESPACE_PROCESS_MODELER);
 			SetAttribute("xmlns:tns", targetNamespace);
 
 			// Only WSDL documents that are loaded get a namespace declaration.
@@ -485,7 +485,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core {
 			}
 			bpmnDiagram.GetInvisiblePool().GetProcess().GetAttributeByName("ProcessType").SetStringAttributeValue(processType);
 
-			SetAttribute("xmlns:pm", "http://www.modeler.example/schemas/bpel/pm/");
+			SetAttribute("xmlns:pm", BPELConstants.NAMESPACE_PROCESS_MODELER);
 			PmId=bpmnDiagram.GetInvisiblePool().GetProcess().GetExternalId();
 		}
 

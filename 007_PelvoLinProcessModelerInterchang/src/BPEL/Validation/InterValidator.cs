@@ -3,6 +3,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Interchange.WSDL;
+using PelvoLin.ProcessModeler.Core.Validation.Violations;
 
 namespace PelvoLin.ProcessModeler.Interchange.BPEL.Validation {
 	public class InterValidator : BPELValidator {
@@ -19,11 +20,11 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Validation {
 		public override void Validate(BPMNIntermediateEvent intermediateEvent) {
 			if(intermediateEvent.IsEventTypeLink) {
 				if(intermediateEvent.CountIncomingSequenceFlows() > 0 && intermediateEvent.CountOutgoingSequenceFlows() > 0)
-					intermediateEvent.AddViolation(Core.Validation.Violations.TViolationCode.E213_201);
+					intermediateEvent.AddViolation(TViolationCode.E213_201);
 			}
 			if(intermediateEvent.IsEventTypeCompensation)
 				if(!intermediateEvent.HasTarget())
-                    intermediateEvent.AddViolation(Core.Validation.Violations.TViolationCode.E213_202);
+                    intermediateEvent.AddViolation(TViolationCode.E213_202);
 		}
 
 		public override void Validate(BPMNActivity activity) {
@@ -41,7 +42,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Validation {
             // Flags more than one outgoing flow of the "other" condition type, or a mix of
             // unconditioned and expression flows.
             if(noOfExpressionTypeOthersSequenceFlows > 1 || (noOfExpressionTypeNoneSequenceFlows > 0 && noOfExpressionTypeExpressionSequenceFlows > 0))
-                activity.AddViolation(Core.Validation.Violations.TViolationCode.E220_201);
+                activity.AddViolation(TViolationCode.E220_201);
 
             // Two error border events with the same error code are one violation; the loop stops
             // at the first repeat so it is reported once.
@@ -50,7 +51,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Validation {
                 if(borderIntermediateEvent.IsEventTypeError) {
                     string errorCode = borderIntermediateEvent.GetEventDetail().GetAttributeByName("ErrorCode").GetStringAttributeValue();
                     if(errorCodes.ContainsKey(errorCode)) {
-                        activity.AddViolation(Core.Validation.Violations.TViolationCode.E220_202);
+                        activity.AddViolation(TViolationCode.E220_202);
                         break;
                     }
                     errorCodes.Add(errorCode, borderIntermediateEvent);

@@ -6,7 +6,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.BAM
 {
     public class BAMActivity : BAMElement
     {
-        public BAMActivity(BAMDocument document, bool loading) : base(Constants.Activity, document, loading)
+        public BAMActivity(BAMDocument document, bool loading) : base(BAMConstants.ELEMENT_ACTIVITY, document, loading)
         {
         }
 
@@ -48,7 +48,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.BAM
 
             // Generated names such as Before_X can clash with KPI names, so checkpoint names are
             // made unique afterwards.
-            base.EnsureUniqueChildNames(Constants.Checkpoint);
+            base.EnsureUniqueChildNames(BAMConstants.ELEMENT_CHECKPOINT);
         }
     }
 }

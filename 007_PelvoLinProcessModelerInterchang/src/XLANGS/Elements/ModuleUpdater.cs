@@ -23,12 +23,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements
 
             // The service declaration is reused if present and created under the process oid
             // otherwise, so repeated updates never duplicate it.
-            XLANGSElement serviceDeclaration = XlangsElement.GetChildElement(Constants.ServiceDeclaration);
+            XLANGSElement serviceDeclaration = XlangsElement.GetChildElement("ServiceDeclaration");
 
             if (serviceDeclaration == null)
             {
                 serviceDeclaration = (XLANGSElement)XlangsElement.AppendChild(
-                    new XLANGSElement(Constants.ServiceDeclaration, XlangsDocument.ProcessOid, XlangsDocument));
+                    new XLANGSElement("ServiceDeclaration", XlangsDocument.ProcessOid, XlangsDocument));
             }
             
             new ServiceDeclarationUpdater(serviceDeclaration).Update();
@@ -46,7 +46,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements
             bpmnDiagram.GetAttributeByName("Id").SetStringAttributeValue(XlangsElement.OidAttr);
             bpmnDiagram.GetAttributeByName("Name").SetStringAttributeValue(XlangsElement.NameProperty);
            
-            XLANGSElement serviceDeclaration = XlangsElement.GetChildElement(Constants.ServiceDeclaration);
+            XLANGSElement serviceDeclaration = XlangsElement.GetChildElement("ServiceDeclaration");
             if (serviceDeclaration != null)
                 new ServiceDeclarationUpdater(serviceDeclaration).ConvertInto(bpmnDiagram, xorMarkerVisible);
         }

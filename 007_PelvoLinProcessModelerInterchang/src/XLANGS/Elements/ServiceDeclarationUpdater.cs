@@ -29,12 +29,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements
 
             // Any existing ServiceBody is removed and then rebuilt from scratch, so repeated
             // updates do not build up duplicate bodies.
-            XlangsElement.RemoveChild(XLANGSElement.ServiceBody);                        
+            XlangsElement.RemoveChild("ServiceBody");                        
             
             // The body's id is derived from the process oid, so the same process gets the same
             // body id each time.
             new ServiceBodyUpdater((XLANGSElement)XlangsElement.AppendChild(
-                new XLANGSElement(XLANGSElement.ServiceBody, this.XlangsDocument.GetDerivedGuid(this.XlangsDocument.ProcessOid),
+                new XLANGSElement("ServiceBody", this.XlangsDocument.GetDerivedGuid(this.XlangsDocument.ProcessOid),
                 XlangsDocument))).Update();            
         }
 
@@ -46,16 +46,16 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements
         public void ConvertInto(BPMNDiagram bpmnDiagram, bool xorMarkerVisible)
         {
             // Update pool's name, ID and process's name, ID
-            bpmnDiagram.GetInvisiblePool().GetAttributeByName(BPMNAttributeNames.Name).SetStringAttributeValue(
+            bpmnDiagram.GetInvisiblePool().GetAttributeByName("Name").SetStringAttributeValue(
                 this.XlangsElement.NameProperty);
             // The process id is taken from this element's oid, and the pool name and the process
             // name are both set from the service name.
-            bpmnDiagram.GetInvisiblePool().GetProcess().GetAttributeByName(BPMNAttributeNames.Id).SetStringAttributeValue(
+            bpmnDiagram.GetInvisiblePool().GetProcess().GetAttributeByName("Id").SetStringAttributeValue(
                 this.XlangsElement.OidAttr);
-            bpmnDiagram.GetInvisiblePool().GetProcess().GetAttributeByName(BPMNAttributeNames.Name).SetStringAttributeValue(
+            bpmnDiagram.GetInvisiblePool().GetProcess().GetAttributeByName("Name").SetStringAttributeValue(
                 this.XlangsElement.NameProperty);
             
-            XLANGSElement serviceBody = this.XlangsElement.GetChildElement(XLANGSElement.ServiceBody);
+            XLANGSElement serviceBody = this.XlangsElement.GetChildElement("ServiceBody");
             if (serviceBody != null)
             {
                 new ServiceBodyUpdater(serviceBody).ConvertInto(bpmnDiagram);
@@ -93,9 +93,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Elements
                     // relies on converted elements keeping their source oid.
                     XLANGSElement thrownEvent = this.XlangsDocument.GetElementByOid(bpmnElement.GetExternalId());
 
-                    if (thrownEvent.HasProperty(XLANGSProperty.Invokee))
+                    if (thrownEvent.HasProperty("Invokee"))
                     {
-                        string invokeeRef = thrownEvent.GetProperty(XLANGSProperty.Invokee).ValueAttr;
+                        string invokeeRef = thrownEvent.GetProperty("Invokee").ValueAttr;
                         if (invokeeRef != null && invokeeRef != string.Empty)
                         {
                             foreach (XmlNode node in scopes)

@@ -1,4 +1,3 @@
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Core.Validation.Violations;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;

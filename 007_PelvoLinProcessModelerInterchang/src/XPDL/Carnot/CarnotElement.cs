@@ -275,6 +275,18 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Carnot
 			{
 				return new CarnotPackage(xpdlDocument, loading);
 			}
+			else if (localName.Equals("Role"))
+			{
+				return new CarnotRole(xpdlDocument, loading);
+			}
+			else if (localName.Equals("Transition"))
+			{
+				return new CarnotTransition(xpdlDocument, loading);
+			}
+			else if (localName.Equals("ConditionalPerformer"))
+			{
+				return new CarnotConditionalPerformer(xpdlDocument, loading);
+			}
 			else if (localName.Equals("Symbol"))
 			{
 				return new CarnotSymbol(xpdlDocument, loading);

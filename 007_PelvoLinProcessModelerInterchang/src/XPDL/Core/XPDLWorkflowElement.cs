@@ -118,7 +118,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 				{
 					FARegistry registry = XpdlDocument.GetFlowAnalyserRegistry(orSplit);
 					if (registry != null)
-						RemapOR(registry.GetSplittingBranch(orSplit), importWorkflowElement);
+						RemapOR(registry.GetSplittingBranch((BPMNFlowObject)orSplit), importWorkflowElement);
 				}
 			}
 		}

@@ -14,7 +14,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Artifact
     public class XPDLArtifacts : XPDLElement
     {
         public XPDLArtifacts(XPDLDocument document, bool isLoading)
-            : base(ArtifactConstants.Artifacts, document, isLoading)
+            : base(XPDLConstants.ELEMENT_ARTIFACTS, document, isLoading)
         {
         }
 
@@ -139,14 +139,14 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Artifact
         public XPDLArtifact MakeOrGetArtifact(string id)
         {
             // The artifact is made without an id. The caller's Update is expected to set it.
-            if (GetChildElementById(ArtifactConstants.Artifact, id) != null)
-                return (XPDLArtifact) GetChildElementById(ArtifactConstants.Artifact, id);
+            if (GetChildElementById(XPDLConstants.ELEMENT_ARTIFACT, id) != null)
+                return (XPDLArtifact) GetChildElementById(XPDLConstants.ELEMENT_ARTIFACT, id);
             return (XPDLArtifact) AppendChild(new XPDLArtifact(XpdlDocument, false));
         }
 
         public XmlNodeList GetArtifacts()
         {
-            return GetChildElements(ArtifactConstants.Artifact);
+            return GetChildElements(XPDLConstants.ELEMENT_ARTIFACT);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
     public class XPDLAssociation : XPDLConnectingObject, IRelationUpdatable
     {
         public XPDLAssociation(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.AssociationName, document,isLoading)
+            : base(XPDLConstants.ELEMENT_ASSOCIATION, document,isLoading)
         {
         }
 
@@ -24,7 +24,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
         /// enforces this order.
         /// </summary>
         private static string[] AssociationChildNameOrder =
-        new string[] { XPDLWellKnown.ObjectName, XPDLWellKnown.ConnectorGraphicsInfoName };
+        new string[] { XPDLConstants.ELEMENT_OBJECT, XPDLConstants.ELEMENT_CONNECTOR_GRAPHICS_INFO };
 
         /// <summary>
         /// specifies the necessary order of the child elements
@@ -43,8 +43,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             UpdateBPMNObject(bpmnAssociation);
 
             // A missing source or target is written as an empty id, never as a missing attribute.
-            SetAttribute(XPDLWellKnown.SourceAttributeName, bpmnAssociation.HasSource() ? bpmnAssociation.GetSource().GetExternalId() : String.Empty);
-            SetAttribute(XPDLWellKnown.TargetAttributeName, bpmnAssociation.HasTarget() ? bpmnAssociation.GetTarget().GetExternalId() : String.Empty);
+            SetAttribute(XPDLConstants.ATTRIBUTE_SOURCE, bpmnAssociation.HasSource() ? bpmnAssociation.GetSource().GetExternalId() : String.Empty);
+            SetAttribute(XPDLConstants.ATTRIBUTE_TARGET, bpmnAssociation.HasTarget() ? bpmnAssociation.GetTarget().GetExternalId() : String.Empty);
 
             String xpdlAssociationDirection;
             // "Both" maps to both directions and "One" to the from direction; any other value,
@@ -52,16 +52,16 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             switch (bpmnAssociation.GetDirection())
             {
                 case "Both":
-                    xpdlAssociationDirection = XPDLWellKnown.BOTH_XPDLWITHDIRECTION;
+                    xpdlAssociationDirection = XPDLConstants.DIRECTION_BOTH;
                     break;
                 case "One":
-                    xpdlAssociationDirection = XPDLWellKnown.FROM_XPDLWITHDIRECTION;
+                    xpdlAssociationDirection = XPDLConstants.DIRECTION_FROM;
                     break;
                 default:
-                    xpdlAssociationDirection = XPDLWellKnown.NONE_XPDLWITHDIRECTION;
+                    xpdlAssociationDirection = XPDLConstants.DIRECTION_NONE;
                     break;
             }
-            SetAttribute(XPDLWellKnown.AssociationDirectionName, xpdlAssociationDirection);
+            SetAttribute(XPDLConstants.ATTRIBUTE_ASSOCIATION_DIRECTION, xpdlAssociationDirection);
 
             // The connector layout is rebuilt from the association's shapes after the attributes
             // are set.
@@ -80,28 +80,28 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             // None.
             bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
                 "None");
-            string xpdlAssociationDirection = GetAttribute(XPDLWellKnown.AssociationDirectionName);
+            string xpdlAssociationDirection = GetAttribute(XPDLConstants.ATTRIBUTE_ASSOCIATION_DIRECTION);
            
             switch (xpdlAssociationDirection)
             {
-                case XPDLWellKnown.BOTH_XPDLWITHDIRECTION:
+                case XPDLConstants.DIRECTION_BOTH:
                     bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
                         "Both");
                     break;
-                case XPDLWellKnown.FROM_XPDLWITHDIRECTION:
+                case XPDLConstants.DIRECTION_FROM:
                     bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
                         "One");
                     break;
-                case XPDLWellKnown.TO_XPDLWITHDIRECTION:
+                case XPDLConstants.DIRECTION_TO:
                     bpmnAssociation.GetAttributeByName("Direction").SetStringAttributeValue(
                         "One");
                     // this.Source and this.Target have to be switched here
-                    String tmpTarget = GetAttribute(XPDLWellKnown.SourceAttributeName);
-                    String tmpSource = GetAttribute(XPDLWellKnown.TargetAttributeName);
+                    String tmpTarget = GetAttribute(XPDLConstants.ATTRIBUTE_SOURCE);
+                    String tmpSource = GetAttribute(XPDLConstants.ATTRIBUTE_TARGET);
                     // The swap changes the XPDL attributes themselves, and UpdateRelations later
                     // reads these swapped ids.
-                    SetAttribute(XPDLWellKnown.SourceAttributeName, tmpSource);
-                    SetAttribute(XPDLWellKnown.TargetAttributeName, tmpTarget);
+                    SetAttribute(XPDLConstants.ATTRIBUTE_SOURCE, tmpSource);
+                    SetAttribute(XPDLConstants.ATTRIBUTE_TARGET, tmpTarget);
                     break;
                 default:
                     // none
@@ -123,8 +123,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             {
                 BPMNAssociation bpmnAssociation = (BPMNAssociation)bpmnAttrValue;
 
-                string sourceId = GetAttribute(XPDLWellKnown.SourceAttributeName);
-                string targetId = GetAttribute(XPDLWellKnown.TargetAttributeName);
+                string sourceId = GetAttribute(XPDLConstants.ATTRIBUTE_SOURCE);
+                string targetId = GetAttribute(XPDLConstants.ATTRIBUTE_TARGET);
                 // Every element is checked, so if an id occurs twice the last match wins. An
                 // unmatched id leaves the current source or target unchanged.
                 foreach (BPMNElement bpmnElement in bpmnElementModel.Elements)

@@ -26,12 +26,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             {
                 // Only a missing attribute gives null; an attribute that is present but empty
                 // comes back as an empty string.
-                return HasAttribute(XPDLWellKnown.SourceAttributeName) ? GetAttribute(XPDLWellKnown.SourceAttributeName) : null;
+                return HasAttribute(XPDLConstants.ATTRIBUTE_SOURCE) ? GetAttribute(XPDLConstants.ATTRIBUTE_SOURCE) : null;
             }
 
             set
             {
-                SetAttribute(XPDLWellKnown.SourceAttributeName, value);
+                SetAttribute(XPDLConstants.ATTRIBUTE_SOURCE, value);
             }
         }
 
@@ -45,14 +45,14 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
                 // Only a missing attribute gives null; Update on an association writes an empty
                 // string when no target exists.
                 return
-                    HasAttribute(XPDLWellKnown.TargetAttributeName)
-                        ? GetAttribute(XPDLWellKnown.TargetAttributeName)
+                    HasAttribute(XPDLConstants.ATTRIBUTE_TARGET)
+                        ? GetAttribute(XPDLConstants.ATTRIBUTE_TARGET)
                         : null;
             }
 
             set
             {
-                SetAttribute(XPDLWellKnown.TargetAttributeName, value);
+                SetAttribute(XPDLConstants.ATTRIBUTE_TARGET, value);
             }
         }
 
@@ -65,7 +65,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
             // Calling this creates the ConnectorGraphicsInfos child when it is absent, so reading
             // either graphics list can add an element to the document.
             return
-                (XPDLConnectorGraphicsInfos) MakeOrGet(XPDLWellKnown.ConnectorGraphicsInfosName);
+                (XPDLConnectorGraphicsInfos) MakeOrGet(XPDLConstants.ELEMENT_CONNECTOR_GRAPHICS_INFOS);
         }
 
         /// <summary>

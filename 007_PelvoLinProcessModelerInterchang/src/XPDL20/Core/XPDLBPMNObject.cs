@@ -61,7 +61,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
             string name = string.Empty;
 
             // Objectが存在すれば、接続情報、色情報を変換先に移し変える。
-            if (HasChildElement(XPDLConst.ENAME_OBJECT))
+            if (HasChildElement(XPDLConstants.ELEMENT_OBJECT))
             {
                 // The Object's name takes priority; the element's own name is used only when the
                 // Object is missing or has an empty name.
@@ -80,7 +80,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
             if (!string.IsNullOrEmpty(name))
             {
                 // 名称
-                bpmnObject.GetAttributeByName(BPMNProcessConst.ATTR_NAME_NAME).SetStringAttributeValue(name);
+                bpmnObject.GetAttributeByName("Name").SetStringAttributeValue(name);
             }
 
             return importObjectResult;
@@ -93,7 +93,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// <returns>Object</returns>
         public XPDLObject MakeOrGetObject()
         {
-            return (XPDLObject)MakeOrGet(XPDLConst.ENAME_OBJECT);
+            return (XPDLObject)MakeOrGet(XPDLConstants.ELEMENT_OBJECT);
         }
 
         #endregion

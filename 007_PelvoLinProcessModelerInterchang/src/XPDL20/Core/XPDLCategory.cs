@@ -8,7 +8,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
     public class XPDLCategory : XPDLElement
     {
         public XPDLCategory(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.CategoryName, document,isLoading)
+            : base(XPDLConstants.ELEMENT_CATEGORY, document,isLoading)
         {
         }
         /// <summary>
@@ -16,7 +16,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// created for export, not read from a file.
         /// </summary>
         public XPDLCategory(string id, string name, XPDLDocument document)
-            : base(XPDLWellKnown.CategoryName, document,false)
+            : base(XPDLConstants.ELEMENT_CATEGORY, document,false)
         {
             SetIdAndName(id, name);
 

@@ -21,7 +21,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// <param name="document">XPDLドキュメント</param>
         /// <param name="isLoading">XMLからのインストラクタかどうかのフラグ</param>
         public XPDLJoin(XPDLDocument document, bool isLoading)
-            : base(XPDLConst.ENAME_JOIN, document, isLoading)
+            : base(XPDLConstants.ELEMENT_JOIN, document, isLoading)
         {
         }
         #endregion
@@ -40,26 +40,26 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
             {
                 // Join type uses the same gateway-to-type mapping as Split, so both sides of a
                 // gateway agree.
-                SetAttribute(XPDLConst.ATTR_TYPE, XPDLSplit.GetSplitJoinType((BPMNGateway)bpmnFlowObject));
+                SetAttribute(XPDLConstants.ATTRIBUTE_TYPE, XPDLSplit.GetSplitJoinType((BPMNGateway)bpmnFlowObject));
 
                 // IncomingCondtion
                 if (((BPMNGateway)bpmnFlowObject).IsComplexGateway())
                 {
                     // Only complex gateways carry an incoming condition; for other gateways a
                     // stale condition from an earlier update is removed.
-                    BPMNAttribute incondAtt = bpmnFlowObject.GetAttributeByName(BPMNProcessConst.ATTR_INCOMING_COND_NAME);
-                    SetAttribute(XPDLConst.ATTR_INCOMING_CONDTION, SupportingTypeUtil.Instance.GetExpressionBody(incondAtt));
+                    BPMNAttribute incondAtt = bpmnFlowObject.GetAttributeByName("IncomingCondition");
+                    SetAttribute(XPDLConstants.ATTRIBUTE_INCOMING_CONDITION, SupportingTypeUtil.Instance.GetExpressionBody(incondAtt));
                 }
                 else
                 {
-                    RemoveAttribute(XPDLConst.ATTR_INCOMING_CONDTION);
+                    RemoveAttribute(XPDLConstants.ATTRIBUTE_INCOMING_CONDITION);
                 }
             }
             // ゲートウェイ以外の場合はTypeをXORとする
             else
             {
                 // A non-gateway flow object with several incoming flows is written as an XOR join.
-                SetAttribute(XPDLConst.ATTR_TYPE, "XOR");
+                SetAttribute(XPDLConstants.ATTRIBUTE_TYPE, "XOR");
             }
         }
         #endregion

@@ -25,7 +25,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// <param name="document">XPDLドキュメント</param>
         /// <param name="isLoading">XMLからのインストラクタかどうかのフラグ</param>
         public XPDLParticipants(XPDLDocument document, bool isLoading)
-            : base(XPDLConst.ENAME_PARTICIPANTS, document, isLoading)
+            : base(XPDLConstants.ELEMENT_PARTICIPANTS, document, isLoading)
         {
         }
         #endregion
@@ -83,7 +83,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         {
             // Participants are keyed by the lane's external id; an existing one is updated in
             // place, so repeated updates do not duplicate it.
-            XPDLParticipant xpdlParticipant = (XPDLParticipant)GetChildElementById(XPDLConst.ENAME_PARTICIPANT, id);
+            XPDLParticipant xpdlParticipant = (XPDLParticipant)GetChildElementById(XPDLConstants.ELEMENT_PARTICIPANT, id);
             // なければ作る
             if (xpdlParticipant == null)
             {
@@ -102,7 +102,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// <param name="bpmnLane">レーン情報</param>
         public void RemoveParticipant(BPMNLane bpmnLane)
         {
-            RemoveChildElementById(XPDLConst.ENAME_PARTICIPANT, bpmnLane.GetExternalId());
+            RemoveChildElementById(XPDLConstants.ELEMENT_PARTICIPANT, bpmnLane.GetExternalId());
         }
 
 
@@ -133,12 +133,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
             // Manualの場合はPerformersの値を取得する
             if (targetTask.GetTaskType().Equals(BPMNTask.TaskTypeManual))
             {
-                bpmnPerformerAttribute = targetTask.GetAttributeByName(BPMNProcessConst.ATTR_PERFORMERS_NAME);
+                bpmnPerformerAttribute = targetTask.GetAttributeByName("Performers");
             }
             // Userの場合はPerformersの値を取得する
             else if (targetTask.GetTaskType().Equals(BPMNTask.TaskTypeUser))
             {
-                bpmnPerformerAttribute = targetTask.GetAttributeByName(BPMNProcessConst.ATTR_PERFORMERS_NAME);
+                bpmnPerformerAttribute = targetTask.GetAttributeByName("Performers");
             }
 
             // Manual、もしくはUserでは有る場合は必ず含まれるはず

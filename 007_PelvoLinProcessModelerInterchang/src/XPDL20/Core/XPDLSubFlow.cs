@@ -36,9 +36,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 			if (bpmnAttrValue is BPMNSubProcess) {
 				BPMNSubProcess bpmnSubProcess = (BPMNSubProcess)bpmnAttrValue;
 
-				// Matches the ActivityId attribute against element external ids; with no match the
-				// reference is removed.
-				String actId = GetAttribute("ActivityId");
+				// Matches the Id attribute (written by Update) against element external ids; with
+				// no match the reference is removed.
+				String actId = GetAttribute("Id");
 				foreach (BPMNElement elem in bpmnElementModel.Elements) {
 					if (elem is BPMNSubProcess && ((BPMNObject)elem).GetExternalId() == actId) {
 						bpmnSubProcess.SetSubProcessRef((BPMNSubProcess)elem);

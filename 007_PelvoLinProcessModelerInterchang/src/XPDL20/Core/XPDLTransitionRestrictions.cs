@@ -23,7 +23,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         /// <param name="document">XPDLドキュメント</param>
         /// <param name="isLoading">XMLからのインストラクタかどうかのフラグ</param>
         public XPDLTransitionRestrictions(XPDLDocument document, bool isLoading)
-            : base(XPDLConst.ENAME_TRANSITIONRESTRICTIONS, document, isLoading)
+            : base(XPDLConstants.ELEMENT_TRANSITION_RESTRICTIONS, document, isLoading)
         {
         }
         #endregion

@@ -1,4 +1,3 @@
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
@@ -31,7 +30,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Validation
 				// The compare is exact and case-sensitive against "Signal".
 				if (eventDetail.EventDetailType == "Signal")
 				{
-					startEvent.AddViolation(TViolationXpdlEudpm.STARTEVENT_SIGNAL);
+					startEvent.AddViolation(TViolationCode.STARTEVENT_SIGNAL);
 					break;
 				}
 			}
@@ -47,7 +46,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Validation
 			{
 				if (eventDetail.EventDetailType == "Signal")
 				{
-					endEvent.AddViolation(TViolationXpdlEudpm.ENDEVENT_SIGNAL);
+					endEvent.AddViolation(TViolationCode.ENDEVENT_SIGNAL);
 					break;
 				}
 			}
@@ -63,7 +62,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Validation
 			{
 				if (eventDetail.EventDetailType == "Signal")
 				{
-					intermediateEvent.AddViolation(TViolationXpdlEudpm.INTERMEDIATEEVENT_SIGNAL);
+					intermediateEvent.AddViolation(TViolationCode.INTERMEDIATEEVENT_SIGNAL);
 					break;
 				}
 			}

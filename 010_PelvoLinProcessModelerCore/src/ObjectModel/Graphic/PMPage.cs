@@ -11,7 +11,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Graphic
 	/// </summary>
 	public class PMPage
 	{
-		private Microsoft.Office.Interop.Visio.Page page;
+		private Microsoft.Office.Interop.Visio.IVPage page;
 		private string pageId;
 		private string name;
 		private string logicalId;
@@ -27,7 +27,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Graphic
 		/// <summary>
 		/// The drawing's page (a Visio page) this object stands for.
 		/// </summary>
-		public Microsoft.Office.Interop.Visio.Page Page
+		public Microsoft.Office.Interop.Visio.IVPage Page
 		{
 			get { return page; }
 			set { page = value; }

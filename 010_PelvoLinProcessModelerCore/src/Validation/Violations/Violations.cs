@@ -118,6 +118,9 @@ namespace PelvoLin.ProcessModeler.Core.Validation.Violations
 			Register(TViolationCode.CODE_333352, ValidationGroup.XPDL20, ValidationType.Diagram, SyntaxViolation.TSeverity.Warning);
 			Register(TViolationCode.CODE_335352, ValidationGroup.XPDL20, ValidationType.Diagram, SyntaxViolation.TSeverity.Warning);
 			Register(TViolationCode.VPM400005, ValidationGroup.XPDL20, ValidationType.Diagram, SyntaxViolation.TSeverity.Warning);
+			Register(TViolationCode.STARTEVENT_SIGNAL, ValidationGroup.XPDL20, ValidationType.Element, SyntaxViolation.TSeverity.Error);
+			Register(TViolationCode.INTERMEDIATEEVENT_SIGNAL, ValidationGroup.XPDL20, ValidationType.Element, SyntaxViolation.TSeverity.Error);
+			Register(TViolationCode.ENDEVENT_SIGNAL, ValidationGroup.XPDL20, ValidationType.Element, SyntaxViolation.TSeverity.Error);
 			Register(TViolationCode.PRACTICE_START_EVENT_TYPE_XLANGS, ValidationGroup.XLANGS, ValidationType.Attribute, SyntaxViolation.TSeverity.Warning);
 			Register(TViolationCode.PRACTICE_END_EVENT_TYPE_XLANGS, ValidationGroup.XLANGS, ValidationType.Attribute, SyntaxViolation.TSeverity.Warning);
 			Register(TViolationCode.PRACTICE_INTERMEDIATE_EVENT_TYPE_XLANGS, ValidationGroup.XLANGS, ValidationType.Attribute, SyntaxViolation.TSeverity.Warning);

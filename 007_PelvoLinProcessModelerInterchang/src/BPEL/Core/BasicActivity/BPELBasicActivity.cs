@@ -147,7 +147,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity {
         protected bool IsDefaultPartnerLinkType(string partnerLinkTypeName) {
             // This is an exact string comparison, so a namespace that differs in any character is
             // not treated as default.
-            return GetNamespaceOfPrefix(XmlNameUtil.Instance.Prefix(partnerLinkTypeName)) == "http://www.process-defaults.example/default/";
+            return GetNamespaceOfPrefix(XmlNameUtil.Instance.Prefix(partnerLinkTypeName)) == PelvoLin.ProcessModeler.Interchange.Constants.NAMESPACE_INTERNAL_WSDL;
         }
 
         #region import from bpel basic activity

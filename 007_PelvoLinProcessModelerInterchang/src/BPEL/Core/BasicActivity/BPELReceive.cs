@@ -63,7 +63,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
             document.BpelProcess.RegisterReceive(flowObject, this);
 
             // createInstance属性
-            SetBoolAttribute(BPELConst.ATTR_createInstance, createInstance);
+            SetBoolAttribute(BPELConstants.BPEL_ATTRIBUTE_CREATE_INSTANCE, createInstance);
 
             // 入力メッセージ
             HandleBPMNWebService(webService);
@@ -80,7 +80,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
         public static BPELReceive Make(BPMNFlowObject flowObject, bool createInstance, BPMNAttribute webService, BPELDocument document)
         {
             // BPMNImportObjectレポジトリを検索する
-            BPELReceive exising = (BPELReceive)document.GetImplementationElement(BPELConst.ELMNAME_RECEIVE, flowObject);
+            BPELReceive exising = (BPELReceive)document.GetImplementationElement(BPELConstants.BPEL_ACTIVITY_RECEIVE, flowObject);
 
             // パートナーリンクはレポジトリから取得するか作成する
             if (BPELBasicActivity.ImportImplementationPartnerLink(exising, document))
@@ -88,7 +88,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
                 // BPMNImportObjectレポジトリからimportした場合は、参照している変数もimportする
                 document.BpelProcess.MakeOrGetVariables().ImportVariable(
                     (BPELVariable)document.GetImplementationElement(
-                        BPELConst.ELMNAME_VARIABLE, exising.GetAttribute(BPELConst.ATTR_variable)));
+                        BPELConstants.BPEL_VARIABLE, exising.GetAttribute(BPELConstants.BPEL_ATTRIBUTE_VARIABLE)));
                 // When the element came from the import repository, its partner link and
                 // referenced variable are brought in first so the imported node never points at a
                 // missing variable; the createInstance and webService arguments are not applied on
@@ -145,7 +145,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
 		{
 			// The input message is stored in the single variable attribute; the output setter
 			// below is deliberately empty because a receive has no output message.
-			SetAttribute(BPELConst.ATTR_variable, inputVariable);
+			SetAttribute(BPELConstants.BPEL_ATTRIBUTE_VARIABLE, inputVariable);
 		}
 
 		protected override void SetOutputVariable(string outputVariable)
@@ -177,7 +177,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
             {
                 // createInstance is copied back only onto a Receive-type task; for other owners
                 // only the web-service attribute is updated.
-                webServiceAttr.OwnerBPMNObject.GetAttributeByName(BPMNMetaModelConst.ATTR_INSTANTIATE_NAME).SetBasicTypeAttributeValue(GetBoolAttribute(BPELConst.ATTR_createInstance));
+                webServiceAttr.OwnerBPMNObject.GetAttributeByName("Instantiate").SetBasicTypeAttributeValue(GetBoolAttribute(BPELConstants.BPEL_ATTRIBUTE_CREATE_INSTANCE));
             }
 
             return UpdateBPMNWebServiceAttribute(webServiceAttr);
@@ -192,7 +192,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
             BPMNFlowObject fo;
 
             //createInstance
-            if (HasAttribute(BPELConst.ATTR_createInstance) && GetBoolAttribute(BPELConst.ATTR_createInstance))
+            if (HasAttribute(BPELConstants.BPEL_ATTRIBUTE_CREATE_INSTANCE) && GetBoolAttribute(BPELConstants.BPEL_ATTRIBUTE_CREATE_INSTANCE))
             {
                 // A receive with createInstance true starts the process instance, so it becomes a
                 // message start event; a missing attribute counts as false and gives a Receive
@@ -203,7 +203,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.BasicActivity
             else
             {
                 fo = BPMNElementFactory.GetInstance().CreateTask();
-                fo.GetAttributeByName(BPMNProcessConst.ATTR_TASK_TYPE_NAME).SetStringAttributeValue(BPMNTask.TaskTypeReceive);
+                fo.GetAttributeByName("TaskType").SetStringAttributeValue(BPMNTask.TaskTypeReceive);
             }
 
             // The shape is placed in the pool or sub-process before the outgoing sequence flow is

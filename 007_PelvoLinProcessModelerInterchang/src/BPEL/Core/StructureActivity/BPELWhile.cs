@@ -53,7 +53,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity
 
       if (faLoop.End is FASplit)
       {
-        CreateChild(((FASplit)faLoop.End).NextFlow[faLoop.LoopIndex]);
+        CreateChild((FAObject)((FASplit)faLoop.End).NextFlow[faLoop.LoopIndex]);
       }
     }
 

@@ -28,7 +28,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Basic
         {
             BPMNTask task = BPMNElementFactory.GetInstance().CreateTask();
             // Every task converted from this element becomes a Service task.
-            task.GetAttributeByName(BPMNAttributeNames.TaskType).SetStringAttributeValue(
+            task.GetAttributeByName("TaskType").SetStringAttributeValue(
                 "Service");
 
             // Adding the task to the pool or subprocess and linking it to its source element is

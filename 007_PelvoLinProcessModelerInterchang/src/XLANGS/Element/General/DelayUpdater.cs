@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions; 
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
@@ -22,7 +21,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.General
 
 		public XLANGSElement UpdateElement(BPMNIntermediateEvent bpmnIntermediateEvent)
 		{
-            this.UpdateElement((BPMNObject)bpmnIntermediateEvent);
+            this.UpdateElement((BPMNElement)bpmnIntermediateEvent);
 
 			string timeout = ((BPMNEvent)bpmnIntermediateEvent).GetEventDetail().GetAttributeByName("TimeCycle").GetStringAttributeValue();
 			// A time cycle wins; only when it is null or empty is the fixed date turned into a

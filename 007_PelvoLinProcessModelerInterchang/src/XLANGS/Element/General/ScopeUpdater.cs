@@ -1,7 +1,6 @@
 using System.Collections;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;

@@ -161,6 +161,17 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure
       return completionTrackingVariableName;
     }
 
+    /// <summary>
+    /// A flow is empty when it goes straight to the branch end or to a plain end event with no
+    /// trigger.
+    /// </summary>
+    public static bool IsEmptyFlow (FABranch faBranch, FAObject faObject)
+    {
+      return faObject == faBranch.End
+        || faObject is FAFlowObject && ((FAFlowObject) faObject).GetBPMNFlowObject () is BPMNEndEvent
+          && ((BPMNEndEvent) ((FAFlowObject) faObject).GetBPMNFlowObject ()).IsEventTypeNone;
+    }
+
     protected bool IsEmptyFlow (FAObject faObject)
     {
       return IsEmptyFlow (faBranch, faObject);

@@ -70,7 +70,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure
             if (faLoop.End is FASplit)
             {
                 XLANGSElement elementIf = XlangsElement.CreateConditionalChild(
-                    ((FASplit)faLoop.End).NextFlow[faLoop.LoopIndex], "!" + firstCycleVariableName,
+                    (FAObject)((FASplit)faLoop.End).NextFlow[faLoop.LoopIndex], "!" + firstCycleVariableName,
                     XlangsDocument.GetDerivedGuid(loopSequenceFlow), XlangsDocument.GetDerivedGuid(loopSequenceFlow),
                     XlangsDocument.GetDerivedGuid(loopSequenceFlow)
                     );

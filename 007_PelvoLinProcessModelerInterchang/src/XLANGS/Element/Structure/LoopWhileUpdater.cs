@@ -34,7 +34,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Structure
 			{
 				// LoopIndex selects the outgoing flow of the end split that leads back into the
 				// loop; only a split end yields a body child.
-				XlangsElement.CreateChild(((FASplit) faLoop.End).NextFlow[faLoop.LoopIndex]);
+				XlangsElement.CreateChild((FAObject)((FASplit) faLoop.End).NextFlow[faLoop.LoopIndex]);
 			}
 		}
 		

@@ -2,7 +2,6 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 {
     using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
     using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-    using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
 
     /// <summary>
     /// XPDL Event element holding exactly one of StartEvent, IntermediateEvent or EndEvent.

@@ -13,7 +13,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
     public class XPDLResultError : XPDLElement
     {
         public XPDLResultError(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.ResultErrorName, document, isLoading)
+            : base(XPDLConstants.ELEMENT_RESULT_ERROR, document, isLoading)
         {
         }
 
@@ -30,7 +30,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 
         public void Update(string errorCode)
         {
-            SetAttribute(XPDLWellKnown.ErrorCodeName, errorCode);
+            SetAttribute(XPDLConstants.ATTRIBUTE_ERROR_CODE, errorCode);
         }
 
         public void ImportTo(BPMNEvent bpmnEvent)
@@ -52,7 +52,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
             // Both the detail type and the error code are always overwritten, even on a detail
             // that is already of error type.
             bpmnEventDetail.SetEventTypeError();
-            bpmnEventDetail.GetAttributeByName("ErrorCode").SetStringAttributeValue(GetAttribute(XPDLWellKnown.ErrorCodeName));
+            bpmnEventDetail.GetAttributeByName("ErrorCode").SetStringAttributeValue(GetAttribute(XPDLConstants.ATTRIBUTE_ERROR_CODE));
         }
 
         #endregion

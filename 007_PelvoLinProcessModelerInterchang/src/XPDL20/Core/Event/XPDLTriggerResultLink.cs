@@ -14,7 +14,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
         /// <param name="document">XPDLDocument node</param>
         /// <param name="isLoading">True if loading from a file, false if instanciating a new element</param>
         public XPDLTriggerResultLink(XPDLDocument document, bool isLoading) :
-            base(XPDLElement.XPDLNames.TriggerResultLink, document, isLoading) { }
+            base(XPDLConstants.ELEMENT_TRIGGER_RESULT_LINK, document, isLoading) { }
         
         /// <summary>
         /// Updates the this element based on the event detail
@@ -25,7 +25,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
             // The link id is read from the detail's Name attribute. The event is reached through
             // the detail's owner attribute, so the detail must already be attached to an event.
             this.Update(eventDetail.GetAttributeByName(
-                BPMNAttributeNames.Name).GetStringAttributeValue(), (BPMNEvent)eventDetail.OwnerBPMNAttribute.OwnerBPMNObject);
+                "Name").GetStringAttributeValue(), (BPMNEvent)eventDetail.OwnerBPMNAttribute.OwnerBPMNObject);
         }
 
         /// <summary>
@@ -41,9 +41,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
             {
                 linkId = bpmnEvent.GetExternalId();
             }
-            this.SetAttribute(XPDLAttributeNames.LinkId, linkId);
+            this.SetAttribute(XPDLConstants.ATTRIBUTE_LINK_ID, linkId);
             // The ProcessRef value requires the event to belong to a pool that has a process.
-            this.SetAttribute(XPDLAttributeNames.ProcessRef, 
+            this.SetAttribute(XPDLConstants.ATTRIBUTE_PROCESS_REF, 
                     bpmnEvent.GetPool().GetProcess().GetExternalId());            
         }
 
@@ -72,8 +72,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
             // The detail is set to link type again here because this overload can be called
             // directly, without the event-level check above.
             bpmnEventDetail.SetEventTypeLink();
-            bpmnEventDetail.GetAttributeByName(BPMNAttributeNames.Name).SetStringAttributeValue(
-                this.GetAttribute(XPDLAttributeNames.LinkId));            
+            bpmnEventDetail.GetAttributeByName("Name").SetStringAttributeValue(
+                this.GetAttribute(XPDLConstants.ATTRIBUTE_LINK_ID));            
         }
     }
 }

@@ -5,7 +5,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 {
     public class XPDLTriggerRule : XPDLElement
     {
-        public XPDLTriggerRule(XPDLDocument document, bool isLoading)  : base(Constants.TriggerRule, document, isLoading)
+        public XPDLTriggerRule(XPDLDocument document, bool isLoading)  : base(XPDLConstants.ELEMENT_TRIGGER_RULE, document, isLoading)
         {
         }
 
@@ -13,10 +13,10 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
         {
             // The cast fails if the condition reference holds any other attribute type. A null
             // value leaves RuleName unchanged.
-            BPMNSupportingType conditionRef = (BPMNSupportingType)eventDetail.GetAttributeByName(XPDLConstants.ConditionRef).GetAttributeValue();
+            BPMNSupportingType conditionRef = (BPMNSupportingType)eventDetail.GetAttributeByName("ConditionRef").GetAttributeValue();
             if (conditionRef != null)
-                SetAttribute(XPDLConstants.RuleName, 
-                    conditionRef.GetAttributeByName(XPDLConstants.Name).GetStringAttributeValue());
+                SetAttribute(XPDLConstants.ATTRIBUTE_RULE_NAME, 
+                    conditionRef.GetAttributeByName("Name").GetStringAttributeValue());
         }
 
         public void ImportTo(BPMNEvent bpmnEvent)
@@ -34,9 +34,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
             // The detail is always forced to conditional before the rule name is copied.
             bpmnEventDetail.SetEventTypeConditional();
 
-            BPMNSupportingType conditionRef = (BPMNSupportingType)bpmnEventDetail.GetAttributeByName(XPDLConstants.ConditionRef).GetAttributeValue();
+            BPMNSupportingType conditionRef = (BPMNSupportingType)bpmnEventDetail.GetAttributeByName("ConditionRef").GetAttributeValue();
             if (conditionRef != null)
-                conditionRef.GetAttributeByName(XPDLConstants.Name).SetStringAttributeValue(GetAttribute(XPDLConstants.RuleName));
+                conditionRef.GetAttributeByName("Name").SetStringAttributeValue(GetAttribute(XPDLConstants.ATTRIBUTE_RULE_NAME));
         }
     }
 }

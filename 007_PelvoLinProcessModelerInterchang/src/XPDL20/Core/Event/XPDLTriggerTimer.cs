@@ -2,7 +2,6 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Event
 {
     using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
     using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-    using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
 
     /// <summary>
     /// Timer trigger; an empty value removes the attribute instead of writing it.

@@ -16,7 +16,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         /// <param name="document">XPDLDocument node</param>
         /// <param name="isLoading">True if loading from a file, false if instanciating a new element</param>
         public XPDLConnectorGraphicsInfo(XPDLDocument document, bool isLoading) :
-                base(XPDLElement.XPDLNames.ConnectorGraphicsInfo, document, isLoading)
+                base(XPDLConstants.ELEMENT_CONNECTOR_GRAPHICS_INFO, document, isLoading)
         {
         }
 
@@ -26,7 +26,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         /// <param name="document">XPDL document</param>
         /// <param name="pmShape1D">The sde info</param>
         public XPDLConnectorGraphicsInfo(XPDLDocument document, PMShape1D pmShape1D) :
-                base(XPDLNames.ConnectorGraphicsInfo, document, pmShape1D.PMPage)
+                base(XPDLConstants.ELEMENT_CONNECTOR_GRAPHICS_INFO, document, pmShape1D.PMPage)
         {
             // Only two coordinates are written here, the start and the end of the shape, with no
             // anchor adjustment.
@@ -41,7 +41,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         /// <param name="pmShape1D">The sde info</param>
         /// <param name="toolId">The id of the diagram tool that produced this sde</param>
         public XPDLConnectorGraphicsInfo(XPDLDocument document, PMShape1D pmShape1D, string toolId) :
-                base(XPDLNames.ConnectorGraphicsInfo, document, pmShape1D.PMPage, toolId)
+                base(XPDLConstants.ELEMENT_CONNECTOR_GRAPHICS_INFO, document, pmShape1D.PMPage, toolId)
         {
             // Anchors are computed for both ends up front. They are only used when that end
             // attaches to a 2D shape.
@@ -87,7 +87,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             {
                 // The first Coordinates child is the start point. With no coordinates,
                 // PointF.Empty is returned.
-                System.Xml.XmlNodeList coordinatesList = GetChildElements(XPDLNames.Coordinates);
+                System.Xml.XmlNodeList coordinatesList = GetChildElements(XPDLConstants.ELEMENT_COORDINATES);
                 if (coordinatesList.Count > 0)
                 {
                     return ((XPDLCoordinates)coordinatesList[0]).Coordinate;
@@ -103,7 +103,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             get
             {
-                System.Xml.XmlNodeList coordinatesList = GetChildElements(XPDLNames.Coordinates);
+                System.Xml.XmlNodeList coordinatesList = GetChildElements(XPDLConstants.ELEMENT_COORDINATES);
                 // At least two coordinates are needed, so a single point gives an empty End
                 // instead of the same point as Start. Any coordinates in between are waypoints.
                 if (coordinatesList.Count > 1)

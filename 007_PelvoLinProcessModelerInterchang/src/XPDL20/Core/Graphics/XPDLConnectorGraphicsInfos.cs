@@ -69,7 +69,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             // Selects children whose ToolId marks them as written by this tool; Update removes
             // exactly these.
-            string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + "[@ToolId='www.itp-commerce.com']";
+            string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + "[@ToolId='" + XPDLConstants.PM_TOOL_ID + "']";
             return SelectNodes(xpath, XpdlDocument.XpdlNamespaceManager);
         }
 
@@ -90,7 +90,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         private XmlNodeList GetOtherConnectorGraphicsInfos()
         {
             // The complement of the selection above; nodes without a ToolId match neither query.
-            string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + "[@ToolId!='www.itp-commerce.com']";
+            string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + "[@ToolId!='" + XPDLConstants.PM_TOOL_ID + "']";
             return SelectNodes(xpath, XpdlDocument.XpdlNamespaceManager);
         }
     }

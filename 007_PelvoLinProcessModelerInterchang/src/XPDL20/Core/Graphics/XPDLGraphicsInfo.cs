@@ -28,7 +28,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         }
 
         protected XPDLGraphicsInfo(string xpdlElementName, XPDLDocument document, PMPage pmPage)
-            : this(xpdlElementName, document, "www.itp-commerce.com", EncodePageInfo(pmPage))
+            : this(xpdlElementName, document, XPDLConstants.PM_TOOL_ID, EncodePageInfo(pmPage))
         {
         }
 
@@ -38,7 +38,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             // The Fujitsu tool always uses page "1". An empty tool id writes the page index. Any
             // other tool id writes an empty page.
             String page = "";
-            if (toolId == XPDLWellKnown.FujitsuToolIdName)
+            if (toolId == XPDLConstants.FUJITSU_TOOL_ID)
             {
                 page = "1";
             }
@@ -48,9 +48,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             }
             if (toolId != null && !toolId.Equals(String.Empty))
             {
-                SetAttribute(XPDLWellKnown.ToolIdName, toolId);
+                SetAttribute(XPDLConstants.ATTRIBUTE_TOOL_ID, toolId);
             }
-            SetAttribute(XPDLWellKnown.PageName, page);
+            SetAttribute(XPDLConstants.ATTRIBUTE_PAGE, page);
         }
 
         /// <summary>
@@ -61,9 +61,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             if (toolId != null && !toolId.Equals(String.Empty))
             {
-                SetAttribute(XPDLWellKnown.ToolIdName, toolId);
+                SetAttribute(XPDLConstants.ATTRIBUTE_TOOL_ID, toolId);
             }
-            SetAttribute(XPDLWellKnown.PageName, page);
+            SetAttribute(XPDLConstants.ATTRIBUTE_PAGE, page);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             SizeF pagesize = SizeF.Empty;
             // Decoding undoes NmToken escaping. If there are fewer than three parts, the default
             // values are returned.
-            string encodedPage = XmlConvert.DecodeName(GetAttribute(XPDLWellKnown.PageName));
+            string encodedPage = XmlConvert.DecodeName(GetAttribute(XPDLConstants.ATTRIBUTE_PAGE));
             if (!String.IsNullOrEmpty(encodedPage))
             {
                 String[] webModelerPageInfos = encodedPage.Split(PageSeparator);
@@ -154,7 +154,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         /// Coordinates is the only ordered child.
         /// </summary>
         private static string[] ConnectorGraphicsInfoChildNameOrder =
-            new string[] { XPDLWellKnown.CoordinatesName };
+            new string[] { XPDLConstants.ELEMENT_COORDINATES };
 
         /// <summary>
         /// specifies the necessary order of the child elements
@@ -171,9 +171,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             // Returns an empty string when no tool id is set; this is never null.
             get 
             {
-                if (HasAttribute(XPDLWellKnown.ToolIdName))
+                if (HasAttribute(XPDLConstants.ATTRIBUTE_TOOL_ID))
                 {
-                    return GetAttribute(XPDLWellKnown.ToolIdName);
+                    return GetAttribute(XPDLConstants.ATTRIBUTE_TOOL_ID);
                 }
                 return String.Empty;
             }

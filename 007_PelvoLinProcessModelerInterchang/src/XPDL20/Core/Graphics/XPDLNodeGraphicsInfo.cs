@@ -17,12 +17,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
     public class XPDLNodeGraphicsInfo : XPDLGraphicsInfo
     {
         public XPDLNodeGraphicsInfo(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.NodeGraphicsInfoName, document, isLoading)
+            : base(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, document, isLoading)
         {
         }
 
         public XPDLNodeGraphicsInfo(XPDLDocument document, PMShape2D pmShape2D)
-            : base(XPDLWellKnown.NodeGraphicsInfoName, document, pmShape2D.PMPage)
+            : base(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, document, pmShape2D.PMPage)
         {
 
             // The bounds come straight from the shape's export location and size.
@@ -30,7 +30,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         }
 
         public XPDLNodeGraphicsInfo(XPDLDocument document, PMShape2D pmShape2D, string toolId)
-            : base(XPDLWellKnown.NodeGraphicsInfoName, document, pmShape2D.PMPage, toolId)
+            : base(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, document, pmShape2D.PMPage, toolId)
         {
             // For another tool, the bounds are worked out by the position helper registered for
             // that tool id.
@@ -44,13 +44,13 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             // Only the first lane is written; a flow object with no lanes gets no lane id.
             if (pmShape2D.Element is BPMNFlowObject && ((BPMNFlowObject)(pmShape2D.Element)).GetLanes().Length>0)
             {
-                SetAttribute(XPDLWellKnown.LaneIdAttributeName, ((BPMNFlowObject)(pmShape2D.Element)).GetLanes()[0].GetExternalId());
+                SetAttribute(XPDLConstants.ATTRIBUTE_LANE_ID, ((BPMNFlowObject)(pmShape2D.Element)).GetLanes()[0].GetExternalId());
             }
 
             // Sizes are written with one decimal place, for example 40 becomes "40.0".
-            SetAttribute(XPDLWellKnown.HeightAttributeName, bounds.Size.Height.ToString("0.0"));
-            SetAttribute(XPDLWellKnown.WidthAttributeName, bounds.Size.Width.ToString("0.0"));
-            SetAttribute(XPDLWellKnown.ShapeAttributeName, pmShape2D.Element.Name);
+            SetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT, bounds.Size.Height.ToString("0.0"));
+            SetAttribute(XPDLConstants.ATTRIBUTE_WIDTH, bounds.Size.Width.ToString("0.0"));
+            SetAttribute(XPDLConstants.ATTRIBUTE_SHAPE, pmShape2D.Element.Name);
 
             // A new Coordinates child is added on each call, so a node gets it only once, at
             // construction.
@@ -63,7 +63,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             get
             {
-                XPDLCoordinates xpdlCoordinates = (XPDLCoordinates)GetChildElement(XPDLWellKnown.CoordinatesName);
+                XPDLCoordinates xpdlCoordinates = (XPDLCoordinates)GetChildElement(XPDLConstants.ELEMENT_COORDINATES);
                 // A node without Coordinates reports PointF.Empty.
                 return xpdlCoordinates != null ? xpdlCoordinates.Coordinate : PointF.Empty;
 
@@ -80,8 +80,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
                 // exception.
                 try
                 {
-                    float width = Convert.ToSingle(GetAttribute(XPDLWellKnown.WidthAttributeName));
-                    float height = Convert.ToSingle(GetAttribute(XPDLWellKnown.HeightAttributeName));
+                    float width = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_WIDTH));
+                    float height = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT));
                     return new SizeF(width, height);
                 }
                 catch

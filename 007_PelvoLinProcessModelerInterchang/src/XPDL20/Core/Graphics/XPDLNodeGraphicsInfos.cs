@@ -15,7 +15,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
     public class XPDLNodeGraphicsInfos : XPDLElement
     {
         public XPDLNodeGraphicsInfos(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.NodeGraphicsInfosName, document, isLoading)
+            : base(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFOS, document, isLoading)
         {
         }
 
@@ -50,7 +50,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
                         // The Fujitsu entry is prepended last, so when both options are on it ends
                         // up first.
                         PrependChild(new XPDLNodeGraphicsInfo(XpdlDocument, (PMShape2D) pmShape,
-                                                          XPDLWellKnown.FujitsuToolIdName));
+                                                          XPDLConstants.FUJITSU_TOOL_ID));
                     }
                 }
             }
@@ -77,7 +77,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             // The tool id in the filter must stay identical to the one written by the page-based
             // constructor; otherwise Update would not remove old entries.
-            string pmNodeGraphicsInfoXpathFilter = "child::" + XmlNameUtil.Instance.Name(XPDLWellKnown.NodeGraphicsInfoName, XPDLWellKnown.XpdlPrefix) + "[@ToolId='www.itp-commerce.com']";
+            string pmNodeGraphicsInfoXpathFilter = "child::" + XmlNameUtil.Instance.Name(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, XPDLConstants.PREFIX_XPDL) + "[@ToolId='" + XPDLConstants.PM_TOOL_ID + "']";
             return SelectNodes(pmNodeGraphicsInfoXpathFilter, XpdlDocument.XpdlNamespaceManager);
         }
 
@@ -102,7 +102,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             // Entries with no ToolId attribute match neither filter, so neither list includes
             // them.
-            string pmNodeGraphicsInfoXpathFilter = "child::" + XmlNameUtil.Instance.Name(XPDLWellKnown.NodeGraphicsInfoName, XPDLWellKnown.XpdlPrefix) + "[@ToolId!='www.itp-commerce.com']";
+            string pmNodeGraphicsInfoXpathFilter = "child::" + XmlNameUtil.Instance.Name(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, XPDLConstants.PREFIX_XPDL) + "[@ToolId!='" + XPDLConstants.PM_TOOL_ID + "']";
             return SelectNodes(pmNodeGraphicsInfoXpathFilter, XpdlDocument.XpdlNamespaceManager);
         }
     }

@@ -17,13 +17,13 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Swimlane
         /// </summary>
         /// <param name="document">XPDLDocument node</param>
         /// <param name="isLoading">True if loading from a file, false if instanciating a new element</param>
-        public XPDLLane(XPDLDocument document, bool isLoading) : base(XPDLElement.XPDLNames.Lane, document, isLoading) { }
+        public XPDLLane(XPDLDocument document, bool isLoading) : base(XPDLConstants.ELEMENT_LANE, document, isLoading) { }
 
         /// <summary>
         /// Child elements are written in this order: the Object element first, then
         /// NodeGraphicsInfos.
         /// </summary>
-        private static string[] LaneChildNameOrder = new string[] { XPDLNames.Object, IGraphicsInfos_Fields.NodeGraphicsInfos };
+        private static string[] LaneChildNameOrder = new string[] { XPDLConstants.ELEMENT_OBJECT, IGraphicsInfos_Fields.NodeGraphicsInfos };
 
         /// <summary>
         /// The base class reads this order when it places child elements, so a new child name has
@@ -49,23 +49,23 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Swimlane
             {
                 // The parent lane is referenced by its external id, not held as a nested element,
                 // so that lane has to be written under the same id.
-                this.SetAttribute(XPDLNames.ParentLane, bpmnLane.GetParentLane().GetExternalId());
+                this.SetAttribute(XPDLConstants.ATTRIBUTE_PARENT_LANE, bpmnLane.GetParentLane().GetExternalId());
             }
             else
             {
                 // The attribute is removed when there is no parent lane, so a value left from an
                 // earlier update does not stay in the file.
-                this.RemoveAttribute(XPDLNames.ParentLane);
+                this.RemoveAttribute(XPDLConstants.ATTRIBUTE_PARENT_LANE);
             }
             if (bpmnLane.GetParentPool() != null)
             {
                 // The parent pool is also referenced by external id, and it is removed below when
                 // there is none.
-                this.SetAttribute(XPDLNames.ParentPool, bpmnLane.GetParentPool().GetExternalId());
+                this.SetAttribute(XPDLConstants.ATTRIBUTE_PARENT_POOL, bpmnLane.GetParentPool().GetExternalId());
             }
             else
             {
-                this.RemoveAttribute(XPDLNames.ParentPool);
+                this.RemoveAttribute(XPDLConstants.ATTRIBUTE_PARENT_POOL);
             }
 
             //Graphic Information						
@@ -180,14 +180,15 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Swimlane
         public void ConvertParentLaneAttribute(XPDLConverter converter)
         {
             //Lane Attributes
-            if (this.HasAttribute(XPDLNames.ParentLane))
+            if (this.HasAttribute(XPDLConstants.ATTRIBUTE_PARENT_LANE))
             {
-                // The parent is looked up only when this element sits directly under a pool. In
-                // every other position the ParentLane attribute is ignored.
-                if (this.ParentNode is XPDLPool)
+                // The parent is looked up among the lanes of the same pool (the Lanes element
+                // that holds this lane). In every other position the ParentLane attribute is
+                // ignored.
+                if (this.ParentNode is XPDLLanes)
                 {
-                    XPDLLane parentLane = (XPDLLane)((XPDLPool) this.ParentNode).GetChildElementById(XPDLNames.Lane, 
-                        GetAttribute(XPDLNames.ParentLane));                    
+                    XPDLLane parentLane = (XPDLLane)((XPDLLanes) this.ParentNode).GetChildElementById(XPDLConstants.ELEMENT_LANE, 
+                        GetAttribute(XPDLConstants.ATTRIBUTE_PARENT_LANE));                    
                     // This call must run after every lane has been converted. If the referenced
                     // lane is missing or was not mapped to a BPMNLane, nothing is set.
                     if (parentLane != null && 

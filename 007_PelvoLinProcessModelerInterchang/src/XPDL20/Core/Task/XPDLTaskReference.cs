@@ -12,7 +12,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
     public class XPDLTaskReference : XPDLElement, IRelationUpdatable
     {
         public XPDLTaskReference(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.TaskReferenceName, document,isLoading)
+            : base(XPDLConstants.ELEMENT_TASK_REFERENCE, document,isLoading)
         {
         }
 
@@ -25,7 +25,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
         public void Update(BPMNTask bpmnTask)
         {
             // A task with no referenced task writes an empty TaskRef.
-            SetAttribute(XPDLWellKnown.TaskRefAttributeName, (bpmnTask.GetTaskRef() != null) ? bpmnTask.GetTaskRef().GetExternalId() : string.Empty);
+            SetAttribute(XPDLConstants.ATTRIBUTE_TASK_REF, (bpmnTask.GetTaskRef() != null) ? bpmnTask.GetTaskRef().GetExternalId() : string.Empty);
         }
 
         // necessary for multi-page processes / ODs
@@ -59,7 +59,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 
                 // Only BPMNTask elements are matched, and the first one with a matching external
                 // id is taken.
-                string taskRefId = GetAttribute(XPDLWellKnown.TaskRefAttributeName);
+                string taskRefId = GetAttribute(XPDLConstants.ATTRIBUTE_TASK_REF);
                 foreach (BPMNElement bpmnElement in bpmnElementModel.Elements)
                 {
                     // if bpmnelement is not a BPMNTask, go on

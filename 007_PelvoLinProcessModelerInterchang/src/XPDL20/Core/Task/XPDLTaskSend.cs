@@ -1,7 +1,6 @@
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 {
     using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-    using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
 
     /// <summary>
     /// XPDL 2.0 send task: implementation plus a single Message child.

@@ -12,7 +12,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
     public class XPDLTaskService : XPDLElement
     {
         public XPDLTaskService(XPDLDocument document, bool isLoading)
-            : base(XPDLWellKnown.TaskServiceChildName, document, isLoading)
+            : base(XPDLConstants.ELEMENT_TASK_SERVICE, document, isLoading)
         {
 
         }
@@ -22,7 +22,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
         /// child order.
         /// </summary>
         private static string[] TaskServiceChildNameOrder =
-            new string[] { XPDLWellKnown.MessageInName, XPDLWellKnown.MessageOutName, XPDLWellKnown.WebServiceOperation, XPDLWellKnown.WebServiceFaultCatch };
+            new string[] { XPDLConstants.ELEMENT_MESSAGE_IN, XPDLConstants.ELEMENT_MESSAGE_OUT, XPDLConstants.ELEMENT_WEB_SERVICE_OPERATION, XPDLConstants.ELEMENT_WEB_SERVICE_FAULT_CATCH };
 
         /// <summary>
         /// specifies the necessary order of the child elements
@@ -49,12 +49,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 
         public XPDLMessageIn MakeOrGetMessageIn()
         {
-            return (XPDLMessageIn)MakeOrGet(XPDLWellKnown.MessageInName);
+            return (XPDLMessageIn)MakeOrGet(XPDLConstants.ELEMENT_MESSAGE_IN);
         }
 
         public XPDLMessageOut MakeOrGetMessageOut()
         {
-            return (XPDLMessageOut)MakeOrGet(XPDLWellKnown.MessageOutName);
+            return (XPDLMessageOut)MakeOrGet(XPDLConstants.ELEMENT_MESSAGE_OUT);
         }
 
         /// <summary>

@@ -9,10 +9,10 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
         /// Child elements are written in this order: performers, message in, message out, web
         /// service operation.
         /// </summary>
-        private static string[] TaskUserChildNameOrder = new string[] {Constants.Performers, Constants.MessageIn,
-                                                                       Constants.MessageOut, Constants.WebServiceOperation };
+        private static string[] TaskUserChildNameOrder = new string[] {"Performers", "MessageIn",
+                                                                       "MessageOut", "WebServiceOperation" };
 
-        public XPDLTaskUser(XPDLDocument document, bool isLoading) : base(Constants.TaskUser, document, isLoading)
+        public XPDLTaskUser(XPDLDocument document, bool isLoading) : base("TaskUser", document, isLoading)
         {
         }
 
@@ -23,30 +23,30 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
 
         public void Update(BPMNTask bpmnTask)
         {
-            XPDLUtil.Instance.UpdateImplementation(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.Implementation), this);
+            XPDLUtil.Instance.UpdateImplementation(bpmnTask.GetAttributeByNameIfConditionsFulfilled("Implementation"), this);
 
-            MakeOrGetPerformers().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.Performers));
+            MakeOrGetPerformers().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled("Performers"));
             // Index 0 gives the inbound message its own id and index 1 the outbound one, so the
             // two never collide when built from one task id.
-            MakeOrGetMessageIn().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.InMessageRef),
+            MakeOrGetMessageIn().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled("InMessageRef"),
                 XmlElementWrapper.MakeIndexedId(bpmnTask.GetId(), 0));
-            MakeOrGetMessageOut().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.OutMessageRef),
+            MakeOrGetMessageOut().Update(bpmnTask.GetAttributeByNameIfConditionsFulfilled("OutMessageRef"),
                 XmlElementWrapper.MakeIndexedId(bpmnTask.GetId(), 1));            
         }
 
         public XPDLPerformers MakeOrGetPerformers()
         {
-            return (XPDLPerformers) MakeOrGet(Constants.Performers);
+            return (XPDLPerformers) MakeOrGet("Performers");
         }
 
         public XPDLMessageIn MakeOrGetMessageIn()
         {
-            return (XPDLMessageIn) MakeOrGet(Constants.MessageIn);
+            return (XPDLMessageIn) MakeOrGet("MessageIn");
         }
 
         public XPDLMessageOut MakeOrGetMessageOut()
         {
-            return (XPDLMessageOut) MakeOrGet(Constants.MessageOut);
+            return (XPDLMessageOut) MakeOrGet("MessageOut");
         }       
 
         /// <summary>
@@ -57,11 +57,11 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
         {
             bool importAvailable = true;
             // The task type is set to user before the implementation is imported.
-            bpmnTask.GetAttributeByName(Constants.TaskType).SetStringAttributeValue(Constants.User);
-            XPDLUtil.Instance.ImportImplementation(this, bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.Implementation));
-            importAvailable &= MakeOrGetPerformers().Import(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.Performers));
-            importAvailable &= MakeOrGetMessageIn().ImportTo(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.InMessageRef));
-            importAvailable &= MakeOrGetMessageOut().ImportTo(bpmnTask.GetAttributeByNameIfConditionsFulfilled(Constants.OutMessageRef));
+            bpmnTask.GetAttributeByName("TaskType").SetStringAttributeValue("User");
+            XPDLUtil.Instance.ImportImplementation(this, bpmnTask.GetAttributeByNameIfConditionsFulfilled("Implementation"));
+            importAvailable &= MakeOrGetPerformers().Import(bpmnTask.GetAttributeByNameIfConditionsFulfilled("Performers"));
+            importAvailable &= MakeOrGetMessageIn().ImportTo(bpmnTask.GetAttributeByNameIfConditionsFulfilled("InMessageRef"));
+            importAvailable &= MakeOrGetMessageOut().ImportTo(bpmnTask.GetAttributeByNameIfConditionsFulfilled("OutMessageRef"));
             return importAvailable;
         }
     }

@@ -1,0 +1,343 @@
+// The window of the host: the menu bar and toolbars built from the application's command bars (a
+// click runs the control as Visio does), the masters of the open stencils (a double-click drops
+// one on the active page), the shapes of the active page (a click selects one, a right-click opens
+// the shape's shortcut menu) and a picture of the page.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Extensibility;
+using Microsoft.Office.Core;
+using Visio = Microsoft.Office.Interop.Visio;
+
+namespace VisioHost
+{
+	internal class HostForm : Form
+	{
+		private readonly Visio.Application application;
+		private readonly IDTExtensibility2 addin;
+		private readonly MenuStrip menuStrip = new MenuStrip();
+		private readonly ToolStripPanel toolbars = new ToolStripPanel();
+		private readonly ListBox masters = new ListBox();
+		private readonly ListView shapes = new ListView();
+		private readonly PictureBox picture = new PictureBox();
+		private readonly StatusStrip status = new StatusStrip();
+		private readonly ToolStripStatusLabel statusLabel = new ToolStripStatusLabel();
+		private bool refreshPending;
+
+		/// <summary>A file to save a picture of the window to once it is shown; the window then closes.</summary>
+		internal string Screenshot { get; set; }
+
+		internal HostForm(Visio.Application application, IDTExtensibility2 addin)
+		{
+			this.application = application;
+			this.addin = addin;
+			Text = "Microsoft Visio";
+			Size = new Size(1200, 760);
+
+			masters.Dock = DockStyle.Fill;
+			masters.DisplayMember = "Name";
+			masters.DoubleClick += MastersDoubleClick;
+			GroupBox stencil = new GroupBox { Text = "Shapes", Dock = DockStyle.Left, Width = 200 };
+			stencil.Controls.Add(masters);
+
+			shapes.View = View.Details;
+			shapes.FullRowSelect = true;
+			shapes.Columns.Add("Shape", 160);
+			shapes.Columns.Add("Master", 140);
+			shapes.Columns.Add("Text", 200);
+			shapes.Dock = DockStyle.Fill;
+			shapes.SelectedIndexChanged += ShapesSelectionChanged;
+			shapes.MouseUp += ShapesMouseUp;
+			GroupBox page = new GroupBox { Text = "Page", Dock = DockStyle.Right, Width = 460 };
+			page.Controls.Add(shapes);
+
+			picture.Dock = DockStyle.Fill;
+			picture.SizeMode = PictureBoxSizeMode.Zoom;
+			picture.BackColor = Color.White;
+
+			status.Items.Add(statusLabel);
+			toolbars.Dock = DockStyle.Top;
+			Controls.Add(picture);
+			Controls.Add(page);
+			Controls.Add(stencil);
+			Controls.Add(toolbars);
+			Controls.Add(menuStrip);
+			Controls.Add(status);
+			MainMenuStrip = menuStrip;
+
+			application.CommandBars.OnUpdate += RefreshLater;
+			application.CommandBars.PopupHandler = ShowPopup;
+			application.DocumentCreated += delegate { RefreshLater(); };
+			application.DocumentOpened += delegate { RefreshLater(); };
+			application.ShapeAdded += delegate { RefreshLater(); };
+			application.BeforeShapeDelete += delegate { RefreshLater(); };
+			application.TextChanged += delegate { RefreshLater(); };
+			application.WindowActivated += delegate { RefreshLater(); };
+		}
+
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			RefreshAll();
+			if (Screenshot != null)
+			{
+				Timer timer = new Timer { Interval = 1500 };
+				timer.Tick += delegate
+				{
+					timer.Stop();
+					RefreshAll();
+					Application.DoEvents();
+					using (Bitmap bitmap = new Bitmap(Width, Height))
+					{
+						using (Graphics graphics = Graphics.FromImage(bitmap))
+							graphics.CopyFromScreen(Bounds.Location, Point.Empty, Bounds.Size);
+						bitmap.Save(Screenshot, System.Drawing.Imaging.ImageFormat.Png);
+					}
+					Close();
+				};
+				timer.Start();
+			}
+		}
+
+		/// <summary>Visio ends: the add-in is told of the shutdown and disconnected, then the application quits.</summary>
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			Array custom = new object[0];
+			if (addin != null)
+			{
+				addin.OnBeginShutdown(ref custom);
+				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			}
+			application.Quit();
+			base.OnFormClosed(e);
+		}
+
+		private void RefreshLater()
+		{
+			if (refreshPending || !IsHandleCreated || IsDisposed)
+				return;
+			refreshPending = true;
+			BeginInvoke(new MethodInvoker(RefreshAll));
+		}
+
+		private void RefreshAll()
+		{
+			refreshPending = false;
+			BuildMenus();
+			ListMasters();
+			ListShapes();
+			DrawPage();
+			Visio.Document document = application.ActiveDocument;
+			statusLabel.Text = document == null ? "No document" : document.Name + " - " + application.ActivePage.Name;
+		}
+
+		// ------------------------------------------------------------------ command bars
+
+		private void BuildMenus()
+		{
+			menuStrip.Items.Clear();
+			CommandBar menuBar = application.CommandBars.ActiveMenuBar;
+			if (menuBar != null)
+				foreach (CommandBarControl control in menuBar.Controls)
+					if (control.Visible)
+						menuStrip.Items.Add(MenuItem(control));
+
+			toolbars.Controls.Clear();
+			foreach (CommandBar bar in application.CommandBars)
+			{
+				if (bar == menuBar || !bar.Visible || bar.Position == MsoBarPosition.msoBarPopup || bar.Controls.Count == 0)
+					continue;
+				ToolStrip strip = new ToolStrip { Text = bar.Name };
+				foreach (CommandBarControl control in bar.Controls)
+				{
+					if (!control.Visible)
+						continue;
+					if (control.BeginGroup && strip.Items.Count > 0)
+						strip.Items.Add(new ToolStripSeparator());
+					strip.Items.Add(ToolItem(control));
+				}
+				toolbars.Join(strip);
+			}
+		}
+
+		private ToolStripMenuItem MenuItem(CommandBarControl control)
+		{
+			ToolStripMenuItem item = new ToolStripMenuItem(control.Caption.Replace("&", ""));
+			item.Enabled = control.Enabled;
+			CommandBarPopup popup = control as CommandBarPopup;
+			if (popup != null)
+			{
+				foreach (CommandBarControl child in popup.Controls)
+				{
+					if (!child.Visible)
+						continue;
+					if (child.BeginGroup && item.DropDownItems.Count > 0)
+						item.DropDownItems.Add(new ToolStripSeparator());
+					item.DropDownItems.Add(MenuItem(child));
+				}
+			}
+			else
+			{
+				CommandBarButton button = control as CommandBarButton;
+				if (button != null)
+				{
+					item.Checked = button.State == MsoButtonState.msoButtonDown;
+					item.Click += delegate { Run(button); };
+				}
+			}
+			return item;
+		}
+
+		private ToolStripItem ToolItem(CommandBarControl control)
+		{
+			if (control is CommandBarPopup)
+			{
+				ToolStripDropDownButton dropDown = new ToolStripDropDownButton(control.Caption.Replace("&", ""));
+				foreach (CommandBarControl child in ((CommandBarPopup)control).Controls)
+					if (child.Visible)
+						dropDown.DropDownItems.Add(MenuItem(child));
+				return dropDown;
+			}
+			ToolStripButton item = new ToolStripButton(control.Caption.Replace("&", ""));
+			item.Enabled = control.Enabled;
+			CommandBarButton button = control as CommandBarButton;
+			if (button != null)
+			{
+				item.Checked = button.State == MsoButtonState.msoButtonDown;
+				item.Click += delegate { Run(button); };
+			}
+			return item;
+		}
+
+		/// <summary>A click on a control: the control runs (its Click event is raised).</summary>
+		private void Run(CommandBarControl control)
+		{
+			try
+			{
+				control.Execute();
+			}
+			catch (Exception e)
+			{
+				MessageBox.Show(this, e.Message, "Visio", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
+			RefreshLater();
+		}
+
+		/// <summary>Shows a popup bar (a shortcut menu) at a screen position and waits until it closes.</summary>
+		private void ShowPopup(CommandBar bar, int x, int y)
+		{
+			ContextMenuStrip menu = new ContextMenuStrip();
+			foreach (CommandBarControl control in bar.Controls)
+			{
+				if (!control.Visible)
+					continue;
+				if (control.BeginGroup && menu.Items.Count > 0)
+					menu.Items.Add(new ToolStripSeparator());
+				menu.Items.Add(MenuItem(control));
+			}
+			if (menu.Items.Count == 0)
+				return;
+			menu.Show(new Point(x, y));
+		}
+
+		// ------------------------------------------------------------------ stencil and page
+
+		private void ListMasters()
+		{
+			object selected = masters.SelectedItem;
+			masters.Items.Clear();
+			foreach (Visio.Document document in application.Documents)
+				if (document.Type == (short)Visio.VisDocumentTypes.visTypeStencil)
+					foreach (Visio.Master master in document.Masters)
+						masters.Items.Add(master);
+			if (selected != null && masters.Items.Contains(selected))
+				masters.SelectedItem = selected;
+		}
+
+		private void MastersDoubleClick(object sender, EventArgs e)
+		{
+			Visio.Master master = masters.SelectedItem as Visio.Master;
+			Visio.Page page = application.ActivePage;
+			if (master == null || page == null)
+				return;
+			// dropped at the middle of the page, shifted for each shape already there
+			double width = page.PageSheet.get_Cells("PageWidth").ResultIU;
+			double height = page.PageSheet.get_Cells("PageHeight").ResultIU;
+			double offset = 0.4 * (page.Shapes.Count % 8);
+			page.Drop(master, width / 4 + offset, height / 2 - offset);
+			RefreshLater();
+		}
+
+		private void ListShapes()
+		{
+			shapes.Items.Clear();
+			Visio.Page page = application.ActivePage;
+			if (page == null)
+				return;
+			foreach (Visio.Shape shape in page.Shapes)
+			{
+				ListViewItem item = new ListViewItem(new[] { shape.Name, shape.Master == null ? "" : shape.Master.Name, shape.Text });
+				item.Tag = shape;
+				shapes.Items.Add(item);
+			}
+		}
+
+		private void ShapesSelectionChanged(object sender, EventArgs e)
+		{
+			Visio.Window window = application.ActiveWindow;
+			if (window == null)
+				return;
+			window.DeselectAll();
+			foreach (ListViewItem item in shapes.SelectedItems)
+				window.Select((Visio.Shape)item.Tag, (short)Visio.VisSelectArgs.visSelect);
+		}
+
+		/// <summary>A right-click on a shape opens Visio's shortcut menu of a selected drawing object.</summary>
+		private void ShapesMouseUp(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Right)
+				return;
+			ListViewItem item = shapes.GetItemAt(e.X, e.Y);
+			if (item == null)
+				return;
+			if (!item.Selected)
+			{
+				shapes.SelectedItems.Clear();
+				item.Selected = true;
+			}
+			foreach (CommandBar bar in application.CommandBars)
+			{
+				if (bar.Position == MsoBarPosition.msoBarPopup && bar.Context.StartsWith("9"))
+				{
+					Point screen = shapes.PointToScreen(e.Location);
+					bar.ShowPopup(screen.X, screen.Y);
+					return;
+				}
+			}
+		}
+
+		private void DrawPage()
+		{
+			Visio.Page page = application.ActivePage;
+			Image old = picture.Image;
+			picture.Image = null;
+			if (old != null)
+				old.Dispose();
+			if (page == null)
+				return;
+			string file = Path.Combine(Path.GetTempPath(), "visiohost-page-" + System.Diagnostics.Process.GetCurrentProcess().Id + ".png");
+			try
+			{
+				page.Export(file);
+				using (FileStream stream = File.OpenRead(file))
+					picture.Image = Image.FromStream(stream);
+			}
+			catch (Exception)
+			{
+				// a page that cannot be drawn is left blank
+			}
+		}
+	}
+}
