@@ -100,19 +100,19 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          return System.Int32.MaxValue;
       }
       public int GetAttributeCount(){
-           return this.DomChildCount(NodeType.Element, "http://www.itp-commerce.com", "attribute");
+           return this.DomChildCount(NodeType.Element, "http://www.modeler-vendor.example", "attribute");
       }
       public bool HasAttribute(){
-           return this.HasDomChild(NodeType.Element, "http://www.itp-commerce.com", "attribute");
+           return this.HasDomChild(NodeType.Element, "http://www.modeler-vendor.example", "attribute");
       }
       public SpecAttribute GetAttributeAt(int index){
-         return new SpecAttribute(this.GetDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "attribute", index));
+         return new SpecAttribute(this.GetDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "attribute", index));
       }
       public SpecAttribute GetAttribute(){
          return this.GetAttributeAt(0);
       }
        public void RemoveAttributeAt(int index){
-           this.RemoveDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "attribute", index);
+           this.RemoveDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "attribute", index);
       }
        public void RemoveAttribute(){
            // Each removal at index 0 shifts the rest down, so this empties the list.
@@ -121,14 +121,14 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          }
       }
        public void AddAttribute(SpecAttribute newValue){
-           this.AppendDomElement("http://www.itp-commerce.com", "attribute", newValue);
+           this.AppendDomElement("http://www.modeler-vendor.example", "attribute", newValue);
       }
        public void InsertAttributeAt(SpecAttribute newValue, int index){
            // The position is counted among the attribute children only, not among all children.
-           this.InsertDomElementAt("http://www.itp-commerce.com", "attribute", index, newValue);
+           this.InsertDomElementAt("http://www.modeler-vendor.example", "attribute", index, newValue);
       }
        public void ReplaceAttributeAt(SpecAttribute newValue, int index){
-           this.ReplaceDomElementAt("http://www.itp-commerce.com", "attribute", index, newValue);
+           this.ReplaceDomElementAt("http://www.modeler-vendor.example", "attribute", index, newValue);
       }
    }
 }

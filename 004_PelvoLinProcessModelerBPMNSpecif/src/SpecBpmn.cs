@@ -231,19 +231,19 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          return 1;
       }
       public int GetBpdCount(){
-           return this.DomChildCount(NodeType.Element, "http://www.itp-commerce.com", "bpd");
+           return this.DomChildCount(NodeType.Element, "http://www.modeler-vendor.example", "bpd");
       }
       public bool HasBpd(){
-           return this.HasDomChild(NodeType.Element, "http://www.itp-commerce.com", "bpd");
+           return this.HasDomChild(NodeType.Element, "http://www.modeler-vendor.example", "bpd");
       }
       public SpecBpd GetBpdAt(int index){
-         return new SpecBpd(this.GetDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "bpd", index));
+         return new SpecBpd(this.GetDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "bpd", index));
       }
       public SpecBpd GetBpd(){
          return this.GetBpdAt(0);
       }
        public void RemoveBpdAt(int index){
-           this.RemoveDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "bpd", index);
+           this.RemoveDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "bpd", index);
       }
        public void RemoveBpd(){
            while(this.HasBpd()){
@@ -251,13 +251,13 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          }
       }
        public void AddBpd(SpecBpd newValue){
-           this.AppendDomElement("http://www.itp-commerce.com", "bpd", newValue);
+           this.AppendDomElement("http://www.modeler-vendor.example", "bpd", newValue);
       }
        public void InsertBpdAt(SpecBpd newValue, int index){
-           this.InsertDomElementAt("http://www.itp-commerce.com", "bpd", index, newValue);
+           this.InsertDomElementAt("http://www.modeler-vendor.example", "bpd", index, newValue);
       }
        public void ReplaceBpdAt(SpecBpd newValue, int index){
-           this.ReplaceDomElementAt("http://www.itp-commerce.com", "bpd", index, newValue);
+           this.ReplaceDomElementAt("http://www.modeler-vendor.example", "bpd", index, newValue);
       }
 
       public int GetTypesMinCount(){
@@ -267,19 +267,19 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          return 1;
       }
       public int GetTypesCount(){
-           return this.DomChildCount(NodeType.Element, "http://www.itp-commerce.com", "types");
+           return this.DomChildCount(NodeType.Element, "http://www.modeler-vendor.example", "types");
       }
       public bool HasTypes(){
-           return this.HasDomChild(NodeType.Element, "http://www.itp-commerce.com", "types");
+           return this.HasDomChild(NodeType.Element, "http://www.modeler-vendor.example", "types");
       }
       public SpecTypes GetTypesAt(int index){
-         return new SpecTypes(this.GetDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "types", index));
+         return new SpecTypes(this.GetDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "types", index));
       }
       public SpecTypes GetTypes(){
          return this.GetTypesAt(0);
       }
        public void RemoveTypesAt(int index){
-           this.RemoveDomChildAt(NodeType.Element, "http://www.itp-commerce.com", "types", index);
+           this.RemoveDomChildAt(NodeType.Element, "http://www.modeler-vendor.example", "types", index);
       }
        public void RemoveTypes(){
            while(this.HasTypes()){
@@ -287,13 +287,13 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
          }
       }
        public void AddTypes(SpecTypes newValue){
-           this.AppendDomElement("http://www.itp-commerce.com", "types", newValue);
+           this.AppendDomElement("http://www.modeler-vendor.example", "types", newValue);
       }
        public void InsertTypesAt(SpecTypes newValue, int index){
-           this.InsertDomElementAt("http://www.itp-commerce.com", "types", index, newValue);
+           this.InsertDomElementAt("http://www.modeler-vendor.example", "types", index, newValue);
       }
        public void ReplaceTypesAt(SpecTypes newValue, int index){
-           this.ReplaceDomElementAt("http://www.itp-commerce.com", "types", index, newValue);
+           this.ReplaceDomElementAt("http://www.modeler-vendor.example", "types", index, newValue);
       }
        /// <summary>
       /// Returns all base elements of the an element (inclusive itself) 

@@ -111,15 +111,15 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification
     {
       // Attribute children are matched by namespace as well as local name, unlike name and
       // spec-ref, which are attributes in no namespace.
-      return DomChildCount(NodeType.Element,"http://www.itp-commerce.com","attribute");
+      return DomChildCount(NodeType.Element,"http://www.modeler-vendor.example","attribute");
     }
     public bool HasAttribute()
     {
-      return HasDomChild(NodeType.Element,"http://www.itp-commerce.com","attribute");
+      return HasDomChild(NodeType.Element,"http://www.modeler-vendor.example","attribute");
     }
     public SpecAttribute GetAttributeAt(int index)
     {
-      return new SpecAttribute(GetDomChildAt(NodeType.Element,"http://www.itp-commerce.com","attribute",index));
+      return new SpecAttribute(GetDomChildAt(NodeType.Element,"http://www.modeler-vendor.example","attribute",index));
     }
     public SpecAttribute GetAttribute()
     {
@@ -145,7 +145,7 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification
     }
     public void RemoveAttributeAt(int index)
     {
-      RemoveDomChildAt(NodeType.Element,"http://www.itp-commerce.com","attribute",index);
+      RemoveDomChildAt(NodeType.Element,"http://www.modeler-vendor.example","attribute",index);
     }
     public void RemoveAttribute()
     {
@@ -156,15 +156,15 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification
     }
     public void AddAttribute(SpecAttribute newValue)
     {
-      AppendDomElement("http://www.itp-commerce.com","attribute",newValue);
+      AppendDomElement("http://www.modeler-vendor.example","attribute",newValue);
     }
     public void InsertAttributeAt(SpecAttribute newValue,int index)
     {
-      InsertDomElementAt("http://www.itp-commerce.com","attribute",index,newValue);
+      InsertDomElementAt("http://www.modeler-vendor.example","attribute",index,newValue);
     }
     public void ReplaceAttributeAt(SpecAttribute newValue,int index)
     {
-      ReplaceDomElementAt("http://www.itp-commerce.com","attribute",index,newValue);
+      ReplaceDomElementAt("http://www.modeler-vendor.example","attribute",index,newValue);
     }
   }
 

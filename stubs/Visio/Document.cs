@@ -108,6 +108,12 @@ namespace Microsoft.Office.Interop.Visio
 			get { return new Masters((Document)this); }
 		}
 
+		/// <summary>The ShapeSheet of the document (its User and Prop rows).</summary>
+		public Shape DocumentSheet
+		{
+			get { return documentSheet; }
+		}
+
 		public Colors Colors
 		{
 			get { return new Colors(colors); }
