@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Helper;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Resources;
 
 
 namespace PelvoLin.ProcessModeler.Api

@@ -512,7 +512,9 @@ namespace PelvoLin.ProcessModeler.Database
 
                 foreach (object key in parameters.Keys)
                 {
-                    query.SetParameter(key.ToString(), parameters[key]);
+                    // The current NHibernate refuses a parameter that the query does not name.
+                    if (Array.IndexOf(query.NamedParameters, key.ToString()) >= 0)
+                        query.SetParameter(key.ToString(), parameters[key]);
                 }
 
                 if(maxResult != Int32.MaxValue)

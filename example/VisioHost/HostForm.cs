@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
@@ -83,18 +84,23 @@ namespace VisioHost
 			RefreshAll();
 			if (Screenshot != null)
 			{
-				Timer timer = new Timer { Interval = 1500 };
+				Timer timer = new Timer { Interval = 3000 };
 				timer.Tick += delegate
 				{
 					timer.Stop();
 					RefreshAll();
 					Application.DoEvents();
-					using (Bitmap bitmap = new Bitmap(Width, Height))
+					// the whole screen, with the dialogs that the add-in may show over the window
+					Rectangle screen = Screen.PrimaryScreen.Bounds;
+					using (Bitmap bitmap = new Bitmap(screen.Width, screen.Height))
 					{
 						using (Graphics graphics = Graphics.FromImage(bitmap))
-							graphics.CopyFromScreen(Bounds.Location, Point.Empty, Bounds.Size);
+							graphics.CopyFromScreen(screen.Location, Point.Empty, screen.Size);
 						bitmap.Save(Screenshot, System.Drawing.Imaging.ImageFormat.Png);
 					}
+					foreach (Form open in new List<Form>(Application.OpenForms.Cast<Form>()))
+						if (open != this && open.Modal)
+							open.Close();
 					Close();
 				};
 				timer.Start();

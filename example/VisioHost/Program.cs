@@ -56,21 +56,30 @@ namespace VisioHost
 				addin.OnStartupComplete(ref custom);
 			}
 
+			// as Visio does, the document opens once the main window is on the screen
+			string document = documentName != null ? Path.GetFullPath(documentName) : null;
+			string template = document == null ? templateName ?? RecentTemplate() ?? FirstTemplate(application.TemplatePaths) : null;
+			form.Shown += delegate { form.BeginInvoke(new MethodInvoker(delegate { OpenDocument(application, document, template); })); };
+
+			form.Screenshot = screenshot;
+			Application.Run(form);
+			return 0;
+		}
+
+		/// <summary>Opens the document, or makes a new one from the template.</summary>
+		private static void OpenDocument(Visio.Application application, string document, string template)
+		{
 			try
 			{
-				if (documentName != null)
-					application.Documents.Open(Path.GetFullPath(documentName));
+				if (document != null)
+					application.Documents.Open(document);
 				else
-					application.Documents.Add(templateName ?? RecentTemplate() ?? FirstTemplate(application.TemplatePaths));
+					application.Documents.Add(template);
 			}
 			catch (COMException e)
 			{
 				MessageBox.Show(e.Message, "Visio", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
-
-			form.Screenshot = screenshot;
-			Application.Run(form);
-			return 0;
 		}
 
 		/// <summary>

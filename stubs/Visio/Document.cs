@@ -330,6 +330,11 @@ namespace Microsoft.Office.Interop.Visio
 			this.application = application;
 		}
 
+		public Application Application
+		{
+			get { return application; }
+		}
+
 		public short Count
 		{
 			get { return (short)application.documents.Count; }

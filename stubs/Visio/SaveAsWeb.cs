@@ -1,7 +1,7 @@
 // Stand-in for Visio's Save as Web add-on (Microsoft.Office.Interop.Visio.SaveAsWeb:
-// VisSaveAsWebClass, IVisWebPageSettings, VisWebPageSettings): writes a drawing as a web page,
-// TargetPath, with one page file and one picture for each drawing page in a folder beside it, a
-// page list to go to the pages (NavBar) and a table of each shape's data (PropControl).
+// VisSaveAsWebClass, IVisWebPageSettings, VisWebPageSettings, VISWEB_DISP_RES): writes a drawing
+// as a web page, TargetPath, with one page file and one picture for each drawing page in a folder
+// beside it, a page list to go to the pages (NavBar) and a table of each shape's data (PropControl).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,6 +12,25 @@ using System.Web;
 
 namespace Microsoft.Office.Interop.Visio.SaveAsWeb
 {
+	/// <summary>The screen resolutions that the pages are made for, in the order of the Save as Web dialog.</summary>
+	public enum VISWEB_DISP_RES
+	{
+		res_544x376 = 0,
+		res_640x480 = 1,
+		res_720x512 = 2,
+		res_800x600 = 3,
+		res_1024x768 = 4,
+		res_1152x864 = 5,
+		res_1152x882 = 6,
+		res_1152x900 = 7,
+		res_1280x1024 = 8,
+		res_1600x1200 = 9,
+		res_1800x1440 = 10,
+		res_1920x1200 = 11,
+		res_1920x1440 = 12,
+		res_2048x1536 = 13
+	}
+
 	/// <summary>The settings of a Save as Web run.</summary>
 	public interface IVisWebPageSettings
 	{
@@ -20,7 +39,7 @@ namespace Microsoft.Office.Interop.Visio.SaveAsWeb
 		string PriFormat { get; set; }
 		int AltFormat { get; set; }
 		string SecFormat { get; set; }
-		bool DispScreenRes { get; set; }
+		VISWEB_DISP_RES DispScreenRes { get; set; }
 		int StartPage { get; set; }
 		int EndPage { get; set; }
 		int NavBar { get; set; }
@@ -40,7 +59,7 @@ namespace Microsoft.Office.Interop.Visio.SaveAsWeb
 		public string PriFormat { get; set; } = "PNG";
 		public int AltFormat { get; set; }
 		public string SecFormat { get; set; } = "";
-		public bool DispScreenRes { get; set; }
+		public VISWEB_DISP_RES DispScreenRes { get; set; }
 		/// <summary>The first and last page to write (1-based); 0 and 0 write all pages.</summary>
 		public int StartPage { get; set; }
 		public int EndPage { get; set; }

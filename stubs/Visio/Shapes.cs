@@ -246,6 +246,13 @@ namespace Microsoft.Office.Interop.Visio
 			set { Set(4, value); }
 		}
 
+		/// <summary>Non-zero for the shape's default hyperlink (the Default cell of the row).</summary>
+		public short IsDefaultLink
+		{
+			get { return (short)(shape.CellOf(Section, row, 6, true).Evaluate(0).AsBool() ? 1 : 0); }
+			set { shape.CellOf(Section, row, 6, true).SetFormula(value != 0 ? "TRUE" : "FALSE", true); }
+		}
+
 		public string Name
 		{
 			get { return row.Name; }

@@ -83,6 +83,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				case "Task": return CreateTask();
 				case "Sub-Process":
 				case "SubProcess": return CreateSubProcess();
+				case "Collapsed-Sub-Process": return CreateCollapsedSubProcess();
+				case "Expanded-Sub-Process": return CreateExpandedSubProcess();
 				case "StartEvent": return CreateStartEvent();
 				case "IntermediateEvent": return CreateIntermediateEvent();
 				case "EndEvent": return CreateEndEvent();

@@ -89,9 +89,9 @@ namespace PelvoLin.ProcessModeler.VisioConnect
 				// Configuration happens only after the file exists, whether just created or
 				// cleaned up, so the logger always writes to an existing file.
 				PMLogger.Instance.SetLogConfiguration(Preferences.Instance.GetInt(Preferences.EntryId.LogLevel),
-					Preferences.Instance.GetInt(Preferences.EntryId.LogMaxTrace), 
+					Preferences.Instance.GetInt(Preferences.EntryId.HibernateLevel), 
 					logFile.FullName,
-					Preferences.Instance.GetBool(Preferences.EntryId.LogCodeTrace));
+					Preferences.Instance.GetBool(Preferences.EntryId.UseExclusiveLock));
 				
 				PMLogger.Instance.Log(null, "Initializing the Process Modeler plugin for Visio (" + 
 					BuildInfo.GetInstance().ToString() + ")");
