@@ -10,7 +10,6 @@ using System.Text;
 using Microsoft.Win32;
 using System.Security.Principal;
 using PelvoLin.ProcessModeler.Addin.Preference;
-using PelvoLin.ProcessModeler.Addin.VisioInterop;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.License;
@@ -200,7 +199,7 @@ namespace PelvoLin.ProcessModeler.Addin
 					if (licensee == null || license == null)
 						break;
 						
-					License l = new License(licensee, license);
+					Core.License.License l = new Core.License.License(licensee, license);
 					LicenseManager.GetInstance().SetLicense(l);
 					// An expired licence still gets applied, but it is switched to the free mode
 					// and the user is warned with its expiry date.

@@ -20,10 +20,7 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Progress;
 
-using PelvoLin.ProcessModeler.Addin.Template;
-using PelvoLin.ProcessModeler.Addin.ButtonFace;
 using PelvoLin.ProcessModeler.Addin.Validation;
-using PelvoLin.ProcessModeler.Addin.Progress.Worker;
 
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Addin.Preference;

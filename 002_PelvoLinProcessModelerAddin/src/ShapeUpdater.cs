@@ -17,7 +17,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.Output;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.OfficeInterface.Connect;
 using PelvoLin.ProcessModeler.Common.Localization;
 using Microsoft.Office.Interop.Visio;
 using System.Xml;

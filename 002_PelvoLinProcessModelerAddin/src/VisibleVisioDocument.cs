@@ -32,7 +32,6 @@ using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Database;
-using office = PelvoLin.ProcessModeler.Core.Office;
 using PelvoLin.ProcessModeler.Addin.License;
 using Office=Microsoft.Office.Core;
 using PelvoLin.ProcessModeler.Addin.Repository.Util;
@@ -679,7 +678,7 @@ namespace PelvoLin.ProcessModeler.Addin
 							DiagramImplementations.WsdlSuite.InitializeFromXmlBase64Encoded(wsdl);
 						}
 					}
-					HasInitiallyExportedImplementations = DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Exported);
+					HasInitiallyExportedImplementations = DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Export);
 					if (!silent && ExportImplementationLocked)
 					{
 						MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pmr.warning.export.lock"), CoreResourceHelper.Instance.GetStringValue("pm.export"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -40,10 +40,11 @@ namespace PelvoLin.ProcessModeler.Addin
         //
 
         /// <summary>
-        /// Sets the Visio Application
+        /// Gets or sets the Visio Application
         /// </summary>
         public static Visio.Application Instance
         {
+            get { return visApp; }
             set
             {
                 // Setting null only clears the reference; the command bars found earlier stay
@@ -75,8 +76,6 @@ namespace PelvoLin.ProcessModeler.Addin
         ///
         public static void UpdateVisioPath()
         {
-            // Note that Instance has only a setter in the shown code, so this read and the later
-            // Instance reads depend on a getter defined elsewhere.
             UpdateVisioPath(VisioDocumentHelper.GetInstallPath(), Instance);
         }
 

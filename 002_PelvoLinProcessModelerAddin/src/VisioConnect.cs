@@ -4,12 +4,13 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
 using System.IO;
+using System.Threading;
 using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
 using PelvoLin.ProcessModeler.Addin.Preference;
-using PelvoLin.ProcessModeler.Common.Exception;
+using Preferences = PelvoLin.ProcessModeler.Addin.Preference.Preferences;
 using PelvoLin.ProcessModeler.Common.Logger;
 using Microsoft.Office.Interop.Visio;
 using Microsoft.Win32;
@@ -126,6 +127,58 @@ namespace PelvoLin.ProcessModeler.Addin
     #endregion
 
     #region Evants
+
+    /// <summary>
+    /// Visio has loaded the add-in: the application is taken for VisioApplication, the splash
+    /// screen shows on a thread of its own while the start goes on, the process documentation
+    /// templates are copied to the user's folder on the first start, and the handlers of Visio's
+    /// document, window, idle and quit events are hooked. A start that fails leaves the add-in
+    /// disabled, so the later calls of Visio do nothing.
+    /// </summary>
+    /// <param name="application">the Visio application</param>
+    public void OnConnection(object application)
+    {
+      try
+      {
+        VisioApplication.Instance = (Microsoft.Office.Interop.Visio.Application)application;
+
+        Thread splashScreenThread = new Thread(new ThreadStart(ShowSplashScreen));
+        splashScreenThread.SetApartmentState(ApartmentState.STA);
+        splashScreenThread.IsBackground = true;
+        splashScreenThread.Start();
+
+        if (Preferences.Instance.GetBool(Preferences.EntryId.FirstTimeCopy))
+        {
+          try
+          {
+            CopyProcessDocFiles();
+          }
+          catch (Exception e)
+          {
+            PMLogger.Instance.Log(e);
+          }
+        }
+
+        documentCreatedEventHandler = new EApplication_DocumentCreatedEventHandler(DocumentCreated);
+        documentOpenedEventHandler = new EApplication_DocumentOpenedEventHandler(DocumentOpened);
+        beforeDocumentCloseEventHandler = new EApplication_BeforeDocumentCloseEventHandler(BeforeDocumentClose);
+        visioIsIdleEventHandler = new EApplication_VisioIsIdleEventHandler(VisioIsIdle);
+        windowActivatedEventHandler = new EApplication_WindowActivatedEventHandler(WindowActivated);
+        beforeQuitEventHandler = new EApplication_BeforeQuitEventHandler(BeforeQuit);
+
+        VisioApplication.Instance.DocumentCreated += documentCreatedEventHandler;
+        VisioApplication.Instance.DocumentOpened += documentOpenedEventHandler;
+        VisioApplication.Instance.BeforeDocumentClose += beforeDocumentCloseEventHandler;
+        VisioApplication.Instance.VisioIsIdle += visioIsIdleEventHandler;
+        VisioApplication.Instance.WindowActivated += windowActivatedEventHandler;
+        VisioApplication.Instance.BeforeQuit += beforeQuitEventHandler;
+      }
+      catch (Exception e)
+      {
+        processModelerDisabled = true;
+        PMLogger.Instance.Log(e);
+      }
+    }
 
     /// <summary>
     /// Every cleanup step has its own try block, so one failing step does not stop the steps after

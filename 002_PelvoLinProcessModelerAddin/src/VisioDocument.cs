@@ -5,7 +5,7 @@ using Visio = Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
+using static PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin
@@ -236,7 +236,7 @@ namespace PelvoLin.ProcessModeler.Addin
 				return 
 					(Addin.Preference.Preferences.Instance.GetInt(Preference.Preferences.EntryId.ExportLockLevel) == 2) &&
 					hasInitiallyExportedImplementations &&
-					DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Locked);
+					DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Export);
 			}
 		}
 
@@ -250,7 +250,7 @@ namespace PelvoLin.ProcessModeler.Addin
 				return
 					(Addin.Preference.Preferences.Instance.GetInt(Preference.Preferences.EntryId.ExportLockLevel) == 1) &&
 					hasInitiallyExportedImplementations &&
-					DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Locked);
+					DiagramImplementations.HasImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Export);
 			}
 		}
 

@@ -1,5 +1,6 @@
 #region using
 using System;
+using Office = Microsoft.Office.Core;
 using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
@@ -24,7 +25,6 @@ using PelvoLin.ProcessModeler.OfficeInterface.Util;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using System.Threading;
 using System.Globalization;
-using PelvoLin.ProcessModeler.Core.Util.ReferencedRTFHandling;
 using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using Word = Interop.Word;
 using Excel = Interop.Excel;

@@ -9,7 +9,8 @@ using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Addin.Repository;
-using PelvoLin.ProcessModeler.Common.Localization.Actions;
+using SysImageList = PelvoLin.ProcessModeler.Database.Util.SysImageList;
+using SysImageListSize = PelvoLin.ProcessModeler.Database.Util.SysImageListSize;
 
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
@@ -61,7 +62,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
             //name of the resource file - needs to be created, see:
             //http://msdn.microsoft.com/library/default.asp?url=/library/en-us/cpguide/html/cpconhowtouseresourcesinwindowsformsapplications.asp
             formResourceManager = FormHelper.Instance.LocalizeResources(
-                (ContainerControl)this, Assembly.GetExecutingAssembly());
+                this, Assembly.GetExecutingAssembly());
         }
 
         public string ResourceManagerBaseName

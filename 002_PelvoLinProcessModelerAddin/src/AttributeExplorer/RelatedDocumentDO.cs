@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using System.Collections;
-using PelvoLin.ProcessModeler.Common.Interfaces;
-using PelvoLin.ProcessModeler.Common.Configuration;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Database.ObjectData;

@@ -21,7 +21,6 @@ using PelvoLin.ProcessModeler.Database.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 
 using Visio = Microsoft.Office.Interop.Visio;
-using PelvoLin.ProcessModeler.Common.Preferences;
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 {
@@ -989,7 +988,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                     // The dialog appears only while no choice for all documents has been made.
                     // NewRevisionAll, NewDocumentAll and CancelAll are stored in the ref action
                     // for the later documents.
-                    if (action == Actions.None)
+                    if (action == Actions.Ask)
                     {
                         ArrayList existingDocuments = document.GetHeadDocumentDatasByGuid(relatedDoc.GUID);
 

@@ -1,5 +1,4 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.UserDefinedAttributes;
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 {

@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.ProcedureReports;
 using System.Reflection;
-using PelvoLin.ProcessModeler.Common.Resources;
 
 namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
 {

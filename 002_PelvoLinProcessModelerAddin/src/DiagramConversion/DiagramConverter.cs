@@ -15,6 +15,7 @@ using PelvoLin.ProcessModeler.Core.Util;
 using Microsoft.Office.Interop.Visio;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
 using VisUnitCodes = Microsoft.Office.Interop.Visio.VisUnitCodes;
+using Hyperlink = Microsoft.Office.Interop.Visio.Hyperlink;
 
 namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
 {
@@ -147,7 +148,7 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
             }
             else
             {
-                attribute.SetBasicTypeAttributeValue(invisibleVisioDocument.VisioDocumentHelper.GetLoggedInUser());
+                attribute.SetBasicTypeAttributeValue(VisioDocumentHelper.GetLoggedInUser());
             }
 
             if (!string.IsNullOrEmpty(newDoc.Description))

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
@@ -471,7 +472,7 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
 		{
 			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MappingForm));
-			LayoutSetting ls1 = new PelvoLin.ProcessModeler.Addin.Layout.LayoutSetting();
+			LayoutSetting ls1 = new PelvoLin.ProcessModeler.Addin.LayoutSetting();
 			this.panelButtons = new System.Windows.Forms.Panel();
 			this.buttonResetAllMappings = new System.Windows.Forms.Button();
 			this.buttonHelp = new System.Windows.Forms.Button();

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Common.Xml;
 
 using Microsoft.Office.Interop.Visio;
 

@@ -13,9 +13,12 @@ using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer;
 using PelvoLin.ProcessModeler.Addin.DocumentationWizard;
 using PelvoLin.ProcessModeler.Addin.Preference;
+using Preferences = PelvoLin.ProcessModeler.Addin.Preference.Preferences;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Util;
+using SysImageList = PelvoLin.ProcessModeler.Database.Util.SysImageList;
+using SysImageListSize = PelvoLin.ProcessModeler.Database.Util.SysImageListSize;
 
 namespace PelvoLin.ProcessModeler.Addin.Documentation
 {

@@ -7,8 +7,8 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
     using System.IO;
 
     using Visio = Microsoft.Office.Interop.Visio;
-    using Word = Microsoft.Office.Interop.Word;
-    using Excel = Microsoft.Office.Interop.Excel;
+    using Word = Interop.Word;
+    using Excel = Interop.Excel;
     using PelvoLin.ProcessModeler.Core.ObjectModel;
     using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
     using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
@@ -21,7 +21,6 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
     using PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl;
     using PelvoLin.ProcessModeler.Core.Reporting.Target;
     using PelvoLin.ProcessModeler.Common.Logger;
-    using PelvoLin.ProcessModeler.Addin.Util.Style;
     using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;
     using PelvoLin.ProcessModeler.OfficeInterface.Util;
     using PelvoLin.ProcessModeler.Database.ObjectData;

@@ -372,7 +372,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 						docData = this.CreateDocumentationForm.FolderDocumentData.DocumentData;
 					}
 
-					if (!this.CreateDocumentationForm.SaveDocument && docData != null && docData.Type == DocType.WORD)
+					if (!this.CreateDocumentationForm.SaveDocument && docData != null && docData.Type == PelvoLin.ProcessModeler.Database.Constants.DOCUMENT_TYPE_WORD)
 					{
 						document.AddCloseListenerToWordDocument(doc, docData);
 					}

@@ -1,7 +1,6 @@
 using System.Collections;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.Application;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;

@@ -12,7 +12,6 @@ using PelvoLin.ProcessModeler.Addin.Documentation;
 using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;
 using PelvoLin.ProcessModeler.Addin.DocumentationWizard.States;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Core.View;
 using PelvoLin.ProcessModeler.Core.Reporting;
 using PelvoLin.ProcessModeler.Core.Reporting.Target;
 using PelvoLin.ProcessModeler.Core.Util;

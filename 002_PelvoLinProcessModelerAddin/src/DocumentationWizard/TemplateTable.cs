@@ -1,7 +1,5 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Reporting.Table;
-using PelvoLin.ProcessModeler.Core.ObjectModel.UserDefinedAttributes;
-using PelvoLin.ProcessModeler.Core.Reporting.Table.Columns;
 
 namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
 {

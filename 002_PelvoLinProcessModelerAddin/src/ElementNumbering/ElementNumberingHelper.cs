@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Addin.Component.Progress;
 using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Common.Logger;

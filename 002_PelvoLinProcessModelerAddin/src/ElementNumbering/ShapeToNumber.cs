@@ -3,6 +3,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using System.Drawing;
 using System.Drawing.Design;
 using Microsoft.Office.Interop.Visio;
+using Color = System.Drawing.Color;
 
 namespace PelvoLin.ProcessModeler.Addin.ElementNumbering
 {

@@ -4,7 +4,6 @@ using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Application;
 using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Common.Logger;
 

@@ -174,7 +174,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 						case ImportItem.ImportTechnologie.XPDL20:
 							return ImplementationTechnologie.XPDL20;
 						case ImportItem.ImportTechnologie.XLANGS:
-							return ImplementationTechnologie.Xlangs;
+							return ImplementationTechnologie.XLANGS;
 					}
 				}
 				return ImplementationTechnologie.None;

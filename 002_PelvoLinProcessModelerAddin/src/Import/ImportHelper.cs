@@ -116,7 +116,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 
                 // Split breaks one file into several documents, one per package, and each becomes
                 // its own abstract implementation; a file with three packages gives three entries.
-                ArrayList xpdlDocumentList = doc.Split();
+                ICollection xpdlDocumentList = doc.Split();
 
                 //Insert all XPDL packages as new implementations
                 foreach (PelvoLin.ProcessModeler.Interchange.XPDL.XPDLDocument xpdlDocument in xpdlDocumentList)
@@ -183,7 +183,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
                 PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLDocument doc = new PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLDocument();
                 doc.Load(fileName);
 
-                ArrayList xpdlDocumentList = doc.Split();
+                ICollection xpdlDocumentList = doc.Split();
 
                 //Insert all XPDL packages as new implementations
                 foreach (PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLDocument xpdlDocument in xpdlDocumentList)

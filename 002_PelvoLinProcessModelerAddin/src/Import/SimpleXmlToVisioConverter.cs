@@ -1,18 +1,15 @@
 using System;
 using System.Xml;
 using System.Windows.Forms;
-using Microsoft.Office.Interop.Word;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Input;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.Core.Layout;
 using PelvoLin.ProcessModeler.Common.BackgroundProgress;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator;
 using PelvoLin.ProcessModeler.OfficeInterface;
 using PelvoLin.ProcessModeler.Interchange;
 using PelvoLin.ProcessModeler.Core.Output;
-using PelvoLin.ProcessModeler.Common.Processes;
 
 namespace PelvoLin.ProcessModeler.Addin.Import
 {

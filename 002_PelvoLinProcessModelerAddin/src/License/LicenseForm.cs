@@ -12,8 +12,6 @@ using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Documentation;
-using PelvoLin.ProcessModeler.Core.Communication;
 using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using LicenseException = PelvoLin.ProcessModeler.Core.License.LicenseException;
 

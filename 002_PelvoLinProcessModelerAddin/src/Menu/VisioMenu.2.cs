@@ -3,11 +3,10 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Core.Forms;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Localization;
-using o = Office;
+using o = Microsoft.Office.Core;
 
 namespace PelvoLin.ProcessModeler.Addin.Menu
 {

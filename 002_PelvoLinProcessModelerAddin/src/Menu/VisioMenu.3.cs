@@ -816,16 +816,16 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
 					RepositoryMenu_TransactionProgress();
 					break;
 				case (int) RepositoryMenuItemTagValue.ImportRiskControl:
-					RepositoryMenu_ImportRiskControl(RiskControlData.Type.Raro);
+					RepositoryMenu_ImportRiskControl(RiskControlData.Type.Risk);
 					break;
 				case (int) RepositoryMenuItemTagValue.ImportVersionedRiskControl:
-					RepositoryMenu_ImportRiskControl(RiskControlData.Type.VersionedRaro);
+					RepositoryMenu_ImportRiskControl(RiskControlData.Type.Control);
 					break;
 				case (int) RepositoryMenuItemTagValue.ExportRiskControl:
-					RepositoryMenu_ExportRiskControl(RiskControlData.Type.Raro);
+					RepositoryMenu_ExportRiskControl(RiskControlData.Type.Risk);
 					break;
 				case (int) RepositoryMenuItemTagValue.ExportVersionedRiskControl:
-					RepositoryMenu_ExportRiskControl(RiskControlData.Type.VersionedRaro);
+					RepositoryMenu_ExportRiskControl(RiskControlData.Type.Control);
 					break;
 				default:
 					break;

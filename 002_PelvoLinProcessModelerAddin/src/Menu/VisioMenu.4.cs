@@ -7,13 +7,10 @@ using Visio=Microsoft.Office.Interop.Visio;
 using Office=Microsoft.Office.Core;
 
 using PelvoLin.ProcessModeler.Addin.Preference;
-using PelvoLin.ProcessModeler.Addin.Diagram;
 
 
 using PelvoLin.ProcessModeler.Addin.SheetHandling;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Addin.ValidationHelper;
-using PelvoLin.ProcessModeler.Addin.Core;
 using PelvoLin.ProcessModeler.Core.License;
 
 using PelvoLin.ProcessModeler.Addin.Repository;

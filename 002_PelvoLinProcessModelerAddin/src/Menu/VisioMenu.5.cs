@@ -2,34 +2,14 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Visio;
-using PelvoLin.ProcessModeler.Addin.DataModel;
-using PelvoLin.ProcessModeler.Addin.Properties;
-using PelvoLin.ProcessModeler.Addin.Sql;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Addin.ViewModel;
-using PelvoLin.ProcessModeler.Addin.Frame;
-using PelvoLin.ProcessModeler.Core.Addin.ShapesheetOperations;
-using PelvoLin.ProcessModeler.Core.Controller;
-using PelvoLin.ProcessModeler.Core.Controller.Communication;
-using PelvoLin.ProcessModeler.Core.Editors;
-using PelvoLin.ProcessModeler.Core.Exceptions;
-using PelvoLin.ProcessModeler.Core.Forms;
-using PelvoLin.ProcessModeler.Core.PMInformationLoader;
-using PelvoLin.ProcessModeler.Core.Shapes;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Visio;
-using PelvoLin.ProcessModeler.Core.Visio.OleObjectDescription;
 using PelvoLin.ProcessModeler.Interchange;
-using PelvoLin.ProcessModeler.Interchange.Forms;
 using PelvoLin.ProcessModeler.OfficeInterface;
-using PelvoLin.ProcessModeler.OfficeInterface.VisioDocument;
-using PelvoLin.ProcessModeler.MTQueryDispatcher;
 using PelvoLin.ProcessModeler.Common;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Logging;
 using PelvoLin.ProcessModeler.Common.Util;
 using ResourceHelper = PelvoLin.ProcessModeler.Core.Util.CoreResourceHelper;
-using PelvoLin.ProcessModeler.Common.Forms;
 
 namespace PelvoLin.ProcessModeler.Addin.Menu
 {

@@ -3,15 +3,8 @@ using System.Collections;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Visio;
 using System.Collections.Specialized;
-using PelvoLin.ProcessModeler.Common.Exceptions;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Math;
-using PelvoLin.ProcessModeler.Common.Msp;
-using PelvoLin.ProcessModeler.Common.Msv;
 using PelvoLin.ProcessModeler.Common.Util;
-using PelvoLin.ProcessModeler.Common.Validation;
-using PelvoLin.ProcessModeler.Common.Visio;
-using PelvoLin.ProcessModeler.Core.Drawing;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
@@ -22,23 +15,14 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.Reporting;
 using PelvoLin.ProcessModeler.Core.Simulation;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Util.FileSystem;
-using PelvoLin.ProcessModeler.Core.Util.Type;
-using PelvoLin.ProcessModeler.Core.ValueChain;
 using PelvoLin.ProcessModeler.Database.Configuration;
 using PelvoLin.ProcessModeler.Interchange;
-using PelvoLin.ProcessModeler.Interchange.MSVisio.QuickExport;
 using PelvoLin.ProcessModeler.Interchange.XPDL;
-using MSP = Microsoft.Office.Interop.MSProject;
-using ModelPermissions = PelvoLin.ProcessModeler.WebServices.AD.ModelPermissions;
+using MSP = Interop.MSProject;
 using XPDL20Manager = PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLManager;
-using PelvoLin.ProcessModeler.Common.Verification;
-using PelvoLin.ProcessModeler.Core.ElementConnections;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Repository.Util;
-using PelvoLin.ProcessModeler.Addin.Simulation.Client;
-using PelvoLin.ProcessModeler.Addin.Menu.Helper;
 
 namespace PelvoLin.ProcessModeler.Addin.Menu {
     public partial class VisioMenu {
@@ -66,7 +50,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     int shapeType = VisioDocumentHelper.GetShapeTypeByShape((Shape)selectedShapes[0]);
 
                     if (shapeType == (int)BPMNShapeType.TitleBlock) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_TITLEBLOCK_FORM,
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_TITLEBLOCK_FORM,
                                                         CoreResourceHelper.Instance.GetStringValue("pm.menuentry.titleblock"),
                                                         true);
                     }
@@ -88,7 +72,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
             if (selectedElement == null && shapes.Count == 1 && VisioDocumentHelper.GetShapeTypeId((Shape)shapes[0]) == (int)BPMNShapeType.Risk || VisioDocumentHelper.GetShapeTypeId((Shape)shapes[0]) == (int)BPMNShapeType.Control) {
                 // Risk and control shapes get their own menu and skip everything below, including
                 // the common section.
-                base.AddContextForRiskControlShape((Shape)shapes[0]);
+                this.AddContextForRiskControlShape((Shape)shapes[0]);
                 return;
             }
 
@@ -107,9 +91,9 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                 // is used only for a single shape with the repository enabled.
                 if (selectedElement.IsRepositoryIdentical || selectedElement.Shapes.Count >= 2) {
                     if (selectedElement.IsRepositoryIdentical && selectedElement.Shapes.Count == 1 && Configuration.UseRepository) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_IDENTICAL, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.identical.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_IDENTICAL, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.identical.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
                     } else {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_IDENTICAL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.identical"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_IDENTICAL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.identical"));
                     }
                 }
 
@@ -117,15 +101,15 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                 // "attach" only when it is not. Null and the empty string both count as not set.
                 if (selectedElement is BPMNIntermediateEvent && ((BPMNEvent)selectedElement).IsEventTypeLink) {
                     if (((BPMNEvent)selectedElement).GetLinkID() != null && ((BPMNEvent)selectedElement).GetLinkID() != "") {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.partner"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.partner"));
                     }
 
                     if (((BPMNEvent)selectedElement).GetLinkID() == null || ((BPMNEvent)selectedElement).GetLinkID() == "") {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.partner.attach"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.partner.attach"));
                     }
 
                     if (((BPMNEvent)selectedElement).GetLinkID() != null && ((BPMNEvent)selectedElement).GetLinkID() != "") {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.partner.detach"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_LINK_PARTNER, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.partner.detach"));
                     }
                 }
 
@@ -137,7 +121,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // An embedded subprocess with a logical sheet id can jump to its expanded
                     // sheet. Without a sheet id there is no target page.
                     if (subProcess.IsEmbedded() && subProcess.LogicalSheetId != null && !subProcess.LogicalSheetId.Equals("")) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_SHEET, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.expanded"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_SHEET, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.expanded"));
                     }
 
                     // Reference navigation needs both a reference or reusable subprocess and a
@@ -148,10 +132,10 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                         if (subProcess.GetSubProcessRef() != null) {
                             // Internal reference
                             if (!subProcess.HasDiagramRef()) {
-                                base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_REFERENCE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered"));
+                                this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_REFERENCE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered"));
                                 // reference to repository
                             } else if (Configuration.UseRepository) {
-                                base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_REFERENCE, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
+                                this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_REFERENCE, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
                             }
                         }
                     }
@@ -159,44 +143,44 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // Opening the referenced subprocess requires the target to be an embedded
                     // subprocess that has its own sheet.
                     if (subProcess.IsReference() && (subProcess.GetSubProcessRef() is BPMNSubProcess) && ((BPMNSubProcess)subProcess.GetSubProcessRef()).IsEmbedded() && subProcess.LogicalSheetId != null && ((BPMNSubProcess)subProcess.GetSubProcessRef()).LogicalSheetId != null && !((BPMNSubProcess)subProcess.GetSubProcessRef()).LogicalSheetId.Equals("")) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_REFERENCED_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.expand.refered"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_REFERENCED_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.expand.refered"));
                     }
 
                     // With neither a sheet nor a reference, a new sheet can be created. The id
                     // GO_TO_SHEET + 2 keeps this entry apart from the plain "go to sheet" entry.
                     if (subProcess.LogicalSheetId == null || subProcess.LogicalSheetId.Equals("")) {
                         if (subProcess.GetSubProcessRef() == null) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_SHEET + 2, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.new.sheet"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_SHEET + 2, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.new.sheet"));
                         }
                     }
 
                     // Attaching a sheet is offered only while nothing is referenced.
                     if (subProcess.GetSubProcessRef() == null) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sheet.attach"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sheet.attach"));
                     }
 
                     if (subProcess.IsEmbedded() && subProcess.LogicalSheetId != null && !subProcess.LogicalSheetId.Equals("")) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sheet.detach"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sheet.detach"));
                     }
 
                     // Referring to another subprocess is possible only while this one has no sheet
                     // of its own.
                     if (subProcess.LogicalSheetId == null || subProcess.LogicalSheetId.Equals("")) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_REFER_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.refer"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_REFER_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.refer"));
                     }
 
                     // Unrefer mirrors the navigation condition at line 114, so it shows exactly
                     // when a resolved reference exists.
                     if (subProcess.IsReference() || subProcess.IsReusable()) {
                         if (subProcess.GetSubProcessRef() != null) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_UNREFER_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.unrefer"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_UNREFER_SUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.unrefer"));
                         }
                     }
                 }
 
                 if (selectedElement is BPMNSubProcess) {
                     // referenced by menu entry "Show referencing elements"
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
                 }
 
                 if (selectedElement is BPMNTask) {
@@ -206,29 +190,29 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // repository targets need the repository to be enabled.
                     if (task.IsReference() && task.GetTaskRef() != null) {
                         if (!task.IsRepositoryReference()) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_TASKREF, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_TASKREF, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered"));
                         } else if(Configuration.UseRepository) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_TASKREF, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_GO_TO_TASKREF, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.go.to.refered.repository"), selectedElement.GetReferenceRevisionAsDisplayString()));
                         }
                     }
 
                     // Refer is always offered, so an existing reference can be replaced. Unrefer
                     // appears only when a reference resolves.
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_REFER_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.refer"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_REFER_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.refer"));
 
                     if (task.IsReference() && task.GetTaskRef() != null) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_UNREFER_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.unrefer"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_UNREFER_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.unrefer"));
                     }
 
                     // referenced by menu entry "Show referencing elements"
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience)) {
                     // Activities with more than one outgoing sequence flow get the conditions
                     // entry. Gateways get it at line 222 regardless of their flow count.
                     if (selectedElement is BPMNActivity && selectedElement.CountOutgoingSequenceFlows() > 1) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GATEWAY_CONDITIONS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.conditions"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GATEWAY_CONDITIONS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.conditions"));
                     }
                 }
 
@@ -236,61 +220,61 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                 // An intermediate event that already has a target gets neither entry.
                 if ((selectedElement is BPMNIntermediateEvent && ((BPMNIntermediateEvent)selectedElement).IsEventTypeCompensation) || (selectedElement is BPMNEndEvent && ((BPMNEndEvent)selectedElement).IsEventTypeCompensation)) {
                     if ((selectedElement is BPMNIntermediateEvent && ((BPMNIntermediateEvent)selectedElement).HasActivity()) || (selectedElement is BPMNEndEvent && ((BPMNEndEvent)selectedElement).HasActivity())) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_EVENT_ACTIVITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.event.detach.activity"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_EVENT_ACTIVITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.event.detach.activity"));
                     } else if(!(selectedElement is BPMNIntermediateEvent) || !((BPMNIntermediateEvent)selectedElement).HasTarget()) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_EVENT_ACTIVITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.event.attach.activity"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_ATTACH_EVENT_ACTIVITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.event.attach.activity"));
                     }
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience)) {
                     if(selectedElement is BPMNConnectingObject){
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONNECTION_FLIP_DIRECTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.connection.flipdirection"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONNECTION_FLIP_DIRECTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.connection.flipdirection"));
                     }
                 }
                 
                 if (selectedElement is BPMNArtifact || selectedElement is BPMNSwimlane) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_IS_REPOSITORY_IDENTICAL_WITH, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.is.identical.with"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_IS_REPOSITORY_IDENTICAL_WITH, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.is.identical.with"));
 
                     // Identity can be detached when the element is linked to the repository or
                     // drawn by several shapes, which is the same test as "go to identical".
                     if (selectedElement.IsRepositoryIdentical || selectedElement.Shapes.Count > 1) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_IDENTITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.detach.identity"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_DETACH_IDENTITY, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.detach.identity"));
                     }
 
                     // referenced by menu entry "Show referencing elements"
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_SHOW_REFERENCINGELEMENTS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.show.referencing.elements"));
                 }
                 
                 if (selectedElement is BPMNSwimlane) {
                     // Offers the orientation opposite to the one the lane text currently has.
                     if (VisibleVisioDocument.ActiveDocumentInstance.VisioDocumentHelper.IsTextHorizontalOriented(selectedShape)) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_VERTICAL_ORIENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.orientation.vertical"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_VERTICAL_ORIENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.orientation.vertical"));
                     } else {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_HORIZONTAL_ORIENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.orientation.horizontal"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_HORIZONTAL_ORIENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.orientation.horizontal"));
                     }
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience)) {
                     if (selectedElement is BPMNGateway) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_GATEWAY_CONDITIONS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.conditions"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_GATEWAY_CONDITIONS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.conditions"));
                     }
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.AttributeExplorer)) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_ATTRIBUTEWINDOW, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.attributes"), CommandMenuConstants.TOOLBARREF_OPENATTRIBUTEWINDOW, true);
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_OPEN_ATTRIBUTEWINDOW, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.attributes"), CommandMenuConstants.TOOLBARREF_OPENATTRIBUTEWINDOW, true);
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience)) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_DOCUMENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.documentation"), CommandMenuConstants.TOOLBARREF_DOCUMENTATION, false);
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_DOCUMENTATION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.documentation"), CommandMenuConstants.TOOLBARREF_DOCUMENTATION, false);
                 }
 
                 // Breakpoints need the simulation licence, a flow object and a simulator that
                 // allows editing. Without an open simulation form, "add" is shown.
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Simulation) && selectedElement is BPMNFlowObject && VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.CanEditBreakpoints) {
                     if (VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.SimulationForm != null && VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.SimulationForm.BreakpointControl.HasBreakpoint((BPMNFlowObject)selectedElement)) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_REMOVE_BREAKPOINT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.remove.breakpoint"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_REMOVE_BREAKPOINT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.remove.breakpoint"));
                     } else {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_ADD_BREAKPOINT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.add.breakpoint"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_ADD_BREAKPOINT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.add.breakpoint"));
                     }
                 }
                 
@@ -299,18 +283,18 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNActivity) {
                     // Each popup opened here is closed before the next section starts. An unclosed
                     // popup would nest every later entry inside it.
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype"), false);
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_NONE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.none"), ((BPMNActivity) selectedElement).IsLoopTypeNone);
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_STANDARD, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.standard"), ((BPMNActivity) selectedElement).IsLoopTypeStandard);
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_PARALLEL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.multiinstance"), ((BPMNActivity) selectedElement).IsLoopTypeParallel);
-                    base.CloseCommandBarPopup();
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype"), false);
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_NONE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.none"), ((BPMNActivity) selectedElement).IsLoopTypeNone);
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_STANDARD, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.standard"), ((BPMNActivity) selectedElement).IsLoopTypeStandard);
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_LOOPTYPE_PARALLEL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.activity.looptype.multiinstance"), ((BPMNActivity) selectedElement).IsLoopTypeParallel);
+                    this.CloseCommandBarPopup();
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNTask) {
                     BPMNAttribute bpmnAttributeTt = selectedElement.GetAttributeByName("TaskType");
 
                     if (bpmnAttributeTt != null) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.tasktype"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.task.tasktype"), false);
                         // Task type ids start at a fixed offset above the attribute-window id, so
                         // the handler can map an id back to a position in the allowed values. For
                         // example, the third allowed value gets CMDID_OPEN_ATTRIBUTEWINDOW +
@@ -320,10 +304,10 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                         string selTaskType = bpmnAttributeTt.GetStringAttributeValue();
 
                         foreach (string tt in bpmnAttributeTt.GetAllowedValues()) {
-                            base.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedTaskType(tt), tt.Equals(selTaskType));
+                            this.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedTaskType(tt), tt.Equals(selTaskType));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 }
 
@@ -331,52 +315,52 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // Transaction is shown as a checked or unchecked toggle using the same id. Ad
                     // hoc is offered only for embedded subprocesses.
                     if (((BPMNSubProcess)selectedElement).IsATransaction) {
-                        base.AddSelectedCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISATRANSACTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.isatransaction"));
+                        this.AddSelectedCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISATRANSACTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.isatransaction"));
                     } else {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISATRANSACTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.isatransaction"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISATRANSACTION, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.isatransaction"));
                     }
 
                     if (((BPMNSubProcess) selectedElement).IsEmbedded()) {
                         if (((BPMNSubProcess) selectedElement).IsAdHoc) {
-                            base.AddSelectedCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISADHOC, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.adhoc"));
+                            this.AddSelectedCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISADHOC, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.adhoc"));
                         } else {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISADHOC, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.adhoc"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_SUBPROCESS_ISADHOC, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.subprocess.adhoc"));
                         }
                     }
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNSequenceFlow) {
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sequenceflow.conditiontype"), false);
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_NONE, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_NONE), ((BPMNSequenceFlow) selectedElement).IsConditionTypeNone());
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_DEFAULT, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_DEFAULT), ((BPMNSequenceFlow) selectedElement).IsConditionTypeDefault());
-                    base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_EXPRESSION, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_EXPRESSION), ((BPMNSequenceFlow) selectedElement).IsConditionTypeExpression());
-                    base.CloseCommandBarPopup();
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.sequenceflow.conditiontype"), false);
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_NONE, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_NONE), ((BPMNSequenceFlow) selectedElement).IsConditionTypeNone());
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_DEFAULT, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_DEFAULT), ((BPMNSequenceFlow) selectedElement).IsConditionTypeDefault());
+                    this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_SEQFLOW_COND_EXPRESSION, MenuAttributeMapper.GetLocalizedSequenceFlowConditionType(BPMNSequenceFlow.FLOW_CONDITION_TYPE_EXPRESSION), ((BPMNSequenceFlow) selectedElement).IsConditionTypeExpression());
+                    this.CloseCommandBarPopup();
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNDataObject) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_DATAOBJECTSTATE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.dataobject.state"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_DATAOBJECTSTATE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.dataobject.state"));
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && (selectedElement is BPMNActivity)) {
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
 
                     // Conversion targets exclude the current form. A task can become either
                     // subprocess kind, and a subprocess can become a task or the other subprocess
                     // kind.
                     if (selectedElement is BPMNTask) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
                     } else if (selectedElement is BPMNSubProcess) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.task"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.task"));
 
                         if (((BPMNSubProcess) selectedElement).IsExpanded) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
                         } else {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
                         }
                     }
 
-                    base.CloseCommandBarPopup();
+                    this.CloseCommandBarPopup();
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNEvent) {
@@ -395,7 +379,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     }
 
                     if (triggerResultAttribute != null) {
-                        base.OpenCommandBarPopup(triggerResultAttribute.LocalizedName, false);
+                        this.OpenCommandBarPopup(triggerResultAttribute.LocalizedName, false);
 
                         // Trigger and result ids use their own offset, CMDIDSHIFT_TGGRES, so they
                         // cannot collide with the task type or association ids. They follow the
@@ -416,50 +400,50 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                         }
 
                         foreach (string et in BPMNEventDetail.GetAllEventDetailTypesIncludingMultipleAndNone(eventElement)) {
-                            base.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedTrigger(et), et.Equals(selEventType));
+                            this.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedTrigger(et), et.Equals(selEventType));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
 
                     // The catch or throw choice is hidden when the event fixes it as read-only.
                     if (eventElement is BPMNIntermediateEvent && !((BPMNIntermediateEvent)eventElement).IsCatchThrowTypeReadOnly) {
                         // Open popup
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.intermediatevent.catchthrowtype"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.intermediatevent.catchthrowtype"), false);
 
-                        base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_INT_EVENT_CATCHING,
+                        this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_INT_EVENT_CATCHING,
                             CoreResourceHelper.Instance.GetStringValue("pm.menuentry.intermediatevent.catchthrowtype.catching"), 
                             ((BPMNIntermediateEvent)eventElement).IsCatching);
 
-                        base.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_INT_EVENT_THROWING, 
+                        this.AddCommandBarOrSelectedCommandBarButton(CommandMenuConstants.CMDID_INT_EVENT_THROWING, 
                             CoreResourceHelper.Instance.GetStringValue("pm.menuentry.intermediatevent.catchthrowtype.throwing"),
                             ((BPMNIntermediateEvent)eventElement).IsThrowing
                         );
 
                         // Close popup
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
 
                     // Events are offered conversion to the two event kinds they are not.
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
 
                     if (!(selectedElement is BPMNStartEvent)) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_STARTEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.start"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_STARTEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.start"));
                     }
 
                     if (!(selectedElement is BPMNIntermediateEvent)) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_INTERMEDIATEEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.intermediate"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_INTERMEDIATEEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.intermediate"));
                     }
 
                     if (!(selectedElement is BPMNEndEvent)) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_ENDEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.end"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_ENDEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.end"));
                     }
 
-                    base.CloseCommandBarPopup();
+                    this.CloseCommandBarPopup();
                 }
                 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNSequenceFlow) {
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.predefinedlabels"), false);
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.predefinedlabels"), false);
 
                     // Label entries take the ids just above CMDID_PREDEFINED_LABELS, which itself
                     // stays reserved for the "define labels" entry added after the loop.
@@ -468,7 +452,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     StringCollection predefinedLabels = PredefinedLabelsForm.LoadFromPreferences();
 
                     foreach (string predefinedLabel in predefinedLabels) {
-                        base.AddCommandBarButton(ctrPL++, predefinedLabel);
+                        this.AddCommandBarButton(ctrPL++, predefinedLabel);
                         // Stops after the id CMDID_PREDEFINED_LABELS + 29 has been used. At most
                         // 29 stored labels appear, with ids +1 through +29. Any further labels are
                         // left out of the menu.
@@ -478,9 +462,9 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     }
 
                     // define labels
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_PREDEFINED_LABELS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.predefinedlabels.define"), true);
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_PREDEFINED_LABELS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.predefinedlabels.define"), true);
 
-                    base.CloseCommandBarPopup();
+                    this.CloseCommandBarPopup();
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNGateway) {
@@ -490,7 +474,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // The popup needs both attributes, since exclusive gateways are split by their
                     // exclusive subtype.
                     if (gatewayTypeAttribute != null && gatewayExclusiveAttribute != null) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.gatewaytype"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.gateway.gatewaytype"), false);
 
                         string selGatewayType = gatewayTypeAttribute.GetStringAttributeValue();
                         string selGatewayExclusiveType = gatewayExclusiveAttribute.GetStringAttributeValue();
@@ -510,45 +494,45 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                                 for (int j = 0; j < gatewayExclusiveAttribute.GetAllowedValuesCollection().Count; j++) {
                                     ctrGt += gatewayTypeAttribute.GetAllowedValuesCollection().Count * j;
 
-                                    base.AddCommandBarOrSelectedCommandBarButton(ctrGt, MenuAttributeMapper.GetLocalizedGatewayType(gatewayExclusiveAttribute.GetLocalizedAllowedValues()[j] as string), gt.Equals(selGatewayType) && gatewayExclusiveAttribute.GetLocalizedAllowedValues()[j].Equals(selGatewayExclusiveType));
+                                    this.AddCommandBarOrSelectedCommandBarButton(ctrGt, MenuAttributeMapper.GetLocalizedGatewayType(gatewayExclusiveAttribute.GetLocalizedAllowedValues()[j] as string), gt.Equals(selGatewayType) && gatewayExclusiveAttribute.GetLocalizedAllowedValues()[j].Equals(selGatewayExclusiveType));
                                 }
                             } else {
-                                base.AddCommandBarOrSelectedCommandBarButton(ctrGt, MenuAttributeMapper.GetLocalizedGatewayType(gt), gt.Equals(selGatewayType));
+                                this.AddCommandBarOrSelectedCommandBarButton(ctrGt, MenuAttributeMapper.GetLocalizedGatewayType(gt), gt.Equals(selGatewayType));
                             }
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 }
 
                 // Swimlanes linked to the repository cannot be converted between lane and pool.
                 if (selectedElement is BPMNSwimlane && LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && !selectedElement.IsRepositoryIdentical) {
-                    base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                    this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
 
                     if (selectedElement is BPMNLane) {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_POOL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.pool"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_POOL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.pool"));
                     } else {
-                        base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_LANE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.lane"));
+                        this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_LANE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.lane"));
                     }
 
-                    base.CloseCommandBarPopup();
+                    this.CloseCommandBarPopup();
                 }
 
                 if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNAssociation) {
                     BPMNAttribute bpmnAttributeAssDir = selectedElement.GetAttributeByName("Direction");
 
                     if (bpmnAttributeAssDir != null) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.association.direction"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.association.direction"), false);
                         // Association direction ids use their own offset, CMDIDSHIFT_ASSDIR, above
                         // the attribute-window id and are numbered in list order.
                         int ctr = CommandMenuConstants.CMDID_OPEN_ATTRIBUTEWINDOW + CommandMenuConstants.CMDIDSHIFT_ASSDIR;
                         string selAssDir = bpmnAttributeAssDir.GetStringAttributeValue();
 
                         foreach (string ass in bpmnAttributeAssDir.GetLocalizedAllowedValues()) {
-                            base.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedAssociationDirection(ass), ass.Equals(selAssDir));
+                            this.AddCommandBarOrSelectedCommandBarButton(ctr++, MenuAttributeMapper.GetLocalizedAssociationDirection(ass), ass.Equals(selAssDir));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 }
             } else {
@@ -588,21 +572,21 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // example, tasks and collapsed subprocesses together get "collapsed" and
                     // "expanded", but not "task".
                     if (onlyActivity) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
                         
                         if (containsCollapsedThis || containsExpandedThis) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.task"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_TASK, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.task"));
                         }
 
                         if (containsTasks || containsExpandedThis) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.collapsed.subprocess"));
                         }
 
                         if (containsTasks || containsCollapsedThis) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_EXPANDEDSUBPROCESS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.expanded.subprocess"));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 } else if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNSwimlane) {
                     bool onlySwimlanes = true;
@@ -628,17 +612,17 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     // Pools can become lanes and lanes can become pools. A mixed selection gets
                     // both entries.
                     if (onlySwimlanes) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
                         
                         if (containsPools) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_LANE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.lane"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_LANE, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.lane"));
                         }
 
                         if (containsLanes) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_POOL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.pool"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_POOL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.pool"));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 } else if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience) && selectedElement is BPMNEvent) {
                     bool onlyEvents = true;
@@ -666,27 +650,27 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
 
                     // Each target kind is offered if any selected event is of another kind.
                     if (onlyEvents) {
-                        base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
+                        this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert"), false);
 
                         if (containsInterMediate || containsEnd) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_STARTEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.start"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_STARTEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.start"));
                         }
 
                         if (containsStart || containsEnd) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_INTERMEDIATEEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.intermediate"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_INTERMEDIATEEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.intermediate"));
                         }
                         if (containsStart || containsInterMediate) {
-                            base.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_ENDEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.end"));
+                            this.AddCommandBarButton(CommandMenuConstants.CMDID_CONVERT_TO_ENDEVENT, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.convert.to.end"));
                         }
 
-                        base.CloseCommandBarPopup();
+                        this.CloseCommandBarPopup();
                     }
                 }
             }
 
             // The common section is added for both selection cases, and its content depends on
             // justOne.
-            base.AddCommonContextMenuSection(false, justOne, false, selectedElement, shapes);
+            this.AddCommonContextMenuSection(false, justOne, false, selectedElement, shapes);
 
             bool impPopupOpened = false;
 
@@ -727,28 +711,28 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
             bool projectXLangsAttribute = false;
             
             if (justOne && LicenseManager.GetInstance().IsExecutable(Feature.XLANGSExport) && VisibleVisioDocument.ActiveDocumentInstance.Diagram.UpdateImplementation().IsXLANGS) {
-                projectXLangsAttribute = VisibleVisioDocument.ActiveDocumentInstance.DiagramImplementations.IsImplemented(selectedElement, ImplementationTechnologie.UML_XActivities);
+                projectXLangsAttribute = VisibleVisioDocument.ActiveDocumentInstance.DiagramImplementations.IsImplemented(selectedElement, ImplementationTechnologie.XLANGS);
             }
 
             // The implementation popup is opened only when at least one entry will go into it, so
             // it never appears empty.
             if (impPopupOpened || projectLinkAttribute || projectTimingAttribute || projectXLangsAttribute) {
-                base.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menupopup.implementation"));
+                this.OpenCommandBarPopup(CoreResourceHelper.Instance.GetStringValue("pm.menupopup.implementation"));
                 
                 if (impPopupOpened) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_BPEL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.bpel"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_BPEL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.bpel"));
                 }
 
                 // XPDL 1.0 and 2.0 share one menu entry.
                 if (projectLinkAttribute || projectTimingAttribute) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_XPDL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.xpdl"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_XPDL, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.xpdl"));
                 }
 
                 if (projectXLangsAttribute) {
-                    base.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_XLANGS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.xlangs"));
+                    this.AddCommandBarButton(CommandMenuConstants.CMDID_PROJECT_XLANGS, CoreResourceHelper.Instance.GetStringValue("pm.menuentry.xlangs"));
                 }
                 
-                base.CloseCommandBarPopup();
+                this.CloseCommandBarPopup();
             }
 
             if (VisibleVisioDocument.ActiveDocumentInstance.CustomMenuRegistry.HasCustomMenues) {
@@ -760,7 +744,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu {
                     customElements.Add(VisibleVisioDocument.ActiveDocumentInstance.ElementModel.GetElementByShapeId(shape.UniqueID[(short)VisUniqueIDArgs.visGetOrMakeGUID]));
                 }
 
-                base.AddCustomCommandBarButtons(customElements);
+                this.AddCustomCommandBarButtons(customElements);
             }
 
             // Raised last, after all entries are in place, so listeners see the finished menu.

@@ -6,35 +6,17 @@ using System.Windows.Forms;
 using Office = Microsoft.Office.Core;
 using Visio = Microsoft.Office.Interop.Visio;
 
-using PelvoLin.ProcessModeler.Common.Logging;
-using PelvoLin.ProcessModeler.Common.UI;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.Core.Collections;
-using PelvoLin.ProcessModeler.Core.XmlHandling;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Comparing;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Collection;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Core.Log;
-using PelvoLin.ProcessModeler.Core.Visio;
-using PelvoLin.ProcessModeler.Core.Forms;
-using PelvoLin.ProcessModeler.Colors;
-using PelvoLin.ProcessModeler.Colors.Algorithm;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Connection;
 using PelvoLin.ProcessModeler.Core.License;
 using System.Drawing;
-using PelvoLin.ProcessModeler.Core.Export.ProcessDoc;
-using PelvoLin.ProcessModeler.Core.Collections.Comparer;
-using PelvoLin.ProcessModeler.Common.Validation;
-using PelvoLin.ProcessModeler.Core.Visio.ShapeMaster;
-using PelvoLin.ProcessModeler.Core.Visio.ShapeMaster.UserInterface;
-using PelvoLin.ProcessModeler.Core.Planning.OrganizationHierarchyElements;
 using Microsoft.Office.Interop.Visio;
 using System.Reflection;
 
@@ -435,7 +417,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
 			// Only the first custom entry starts a new group, so all of them are separated from
 			// the built-in entries by one line.
 			bool beginGroup = true;
-			List<CustomMenu> customMenues = VisibleVisioDocument.ActiveDocumentInstance.CustomMenuRegistry.GetActiveCustomMenues(selectedElements);
+			ICollection customMenues = VisibleVisioDocument.ActiveDocumentInstance.CustomMenuRegistry.GetActiveCustomMenues(selectedElements);
 			foreach (CustomMenu customMenu in customMenues)
 			{
 				AddCustomCommandBarButton(customMenu, beginGroup);

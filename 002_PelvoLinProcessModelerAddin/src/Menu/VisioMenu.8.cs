@@ -8,17 +8,11 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Visio;
 using Microsoft.Office.Core;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer;
-using PelvoLin.ProcessModeler.Addin.Construction;
-using PelvoLin.ProcessModeler.Addin.Core;
 using PelvoLin.ProcessModeler.Addin.ElementNumbering;
-using PelvoLin.ProcessModeler.Addin.Export;
-using PelvoLin.ProcessModeler.Addin.FileHandling;
-using PelvoLin.ProcessModeler.Addin.GuiAddon;
 using PelvoLin.ProcessModeler.Addin.Interchange;
 using PelvoLin.ProcessModeler.Addin.Interchange.BPEL;
 using PelvoLin.ProcessModeler.Addin.Interchange.XLANGS;
 using PelvoLin.ProcessModeler.Addin.Preference;
-using PelvoLin.ProcessModeler.Addin.Report;
 using PelvoLin.ProcessModeler.Addin.RiskControl;
 using PelvoLin.ProcessModeler.Addin.SheetHandling;
 using PelvoLin.ProcessModeler.Addin.Simulation;
@@ -27,24 +21,16 @@ using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.Nesting;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane.Callisto;
 using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType.Callisto;
-using PelvoLin.ProcessModeler.Core.PersistenceHandling;
-using PelvoLin.ProcessModeler.Core.PersistenceHandling.Interchange;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Interchange;
-using PelvoLin.ProcessModeler.Interchange.Exception;
-using PelvoLin.ProcessModeler.Interchange.Message;
-using PelvoLin.ProcessModeler.Interchange.Model;
 using PelvoLin.ProcessModeler.Interchange.XPDL;
 using PelvoLin.ProcessModeler.Interchange.XPDL.Core;
 using PelvoLin.ProcessModeler.Interchange.XPDL20;
@@ -735,7 +721,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
                                 }
                                 else
                                 {
-                                    string[] labels = PredefinedLabelsForm.LoadFromPreferences();
+                                    System.Collections.Specialized.StringCollection labels = PredefinedLabelsForm.LoadFromPreferences();
                                     // menuId 640 opens the label editor, so stored labels start at
                                     // 641. For example, 641 maps to labels[0] and 645 maps to
                                     // labels[4]. The label list must be the same one the menu was

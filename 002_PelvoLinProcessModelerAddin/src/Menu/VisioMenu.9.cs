@@ -2,15 +2,11 @@ using System.Windows.Forms;
 
 using Microsoft.Office.Interop.Visio;
 
-using PelvoLin.ProcessModeler.PlugIns;
 using PelvoLin.ProcessModeler.Common;
-using PelvoLin.ProcessModeler.Common.Helpers;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.BPMNSpecification;
-using PelvoLin.ProcessModeler.Addin.Shapes;
-using PelvoLin.ProcessModeler.Addin.Model;
 
 namespace PelvoLin.ProcessModeler.Addin.Menu
 {         
@@ -25,6 +21,21 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
 		#region singleton implementation
 
 		private static VisioMenu instance = null;
+
+		/// <summary>
+		/// The one menu of the add-in, made on first use.
+		/// </summary>
+		public static VisioMenu Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					instance = new VisioMenu();
+				}
+				return instance;
+			}
+		}
 
 		#endregion
 

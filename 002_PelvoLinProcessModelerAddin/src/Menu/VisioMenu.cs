@@ -1,4 +1,5 @@
 using System;
+using Office = Microsoft.Office.Core;
 using System.Collections;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Common;
@@ -6,10 +7,7 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Addin.Command;
 using PelvoLin.ProcessModeler.Addin.Repository;
-using PelvoLin.ProcessModeler.Core.Data;
-using PelvoLin.ProcessModeler.Addin.Command.VisualStudioLikeCommands;
 
 namespace PelvoLin.ProcessModeler.Addin.Menu
 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Common.CSV;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Common.Util;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Interop.MSProject;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Common.CSV;
 using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Core.Util;
 

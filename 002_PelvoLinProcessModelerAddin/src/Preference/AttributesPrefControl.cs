@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Widgets;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Common.Localization;
 

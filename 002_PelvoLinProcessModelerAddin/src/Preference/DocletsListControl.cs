@@ -9,7 +9,6 @@ using System.Reflection;
 using PelvoLin.ProcessModeler.Addin.Documentation;
 using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;
 using PelvoLin.ProcessModeler.Addin.ImageLists;
-using PelvoLin.ProcessModeler.Common.Configuration;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;

@@ -6,7 +6,6 @@ using System.Drawing;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.ObjectModel.BPMN;
 using PelvoLin.ProcessModeler.Addin.ElementNumbering;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;

@@ -5,6 +5,7 @@ using System.Reflection;
 
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.BPMNSpecification;
 

@@ -9,7 +9,7 @@ using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
+using static PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.Preference

@@ -10,6 +10,7 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Addin.Util;

@@ -9,7 +9,6 @@ using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Core.Logger;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Core.Util;
 
@@ -207,9 +206,9 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
 			entries.Add(EntryId.NumberingColor, new ColorEntry(@"Preferences\NumberingColor", Color.FromArgb(204, 255, 204)));
 			entries.Add(EntryId.NumberingPrefix, new StringEntry(@"Preferences\NumberingPrefix", ""));
 			entries.Add(EntryId.NumberingStartNumber, new IntEntry(@"Preferences\NumberingStartNumber", 1));
-			entries.Add(EntryId.NumberingCounterType, new IntEntry(@"Preferences\NumberingCounterType", (int)ElementNumberingHelper.CounterType.Global));
-			entries.Add(EntryId.NumberingCounterFormat, new IntEntry(@"Preferences\NumberingCounterFormat", (int)ElementNumberingHelper.CounterFormats.Numeric));
-			entries.Add(EntryId.NumberingCounterOrder, new IntEntry(@"Preferences\NumberingCounterOrder", (int)ElementNumberingHelper.CounterOrder.NoLeadingZero));
+			entries.Add(EntryId.NumberingCounterType, new IntEntry(@"Preferences\NumberingCounterType", (int)ElementNumberingHelper.NumberingType.Flat));
+			entries.Add(EntryId.NumberingCounterFormat, new IntEntry(@"Preferences\NumberingCounterFormat", (int)ElementNumberingHelper.NumberingFormat.Normal));
+			entries.Add(EntryId.NumberingCounterOrder, new IntEntry(@"Preferences\NumberingCounterOrder", (int)ElementNumberingHelper.NumberingOrder.ControlFlow));
 			entries.Add(EntryId.NumberingStyle, new StringEntry(@"Preferences\NumberingStyle", ElementNumberingHelper.NumberingStyle.Notes.ToString()));
 
 			entries.Add(EntryId.ReportsFile, new StringEntry(@"Preferences\ReportsFile", @"Templates\Reports\normal.rdx"));

@@ -7,7 +7,7 @@ using System.Reflection;
 using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.Repository.Preference;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core.Util;
 
 

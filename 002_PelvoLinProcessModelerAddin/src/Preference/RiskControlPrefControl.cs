@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Configurator =  PelvoLin.ProcessModeler.Database.Configuration.Configurator;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;

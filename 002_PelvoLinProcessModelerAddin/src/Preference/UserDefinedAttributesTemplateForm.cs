@@ -6,8 +6,8 @@ using System.Windows.Forms;
 using System.Xml;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.Swimlane;
 using PelvoLin.ProcessModeler.Addin.ImageLists;
 using PelvoLin.ProcessModeler.Core.Util;
 

@@ -4,11 +4,9 @@ using System.Collections;
 using System.Xml;
 using System.Windows.Forms;
 
-using PelvoLin.ProcessModeler.Addin.Exceptions;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.TypeDefinitions;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Core.Validation.Violations;
@@ -125,18 +123,18 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
         /// </summary>
         /// <param name="violationCode">the violation code as string</param>
         /// <returns>a violation code object</returns>
-        private static Violations.TViolationCode GetViolationCode(string violationCode)
+        private static TViolationCode GetViolationCode(string violationCode)
         {
             // The match is exact and case-sensitive against the enum names; a name that no value
             // has yields Unknown.
-            foreach (Violations.TViolationCode code in Enum.GetValues(typeof(Violations.TViolationCode)))
+            foreach (TViolationCode code in Enum.GetValues(typeof(TViolationCode)))
             {
                 if (code.ToString().Equals(violationCode))
                 {
                     return code;
                 }
             }
-            return Violations.TViolationCode.Unknown;
+            return TViolationCode.Unknown;
         }
 
         #region Methods to handle each attribute type
@@ -245,7 +243,7 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
         /// </summary>
         /// <param name="violationCode">The violation which should be added or changed.</param>
         /// <param name="severity">The severity if the violation occurs.</param>
-        public void AddUserViolation(Violations.TViolationCode violationCode, SyntaxViolation.TSeverity severity)
+        public void AddUserViolation(TViolationCode violationCode, SyntaxViolation.TSeverity severity)
         {
             // Adding the same code again replaces its severity, so each code appears at most once.
             if (UserViolations.Contains(violationCode))
@@ -262,7 +260,7 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
         /// Remove a user defined syntactical inconsistency violation.
         /// </summary>
         /// <param name="violationCode">The violation which should be removed.</param>
-        public void RemoveUserViolation(Violations.TViolationCode violationCode)
+        public void RemoveUserViolation(TViolationCode violationCode)
         {
             // Removing a code that is not present does nothing.
             this.UserViolations.Remove(violationCode);
@@ -481,7 +479,7 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
                     {
                         try
                         {
-                            Violations.TViolationCode code = GetViolationCode(tmp.Attributes["number"].Value);
+                            TViolationCode code = GetViolationCode(tmp.Attributes["number"].Value);
                             string severity = tmp.InnerText;
                             AddUserViolation(code, GetSeverity(severity));
                         }

@@ -9,6 +9,7 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using System.Reflection;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.Preference

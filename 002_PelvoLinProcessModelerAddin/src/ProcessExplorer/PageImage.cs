@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
-using PelvoLin.ProcessModeler.Common.Constants;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Addin.Edit;
 using PelvoLin.ProcessModeler.Addin.ImageLists;
 using PelvoLin.ProcessModeler.Addin.Preference;
 

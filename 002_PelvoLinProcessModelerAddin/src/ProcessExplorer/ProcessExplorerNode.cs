@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using AulaMSC.Visio.Docking;
 
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin.ImageLists;

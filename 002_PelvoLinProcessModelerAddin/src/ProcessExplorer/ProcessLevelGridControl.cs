@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data;
 
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
 {

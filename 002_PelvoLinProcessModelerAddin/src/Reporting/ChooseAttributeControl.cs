@@ -5,13 +5,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using PelvoLin.ProcessModeler.Addin.Common;
-using PelvoLin.ProcessModeler.Addin.ApplicationData;
-using PelvoLin.ProcessModeler.Addin.Core;
 using PelvoLin.ProcessModeler.Addin.ImageLists;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Core.Reporting.StandardElements;
 using PelvoLin.ProcessModeler.Core.Reporting;
 using PelvoLin.ProcessModeler.Core.Reporting.Target;
 using PelvoLin.ProcessModeler.Core.Reporting.Table;

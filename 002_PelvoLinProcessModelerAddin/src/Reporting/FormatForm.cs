@@ -2,17 +2,9 @@ using System;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Reflection;
-using PelvoLin.ProcessModeler.Common.Constant;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Validation;
-using PelvoLin.ProcessModeler.Core.Model;
-using PelvoLin.ProcessModeler.Core.Exceptions;
-using PelvoLin.ProcessModeler.Core.Persistence;
-using PelvoLin.ProcessModeler.Core.Ui.Validation;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Validation;
-using PelvoLin.ProcessModeler.Addin.Dialog;
-using PelvoLin.ProcessModeler.Core.Setting;
 using PelvoLin.ProcessModeler.Core.Reporting.Format;
 using PelvoLin.ProcessModeler.Core.Reporting.Table;
 

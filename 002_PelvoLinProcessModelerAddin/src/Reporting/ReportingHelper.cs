@@ -15,11 +15,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.Reporting.Table;
 using PelvoLin.ProcessModeler.Addin.Reporting.Grouping;
 using PelvoLin.ProcessModeler.Addin.Reporting.Output;
-using PelvoLin.ProcessModeler.Addin.Reporting.Filter;
-using PelvoLin.ProcessModeler.Addin.Reporting.Column;
 using PelvoLin.ProcessModeler.Addin.Preference;
-using PelvoLin.ProcessModeler.Addin.Reporting.Mapping;
-using PelvoLin.ProcessModeler.Addin.Command;
 
 namespace PelvoLin.ProcessModeler.Addin.Reporting
 {

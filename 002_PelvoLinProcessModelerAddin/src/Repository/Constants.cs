@@ -2,12 +2,7 @@ using System;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.Core.Interface;
 using PelvoLin.ProcessModeler.Common;
-using PelvoLin.ProcessModeler.Common.Dialog;
-using PelvoLin.ProcessModeler.Common.Core;
-using PelvoLin.ProcessModeler.Common.Model;
-using PelvoLin.ProcessModeler.Core.Addins;
 
 
 namespace PelvoLin.ProcessModeler.Addin.Repository 

@@ -73,7 +73,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository
                 case RepositoryFunction.Release:
                     // Releasing another user's checkout needs admin rights, unlike Revert, which
                     // needs the current user's own checkout.
-                    return (this.RepositoryAccess && Configuration.ConnectionConfigurations.IsAdmin && this.Write && this.documentOpened && this.documentCheckedOut);
+                    return (this.RepositoryAccess && Database.Configuration.ConnectionConfigurations.IsAdmin && this.Write && this.documentOpened && this.documentCheckedOut);
 
 				case RepositoryFunction.Delete:
 					return (this.RepositoryAccess && this.Delete && this.documentOpened);

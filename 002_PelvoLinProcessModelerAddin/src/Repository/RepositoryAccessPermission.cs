@@ -6,7 +6,6 @@ using System.Collections;
 using PelvoLin.ProcessModeler.Common.BackgroundProgress;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.WorkflowDesignerTask.Model;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.Configuration;
 using PelvoLin.ProcessModeler.Database.ObjectData;
@@ -151,7 +150,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 
 			try {
 
-				if (access == null || access.GetServerAvailability() != DBAccess.ServerAvailabilityStatus.Connected) {
+				if (access == null || access.GetServerAvailability() != DBAccess.ServerAvailabilityStatus.Available) {
 					MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pmr.error.serverNotAvailable"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return false;
 				}
@@ -316,7 +315,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 				// Inside a progress form the message goes through that form, so it is not hidden
 				// behind the form's own dialog.
 				if ((windowOwner != null) && (windowOwner is AdvancedProgessForm)) {
-					((AdvancedProgessForm)windowOwner).ShowMessage(message, CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.OK);
+					((AdvancedProgessForm)windowOwner).ShowMessage(message, CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				} else {
 					System.Windows.Forms.MessageBox.Show(windowOwner, message, CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
@@ -459,8 +458,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 		public DocumentAccessPermission(DocumentData documentData)
 			: base(0) {
 			if (documentData != null) {
-				if (documentData.Location != DocumentLocation.DOC_LOC_NONE) {
-					// A document not at DOC_LOC_NONE takes its folder from the first folder link
+				if (documentData.Location != DocumentLocation.Repository) {
+					// A document outside the current table (a restore or history copy) takes its folder from the first folder link
 					// of LnDocument, and its grants are read through LnDocument as well.
 					if (documentData.LnDocument.FolderDocuments.Count > 0) {
 						FolderId = ((FolderDocumentData)documentData.LnDocument.FolderDocuments[0]).FolderId;
@@ -486,9 +485,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 			if (documentData != null) {
 				documentPermission = Permission.Lesser(FolderPermission, new Permission(new Folder().GetFolderDocumentGrants(FolderId, documentData.DocumentId)));
 				// The document's own Write and Delete are cleared when another user has it checked
-				// out (admins exempt), and also for any document not at DOC_LOC_NONE. Read stays,
+				// out (admins exempt), and also for any restore or history copy. Read stays,
 				// so such documents can still be opened and copied but not saved or deleted.
-				if ((!ConnectionConfigurations.IsAdmin && documentData.CheckedOutByAnotherUser) || documentData.Location != DocumentLocation.DOC_LOC_NONE) {
+				if ((!ConnectionConfigurations.IsAdmin && documentData.CheckedOutByAnotherUser) || documentData.Location != DocumentLocation.Repository) {
 					documentPermission.Write = false;
 					documentPermission.Delete = false;
 				}
@@ -518,9 +517,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 				// Admins may delete regardless of document rights or folder.
 				case RepositoryFunction.Delete: return (RepositoryAccess && ((documentPermission.Delete && FolderId != int.MaxValue) || ConnectionConfigurations.IsAdmin));
 				// Export and Import apply only to type 2000 and are refused to admins. Import also
-				// requires the document at DOC_LOC_NONE, which the write rule already implies.
+				// requires the current document, which the write rule already implies.
 				case RepositoryFunction.Export: return (RepositoryAccess && documentPermission.Read && documentData.Type == 2000 && FolderId != int.MaxValue && !ConnectionConfigurations.IsAdmin);
-				case RepositoryFunction.Import: return (RepositoryAccess && documentPermission.Write && documentData.Type == 2000 && documentData.Location == DocumentLocation.DOC_LOC_NONE && FolderId != int.MaxValue && !ConnectionConfigurations.IsAdmin);
+				case RepositoryFunction.Import: return (RepositoryAccess && documentPermission.Write && documentData.Type == 2000 && documentData.Location == DocumentLocation.Repository && FolderId != int.MaxValue && !ConnectionConfigurations.IsAdmin);
 				case RepositoryFunction.History: return (RepositoryAccess && documentPermission.Read && !(FolderId == int.MaxValue));
 				case RepositoryFunction.Properties: return (RepositoryAccess);
 				case RepositoryFunction.ChangeProperties: return (RepositoryAccess && documentPermission.Write && !(FolderId == int.MaxValue));
@@ -531,9 +530,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository {
 				case RepositoryFunction.CloseRevision: return (RepositoryAccess && documentPermission.Write && ((documentData.CheckedOutByCurrentUser) || (ConnectionConfigurations.IsAdmin)) && !(FolderId == int.MaxValue));
 				// Branching checks the folder's Write, not the document's, since the branch is
 				// created in the folder. It is allowed when the document is not checked out, or
-				// when it is a non-DOC_LOC_NONE copy.
-				case RepositoryFunction.NewBranch: return (RepositoryAccess && documentPermission.Read && FolderPermission.Write && (!documentData.CheckedOut || documentData.Location != DocumentLocation.DOC_LOC_NONE) && !(FolderId == int.MaxValue));
-				case RepositoryFunction.UseAsHeadRevision: return (RepositoryAccess && documentPermission.Read && FolderPermission.Write && documentData.Location == DocumentLocation.DOC_LOC_DOCUMENT_WORKING_COPY && !(FolderId == int.MaxValue));
+				// when it is a restore or history copy.
+				case RepositoryFunction.NewBranch: return (RepositoryAccess && documentPermission.Read && FolderPermission.Write && (!documentData.CheckedOut || documentData.Location != DocumentLocation.Repository) && !(FolderId == int.MaxValue));
+				case RepositoryFunction.UseAsHeadRevision: return (RepositoryAccess && documentPermission.Read && FolderPermission.Write && documentData.Location == DocumentLocation.History && !(FolderId == int.MaxValue));
 				case RepositoryFunction.CreateUniqueCopy: return (RepositoryAccess && documentPermission.Read && FolderPermission.Write && !(FolderId == int.MaxValue));
 				case RepositoryFunction.Referencing: return (RepositoryAccess && documentPermission.Read && documentData.Type != 2000);
 				case RepositoryFunction.References: return (RepositoryAccess && documentPermission.Read && !(FolderId == int.MaxValue) && Document.IsBpdDocumentType(documentData.Type));

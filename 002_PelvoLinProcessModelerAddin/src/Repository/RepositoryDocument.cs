@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Database.DBAccess;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Addin.Repository.Util;
 using PelvoLin.ProcessModeler.Addin.Repository.License;
@@ -195,7 +194,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository
 
                     // Documents under the install path are never reported as checked out and skip
                     // the repository lookup.
-                    if (folderDocumentData.DocumentData.Location == DocumentLocation.INSTALLPATH)
+                    if (folderDocumentData.DocumentData.Location == DocumentLocation.History)
                         return false;
 					// Each read queries the checkout user again; an empty user name means not
 					// checked out.
@@ -217,7 +216,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository
                     if (folderDocumentData.DocumentData == null)
                         return false;
 
-                    if (folderDocumentData.DocumentData.Location == DocumentLocation.INSTALLPATH)
+                    if (folderDocumentData.DocumentData.Location == DocumentLocation.History)
                         return false;
                     // Compares the checkout user with the licensed user name.
                     return new Code.Document().GetCheckoutUser(folderDocumentData.DocumentData.DocumentId) == License.License.Username;
@@ -267,7 +266,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository
             }
 			// Anything not stored in the database, such as install path documents, always opens
 			// read-only.
-			if (folderDocumentData.DocumentData.Location != DocumentLocation.DATABASE)
+			if (folderDocumentData.DocumentData.Location != DocumentLocation.Repository)
 			{
 				this.documentReadOnly = true;
 				return;

@@ -25,7 +25,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
             
             // An id that is not found yields null and is skipped; when nothing is found CanLoad is
             // false and the grid is emptied.
-            RiskControlData riskControlData = new Repository.Code.RiskControl.RiskControl(RiskControlData.Type.RISK).GetRiskControlDataById(riskId);
+            RiskControlData riskControlData = new Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Risk).GetRiskControlDataById(riskId);
             if (riskControlData != null)
             {
                 riskControlDatas.Add(riskControlData);
@@ -41,7 +41,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 
             foreach (string controlId in controlIds)
             {
-                RiskControlData riskControlData = new Repository.Code.RiskControl.RiskControl(RiskControlData.Type.CONTROL).GetRiskControlDataById(controlId);
+                RiskControlData riskControlData = new Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Control).GetRiskControlDataById(controlId);
                 if (riskControlData != null)
                 {
                     riskControlDatas.Add(riskControlData);

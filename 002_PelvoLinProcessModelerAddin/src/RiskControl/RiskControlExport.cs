@@ -166,7 +166,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 		{
 			// Throws RepositoryException if a repository template cannot be fetched; a file-system
 			// path is turned into a full path because Workbooks.Add is given it as-is.
-			FileReference fr = type == RiskControlData.Type.RISK ? Preferences.Instance.GetFileReference(Preferences.EntryId.RiskControlRiskTemplateFile) : Preferences.Instance.GetFileReference(Preferences.EntryId.RiskControlControlTemplateFile);
+			FileReference fr = type == RiskControlData.Type.Risk ? Preferences.Instance.GetFileReference(Preferences.EntryId.RiskControlRiskTemplateFile) : Preferences.Instance.GetFileReference(Preferences.EntryId.RiskControlControlTemplateFile);
 			string template;
 
 			if (fr.IsRepositoryReference)
@@ -533,8 +533,8 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 
 			tempFile = new FileInfo(csvFileName);
 
-			ArrayList attribs = rc.GetRiskControlAttributeData();
-			ArrayList data = rc.GetRiskControlData();
+			IList attribs = rc.GetRiskControlAttributeData();
+			IList data = rc.GetRiskControlData();
 
 			// UTF-16 with a byte order mark, so the text import can detect the encoding of
 			// non-ASCII names.
@@ -600,7 +600,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 		{
 			get
 			{
-				if(type == RiskControlData.Type.RISK)
+				if(type == RiskControlData.Type.Risk)
 				{
 					return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.risk.id");
 				}
@@ -615,7 +615,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 		{
 			get
 			{
-				if (RiskControlType == RiskControlData.Type.RISK)
+				if (RiskControlType == RiskControlData.Type.Risk)
 				{
 					return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.risk");
 				}

@@ -8,7 +8,6 @@ using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Database.Transport;
-using PelvoLin.ProcessModeler.Database.ObjectData.RiskControlData;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using System.Collections;
@@ -202,7 +201,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
         foreach (int itemIndex in ListViewKeySorter.GetSortedKeys(attributeNames)) {
           Excel.Range range = (Excel.Range)used.get_Item(rowIndex, itemIndex);
           RiskControlAttributeData item;
-          if (type == RiskControlData.Type.CONTROL) {
+          if (type == RiskControlData.Type.Control) {
             item = new TControlAttribute(Convert.ToString(attributeNames[itemIndex]), GetFormat(range).GetXmlString());
           } else {
             item = new TRiskAttribute(Convert.ToString(attributeNames[itemIndex]), GetFormat(range).GetXmlString());
@@ -268,7 +267,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
 
     public static String RiskControlIdName {
       get {
-        if (type != RiskControlData.Type.CONTROL) {
+        if (type != RiskControlData.Type.Control) {
           return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.risk.id");
         }
         return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.control.id");
@@ -277,7 +276,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
 
     public static String RiskControlName {
       get {
-        if (type != RiskControlData.Type.CONTROL) {
+        if (type != RiskControlData.Type.Control) {
           return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.risk");
         }
         return CoreResourceHelper.Instance.GetStringValueOrEmpty("pm.riskcontrol.control");
@@ -374,8 +373,8 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
     }
 
     private static Boolean IsRiskOrControlIdMissmatch(String value) {
-      return (IsRiskIdName(value) && Type != RiskControlData.Type.RISK)
-             || (IsControlIdName(value) && Type != RiskControlData.Type.CONTROL);
+      return (IsRiskIdName(value) && Type != RiskControlData.Type.Risk)
+             || (IsControlIdName(value) && Type != RiskControlData.Type.Control);
     }
 
     private static Boolean IsRiskIdName(String value) {
@@ -391,7 +390,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
 
     private static string Filter {
       get {
-        if (Type != RiskControlData.Type.CONTROL) {
+        if (Type != RiskControlData.Type.Control) {
           return CoreResourceHelper.Instance.GetStringValue("pm.filedialog.filter.risk") + "|*.xls;*.xlsx";
         }
         return CoreResourceHelper.Instance.GetStringValue("pm.filedialog.filter.control") + "|*.xls;*.xlsx";

@@ -12,7 +12,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Input;
 using PelvoLin.ProcessModeler.Core.Output;
 using PelvoLin.ProcessModeler.BPMNSpecification;
-using PelvoLin.ProcessModeler.Core.Interchange;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Util;

@@ -8,11 +8,9 @@ using System.Drawing.Drawing2D;
 
 using PelvoLin.ProcessModeler.Addin.ImageLists;
 using PelvoLin.ProcessModeler.Addin.Util;
-using C = PelvoLin.ProcessModeler.Common.CommandManager;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Exception;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Interface;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using System.Drawing.Text;

@@ -14,6 +14,8 @@ using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.Configuration;
 using Microsoft.Office.Interop.Visio;
 using Page = Microsoft.Office.Interop.Visio.Page;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 using PelvoLin.ProcessModeler.Addin.Repository.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.SheetHandling

@@ -519,7 +519,7 @@ namespace PelvoLin.ProcessModeler.Addin.SheetHandling
 				bool isReference = false;
 
 				Element repositoryElement = new Element();
-				ReferencingElement[] referencingElementList = repositoryElement.GetReferencingElements(targetElement);
+				ArrayList referencingElementList = repositoryElement.GetReferencingElements(targetElement);
 				foreach (ReferencingElement referencingElement in referencingElementList)
 				{
 					if (referencingElement.ElementName == null || referencingElement.ElementName.Length == 0)

@@ -5,14 +5,9 @@ using System.Collections.Generic;
 using Microsoft.Office.Interop.Visio;
 
 using PelvoLin.ProcessModeler.Addin;
-using PelvoLin.ProcessModeler.Addin.Localization;
 using PelvoLin.ProcessModeler.Addin.SheetHandling;
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Common.Serialization;
-using PelvoLin.ProcessModeler.Core.Database.DataAccessObject;
-using PelvoLin.ProcessModeler.Core.Database.DataTransferObject;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.Network;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;

@@ -14,9 +14,7 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Xml.Wrappers;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.WebServices.SideCar;
 
 #endregion Using directives
 

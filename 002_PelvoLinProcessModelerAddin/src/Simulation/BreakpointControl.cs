@@ -4,7 +4,6 @@ using System.Collections;
 using System.Drawing;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Activity;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Common.Localization;
 

@@ -1,5 +1,4 @@
 using PelvoLin.ProcessModeler.Core;
-using PelvoLin.ProcessModeler.WebServices.Model;
 
 namespace PelvoLin.ProcessModeler.Addin.Simulation
 {

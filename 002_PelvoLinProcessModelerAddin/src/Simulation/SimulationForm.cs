@@ -25,7 +25,6 @@ using PelvoLin.ProcessModeler.Core.Simulation.Scenario;
 using PelvoLin.ProcessModeler.Core.Simulation.Util;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Validation;
-using PelvoLin.ProcessModeler.Core.Validation.SyntaxViolation;
 using PelvoLin.ProcessModeler.Database.Configuration;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Simulation;
@@ -168,7 +167,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
         private System.Windows.Forms.Button buttonDbTest;
         private System.Windows.Forms.TabPage tabPagePICreationMode;
         private System.Windows.Forms.CheckBox checkBoxSimulationOutput;
-        private PelvoLin.ProcessModeler.Addin.Simulation.Output.SimulationOutputFormat OutputFormat
+        private PelvoLin.ProcessModeler.Addin.Simulation.SimulationOutputFormat OutputFormat
         {
             get
             {
@@ -3075,7 +3074,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
                 elements, UserView.Instance);
             foreach (BPMNObject bpmnObject in elements)
             {
-                ICollection elementViolations = bpmnObject.GetViolationsCollection(TSeverity.Info);
+                ICollection elementViolations = bpmnObject.GetViolationsCollection(SyntaxViolation.TSeverity.Info);
                 if (elementViolations.Count > 0)
                 {
                     violations.AddRange(elementViolations);

@@ -72,7 +72,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 
 			// Marker layers are dropped from every page after the tracked tokens are removed, so
 			// markers left from an earlier run are cleared too.
-			Layer.TokenLayer.Instance.DeleteLayersOfAllPages(((Visio.IVDocument)visibleVisioDocument.Document).Pages);
+			TokenLayer.Instance.DeleteLayersOfAllPages(((Visio.IVDocument)visibleVisioDocument.Document).Pages);
 
 			// Shapes are gathered first and deleted in a second pass, because deleting while the
 			// Visio Shapes collection is being enumerated would disturb that enumeration.

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using PelvoLin.ProcessModeler.Addin.Properties;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
@@ -10,7 +9,6 @@ using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Core.Simulation;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Database.ObjectData.Simulation;
 
 namespace PelvoLin.ProcessModeler.Addin.Simulation
 {
@@ -83,7 +81,10 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 		public void WindowClose(Microsoft.Office.Interop.Visio.Window window)
 		{
 			if (this.HasSimulationFormLoaded && window.Caption == this.windowCaption)
+			{
 				this.SimulationForm.FormClosed();
+				DetachForm();
+			}
 		}
 
 		public void Close()
@@ -133,15 +134,26 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 
 							int parent = window.WindowHandle32;
 							IntPtr child = this.SimulationForm.Handle;
-							// The form must become a child window before SetParent, otherwise it
-							// keeps its top-level frame inside the docked window.
-							VisioSimulator.SetWindowLong(child, GWL_STYLE, WS_CHILD | WS_VISIBLE);
-							VisioSimulator.SetParent(child, parent);
-							// Moving once with a size one pixel smaller and then to the full size
-							// forces a real size change, so the embedded form relayouts and
-							// repaints.
-							VisioSimulator.MoveWindow(child, 0, 0, this.width - 1, this.height - 1, true);
-							VisioSimulator.MoveWindow(child, 0, 0, this.width, this.height, true);
+							try
+							{
+								// The form must become a child window before SetParent, otherwise it
+								// keeps its top-level frame inside the docked window.
+								VisioSimulator.SetWindowLong(child, GWL_STYLE, WS_CHILD | WS_VISIBLE);
+								VisioSimulator.SetParent(child, parent);
+								// Moving once with a size one pixel smaller and then to the full size
+								// forces a real size change, so the embedded form relayouts and
+								// repaints.
+								VisioSimulator.MoveWindow(child, 0, 0, this.width - 1, this.height - 1, true);
+								VisioSimulator.MoveWindow(child, 0, 0, this.width, this.height, true);
+							}
+							catch (EntryPointNotFoundException)
+							{
+								EmbedForm(parent);
+							}
+							catch (DllNotFoundException)
+							{
+								EmbedForm(parent);
+							}
 
 							this.SimulationForm.UpdateProcessList();
 							this.SimulationForm.UpdateScenarioList();
@@ -156,6 +168,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 							if (this.HasSimulationFormLoaded)
 							{
 								this.SimulationForm.FormClosed();
+								DetachForm();
 							}
 							// Throws when windowId is -1 or the window is already gone; the empty
 							// catch below swallows that.
@@ -171,6 +184,36 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 				{
 					ExceptionUtil.Instance.ShowException(ex);
 				}
+			}
+		}
+
+		/// <summary>
+		/// Where user32 is missing (Mono), the form goes into the docked window's control, found
+		/// by its handle, as SetParent would put it there.
+		/// </summary>
+		private void EmbedForm(int parent)
+		{
+			Control host = Control.FromHandle(new IntPtr(parent));
+			if (host == null)
+			{
+				throw new InvalidOperationException("The docked window has no control to show the simulation in.");
+			}
+			this.SimulationForm.TopLevel = false;
+			this.SimulationForm.FormBorderStyle = FormBorderStyle.None;
+			this.SimulationForm.Dock = DockStyle.Fill;
+			host.Controls.Add(this.SimulationForm);
+			this.SimulationForm.Show();
+		}
+
+		/// <summary>
+		/// Takes an embedded form out of the docked window before that closes, so the form is not
+		/// disposed with the window's control and can be shown again.
+		/// </summary>
+		private void DetachForm()
+		{
+			if (!this.SimulationForm.TopLevel && this.SimulationForm.Parent != null)
+			{
+				this.SimulationForm.Parent.Controls.Remove(this.SimulationForm);
 			}
 		}
 

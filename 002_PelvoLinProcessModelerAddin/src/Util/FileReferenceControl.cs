@@ -6,14 +6,6 @@ using System.Reflection;
 
 using PelvoLin.ProcessModeler.Common.Localization;
 
-using PelvoLin.ProcessModeler.Common.Interface;
-using PelvoLin.ProcessModeler.Interchange.XPDLMarshal;
-using PelvoLin.ProcessModeler.Interchange.Dto.XPDLDto;
-using PelvoLin.ProcessModeler.Common.Editor.Form;
-using PelvoLin.ProcessModeler.Common.Editor.ListView;
-using PelvoLin.ProcessModeler.Common.Editor.Property;
-using PelvoLin.ProcessModeler.Common.Editor.TreeView;
-using PelvoLin.ProcessModeler.Common.Editor.ValidatingTextBox;
 using PelvoLin.ProcessModeler.Database.Configuration;
 
 namespace PelvoLin.ProcessModeler.Addin.Util {

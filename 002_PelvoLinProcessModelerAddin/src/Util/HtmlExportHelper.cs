@@ -5,7 +5,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 
-using PelvoLin.ProcessModeler.Addin.Dialog;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Common.Logger;
 
@@ -413,14 +412,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 settings.SecFormat = webSettings.SecondaryFormat;
             }
 
-            if (webSettings.DispScreenRes)
-            {
-                settings.DispScreenRes = true;
-            }
-            else
-            {
-                settings.DispScreenRes = false;
-            }
+            settings.DispScreenRes = webSettings.DispScreenRes;
 
             // SourceTextboxen
             if (!webSettings.ExportAllPages)

@@ -1,4 +1,5 @@
 using System;
+using Office = Microsoft.Office.Core;
 using System.Reflection;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Logger;

@@ -8,7 +8,6 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 	using PelvoLin.ProcessModeler.Core;
 	using PelvoLin.ProcessModeler.Core.ObjectModel;
 
-	using PelvoLin.ProcessModeler.OfficeInterface.Excel;
 
 	#endregion
 

@@ -121,7 +121,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 {
                     int index = comboBoxConditionType.Items.Add(
                         new ConditionType(conditionTypeAttr.GetAllowedValues()[i], 
-                        conditionTypeAttr.GetLocalizedAllowedValues()[i]));
+                        (string)conditionTypeAttr.GetLocalizedAllowedValues()[i]));
                     if (conditionTypeAttr.GetStringAttributeValue().Equals(conditionTypeAttr.GetAllowedValues()[i]))
                     {
                         comboBoxConditionType.SelectedIndex = index;

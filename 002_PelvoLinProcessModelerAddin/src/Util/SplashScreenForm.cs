@@ -7,8 +7,6 @@ using System.ComponentModel;
 
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
-using PelvoLin.ProcessModeler.Core.Persistence.Visio;
-using PelvoLin.ProcessModeler.Core.Persistence;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Constants;
 using PelvoLin.ProcessModeler.Common;

@@ -169,9 +169,9 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
 			//-------------------validator collections for XPDL--------------------
 			Hashtable validatorsHashtable = new Hashtable();
 
-			validatorsHashtable[ValidationType.Error] = Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Error);
-			validatorsHashtable[ValidationType.Warning] = Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Warning);
-			validatorsHashtable[ValidationType.Syntax] = Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Syntax);
+			validatorsHashtable[ValidationType.Error] = PelvoLin.ProcessModeler.Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Error);
+			validatorsHashtable[ValidationType.Warning] = PelvoLin.ProcessModeler.Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Warning);
+			validatorsHashtable[ValidationType.Syntax] = PelvoLin.ProcessModeler.Interchange.XPDL20.Validation.XPDLValidatorFactory.Instance.CreateValidator(ValidationType.Syntax);
 
 			validatorsCollections[ValidationGroup.XPDL20] = validatorsHashtable;
 		}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Core.Error;
 using PelvoLin.ProcessModeler.Core.License;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel;

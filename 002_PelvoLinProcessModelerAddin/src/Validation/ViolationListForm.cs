@@ -63,7 +63,7 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
             }
 
             //...abhängig von Type-Option restliche Controls sichtbar setzen...
-            if (violationProvider.Type == ViolationProviderType.Complete)
+            if (violationProvider.Type == ViolationProviderType.Embedded)
                 this.filterComboBox.SelectedIndex = 0;
             else
             {
@@ -71,7 +71,7 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
                 this.labelFilter.Visible = false;
             }
 
-            if (violationProvider.Type == ViolationProviderType.Complete)
+            if (violationProvider.Type == ViolationProviderType.Embedded)
             {
                 this.buttonOK.Visible = false;
 

@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Visio;
 
 using PelvoLin.ProcessModeler.Common.Progress;
-using PelvoLin.ProcessModeler.Core.Progress;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.License;
-using PelvoLin.ProcessModeler.Core.BPDE;
 
 namespace PelvoLin.ProcessModeler.Addin.Validation {
   public class VisioValidator {

@@ -11,7 +11,6 @@ using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Reporting;
 using PelvoLin.ProcessModeler.Core.Reporting.Table;
 using PelvoLin.ProcessModeler.Core.Reporting.Target;
-using PelvoLin.ProcessModeler.Core.Exceptions;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using PelvoLin.ProcessModeler.Addin.Util;
@@ -33,7 +32,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
         /// </c> class.
         /// </remarks>
         public enum Patterns { GenericListPattern = 1, ActivityPattern = 2, PoolPattern = 3, 
-                               LanePattern = 4, GraphicsPattern = 5 }
+                               LanePattern = 4, GraphicsPattern = 5, None = 0 }
 
         private VisioDocument visioDocument;
         private global::Interop.Word.Document wordDoc;

@@ -4,7 +4,7 @@ using System.Collections;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
+using static PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Documentation;
 

@@ -6,8 +6,6 @@ using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.WebServices.DataObjects;
-using PelvoLin.ProcessModeler.WebServices.DataObjects.Filtering;
 using Microsoft.Office.Interop.Visio;
 using System.Windows.Forms;
 using Clipboard=System.Windows.Forms.Clipboard;

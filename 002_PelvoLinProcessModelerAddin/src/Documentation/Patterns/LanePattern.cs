@@ -2,12 +2,10 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 
-using PelvoLin.ProcessModeler.Addin.Globals;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Event;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Common.Localization;

@@ -10,7 +10,6 @@ using PelvoLin.ProcessModeler.Core.Util;
 using Interop.Word;
 using Microsoft.Win32;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Addin.Doclets;
 
 namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
 {

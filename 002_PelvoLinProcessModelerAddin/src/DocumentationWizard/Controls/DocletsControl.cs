@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Addin.Documentation;
-using PelvoLin.ProcessModeler.Addin.DocumentationWizard.Forms;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Common.Localization;
@@ -56,7 +55,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 		    richTextBoxExtended1.EnableToolStrip = false;
             richTextBoxExtended1.AllowOpen = false;
 
-		    string path = Preferences.Instance.GetDefaultProcessDocFile();
+		    string path = Preference.Preferences.Instance.GetDefaultProcessDocFile();
 		    if (!File.Exists(path))
 		    {
 		    }

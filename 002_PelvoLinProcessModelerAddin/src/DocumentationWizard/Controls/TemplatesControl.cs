@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.OSCalls;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
@@ -474,7 +473,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 				{
 					// If no thumbnail can be produced, the shell's extra-large icon for the file
 					// is used instead.
-					PelvoLin.ProcessModeler.Common.Util.SysImageList imgList = new PelvoLin.ProcessModeler.Common.Util.SysImageList(PelvoLin.ProcessModeler.Common.Util.SysImageListSize.extraLargeIcons);
+					PelvoLin.ProcessModeler.Database.Util.SysImageList imgList = new PelvoLin.ProcessModeler.Database.Util.SysImageList(PelvoLin.ProcessModeler.Database.Util.SysImageListSize.extraLargeIcons);
 					Icon icon = imgList.Icon(imgList.IconIndex(file));
 					bitmap = icon.ToBitmap();
 					icon.Dispose();

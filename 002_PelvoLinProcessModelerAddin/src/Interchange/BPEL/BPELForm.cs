@@ -53,9 +53,9 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 			this.label1 = new System.Windows.Forms.Label();
 			this.processComboBox = new System.Windows.Forms.ComboBox();
 			this.tabPageProcessImpl = new System.Windows.Forms.TabPage();
-			this.implementationsControl = new PelvoLin.ProcessModeler.Addin.Interchange.BPEL.ImplementationsControl();
+			this.implementationsControl = new PelvoLin.ProcessModeler.Addin.Interchange.ImplementationsControl();
 			this.tabPageMapping = new System.Windows.Forms.TabPage();
-			this.mappingControl = new PelvoLin.ProcessModeler.Addin.Interchange.BPEL.MappingControl();
+			this.mappingControl = new PelvoLin.ProcessModeler.Addin.Interchange.MappingControl();
 			this.currentAssignTextBox = new System.Windows.Forms.TextBox();
 			this.label7 = new System.Windows.Forms.Label();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
@@ -329,7 +329,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 			// 
 			resources.ApplyResources(this.implementationsControl, "implementationsControl");
 			this.implementationsControl.Name = "implementationsControl";
-			this.implementationsControl.SelectedImplementationChanged += new PelvoLin.ProcessModeler.Addin.Interchange.BPEL.SelectedImplementationChangedEventHandler(this.implementationsControl_SelectedImplementationChanged);
+			this.implementationsControl.SelectedImplementationChanged += new PelvoLin.ProcessModeler.Addin.Interchange.SelectedImplementationChangedEventHandler(this.implementationsControl_SelectedImplementationChanged);
 			// 
 			// tabPageMapping
 			// 
@@ -341,7 +341,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 			// 
 			resources.ApplyResources(this.mappingControl, "mappingControl");
 			this.mappingControl.Name = "mappingControl";
-			this.mappingControl.SelectedImplementationChanged += new PelvoLin.ProcessModeler.Addin.Interchange.BPEL.SelectedImplementationChangedEventHandler(this.mappingControl_SelectedImplementationChanged);
+			this.mappingControl.SelectedImplementationChanged += new PelvoLin.ProcessModeler.Addin.Interchange.SelectedImplementationChangedEventHandler(this.mappingControl_SelectedImplementationChanged);
 			// 
 			// currentAssignTextBox
 			// 

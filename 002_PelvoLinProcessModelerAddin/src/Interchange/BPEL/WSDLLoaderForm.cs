@@ -27,7 +27,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 		{
 			InitializeComponent();
 
-			PelvoLin.ProcessModeler.Addin.Helpers.IconHelper.Instance.HandleEditionSensitivity(this);
+			PelvoLin.ProcessModeler.Addin.IconHelper.Instance.HandleEditionSensitivity(this);
 			FormHelper.Instance.LocalizeResources(this, System.Reflection.Assembly.GetExecutingAssembly());
 
 			// Kept in fields so that Init and Closing add and remove the same handlers.

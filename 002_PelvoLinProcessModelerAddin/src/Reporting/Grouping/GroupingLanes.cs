@@ -11,7 +11,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting.Grouping
     {
         public GroupingLanes() : base("Lanes", CoreResourceHelper.Instance.GetStringValue("pm.reporting.grouping.lane")) { }
 
-        public override ICollection GetGroupObjects(BPMNElement element, RPGroupObject groupObjectForUncontained, VisualizationUtility.VisioDocumentHelper visioDocumentHelper)
+        public override ICollection GetGroupObjects(BPMNElement element, RPGroupObject groupObjectForUncontained, VisioDocumentHelper visioDocumentHelper)
         {
             ArrayList result = new ArrayList();
             // A flow object is grouped under every lane it reports, so it can appear in several

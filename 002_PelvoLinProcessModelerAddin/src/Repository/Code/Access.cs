@@ -13,6 +13,7 @@ using PelvoLin.ProcessModeler.Database.Configuration;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.Transport;
+using DBHash = PelvoLin.ProcessModeler.Database.License.DBHash;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 {

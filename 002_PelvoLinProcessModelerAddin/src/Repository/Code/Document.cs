@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using PelvoLin.ProcessModeler.Database;
-using PelvoLin.ProcessModeler.Database.DatabaseObject;
 using PelvoLin.ProcessModeler.Database.Configuration;
 using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.ObjectData;
@@ -22,13 +21,11 @@ using PelvoLin.ProcessModeler.Addin.Repository.Util;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Repository.License;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.Visio;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.OfficeInterface.Util;
-using PelvoLin.ProcessModeler.Core.ApplicationState;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 {
@@ -281,9 +278,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Opens a Word document
         /// </summary>
         /// <param name="documentData"></param>
-        public Microsoft.Office.Interop.Word.Document OpenWordDocument(DocumentData documentData, string tempFilename, bool noCheckout, bool askToSaveWhileClosing, Microsoft.Office.Interop.Word.Application wordApplication)
+        public Interop.Word.Document OpenWordDocument(DocumentData documentData, string tempFilename, bool noCheckout, bool askToSaveWhileClosing, Interop.Word.Application wordApplication)
         {
-            Microsoft.Office.Interop.Word.Document wordDocument;
+            Interop.Word.Document wordDocument;
             if (wordApplication == null)
                 wordDocument = OfficeHelper.Instance.OpenWordDocument(tempFilename);
             else
@@ -306,9 +303,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Delegate used for Word's DocumentBeforeClose. It is readonly and is never assigned in
         /// the code shown, so attaching it adds a null handler.
         /// </summary>
-        readonly Microsoft.Office.Interop.Word.ApplicationEvents2_DocumentBeforeCloseEventHandler wordBeforeDocumentCloseEventHandler;
+        readonly Interop.Word.ApplicationEvents2_DocumentBeforeCloseEventHandler wordBeforeDocumentCloseEventHandler;
 
-        public Microsoft.Office.Interop.Word.Document OpenWordDocument(DocumentData documentData, string tempFilename, bool noCheckout, bool askToSaveWhileClosing)
+        public Interop.Word.Document OpenWordDocument(DocumentData documentData, string tempFilename, bool noCheckout, bool askToSaveWhileClosing)
         {
             return OpenWordDocument(documentData, tempFilename, noCheckout, askToSaveWhileClosing, null);
         }
@@ -318,12 +315,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Hashtable.Add throws an ArgumentException if the same document object is registered
         /// twice.
         /// </summary>
-        public void AddCloseListenerToWordDocument(Microsoft.Office.Interop.Word.Document wordDocument, DocumentData documentData)
+        public void AddCloseListenerToWordDocument(Interop.Word.Document wordDocument, DocumentData documentData)
         {
             if (wordDocument == null)
                 return;
 
-            Microsoft.Office.Interop.Word.Application wordApplication = wordDocument.Application;
+            Interop.Word.Application wordApplication = wordDocument.Application;
             if (!applications.Contains(wordApplication))
                 applications.Add(wordApplication);
 
@@ -337,7 +334,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Runs before Word closes a document. If the document is tracked, it saves a copy to a
         /// temporary file, asks whether to store it in the repository, and then stops tracking it.
         /// </summary>
-        private void WordApplication_DocumentBeforeClose(Microsoft.Office.Interop.Word.Document wordDocument, ref bool cancel)
+        private void WordApplication_DocumentBeforeClose(Interop.Word.Document wordDocument, ref bool cancel)
         {
             if (wordDocument == null)
                 return;
@@ -346,9 +343,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             object documentKey = null;
             foreach (object key in documentsToSaveToRepository.Keys)
             {
-                if (key is Microsoft.Office.Interop.Word.Document)
+                if (key is Interop.Word.Document)
                 {
-                    Microsoft.Office.Interop.Word.Document openedWordDocument = (Microsoft.Office.Interop.Word.Document)key;
+                    Interop.Word.Document openedWordDocument = (Interop.Word.Document)key;
                     // Matches by Name and FullName rather than by object reference, because the
                     // COM wrapper Word passes in may be a different object from the key stored at
                     // open time.
@@ -417,14 +414,14 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
             try
             {
-                Microsoft.Office.Interop.Excel.Workbook excelWorkbook = OfficeHelper.Instance.OpenExcelDocument(tempFilename);
+                Interop.Excel.Workbook excelWorkbook = OfficeHelper.Instance.OpenExcelDocument(tempFilename);
                 if (excelWorkbook == null)
                     return;
 
                 if (askToSaveWhileClosing)
                 {
                     // Add DocumentBeforeClose event listener
-                    Microsoft.Office.Interop.Excel.Application excelApplication = excelWorkbook.Application;
+                    Interop.Excel.Application excelApplication = excelWorkbook.Application;
                     if (!applications.Contains(excelApplication))
                         applications.Add(excelApplication);
 
@@ -444,13 +441,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Delegate for Excel's WorkbookBeforeClose. Like the Word delegate, it is never assigned
         /// in the code shown.
         /// </summary>
-        readonly Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforeCloseEventHandler excelBeforeDocumentCloseEventHandler;
+        readonly Interop.Excel.AppEvents_WorkbookBeforeCloseEventHandler excelBeforeDocumentCloseEventHandler;
 
         /// <summary>
         /// Excel counterpart of WordApplication_DocumentBeforeClose. It runs under en-US, and the
         /// finally block restores the user's culture.
         /// </summary>
-        private void ExcelApplication_WorkbookBeforeClose(Microsoft.Office.Interop.Excel.Workbook excelWorkbook, ref bool Cancel)
+        private void ExcelApplication_WorkbookBeforeClose(Interop.Excel.Workbook excelWorkbook, ref bool Cancel)
         {
             if (excelWorkbook == null)
                 return;
@@ -462,9 +459,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 object documentKey = null;
                 foreach (object key in documentsToSaveToRepository.Keys)
                 {
-                    if (key is Microsoft.Office.Interop.Excel.Workbook)
+                    if (key is Interop.Excel.Workbook)
                     {
-                        Microsoft.Office.Interop.Excel.Workbook openedExcelWorkbook = (Microsoft.Office.Interop.Excel.Workbook)key;
+                        Interop.Excel.Workbook openedExcelWorkbook = (Interop.Excel.Workbook)key;
                         if (openedExcelWorkbook.Name == excelWorkbook.Name && openedExcelWorkbook.FullName == excelWorkbook.FullName)
                         {
                             documentKey = openedExcelWorkbook;
@@ -527,20 +524,20 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// </summary>
         public void OpenPowerPointPresentation(DocumentData documentData, string tempFilename, bool noCheckout, bool askToSaveWhileClosing)
         {
-            Microsoft.Office.Interop.PowerPoint.Presentation powerPointPresentation = OfficeHelper.Instance.OpenPowerPointDocument(tempFilename);
+            Interop.PowerPoint.Presentation powerPointPresentation = OfficeHelper.Instance.OpenPowerPointDocument(tempFilename);
             if (powerPointPresentation == null)
                 return;
 
             if (askToSaveWhileClosing)
             {
                 // Add DocumentBeforeClose event listener
-                Microsoft.Office.Interop.PowerPoint.Application powerPointApplication = powerPointPresentation.Application;
+                Interop.PowerPoint.Application powerPointApplication = powerPointPresentation.Application;
                 if (!applications.Contains(powerPointApplication))
                     applications.Add(powerPointApplication);
 
                 System.Runtime.InteropServices.ComTypes.IConnectionPointContainer cpc = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)powerPointApplication;
 
-                Guid g = typeof(Microsoft.Office.Interop.PowerPoint.EApplication).GUID;
+                Guid g = typeof(Interop.PowerPoint.EApplication).GUID;
                 // The connection point and cookie are kept in instance fields, so a second
                 // presentation registered on the same Document instance overwrites the first one's
                 // cookie.
@@ -568,11 +565,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// Changing it stops the callback from arriving.
         /// </summary>
         [DispId(2004)]
-        public void PresentationClose(Microsoft.Office.Interop.PowerPoint.Presentation powerPointPresentation)
+        public void PresentationClose(Interop.PowerPoint.Presentation powerPointPresentation)
         {
             if (powerPointPresentation == null)
                 return;
-            Microsoft.Office.Interop.PowerPoint.Presentation presentationKeyToBeRemoved = null;
+            Interop.PowerPoint.Presentation presentationKeyToBeRemoved = null;
             DocumentData documentData = null;
             try
             {
@@ -582,9 +579,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                     // skipped so that the remaining keys are still checked.
                     try
                     {
-                        if (key is Microsoft.Office.Interop.PowerPoint.Presentation)
+                        if (key is Interop.PowerPoint.Presentation)
                         {
-                            Microsoft.Office.Interop.PowerPoint.Presentation openedPowerPointPresentation = (Microsoft.Office.Interop.PowerPoint.Presentation)key;
+                            Interop.PowerPoint.Presentation openedPowerPointPresentation = (Interop.PowerPoint.Presentation)key;
                             if (openedPowerPointPresentation.Name == powerPointPresentation.Name && openedPowerPointPresentation.FullName == powerPointPresentation.FullName)
                             {
                                 presentationKeyToBeRemoved = openedPowerPointPresentation;
@@ -615,11 +612,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                     // also marks it as saved.
                     if (powerPointPresentation.Saved == Microsoft.Office.Core.MsoTriState.msoTrue)
                     {
-                        powerPointPresentation.SaveCopyAs(newTemporaryFile, Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Microsoft.Office.Core.MsoTriState.msoTrue);
+                        powerPointPresentation.SaveCopyAs(newTemporaryFile, Interop.PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Microsoft.Office.Core.MsoTriState.msoTrue);
                     }
                     else
                     {
-                        powerPointPresentation.SaveAs(newTemporaryFile, Microsoft.Office.Interop.PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Microsoft.Office.Core.MsoTriState.msoTrue);
+                        powerPointPresentation.SaveAs(newTemporaryFile, Interop.PowerPoint.PpSaveAsFileType.ppSaveAsDefault, Microsoft.Office.Core.MsoTriState.msoTrue);
                     }
 
                     OfficeHWND officeHWND = new OfficeHWND();
@@ -698,7 +695,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             if (getRandomFolder)
             {
                 ICollection folderDatas = new Folder().GetFolderDatas(documentData.DocumentId, false);
-                if ((documentData.Location == DocumentLocation.DOCUMENT_BASE) && (folderDatas.Count > 0))
+                if ((documentData.Location == DocumentLocation.Repository) && (folderDatas.Count > 0))
                 {
                     IEnumerator folderDataEnumerator = folderDatas.GetEnumerator();
                     folderDataEnumerator.MoveNext();
@@ -778,7 +775,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             FolderDocumentData folderDocumentData = FolderDocumentData.LoadFromDB(documentData.DocumentId, folderId);
             //With the first criterium it is possible that a new folder is be created, when this doc is a template.
             //This task creates this folder, because the HandleFolderPath-function needs a directory.
-            if ((folderData == null) || (documentData.Location == DocumentLocation.UNTAGGED_COPY) || (documentData.Location == DocumentLocation.TEMPLATE_COPY))
+            if ((folderData == null) || (documentData.Location == DocumentLocation.History) || (documentData.Location == DocumentLocation.Restore))
             {
                 folderDocumentData.DocumentData = documentData;
                 folderDocumentData.FolderData = null;
@@ -840,7 +837,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// </summary>
         public int CreateBranch(DocumentData sourceDocumentData, Revision branchRevision, FolderData folderData)
         {
-            DocumentData documentData = CopyDocument(sourceDocumentData, sourceDocumentData.Location, DocumentLocation.DOCUMENT_BASE);
+            DocumentData documentData = CopyDocument(sourceDocumentData, sourceDocumentData.Location, DocumentLocation.Repository);
             documentData.RevisionString = branchRevision.ToString();
             DBAccess.Instance.Update(documentData);
             if (folderData.FolderId != int.MaxValue)
@@ -855,13 +852,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// </summary>
         public void CreateNewHead(DocumentData sourceDocumentData, DocumentData targetDocumentData, Revision newRevision)
         {
-            if ((sourceDocumentData.DocumentId == targetDocumentData.DocumentId) && (sourceDocumentData.Location != DocumentLocation.UNTAGGED_COPY))
+            if ((sourceDocumentData.DocumentId == targetDocumentData.DocumentId) && (sourceDocumentData.Location != DocumentLocation.History))
                 return;
 
             targetDocumentData.CheckInDocument();
             // The archive copy has to exist before UpdateHeadDocument overwrites the base row; in
             // the other order the previous head would be lost.
-            CopyDocument(targetDocumentData, DocumentLocation.DOCUMENT_BASE, DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(targetDocumentData, DocumentLocation.Repository, DocumentLocation.History);
             UpdateHeadDocument(sourceDocumentData, targetDocumentData, newRevision);
         }
 
@@ -1061,7 +1058,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             DocumentData foundDocumentData = documentQuery.GetDocumentDataQuery(documentGuid, revision.ToString());
             // With openRevisionIfExists, a restore-location match is replaced by its linked
             // document.
-            if (openRevisionIfExists && foundDocumentData != null && foundDocumentData.Location == DocumentLocation.TEMPLATE_COPY)
+            if (openRevisionIfExists && foundDocumentData != null && foundDocumentData.Location == DocumentLocation.Restore)
                 return foundDocumentData.LnDocument;
             return foundDocumentData;
         }
@@ -1286,8 +1283,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             // Copy... Header Data nach History
 
-            CopyDocument(document.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY,
-                         DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(document.RestoreDocumentData, DocumentLocation.Restore,
+                         DocumentLocation.History);
 
             // Update Header Data
             UpdateBinaryDocument(document, name, filename, author, version,
@@ -1310,8 +1307,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             // Copy... Header Data nach History
 
-            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY,
-                         DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.Restore,
+                         DocumentLocation.History);
 
             // Update Header Data
             documentQuery.UpdateDocumentRevisionQuery(documentData, revision);
@@ -1329,7 +1326,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                                                                             string xml_bpmn_diagram_node, 
                                                                             string xml_backsync)
         {
-            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY, DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.Restore, DocumentLocation.History);
 
             // Update Header Data
             documentQuery.UpdateDocumentRevisionQuery(documentData, revision);
@@ -1358,8 +1355,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             // Copy... Header Data nach History
 
-            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY,
-                         DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.Restore,
+                         DocumentLocation.History);
 
             // Update Header Data
             UpdatePackageDocument(documentData, name, filename, author, version,
@@ -1374,8 +1371,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             // Copy... Header Data nach History
 
-            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY,
-                         DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.Restore,
+                         DocumentLocation.History);
 
             // Update Header Data
             documentQuery.UpdateDocumentRevisionQuery(documentData, revision);
@@ -1393,8 +1390,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             // Copy... Header Data nach History
 
-            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.TEMPLATE_COPY,
-                         DocumentLocation.UNTAGGED_COPY);
+            CopyDocument(documentData.RestoreDocumentData, DocumentLocation.Restore,
+                         DocumentLocation.History);
 
             // Update Header Data
             documentQuery.UpdateDocumentRevisionQuery(documentData, revision);
@@ -1449,12 +1446,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// collected by guid and reported once in a single message. Processes whose element is
         /// missing are dropped without a message.
         /// </summary>
-        public ICollection GetProcessDatas(DocumentData packageData)
+        public ArrayList GetProcessDatas(DocumentData packageData)
         {
             ArrayList processDatas = new ArrayList();
             Hashtable documentGuidsIfProcessNotFound = new Hashtable();
 
-            IList packageProcessDatas = documentQuery.GetPackageProcessDatas(packageData);
+            ICollection packageProcessDatas = documentQuery.GetPackageProcessDatas(packageData);
             foreach (PackageProcessData packageProcessData in packageProcessDatas)
             {
                 DocumentData lnDocumentData =
@@ -1696,9 +1693,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// </summary>
         public IList GetDocumentPackageData(int documentIdLoc, DocumentLocation documentLocation)
         {
-            if (documentLocation == DocumentLocation.DOCUMENT_BASE)
+            if (documentLocation == DocumentLocation.Repository)
                 return documentQuery.GetDocumentPackageDataQuery(documentIdLoc);
-            else if (documentLocation == DocumentLocation.TEMPLATE_COPY)
+            else if (documentLocation == DocumentLocation.Restore)
                 return documentQuery.GetDocumentRestorePackageDataQuery(documentIdLoc);
 
             return documentQuery.GetDocumentHistoryPackageDataQuery(documentIdLoc);
@@ -1718,7 +1715,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             }
                 
             //Build up the restore data
-            CopyDocument(documentData, DocumentLocation.DOCUMENT_BASE, DocumentLocation.TEMPLATE_COPY);
+            CopyDocument(documentData, DocumentLocation.Repository, DocumentLocation.Restore);
 
             //Checkout the document
             documentQuery.CheckoutDocumentQuery(documentData);
@@ -1757,13 +1754,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                     iconId = sourceDocumentData.IconId;
                 }
 
-                if (targetLocation == DocumentLocation.DOCUMENT_BASE)
+                if (targetLocation == DocumentLocation.Repository)
                 {
                     targetDocumentData = new TDocument(sourceDocumentData);
                     if (hasIconData)
                         targetDocumentData.LnIcon = new DocumentIcon().GetIconData(iconId);
                 }
-                else if (targetLocation == DocumentLocation.TEMPLATE_COPY)
+                else if (targetLocation == DocumentLocation.Restore)
                 {
                     targetDocumentData = new TDocumentRe(sourceDocumentData);
                 }
@@ -1774,7 +1771,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 targetDocumentData.SaveDocumentData();
 
                 int documentType;
-                if (sourceLocation == DocumentLocation.DOCUMENT_BASE)
+                if (sourceLocation == DocumentLocation.Repository)
                     documentType = sourceDocumentData.Type;
                 else
                     documentType = sourceDocumentData.LnDocument.Type;
@@ -1823,12 +1820,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 GetDocumentBinaryData(sourceDocument.DocumentId, location);
 
             DocumentBinaryData documentBinaryDataTemp;
-            if (targetLocation == DocumentLocation.DOCUMENT_BASE)
+            if (targetLocation == DocumentLocation.Repository)
             {
                 documentBinaryDataTemp =
                     new TDocumentBinary(documentBinaryDataSource, targetDocument);
             }
-            else if (targetLocation == DocumentLocation.UNTAGGED_COPY)
+            else if (targetLocation == DocumentLocation.History)
             {
                 documentBinaryDataTemp =
                     new TDocumentBinaryHi(documentBinaryDataSource, targetDocument);
@@ -1971,7 +1968,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             DocumentData channeledDocument = UniqueCopyDocumentTableEntry(documentData);
             if (documentData.Type >= 1000 && documentData.Type <= 1999)
             {
-                CopyBinaryDocument(documentData, channeledDocument, documentData.Location, DocumentLocation.DOCUMENT_BASE);
+                CopyBinaryDocument(documentData, channeledDocument, documentData.Location, DocumentLocation.Repository);
             }
 
             return channeledDocument.DocumentId;
@@ -2003,8 +2000,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                                                   Revision.MakeFromDisplayRevision("1").ToString(),
                                                   sourceDocument.Description,
                                                   sourceDocument.Keywords,
-                                                  TableNames.GetDocumentTableName(DocumentLocation.DOCUMENT_BASE),
-                                                  DocumentLocation.DOCUMENT_BASE);
+                                                  TableNames.GetDocumentTableName(DocumentLocation.Repository),
+                                                  DocumentLocation.Repository);
         }
 
         /// <summary>

@@ -273,11 +273,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 			string elementName=elementQuery.GetElementName(guid,revision,DocumentLocation.Repository);
 			if(elementName.Length==0)
 			{
-				elementName=elementQuery.GetElementName(guid,revision,DocumentLocation.Stage);
+				elementName=elementQuery.GetElementName(guid,revision,DocumentLocation.Restore);
 			}
 			if(elementName.Length==0)
 			{
-				elementName=elementQuery.GetElementName(guid,revision,DocumentLocation.LnLibrary);				
+				elementName=elementQuery.GetElementName(guid,revision,DocumentLocation.History);				
 			}
 			return elementName;
 		}

@@ -7,7 +7,6 @@ using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.Transport;
-using PelvoLin.ProcessModeler.Interchange.Prm.Exporter;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 {
@@ -314,7 +313,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// the root to folderId. It stops at the folder with no parent, or returns early if a
         /// parent lookup fails.
         /// </summary>
-        public ICollection GetPathFolderDatas(int folderId)
+        public ArrayList GetPathFolderDatas(int folderId)
         {
             ArrayList folders = new ArrayList();
 
@@ -382,7 +381,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             return folderFullname;
         }
 
-        public ICollection GetReferencedDocuments(FolderData folder)
+        public ArrayList GetReferencedDocuments(FolderData folder)
         {
             ArrayList documentDatas = new ArrayList();
 
@@ -424,7 +423,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             return documentDatas;
         }
 
-        public ICollection GetFolderDatas(int documentId, bool includeFullNames)
+        public ArrayList GetFolderDatas(int documentId, bool includeFullNames)
         {
             ArrayList folderDatas = new ArrayList();
 
@@ -461,7 +460,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             }
         }
 
-        public ICollection GetChildFolderDatas(int parentFolderId)
+        public ArrayList GetChildFolderDatas(int parentFolderId)
         {
             ArrayList childFolderDatas = new ArrayList();
 
@@ -647,7 +646,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 
             // Local documents get the source's display revision added to the name, which keeps the
             // copy apart from the original.
-            if (copiedDocumentData.Location == DocumentLocation.LOCATION_LOCAL)
+            if (copiedDocumentData.Location == DocumentLocation.History)
             {
                 copiedDocumentData.Name = copiedDocumentData.Name + " (" +
                                           documentData.Revision.DisplayRevision + ")";

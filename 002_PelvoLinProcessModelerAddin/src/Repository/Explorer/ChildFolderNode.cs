@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Security;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;

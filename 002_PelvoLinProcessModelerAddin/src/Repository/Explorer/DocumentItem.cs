@@ -680,7 +680,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 					foreach(ProcessData iterProcessData in processDatas)
 					{
 						// Check if Process belongs to a .bpm document
-						if(iterProcessData.DocumentData.Location == DocumentLocation.Database && 
+						if(iterProcessData.DocumentData.Location == DocumentLocation.Repository && 
 							!heterogenDocuments.Contains(iterProcessData.DocumentData.DocumentId))
 						{
 							// Check if Process is diagram head revision
@@ -828,7 +828,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 							// implementation updated
 							foreach(PackageImport.ImportAction action in result.Values)
 							{
-								if(action == PackageImport.ImportAction.Created ||
+								if(action == PackageImport.ImportAction.NewImplementation ||
 									action == PackageImport.ImportAction.UpdateImplementation)
 								{
 									updateDiagramRevisions = true;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Repository;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Database.ObjectHandling;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.ExceptionHandling;
-using PelvoLin.ProcessModeler.Interchange.Xml;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 

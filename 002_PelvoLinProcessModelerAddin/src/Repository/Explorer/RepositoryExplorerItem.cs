@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Core.Repository;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 {

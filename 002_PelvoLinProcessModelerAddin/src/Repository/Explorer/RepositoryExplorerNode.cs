@@ -135,7 +135,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 					}
 					else
 					{
-						repositoryDocumentListControl.Items.Remove(obj);
+						repositoryDocumentListControl.Items.Remove((ListViewItem)obj);
 					}
 				}
 			}

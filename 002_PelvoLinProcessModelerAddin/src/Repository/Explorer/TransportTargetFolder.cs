@@ -25,7 +25,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 			this.folderId = folderId;
 			this.item = item;
 
-			FolderData[] folderData = new Code.Folder().GetChildFolderDatas(folderId);
+			ICollection folderData = new Code.Folder().GetChildFolderDatas(folderId);
 			foreach (FolderData data in folderData)
 			{
 				// Hashtable.Add throws on a duplicate key, so a folder id returned twice would

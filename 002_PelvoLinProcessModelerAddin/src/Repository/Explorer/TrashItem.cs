@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using PelvoLin.ProcessModeler.Addin.Localization;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
-using PelvoLin.ProcessModeler.Addin.Repository.Control;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;

@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
-using PelvoLin.ProcessModeler.Common.Transfer.Properties;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.Database.ObjectData.ObjectPool.Content;
-using PelvoLin.ProcessModeler.Database.ObjectData.ObjectPool.FolderContentList;
 using PelvoLin.ProcessModeler.Database.Transport;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 

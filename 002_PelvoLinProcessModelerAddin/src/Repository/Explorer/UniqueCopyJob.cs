@@ -6,7 +6,6 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.Database.Operation;
 using Microsoft.Office.Interop.Visio;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer

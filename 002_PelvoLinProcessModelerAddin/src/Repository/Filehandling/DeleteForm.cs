@@ -8,8 +8,6 @@ using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Addin.Repository.Util;
-using PelvoLin.ProcessModeler.Core.DbAccess;
-using PelvoLin.ProcessModeler.Addin.ShapeManager;
 using PelvoLin.ProcessModeler.Common.Logger;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling {

@@ -5,15 +5,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using PelvoLin.ProcessModeler.Common;
-	using PelvoLin.ProcessModeler.Common.Application;
 	using PelvoLin.ProcessModeler.Common.Localization;
 	using PelvoLin.ProcessModeler.Common.Logger;
 	using PelvoLin.ProcessModeler.Core.Util;
 	using PelvoLin.ProcessModeler.Database.ObjectData;
-	using PelvoLin.ProcessModeler.Database.QueryObjects;
 	using PelvoLin.ProcessModeler.Addin.Repository.Code;
 	using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
-	using PelvoLin.VisioAutomation.Addin.Application;
 	using PelvoLin.ProcessModeler.Interchange;
 
 	#region FileInfoForm
@@ -97,7 +94,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
 				{
 					this.InitProperties();
 					init = true;
-					enableGrants = canEditGrants && new DocumentAccessPermission(documentData).HasPermission(PelvoLin.ProcessModeler.Addin.Repository.Explorer.Function.RepositoryFunction.ChangeGrants);
+					enableGrants = canEditGrants && new DocumentAccessPermission(documentData).HasPermission(PelvoLin.ProcessModeler.Addin.Repository.RepositoryFunction.ChangeGrants);
 					isBpd = Document.IsBpdDocumentType(documentData.Type);
 				}
 				catch(Exception e )
@@ -621,7 +618,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
 				try
 				{
 					Folder folder = new Folder();
-					FolderData[] datas = folder.GetFolderDatas(doc.DocumentId, true);
+					System.Collections.ICollection datas = folder.GetFolderDatas(doc.DocumentId, true);
 					ListViewItem item;
 					foreach (FolderData fd in datas)
 					{

@@ -739,7 +739,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         {
           // An external file already on the server overwrites the head revision only after
           // confirmation. No aborts the dialog through Init.
-          if (documentData.Location == DocumentLocation.Server || documentData.Location == DocumentLocation.Both)
+          if (documentData.Location == DocumentLocation.Repository || documentData.Location == DocumentLocation.Restore)
           {
             DialogResult overwriteOldRevision = MessageBox.Show(windowOwner, CoreResourceHelper.Instance.GetStringValue("pmr.confirm.overwrite.head.revision"),
               CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -979,11 +979,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
           if (textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vst") ||
             textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vtx"))
           {
-            documentDataToSave.Type = (int)DocumentData.DOCUMENT_TYPE.VT3_BPD;
+            documentDataToSave.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnTemplate;
           }
           else
           {
-            documentDataToSave.Type = (int)DocumentData.DOCUMENT_TYPE.VD3_BPD;
+            documentDataToSave.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument;
           }
         }
         else
@@ -991,12 +991,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
           if (textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vst") ||
             textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vtx"))
           {
-            documentDataToSave.Type = (int)DocumentData.DOCUMENT_TYPE.VT3;
+            documentDataToSave.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.VisioTemplate;
           }
           else if (textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vsd") ||
             textBoxFilename.Text.ToLower(System.Globalization.CultureInfo.CreateSpecificCulture("en")).EndsWith(".vdx"))
           {
-            documentDataToSave.Type = (int)DocumentData.DOCUMENT_TYPE.VD3;
+            documentDataToSave.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.VisioDocument;
           }
         }
 

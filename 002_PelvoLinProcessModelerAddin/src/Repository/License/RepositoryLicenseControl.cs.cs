@@ -16,9 +16,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.License
 	using Preferences = PelvoLin.ProcessModeler.Addin.Preference.Preferences;
 
 	using PelvoLin.ProcessModeler.Common.Localization;
-	using License = PelvoLin.ProcessModeler.Core.License.License;
 	using PelvoLin.ProcessModeler.Common.Logger;
 	using PelvoLin.ProcessModeler.Database;
+	using DBHash = PelvoLin.ProcessModeler.Database.License.DBHash;
 
 	/// <summary>
 	/// Summary description for RepositoryLicenseControl.
@@ -311,7 +311,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.License
 		private void LicenseInfoChange(object sender, EventArgs e)
 		{
 			this.buttonRegister.Enabled = false;
-			License newLicense = new License(textBoxLicensee.Text, textBoxLicenseKey.Text);
+			PelvoLin.ProcessModeler.Core.License.License newLicense = new PelvoLin.ProcessModeler.Core.License.License(textBoxLicensee.Text, textBoxLicenseKey.Text);
 			if (newLicense.IsValidForRepository())
 			{
 				buttonRegister.Enabled = true;
@@ -320,7 +320,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.License
 		
 		private void buttonRegister_Click(object sender, System.EventArgs e)
 		{
-			repositoryLicense = new License(textBoxLicensee.Text, textBoxLicenseKey.Text);
+			repositoryLicense = new PelvoLin.ProcessModeler.Core.License.License(textBoxLicensee.Text, textBoxLicenseKey.Text);
 			SaveNewLicense(textBoxLicensee.Text, textBoxLicenseKey.Text);
 			InitControl();
 		}
@@ -575,9 +575,10 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.License
 			// PerformActivation runs on a worker thread while the modal WaitDialog blocks here.
 			// Every path in PerformActivation closes the dialog, so ShowDialog returns once the
 			// service call ends.
+			// The dialog exists before the worker starts, because the worker closes it.
 			Thread activating = new Thread(new ThreadStart(PerformActivation));
-			activating.Start();
 			activationWaitForm = new PelvoLin.ProcessModeler.Core.License.WaitDialog(service);
+			activating.Start();
 			activationWaitForm.ShowDialog();
 			// A non-empty message is the worker's only signal of failure; on success it has stored
 			// the key in this.activationKey instead.

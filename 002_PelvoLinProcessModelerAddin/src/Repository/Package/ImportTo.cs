@@ -189,7 +189,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package {
               diagramNeedsUpdate = true;
             }
             // Falls vorhanden und nicht geändert, prüfen, ob der Status der Implementation.
-            else if (curImp.State != ImplementationState.Active) {
+            else if (curImp.State != ImplementationState.Import) {
               act = PackageImport.ImportAction.UpdateState;
               diagramImplementationsNeedsUpdate = true;
             } else {
@@ -203,7 +203,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package {
             }
             // Ansonsten evtl. Implementierungsstatus aktualisieren
             else if (diagramImplementationsNeedsUpdate) {
-              curImp.UpdateState(ImplementationState.Active);
+              curImp.UpdateState(ImplementationState.Import);
             }
           }
 

@@ -100,7 +100,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
       
      // Names are joined with CRLF, one per line, e.g. "A\r\nB\r\n" for two documents open for
      // revision.
-     if(data.Location == DocumentLocation.OpenRevision)
+     if(data.Location == DocumentLocation.Restore)
       lockedFiles += data.Name + "\r\n";
     }
      

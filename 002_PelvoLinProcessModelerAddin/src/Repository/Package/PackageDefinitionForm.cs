@@ -11,10 +11,8 @@ using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Util.Permission;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.WebServices.Xpdl;
 
 using PelvoLin.ProcessModeler.Common.Localization;
 

@@ -6,7 +6,6 @@ using System.Drawing;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.WebServices.Interface.RpcData;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Package

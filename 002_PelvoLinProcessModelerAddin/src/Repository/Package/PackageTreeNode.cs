@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.WebServices.Interface.RpcData;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Package

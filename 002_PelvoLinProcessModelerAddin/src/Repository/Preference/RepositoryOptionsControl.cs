@@ -11,7 +11,6 @@ using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Database.Authentication;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Preference {
 

@@ -5,7 +5,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Transaction
     /// <summary>
     /// Adds no behaviour of its own; everything comes from the base Transaction constructor.
     /// </summary>
-    public class ImportTransaction : Transaction
+    public abstract class ImportTransaction : Transaction
     {
         public ImportTransaction(FolderDocumentData fdd, RepositoryDocument repDoc) : base(fdd, repDoc)
         {

@@ -3,6 +3,7 @@ using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.License;
+using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
 using PelvoLin.ProcessModeler.Core.Util;
 using Microsoft.Office.Interop.Visio;
 using System;

@@ -12,15 +12,12 @@ using PelvoLin.ProcessModeler.Common.Util;
 
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Core.Util.Sharepoint;
 
-using PelvoLin.ProcessModeler.DBCompatibility;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
-using PelvoLin.ProcessModeler.Addin.Repository.Dialogs;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
@@ -618,7 +615,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
 		}
 
 		private void buttonHelp_Click(object sender, System.EventArgs e) {
-			VisioDocumentHelper.ShowHelpTopic(((int)HelpId.HelpIdRepositoryAdvancedSearch));
+			VisioDocumentHelper.ShowHelpTopic(25500);
 		}
 	}
 }

@@ -130,9 +130,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 				return RevisionImageIndex.Trash;
 			}
 
-			if (documentData.Location == DocumentLocation.Local) {
+			if (documentData.Location == DocumentLocation.History) {
 				return RevisionImageIndex.Histroy;
-			} else if (documentData.Location == DocumentLocation.Server) {
+			} else if (documentData.Location == DocumentLocation.Repository) {
 				return RevisionImageIndex.Head;
 			} else if (documentData.CheckedOut == false) {
 				return RevisionImageIndex.Head;

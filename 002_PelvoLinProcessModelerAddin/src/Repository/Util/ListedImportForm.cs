@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Common.View;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Util

@@ -155,9 +155,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
                     }
 
                     // The drawing is opened read-write, hidden and with macros disabled; the flags
-                    // are summed into the short that OpenEx expects.
+                    // are combined into the short that OpenEx expects.
                     vdxDrawing =
-                        visApp.Documents.OpenEx(tempFilename, (short)(VisOpenSaveArgs.visOpenRW + VisOpenSaveArgs.visOpenHidden + VisOpenSaveArgs.visOpenMacrosDisabled));
+                        visApp.Documents.OpenEx(tempFilename, (short)(VisOpenSaveArgs.visOpenRW | VisOpenSaveArgs.visOpenHidden | VisOpenSaveArgs.visOpenMacrosDisabled));
 
                     progress.SetProgress();
                     if (progress.UserCanceled)

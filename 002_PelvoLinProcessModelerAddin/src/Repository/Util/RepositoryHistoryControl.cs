@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using PelvoLin.ProcessModeler.Database.ObjectData;
-using PelvoLin.ProcessModeler.Database.VisioHandling;
 using PelvoLin.ProcessModeler.Common.BackgroundProgress;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
@@ -883,7 +882,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
 		private void context_Export(object sender, EventArgs e)
 		{
-			if (this.SelectedHistoryDocument != null && this.SelectedHistoryDocument.DocumentData.Type == PelvoLin.ProcessModeler.Database.ObjectData.DocumentDataTypes.ProcessModel)
+			if (this.SelectedHistoryDocument != null && this.SelectedHistoryDocument.DocumentData.Type == PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument)
 			{
 				if (LicenseManager.GetInstance().IsExecutable(Feature.XMLExport) ||
 					LicenseManager.GetInstance().IsExecutable(Feature.BPELExport) ||
@@ -1128,7 +1127,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 				menuItem.Enabled = this.SelectedHistoryDocument is NewDocument && this.treeView.SelectedNode.NextNode == null;
 				contextMenu.MenuItems.Add(menuItem);
 
-				if (this.SelectedHistoryDocument.DocumentData.Type == PelvoLin.ProcessModeler.Database.ObjectData.DocumentDataTypes.ProcessModel)
+				if (this.SelectedHistoryDocument.DocumentData.Type == PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument)
 				{
 					// Add seperator.
 					contextMenu.MenuItems.Add(new MenuItem("-"));

@@ -39,8 +39,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 		{
             this.callingControl = callingControl;
             progressInfoBase = CoreResourceHelper.Instance.GetStringValue("pmr.importing");
-            alwaysCreateNewRevision = Configuration.Configuration.AlwaysCreateNewRevision;
-            alwaysCreateNewDocument = Configuration.Configuration.AlwaysCreateNewDocument;
+            alwaysCreateNewRevision = Database.Configuration.Configuration.AlwaysCreateNewRevision;
+            alwaysCreateNewDocument = Database.Configuration.Configuration.AlwaysCreateNewDocument;
 		}
 
         /// <summary>
@@ -686,7 +686,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
                     documentBinaryXmlData.DocumentBinaryId = ((DocumentBinaryXmlData)relatedDocumentData.DocumentBinaryData).DocumentBinaryId;
                 }
 
-                documentData.DocumentBinaryData = documentBinaryXmlData;
+                documentData.DocumentBinaryData = (DocumentBinaryData)documentBinaryXmlData;
 
                 //  read document content
                 documentData.DocumentBinaryData.Content = VisioDocumentHelper.ReadFileToByteArray(temporaryFilename);

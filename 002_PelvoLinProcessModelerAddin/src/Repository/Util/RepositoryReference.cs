@@ -6,8 +6,8 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Artifact;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
-using PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
-using PelvoLin.ProcessModeler.Core.ObjectModel.UserDefinedAttribute;
+using static PelvoLin.ProcessModeler.Core.ObjectModel.SystemDefinedAttribute;
+using static PelvoLin.ProcessModeler.Core.ObjectModel.UserDefinedAttribute;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
 using System;
@@ -277,7 +277,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
 			}
 			try {
 				Document document = new Document();
-				ElementData element = document.GetElementHeadRevision(elementGuid, documentData.LnDocument.DocumentId);
+				DocumentData element = document.GetElementHeadRevision(elementGuid, documentData.LnDocument.DocumentId);
 				return element.Revision;
 			}catch (Exception e) {
 				PMLogger.Instance.Log(e);

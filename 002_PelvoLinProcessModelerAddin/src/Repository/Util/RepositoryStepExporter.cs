@@ -6,10 +6,8 @@ using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Common.Progress;
 using PelvoLin.ProcessModeler.Common.Util;
-using PelvoLin.ProcessModeler.Common.Xml;
 using PelvoLin.ProcessModeler.Core.Validation;
 using PelvoLin.ProcessModeler.Core.Util;
-using PelvoLin.ProcessModeler.Database.Xml;
 
 
 namespace PelvoLin.ProcessModeler.Addin.Repository.Util

@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using Microsoft.Office.Interop.Visio;
 
 using PelvoLin.ProcessModeler.Addin.Util;
-using PelvoLin.ProcessModeler.Addin.Dialogs;
 
 using PelvoLin.ProcessModeler.Common.Logger;
-using PelvoLin.ProcessModeler.Common.Properties;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.ObjectData;
@@ -15,7 +13,6 @@ using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.Util;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 
-using PelvoLin.ProcessModeler.Core.Interchange;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Output;
 using PelvoLin.ProcessModeler.Core.Util;

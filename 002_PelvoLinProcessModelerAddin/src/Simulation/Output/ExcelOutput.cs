@@ -15,23 +15,17 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Output
 	using PelvoLin.ProcessModeler.Common.Localization;
 	using PelvoLin.ProcessModeler.Core;
 	using PelvoLin.ProcessModeler.Core.Util;
-	using PelvoLin.ProcessModeler.Core.ObjectManagement.Core;
+	using PelvoLin.ProcessModeler.Core.Simulation.Output;
 	using PelvoLin.ProcessModeler.Addin;
-	using PelvoLin.ProcessModeler.Addin.Runner;
 	using PelvoLin.ProcessModeler.Addin.Util;
-	using PelvoLin.ProcessModeler.Addin.VisioAddinExceptions;
-	using PelvoLin.ProcessModeler.Addin.Model.Core;
-	using PelvoLin.ProcessModeler.Addin.Model;
 	using PelvoLin.ProcessModeler.Addin.Repository;
 	using PelvoLin.ProcessModeler.Addin.Repository.Code;
 	using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 	using PelvoLin.ProcessModeler.Addin.Preference;
 	using PelvoLin.ProcessModeler.Addin.AttributeExplorer;
 	using PelvoLin.ProcessModeler.Addin.Simulation;
-	using PelvoLin.ProcessModeler.Addin.Simulation.Analysis;
 	using PelvoLin.ProcessModeler.OfficeInterface.Util;
 
-	using Meta	= PelvoLin.ProcessModeler.Common.PMMetaData.ResourceMetaData;
 	using COMExcel = global::Interop.Excel;
 
 	using Excel = global::Interop.Excel;	
@@ -45,9 +39,21 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Output
 		/// <summary>
 		/// ExcelOutput constructor.
 		/// </summary>
-		public ExcelOutput() : base()
+		/// <param name="sf">The simulation form whose results are written</param>
+		/// <param name="saveFileName">The workbook file written when the result is not opened in Excel</param>
+		public ExcelOutput(SimulationForm sf, string saveFileName) : base(sf)
 		{
-			
+			this.saveFileName = saveFileName;
+			this.sheetNames = new ArrayList();
+			this.excelBeforeDocumentCloseEventHandler = new COMExcel.AppEvents_WorkbookBeforeCloseEventHandler(ExcelApplication_WorkbookBeforeClose);
+
+			// The sheet names the named ranges point at, the same names the sheets are created with.
+			typeSimulation = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.simulationsheetname.text");
+			typeInstanceTrace = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.processinstancetracesheetname.text");
+			typeActivityTrace = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.activitytracesheetname.text");
+			typeActivity = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.activitysheetname.text");
+			typeResource = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.resourcesheetname.text");
+			typeStatistic = CoreResourceHelper.Instance.GetStringValue("pm.simulationoutput.statisticssheetname.text");
 		}
 
 		#region Constants

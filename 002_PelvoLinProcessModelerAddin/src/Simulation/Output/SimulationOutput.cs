@@ -6,7 +6,6 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core;
 using PelvoLin.ProcessModeler.Core.FlowAnalyser;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.EventDefinition;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.Simulation;
 using PelvoLin.ProcessModeler.Core.Simulation.Output;
@@ -409,7 +408,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Output
       clientContent.Add(new System.Collections.DictionaryEntry(processVersion, sf.Simulator.SimulationProcess.SimulationDiagram.GetAttributeByName("Version")));
       // When the diagram has no revision attribute, the localized "no revision" text is written
       // instead.
-      string revisionString = CoreResourceHelper.Instance.GetStringValue(Constants.KEYS_PM_NO_REVISION);
+      string revisionString = CoreResourceHelper.Instance.GetStringValue("pm.no.revision");
       object revObject = sf.Simulator.SimulationProcess.SimulationDiagram.GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.Revision);
       if (revObject != null)
       {

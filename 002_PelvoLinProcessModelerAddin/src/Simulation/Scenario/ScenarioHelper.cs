@@ -17,10 +17,10 @@ using PelvoLin.ProcessModeler.Common.Logger;
 using Microsoft.Office.Interop.Visio;
 
 using PelvoLin.ProcessModeler.Addin.Preference;
-using VisioDocument = PelvoLin.ProcessModeler.Addin.ObjectModel.VisioDocument;
-using VisibleVisioDocument = PelvoLin.ProcessModeler.Addin.ObjectModel.VisibleVisioDocument;
-using VisioDocumentHelper = PelvoLin.ProcessModeler.Addin.Util.VisioDocumentHelper;
-using ShapeUpdater = PelvoLin.ProcessModeler.Addin.Util.ShapeUpdater;
+using VisioDocument = PelvoLin.ProcessModeler.Addin.VisioDocument;
+using VisibleVisioDocument = PelvoLin.ProcessModeler.Addin.VisibleVisioDocument;
+using VisioDocumentHelper = PelvoLin.ProcessModeler.Addin.VisioDocumentHelper;
+using ShapeUpdater = PelvoLin.ProcessModeler.Addin.ShapeUpdater;
 
 namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario {
 	public class ScenarioHelper {

@@ -157,10 +157,10 @@ namespace PelvoLin.ProcessModeler.Addin.Util.ShapeIcon
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ShapeIconForm));
-            PelvoLin.ProcessModeler.Core.Util.FileReference fileReference2 = new PelvoLin.ProcessModeler.Core.Util.FileReference();
+            PelvoLin.ProcessModeler.Addin.Util.FileReference fileReference2 = new PelvoLin.ProcessModeler.Addin.Util.FileReference();
             this.radioButtonRemove = new System.Windows.Forms.RadioButton();
             this.groupBoxUpdate = new System.Windows.Forms.GroupBox();
-            this.fileReferenceControl = new PelvoLin.ProcessModeler.Addin.Util.ShapeIcon.FileReferenceControl();
+            this.fileReferenceControl = new PelvoLin.ProcessModeler.Addin.Util.FileReferenceControl();
             this.groupBoxSize = new System.Windows.Forms.GroupBox();
             this.radioButtonCustomSize = new System.Windows.Forms.RadioButton();
             this.radioButtonTargetSize = new System.Windows.Forms.RadioButton();

@@ -3,20 +3,13 @@ using System;
 using SourceGrid.Cells.Controllers;
 using SourceGrid.Cells.Views;
 
-using PelvoLin.ProcessModeler.Common.ColorAttr;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Common.Util;
-using PelvoLin.ProcessModeler.Common.Logging;
-using PelvoLin.ProcessModeler.Addin.Model;
-using PelvoLin.ProcessModeler.Addin.Properties;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.Control;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Editors;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Models;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Rows;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.Util;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.ColorAttr;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.VisualElements;
 
 

@@ -1,5 +1,4 @@
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Core.ObjectModel.Enums;
 using PelvoLin.ProcessModeler.Core.Util;
 using System.ComponentModel;
 using SourceGrid;

@@ -144,7 +144,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl
             string tableName2 = String.Empty;
             Type type1 = null;
             Type type2 = null;
-            if (type == PelvoLin.ProcessModeler.Database.ObjectData.RiskControlData.Type.CONTROL)
+            if (type == PelvoLin.ProcessModeler.Database.ObjectData.RiskControlData.Type.Control)
             {
                 tableName1 = Database.Transport.TControl.TableName;
                 tableName2 = Database.Transport.TControlAttribute.TableName;

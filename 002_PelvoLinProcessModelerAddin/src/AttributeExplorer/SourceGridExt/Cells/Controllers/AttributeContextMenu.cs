@@ -100,7 +100,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 
 		protected virtual void AddSpecificMenuItems() {}
 
-		protected void AddHyperlinkItems(ICollection hyperlinks, Menu.MenuItemCollection menuItemCollection) {
+		protected void AddHyperlinkItems(ICollection hyperlinks, System.Windows.Forms.Menu.MenuItemCollection menuItemCollection) {
 			// Without the Convenience feature no hyperlink entries are added at all, not even a
 			// separator.
 			if (LicenseManager.GetInstance().IsExecutable(Feature.Convenience)) {
@@ -131,7 +131,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 				MenuItems.Add(new MenuItem("-"));
 			}
 		}
-		protected static void AddSeparator(Menu.MenuItemCollection menuItemCollection) {
+		protected static void AddSeparator(System.Windows.Forms.Menu.MenuItemCollection menuItemCollection) {
 			if (menuItemCollection.Count > 0) {
 				menuItemCollection.Add(new MenuItem("-"));
 			}

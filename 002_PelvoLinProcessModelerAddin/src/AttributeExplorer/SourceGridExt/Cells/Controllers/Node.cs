@@ -5,6 +5,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
     using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Models;
     using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Views;
     using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.VisualElements;
+    using INode = PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Models.INode;
     using SourceGrid;
 
     /// <summary>

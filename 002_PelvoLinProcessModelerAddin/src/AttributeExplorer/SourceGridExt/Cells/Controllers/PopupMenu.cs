@@ -5,10 +5,8 @@ using SourceGrid.Cells.Controllers;
 using SourceGrid;
 using Ms = System.Windows.Forms;
 using System.Drawing;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Editors;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Rows;
 using PelvoLin.ProcessModeler.Addin.DocumentationWizard;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Virtual;
 using PelvoLin.ProcessModeler.Core.Util;
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Controllers

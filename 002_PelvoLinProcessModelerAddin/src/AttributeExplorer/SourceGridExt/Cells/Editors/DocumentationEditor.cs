@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.Control;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Rows;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
-using PelvoLin.ProcessModeler.Addin.Dialogs;
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Editors
 {

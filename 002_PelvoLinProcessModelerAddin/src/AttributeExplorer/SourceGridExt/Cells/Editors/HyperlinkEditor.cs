@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Rows;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Validation;
-using PelvoLin.ProcessModeler.Core.Validation.Result;
 using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Controllers;
 

@@ -5,16 +5,14 @@ using SourceGrid.Cells.Views;
 using System.Drawing;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.VisualElements;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Models;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Helpers;
+using INode = PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Models.INode;
 using DevAge.Drawing.VisualElements;
 using DevAge.Drawing;
 using SourceGrid.Cells.Controllers;
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Addin.AttributeExplorer.Event;
 using SourceGrid.Cells.Editors;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Controllers;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Editors;
-using PelvoLin.ProcessModeler.Common.ColorAttr;
 
 namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Views
 {
