@@ -42,7 +42,7 @@ namespace PelvoLin.ProcessModeler.Addin
 		}
 
 		/// <summary>The shape type of an element: that of its first shape; -1 for an element without shapes.</summary>
-		public static int GetShapeTypeId(BPMNElement element)
+		public int GetShapeTypeId(BPMNElement element)
 		{
 			if (element == null || element.PMShapes.Count == 0)
 			{

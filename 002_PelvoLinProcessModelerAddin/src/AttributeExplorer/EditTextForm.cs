@@ -1930,15 +1930,15 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                 
                 if (relDocNewControl.IsWordDocument)
                 {
-                    documentTypes.Add((int) FolderDocumentData.FolderDocumentType.Word_Document);
+                    documentTypes.Add(PelvoLin.ProcessModeler.Database.Constants.DOCUMENT_TYPE_WORD);
                 }
                 else if (relDocNewControl.IsExcelDocument)
                 {
-                    documentTypes.Add((int) FolderDocumentData.FolderDocumentType.Excel_Document);
+                    documentTypes.Add(PelvoLin.ProcessModeler.Database.Constants.DOCUMENT_TYPE_EXCEL);
                 }
                 else if (relDocNewControl.IsPowerpointDocument)
                 {
-                    documentTypes.Add((int) FolderDocumentData.FolderDocumentType.PowerPoint_Document);
+                    documentTypes.Add(PelvoLin.ProcessModeler.Database.Constants.DOCUMENT_TYPE_POWERPOINT);
                 }
                 else
                 {

@@ -242,8 +242,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 
                     // Asks for the latest content only when this user holds the checkout. A
                     // document checked out by another user falls back to the stored revision.
-                    bool isLatest = repositoryDocument.DocumentCheckedOut &&
-                        repositoryDocument.DocumentData.Location != DocumentLocation.CheckedOutByOther;
+                    bool isLatest = repositoryDocument.DocumentCheckedOutByCurrentUser;
 
                     DocumentData docIdentifier = doc.GetDocumentData(GUID, Revision, isLatest);
                     return GetTemporaryFileFromRepository(docIdentifier);

@@ -121,7 +121,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
                 //Insert all XPDL packages as new implementations
                 foreach (PelvoLin.ProcessModeler.Interchange.XPDL.XPDLDocument xpdlDocument in xpdlDocumentList)
                 {
-                    importImplementations.AddImplementation(new PelvoLin.ProcessModeler.Interchange.XPDL.XPDLImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Abstract_, xpdlDocument));
+                    importImplementations.AddImplementation(new PelvoLin.ProcessModeler.Interchange.XPDL.XPDLImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Import, xpdlDocument));
                 }
 
                 return true;
@@ -190,7 +190,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
                 {
                     // Every split package is added in the Abstract_ state, as in the XPDL 1.0
                     // import.
-                    importImplementations.AddImplementation(new PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Abstract_, xpdlDocument));
+                    importImplementations.AddImplementation(new PelvoLin.ProcessModeler.Interchange.XPDL20.XPDLImplementation(PelvoLin.ProcessModeler.Interchange.ImplementationState.Import, xpdlDocument));
                 }
 
                 return true;

@@ -225,20 +225,16 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange
 			if (implementationElement != null)
 				switch (implementationElement.AssignState)
 				{
-					case AssignState.NotAssigned:
+					case AssignState.Unassigned:
 						border = SystemColors.Control;
 						font = Color.Black;
 						break;
-					case AssignState.OneToOne:
+					case AssignState.Assigned:
 						border = Color.Honeydew;
 						font = Color.Black;
 						break;
-					case AssignState.OneToMany:
+					case AssignState.AssignedFix:
 						border = Color.White;
-						font = Color.Black;
-						break;
-					case AssignState.White:
-						border = SystemColors.Control;
 						font = Color.Black;
 						break;
 				}

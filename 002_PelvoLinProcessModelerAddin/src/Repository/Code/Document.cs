@@ -50,8 +50,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         /// </summary>
         private readonly static ArrayList applications = new ArrayList();
 
-        private readonly DocumentQuery documentQuery;
-        private readonly ElementQuery elementQuery;
+        private readonly DocumentQuery documentQuery = new DocumentQuery();
+        private readonly ElementQuery elementQuery = new ElementQuery();
 
         /// <summary>
         /// Replaces the registry with an empty list. Documents still open in Office are no longer
