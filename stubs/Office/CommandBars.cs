@@ -21,6 +21,12 @@ namespace Microsoft.Office.Core
 	{
 		private readonly List<CommandBar> bars = new List<CommandBar>();
 		private CommandBar activeMenuBar;
+
+		/// <summary>
+		/// Every button made on these bars, also those deleted since: a click raises the Click
+		/// handlers of all buttons with the clicked one's tag, as Office does.
+		/// </summary>
+		internal readonly List<CommandBarButton> Buttons = new List<CommandBarButton>();
 		private bool updating;
 
 		/// <summary>Raised when a command bar or one of its controls changed.</summary>
@@ -301,7 +307,14 @@ namespace Microsoft.Office.Core
 			if (type == MsoControlType.msoControlPopup)
 				control = new CommandBarPopup(parent.Owner);
 			else
+			{
 				control = new CommandBarButton();
+				if (parent.Owner != null)
+				{
+					((CommandBarButton)control).Bars = parent.Owner;
+					parent.Owner.Buttons.Add((CommandBarButton)control);
+				}
+			}
 			control.Attach(parent, type, CommandBars.IsGiven(Id) ? Convert.ToInt32(Id) : 1);
 			if (CommandBars.IsGiven(Parameter))
 				control.Parameter = Convert.ToString(Parameter);
@@ -449,6 +462,9 @@ namespace Microsoft.Office.Core
 
 		public event _CommandBarButtonEvents_ClickEventHandler Click;
 
+		/// <summary>The bars the button was made on.</summary>
+		internal CommandBars Bars { get; set; }
+
 		public int FaceId { get; set; }
 
 		public MsoButtonState State { get; set; }
@@ -458,9 +474,18 @@ namespace Microsoft.Office.Core
 			if (!Enabled)
 				return;
 			bool cancelDefault = false;
-			_CommandBarButtonEvents_ClickEventHandler handler = Click;
-			if (handler != null)
-				handler(this, ref cancelDefault);
+			// Office raises the click to the handlers of every button with the same tag.
+			List<CommandBarButton> buttons = new List<CommandBarButton> { this };
+			if (Bars != null && !string.IsNullOrEmpty(Tag))
+				foreach (CommandBarButton button in Bars.Buttons.ToArray())
+					if (button != this && button.Tag == Tag)
+						buttons.Add(button);
+			foreach (CommandBarButton button in buttons)
+			{
+				_CommandBarButtonEvents_ClickEventHandler handler = button.Click;
+				if (handler != null)
+					handler(this, ref cancelDefault);
+			}
 		}
 	}
 

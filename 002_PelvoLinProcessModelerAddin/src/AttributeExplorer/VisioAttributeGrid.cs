@@ -219,17 +219,21 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer {
                         // is reparented.
                         IntPtr dockedForm = AttributeGridForm.Handle;
 
-                        // Make .NET Form visible.
-                        WinuserHelper.Instance.MakeChildWindowVisible(dockedForm);
+                        try {
+                            // Make .NET Form visible.
+                            WinuserHelper.Instance.MakeChildWindowVisible(dockedForm);
 
-                        // Set parent of .NET Form to Visio Window.
-                        WinuserHelper.SetParent(dockedForm, winid);
+                            // Set parent of .NET Form to Visio Window.
+                            WinuserHelper.SetParent(dockedForm, winid);
 
-                        // Set window position.
-                        WinuserHelper.MoveWindow(dockedForm, 0, 0, 100, 100, true);
-                        // Resizing to a different size first, then to the final size, makes sure a
-                        // resize takes place even if the form already has the final size.
-                        WinuserHelper.MoveWindow(dockedForm, 0, 0, 250, 400, true);
+                            // Set window position.
+                            WinuserHelper.MoveWindow(dockedForm, 0, 0, 100, 100, true);
+                            // Resizing to a different size first, then to the final size, makes sure a
+                            // resize takes place even if the form already has the final size.
+                            WinuserHelper.MoveWindow(dockedForm, 0, 0, 250, 400, true);
+                        } catch (Exception e) when (PelvoLin.ProcessModeler.Addin.Util.DockedForm.IsMissingUser32(e)) {
+                            PelvoLin.ProcessModeler.Addin.Util.DockedForm.Embed(AttributeGridForm, winid);
+                        }
 
                         AddEvents(visibleVisioDocument.ElementModel.EventProvider);
                     }

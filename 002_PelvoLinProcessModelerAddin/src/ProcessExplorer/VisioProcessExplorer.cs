@@ -189,15 +189,22 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
 						IntPtr hWndChild = processExplorerForm.Handle;
 						// The style must become WS_CHILD before SetParent so the form behaves as
 						// an embedded child of the Visio window, not a separate top-level window.
-						SetWindowLong(hWndChild, GWL_STYLE, (WS_CHILD | WS_VISIBLE)); // Make ToolWindow child of Visio Window
+						try
+						{
+							SetWindowLong(hWndChild, GWL_STYLE, (WS_CHILD | WS_VISIBLE)); // Make ToolWindow child of Visio Window
 										
-						// Attach our ToolWindow/TaskPane to Visio Window
-						SetParent(hWndChild, hWndParent );
-						// Resizing to one pixel less and then to the full size gives two real size
-						// changes, so the child lays itself out and repaints even when the target
-						// size matches the current one.
-						MoveWindow(hWndChild, 0, 0, winWidth - 1, winHeight - 1, true);
-						MoveWindow(hWndChild, 0, 0, winWidth, winHeight, true);
+							// Attach our ToolWindow/TaskPane to Visio Window
+							SetParent(hWndChild, hWndParent );
+							// Resizing to one pixel less and then to the full size gives two real size
+							// changes, so the child lays itself out and repaints even when the target
+							// size matches the current one.
+							MoveWindow(hWndChild, 0, 0, winWidth - 1, winHeight - 1, true);
+							MoveWindow(hWndChild, 0, 0, winWidth, winHeight, true);
+						}
+						catch (Exception e) when (PelvoLin.ProcessModeler.Addin.Util.DockedForm.IsMissingUser32(e))
+						{
+							PelvoLin.ProcessModeler.Addin.Util.DockedForm.Embed(processExplorerForm, hWndParent);
+						}
 
 
 						// The flag prevents subscribing twice; each handler would otherwise run

@@ -114,11 +114,18 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
 
               // The form must become a child window before SetParent, so it draws inside the
               // anchor bar instead of as a separate top-level window.
-              SetWindowLong(viewHandle, GWL_STYLE, WS_VISIBLE | WS_CHILD);
-              SetParent(viewHandle, hwnd);
-              // The initial size is a fixed 100 by 100 in the parent's coordinates, placed at its
-              // top-left corner.
-              MoveWindow(viewHandle, 0, 0, 100, 100, true);
+              try
+              {
+                SetWindowLong(viewHandle, GWL_STYLE, WS_VISIBLE | WS_CHILD);
+                SetParent(viewHandle, hwnd);
+                // The initial size is a fixed 100 by 100 in the parent's coordinates, placed at its
+                // top-left corner.
+                MoveWindow(viewHandle, 0, 0, 100, 100, true);
+              }
+              catch (Exception e) when (PelvoLin.ProcessModeler.Addin.Util.DockedForm.IsMissingUser32(e))
+              {
+                PelvoLin.ProcessModeler.Addin.Util.DockedForm.Embed(violationListForm, hwnd);
+              }
 
               ReloadAll();
             }

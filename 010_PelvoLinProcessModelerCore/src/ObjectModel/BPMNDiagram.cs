@@ -105,12 +105,16 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			get { return id; }
 		}
 
-		/// <summary>The pools of the diagram, the invisible main pool excepted.</summary>
+		/// <summary>
+		/// The pools of the diagram; the invisible main pool only when its process holds flow
+		/// objects (drawn outside any pool), so that per-pool work (planning, numbering) covers them.
+		/// </summary>
 		public ArrayList GetPools()
 		{
 			ArrayList pools = new ArrayList();
 			foreach (BPMNElement element in elementModel.Elements)
-				if (element is BPMNPool && !((BPMNPool)element).MainPool)
+				if (element is BPMNPool && (!((BPMNPool)element).MainPool
+					|| (((BPMNPool)element).GetProcess() != null && ((BPMNPool)element).GetProcess().ContainsFlowObjects())))
 					pools.Add(element);
 			return pools;
 		}

@@ -78,6 +78,35 @@ namespace PelvoLin.ProcessModeler.Core.Simulation.Scenario
 			get { return Select(false); }
 		}
 
+		/// <summary>
+		/// The single performers (no groups), in the order they were added.
+		/// </summary>
+		public ArrayList SinglePerformers
+		{
+			get { return SelectOfType(typeof(SinglePerformer)); }
+		}
+
+		/// <summary>
+		/// The group performers, in the order they were added.
+		/// </summary>
+		public ArrayList GroupPerformers
+		{
+			get { return SelectOfType(typeof(GroupPerformer)); }
+		}
+
+		private ArrayList SelectOfType(Type type)
+		{
+			ArrayList result = new ArrayList();
+			foreach (Performer performer in performers)
+			{
+				if (type.IsInstanceOfType(performer))
+				{
+					result.Add(performer);
+				}
+			}
+			return result;
+		}
+
 		private ArrayList Select(bool human)
 		{
 			ArrayList result = new ArrayList();

@@ -1,0 +1,285 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+using PelvoLin.ProcessModeler.Addin.Repository;
+using PelvoLin.ProcessModeler.Addin.Repository.Code;
+using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
+using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
+using PelvoLin.ProcessModeler.Core.Util;
+using PelvoLin.ProcessModeler.Database;
+using PelvoLin.ProcessModeler.Database.Configuration;
+using PelvoLin.ProcessModeler.Database.ObjectData;
+using PelvoLin.ProcessModeler.Database.Queries;
+using PelvoLin.ProcessModeler.Database.Transport;
+using ProcessModeler.Tests.Database;
+
+namespace ProcessModeler.Tests.Addin.Repository
+{
+	/// <summary>
+	/// The repository jobs of the add-in (Repository/Code, which the Repository menu and the explorer
+	/// call) against the MariaDB of scripts/database.sh, and the add-in's access rule on it.
+	/// </summary>
+	[Collection("Repository")]
+	public class RepositoryJobTests
+	{
+		private readonly RepositoryFixture fixture;
+
+		public RepositoryJobTests(RepositoryFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		[Fact]
+		public void ClientWithoutTheEnterpriseLicenceLeavesTheRepositoryOffline()
+		{
+			// the evaluation licence is Professional: no Repository feature, so the client does not connect
+			RepositoryAccessPermission.ResetCurrentConnectionId();
+			RepositoryAccessPermission permission = null;
+			Assert.Empty(CloseMessageBoxes(() => permission = new RepositoryAccessPermission(true)));
+
+			Assert.False(permission.HasPermission(RepositoryFunction.Open));
+			Assert.False(permission.HasPermission(RepositoryFunction.ChangeLicense));
+			Assert.Equal(CoreResourceHelper.Instance.GetStringValue("pmr.connection.state.offline"), permission.GetConnectionStateAsString());
+		}
+
+		[Fact]
+		public void AdministratorIsStoppedAtTheMissingRepositoryLicence()
+		{
+			RepositoryAccessPermission.ResetCurrentConnectionId();
+			ConnectionConfigurations.IsAdmin = true;
+			try
+			{
+				// the administrator's connections are kept apart from the client's
+				ConnectionConfigurations adminConnections = new ConnectionConfigurations();
+				adminConnections.InsertConnectionConfig(fixture.Connection);
+				adminConnections.DefaultConnectionConfigId = fixture.Connection.Id;
+				adminConnections.StoreToRegistry();
+
+				RepositoryAccessPermission permission = null;
+				string[] messages = CloseMessageBoxes(() => permission = new RepositoryAccessPermission(true));
+
+				// server, schema version and administrator rights pass; the repository holds no licence
+				Assert.Equal(new[] { CoreResourceHelper.Instance.GetStringValue("repository.error.license.invalid.count") }, messages);
+				Assert.False(permission.HasPermission(RepositoryFunction.Open));
+				Assert.False(new FolderAccessPermission(NewFolder().FolderId).HasPermission(RepositoryFunction.Open));
+				Assert.True(permission.HasPermission(RepositoryFunction.ChangeLicense));
+				Assert.Equal(CoreResourceHelper.Instance.GetStringValue("pmr.connection.state.unlicensed"), permission.GetConnectionStateAsString());
+			}
+			finally
+			{
+				ConnectionConfigurations.IsAdmin = false;
+				RepositoryAccessPermission.ResetCurrentConnectionId();
+			}
+		}
+
+		[Fact]
+		public void CheckoutIsRefusedToASecondUser()
+		{
+			DocumentData document = SaveNewDocument(NewFolder(), "first");
+			DocumentData.CheckOutDocument(document.DocumentId, "another-user");
+
+			Document code = new Document();
+			DocumentData mine = DocumentData.LoadFromDB(document.DocumentId);
+			Assert.False(code.CheckoutDocument(mine));
+			Assert.Equal("another-user", code.GetCheckoutUser(document.DocumentId));
+			Assert.Null(DocumentData.LoadFromDB(document.DocumentId).RestoreDocumentData);
+		}
+
+		[Fact]
+		public void DocumentsWhoseElementsReferenceADocumentAreListed()
+		{
+			FolderData folder = NewFolder();
+			DocumentData referenced = SaveNewDocument(folder, "first");
+			DocumentData referencing = SaveNewDocument(folder, "first");
+			SaveNewDocument(folder, "first");
+
+			// a task of the second document refers to the subprocess of the first
+			XmlOutputQuery output = new XmlOutputQuery();
+			DBAccess.Instance.BeginGlobalOperation();
+			TElement subProcess = output.SaveElementToDatabaseQuery(referenced, "Approve order", "SubProcess", true, Guid.NewGuid().ToString());
+			TElement task = output.SaveElementToDatabaseQuery(referencing, "Check order", "Task", true, Guid.NewGuid().ToString());
+			output.InsertDocumentElementReferenceQuery(referencing, task, task.Guid, referenced.Guid, referenced.Revision.ToString(), subProcess.Guid);
+			Commit();
+
+			ArrayList referencingDocuments = new Document().GetReferencingDocuments(referenced);
+
+			ReferencingDocumentData listed = Assert.IsType<ReferencingDocumentData>(Assert.Single(referencingDocuments.Cast<object>()));
+			Assert.Equal(referencing.Name, listed.Name);
+			Assert.Equal("Approve order", listed.ReferencingObjectName);
+			Assert.Empty(new Document().GetReferencingDocuments(referencing));
+		}
+
+		[Fact]
+		public void RevertPutsBackTheDocumentAsItWasBeforeTheCheckout()
+		{
+			DocumentData document = SaveNewDocument(NewFolder(), "first");
+			Document code = new Document();
+
+			DBAccess.Instance.BeginGlobalOperation();
+			Assert.True(code.CheckoutDocument(DocumentData.LoadFromDB(document.DocumentId)));
+			Commit();
+			DocumentData changed = DocumentData.LoadFromDB(document.DocumentId);
+			Assert.True(changed.CheckedOutByCurrentUser);
+			changed.Description = "changed";
+			changed.DocumentBinaryData.Content = Encoding.UTF8.GetBytes("Changed content");
+			DBAccess.Instance.BeginGlobalOperation();
+			DBAccess.Instance.Update(changed);
+			Commit();
+
+			code.RevertDocument(DocumentData.LoadFromDB(document.DocumentId));
+
+			DocumentData reverted = DocumentData.LoadFromDB(document.DocumentId);
+			Assert.Equal("first", reverted.Description);
+			Assert.Equal("Content", Encoding.UTF8.GetString(reverted.DocumentBinaryData.Content));
+			Assert.False(reverted.CheckedOut);
+			Assert.Equal(string.Empty, code.GetCheckoutUser(document.DocumentId));
+		}
+
+		[Fact]
+		public void DeletedDocumentLeavesItsFolderForTheTrash()
+		{
+			FolderData folder = NewFolder();
+			DocumentData document = SaveNewDocument(folder, "first");
+			Folder code = new Folder();
+			Assert.Contains(document.DocumentId, DocumentIds(code.GetReferencedDocuments(folder)));
+
+			DBAccess.Instance.BeginGlobalOperation();
+			code.DeleteFolderDocumentRelation(folder.FolderId, document.DocumentId);
+			Commit();
+
+			Assert.DoesNotContain(document.DocumentId, DocumentIds(code.GetReferencedDocuments(folder)));
+			DocumentData inTrash = code.GetUnreferencedDocuments().Cast<DocumentData>().Single(d => d.DocumentId == document.DocumentId);
+			Assert.Equal(int.MaxValue, inTrash.FolderId);
+		}
+
+		[Fact]
+		public void OpenDialogFindsSavedProcessDocumentsByPartOfTheirName()
+		{
+			FolderData folder = NewFolder();
+			string mark = Guid.NewGuid().ToString("N");
+			DocumentData process = SaveNewDocument(folder, "first", "Order " + mark, PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument);
+			DocumentData notes = SaveNewDocument(folder, "first", "Notes on order " + mark, PelvoLin.ProcessModeler.Common.ObjectType.Document.WordDocument);
+
+			using (OpenForm openForm = new OpenForm())
+			{
+				openForm.Show();
+				RepositorySearchControl search = openForm.RepositorySearchControl;
+				search.SearchFolderId = folder.FolderId;
+				search.Controls.OfType<TextBox>().Single().Text = mark;
+				search.Controls.OfType<Button>().Single().PerformClick();
+
+				// process documents only, by default; the first match is selected
+				ListView results = search.Controls.OfType<ListView>().Single();
+				Assert.Equal(new[] { process.Name }, results.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
+				Assert.Equal(process.DocumentId, openForm.FolderDocumentData.DocumentData.DocumentId);
+				Assert.Equal(folder.FolderId, openForm.FolderDocumentData.FolderId);
+
+				openForm.DisableBpdOnly = true;
+				search.Controls.OfType<Button>().Single().PerformClick();
+				Assert.Equal(new[] { notes.Name, process.Name }, results.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray());
+			}
+		}
+
+		private static int[] DocumentIds(ICollection documents)
+		{
+			return documents.Cast<DocumentData>().Select(d => d.DocumentId).ToArray();
+		}
+
+		private static void Commit()
+		{
+			bool failed = DBAccess.Instance.GlobalOperationErrorOccured;
+			DBAccess.Instance.CloseGlobalOperation();
+			Assert.False(failed);
+		}
+
+		private static FolderData NewFolder()
+		{
+			return new FolderQuery().InsertFolderQuery(new TFolder(null, "Repository jobs " + Guid.NewGuid()));
+		}
+
+		/// <summary>
+		/// A process document saved into the folder, as the save of the Repository menu stores it.
+		/// </summary>
+		private static DocumentData SaveNewDocument(FolderData folder, string description)
+		{
+			return SaveNewDocument(folder, description, "Order " + Guid.NewGuid(), PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument);
+		}
+
+		private static DocumentData SaveNewDocument(FolderData folder, string description, string name, int type)
+		{
+			DocumentData document = DocumentData.CreateEmptyDocumentData();
+			document.Name = name;
+			document.Guid = Guid.NewGuid().ToString();
+			document.Type = type;
+			document.Filename = "order.vsd";
+			document.Description = description;
+			document.RevisionString = new Revision().ToString();
+			document.DocumentBinaryData = DocumentBinaryData.CreateDocumentBinaryData(null, null, null, Encoding.UTF8.GetBytes("Content"));
+
+			FolderDocumentData folderDocument = FolderDocumentData.CreateEmptyFolderDocumentData();
+			folderDocument.DocumentData = document;
+			folderDocument.FolderData = folder;
+
+			DBAccess.Instance.BeginGlobalOperation();
+			document.SaveFileToRepository(true);
+			folderDocument.SaveFolderDocumentData();
+			Commit();
+			return document;
+		}
+
+		/// <summary>
+		/// Runs the action and closes each message box that it shows; gives their texts.
+		/// </summary>
+		private static string[] CloseMessageBoxes(Action action)
+		{
+			ArrayList texts = ArrayList.Synchronized(new ArrayList());
+			ManualResetEvent done = new ManualResetEvent(false);
+			Thread watcher = new Thread(() =>
+			{
+				while (!done.WaitOne(100))
+				{
+					try
+					{
+						foreach (Form form in Application.OpenForms)
+						{
+							if (form.GetType().Name == "MessageBoxForm" && form.Visible && form.Tag == null)
+							{
+								form.Tag = "closed";
+								texts.Add(MessageText(form));
+								form.BeginInvoke(new MethodInvoker(form.Close));
+							}
+						}
+					}
+					catch (InvalidOperationException)
+					{
+						// the list of open forms changed while it was read
+					}
+				}
+			});
+			watcher.IsBackground = true;
+			watcher.Start();
+			try
+			{
+				action();
+			}
+			finally
+			{
+				done.Set();
+				watcher.Join();
+			}
+			return texts.Cast<string>().ToArray();
+		}
+
+		private static string MessageText(Form messageBox)
+		{
+			// Mono's message box keeps its text in a private field
+			System.Reflection.FieldInfo field = messageBox.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			return field != null ? (string)field.GetValue(messageBox) : messageBox.Text;
+		}
+	}
+}
