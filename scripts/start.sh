@@ -1,15 +1,16 @@
 #!/bin/bash
 # Starts the program: installs what a new machine lacks, starts the repository's database, builds
-# the Visio host with the add-in, runs the add-in's install step (its Installer, as an install runs
-# it), then runs the host with the arguments given (a document to open; none: a new BPMN diagram),
-# under xvfb-run when there is no display.
+# the Visio host with the add-in, runs the add-in's install step (its Installer, as an install tool
+# runs it: scripts/install.cs), then runs the host with the arguments given (a document to open;
+# none: a new BPMN diagram), under xvfb-run when there is no display.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 source scripts/setup.sh
 source scripts/database.sh
 dotnet build example/VisioHost/VisioHost.csproj -c Release -nologo -v q
 out=example/VisioHost/bin/Release
-(cd "$out" && mono /usr/lib/mono/4.5/installutil.exe PelvoLin.ProcessModeler.Addin.dll >/dev/null)
+mcs -r:System.Configuration.Install scripts/install.cs -out:"$out/install.exe"
+(cd "$out" && mono install.exe PelvoLin.ProcessModeler.Addin.dll >/dev/null)
 if [ -z "${DISPLAY:-}" ]; then
   exec xvfb-run -a -s "-screen 0 1280x800x24" mono "$out/VisioHost.exe" "$@"
 fi

@@ -469,9 +469,9 @@ namespace PelvoLin.ProcessModeler.Addin
 		{ 
 		
 			// Example: "C:\Program Files\X\addin.dll" gives "C:\Program Files\X". Without a
-			// backslash, or with one only at position 0, the whole value is returned.
+			// separator (\ or /), or with one only at position 0, the whole value is returned.
 			string path = Context.Parameters["assemblypath"];
-			int subDirPos = path.LastIndexOf("\\");
+			int subDirPos = path.LastIndexOfAny(new char[] { '\\', '/' });
 			string installPath = path;
 			if (subDirPos > 0)
 			{

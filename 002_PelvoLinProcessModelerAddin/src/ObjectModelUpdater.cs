@@ -1524,6 +1524,22 @@ namespace PelvoLin.ProcessModeler.Addin
                     }
                 }
             }
+
+            // The connecting object of the model follows the glued ends of its shape.
+            BPMNConnectingObject connector = edge.Element as BPMNConnectingObject;
+            if (connector != null)
+            {
+                BPMNElement source = edge.Source != null ? edge.Source.Element : null;
+                BPMNElement target = edge.Target != null ? edge.Target.Element : null;
+                if (source != connector.GetSource())
+                {
+                    if (source == null) connector.RemoveSource(); else connector.SetSource(source);
+                }
+                if (target != connector.GetTarget())
+                {
+                    if (target == null) connector.RemoveTarget(); else connector.SetTarget(target);
+                }
+            }
         }
 
 		/// <summary>

@@ -504,9 +504,20 @@ namespace Microsoft.Office.Interop.Visio
 			document.saved = true;
 			documents.Add(document);
 			OpenStencils(document);
-			OnDocumentCreated(document);
+			// As in Visio, the drawing's window is there (and active) when DocumentCreated is raised;
+			// its WindowOpened and WindowActivated follow.
+			Window window = null;
 			if (document.documentType != (short)VisDocumentTypes.visTypeStencil)
-				NewWindow(document);
+			{
+				window = CreateWindow(document);
+				activeWindow = window;
+			}
+			OnDocumentCreated(document);
+			if (window != null)
+			{
+				OnWindowOpened(window);
+				ActivateWindow(window);
+			}
 			return document;
 		}
 
@@ -539,10 +550,19 @@ namespace Microsoft.Office.Interop.Visio
 			document.saved = true;
 			documents.Add(document);
 			OpenStencils(document);
-			OnDocumentOpened(document);
 			bool docked = (flags & (short)VisOpenSaveArgs.visOpenDocked) != 0;
+			Window window = null;
 			if (!document.hidden && !docked && document.documentType != (short)VisDocumentTypes.visTypeStencil)
-				NewWindow(document);
+			{
+				window = CreateWindow(document);
+				activeWindow = window;
+			}
+			OnDocumentOpened(document);
+			if (window != null)
+			{
+				OnWindowOpened(window);
+				ActivateWindow(window);
+			}
 			return document;
 		}
 
@@ -564,6 +584,14 @@ namespace Microsoft.Office.Interop.Visio
 
 		internal Window NewWindow(Document document)
 		{
+			Window window = CreateWindow(document);
+			OnWindowOpened(window);
+			ActivateWindow(window);
+			return window;
+		}
+
+		private Window CreateWindow(Document document)
+		{
 			Window window = new Window();
 			window.application = (Application)this;
 			window.document = document;
@@ -571,8 +599,6 @@ namespace Microsoft.Office.Interop.Visio
 			window.id = NextWindowId();
 			window.visible = visible;
 			windows.Add(window);
-			OnWindowOpened(window);
-			ActivateWindow(window);
 			return window;
 		}
 

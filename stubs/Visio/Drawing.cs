@@ -462,6 +462,8 @@ namespace Microsoft.Office.Interop.Visio
 			connector.TopSheet.connectList.Add(connect);
 			fromX.SetFormula(point, true);
 			connector.FindCell(prefix + "Y", true).SetFormula(point, true);
+			// As in Visio, the connector's pin follows its moved end: its PinX changes too.
+			connector.RaiseCellChanged(connector.FindCell("PinX", true));
 			Application application = connector.Application;
 			if (application != null && connector.Document != null)
 				application.OnConnectionsAdded(new Connects(new List<Connect> { connect }));

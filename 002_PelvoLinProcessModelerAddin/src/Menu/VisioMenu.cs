@@ -140,10 +140,12 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
         private int contextMenuEntryPosition = 1;
         
         /// <summary>
-        /// The constructor is private, so instances can only be obtained from inside the class.
+        /// The constructor is private, so instances can only be obtained from inside the class. Every
+        /// button of the menus, toolbars and shape menus is given the one click handler made here.
         /// </summary>
         private VisioMenu()
         {
+            commandBarClickEventHandler = new Office._CommandBarButtonEvents_ClickEventHandler(Menu_Click);
         }
 
         public void CreateMainMenusAndToolbars()

@@ -41,8 +41,10 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
         /// <summary>
         /// The color of the outerborder. The inner border is a gradiant of this color to the color <see cref="itpLightColor"/>.
+        /// Each form has its own brush: a GDI+ brush must not be used by forms on two threads (the
+        /// splash screen runs on a thread of its own) at the same time.
         /// </summary>
-        private static Brush outerBorderBrush = new SolidBrush(Constants.ItpColor);
+        private readonly Brush outerBorderBrush = new SolidBrush(Constants.ItpColor);
         
         private const int WM_NCLBUTTONDOWN = 0xA1;
         private const int HT_CAPTION = 0x2;

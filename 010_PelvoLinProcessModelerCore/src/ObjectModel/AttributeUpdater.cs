@@ -69,10 +69,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 		{
 			foreach (object attribute in attributes)
 			{
-				UserDefinedAttribute uda = attribute as UserDefinedAttribute;
-				if (uda != null && uda.AttributeHolder != null && uda.AttributeHolder.ElementModel != null)
+				BPMNAttribute bpmnAttribute = attribute as BPMNAttribute;
+				if (bpmnAttribute != null && bpmnAttribute.OwnerBPMNObject != null && bpmnAttribute.OwnerBPMNObject.ElementModel != null)
 				{
-					RecalculateFormulas(uda.AttributeHolder.ElementModel);
+					RecalculateFormulas(bpmnAttribute.OwnerBPMNObject.ElementModel);
 					return;
 				}
 			}

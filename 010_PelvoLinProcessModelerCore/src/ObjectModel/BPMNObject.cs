@@ -358,11 +358,15 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				userDefinedAttribute.Parent.RemoveChild(userDefinedAttribute);
 		}
 
+		/// <summary>
+		/// Tells the model that the attributes of the object changed: BpmnAttributesChanged with
+		/// the object's BPMN attributes, the items its listeners take.
+		/// </summary>
 		internal void OnUserDefinedAttributesChanged()
 		{
 			BPMNElementModel model = ElementModel;
 			if (model != null)
-				model.EventProvider.OnBpmnAttributesChanged(userDefinedAttributes);
+				model.EventProvider.OnBpmnAttributesChanged(attributes);
 		}
 
 		#endregion
