@@ -96,7 +96,7 @@ namespace PelvoLin.ProcessModeler.Addin
     #region Splashscreen
 
     /// <summary>
-    /// Shows the splash screen dialog. In this dialog the user should not be able to interact with the visio application
+    /// Shows the splash screen (not modal: it closes itself after fading in and out)
     /// </summary>
     private static void ShowSplashScreen()
     {
@@ -114,14 +114,15 @@ namespace PelvoLin.ProcessModeler.Addin
         return; // visio not intialized
       }
 
-      // The lock covers only the assignment; ShowDialog blocks this thread until the form closes.
+      // The lock covers only the assignment. The form is not modal: its timer fades it in and out
+      // and closes it while the host's message loop runs.
       lock (locker)
       {
         splashScreenForm = new SplashScreenForm();
       }
       splashScreenForm.ShowInTaskbar = false;
 
-      splashScreenForm.ShowDialog();
+      splashScreenForm.Show();
     }
 
     #endregion
@@ -142,10 +143,9 @@ namespace PelvoLin.ProcessModeler.Addin
       {
         VisioApplication.Instance = (Microsoft.Office.Interop.Visio.Application)application;
 
-        Thread splashScreenThread = new Thread(new ThreadStart(ShowSplashScreen));
-        splashScreenThread.SetApartmentState(ApartmentState.STA);
-        splashScreenThread.IsBackground = true;
-        splashScreenThread.Start();
+        // The splash screen is shown on the host's thread: Mono's Windows Forms runs one UI thread,
+        // and a form on a second one crashes it while both paint.
+        ShowSplashScreen();
 
         if (Preferences.Instance.GetBool(Preferences.EntryId.FirstTimeCopy))
         {

@@ -480,11 +480,21 @@ namespace Microsoft.Office.Core
 				foreach (CommandBarButton button in Bars.Buttons.ToArray())
 					if (button != this && button.Tag == Tag)
 						buttons.Add(button);
+			// A handler attached to several of these buttons (an add-in that re-finds its button by
+			// tag and attaches again) runs once for the click.
+			List<Delegate> raised = new List<Delegate>();
 			foreach (CommandBarButton button in buttons)
 			{
 				_CommandBarButtonEvents_ClickEventHandler handler = button.Click;
-				if (handler != null)
-					handler(this, ref cancelDefault);
+				if (handler == null)
+					continue;
+				foreach (_CommandBarButtonEvents_ClickEventHandler single in handler.GetInvocationList())
+				{
+					if (raised.Contains(single))
+						continue;
+					raised.Add(single);
+					single(this, ref cancelDefault);
+				}
 			}
 		}
 	}

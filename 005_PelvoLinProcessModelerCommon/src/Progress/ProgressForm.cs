@@ -71,6 +71,10 @@ namespace PelvoLin.ProcessModeler.Common.Progress
       
       if (icon != null) Icon = icon;
 
+      // Without a window manager (Xvfb) a shown form is never activated: the jobs start on
+      // whichever comes first, Activated or Shown.
+      this.Shown += new System.EventHandler(this.ProgressForm_Activated);
+
       // Initialise the thread.
       executeThread.WorkerSupportsCancellation = true;
       executeThread.DoWork += new DoWorkEventHandler(ExecuteThreadProc);

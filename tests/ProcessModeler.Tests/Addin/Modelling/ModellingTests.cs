@@ -1,0 +1,246 @@
+// The modelling jobs of the add-in as a user does them in Visio: shapes dropped from the BPMN stencil
+// and glued together, then the menu and shape-menu entries clicked; the dialogs that open are
+// answered as a user answers them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Extensibility;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Visio;
+using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Validation;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using Xunit;
+using Application = Microsoft.Office.Interop.Visio.Application;
+using Shape = Microsoft.Office.Interop.Visio.Shape;
+
+namespace ProcessModeler.Tests.Addin.Modelling
+{
+	public class ModellingTests
+	{
+		/// <summary>Visio with the add-in and a new BPMN document.</summary>
+		private sealed class Session : IDisposable
+		{
+			public readonly Application Application = new Application();
+			private readonly IDTExtensibility2 addin;
+			public readonly Document Document;
+			public readonly VisibleVisioDocument Process;
+			private readonly Document stencil;
+
+			public Session()
+			{
+				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
+				Array custom = new object[0];
+				// The splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in.
+				Application.Visible = false;
+				addin.OnConnection(Application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+				addin.OnStartupComplete(ref custom);
+				Application.Visible = true;
+				Document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Process = VisibleVisioDocument.GetInstance(Document, false);
+				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
+			}
+
+			public Shape Drop(SHAPE_TYPES type, double x, double y, string text = null)
+			{
+				Shape shape = Application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)type, stencil), x, y);
+				if (text != null)
+					shape.Text = text;
+				return shape;
+			}
+
+			/// <summary>
+			/// Sequence flows dropped and glued from shape to shape: first every flow's begin, then every
+			/// flow's end (the add-in treats two moves of one connector with the same pin as one move, and the
+			/// stand-in's connector keeps its pin while its ends are glued).
+			/// </summary>
+			public void Connect(params Shape[][] pairs)
+			{
+				List<Shape> flows = pairs.Select(p => Drop(SHAPE_TYPES.sequence_flow, (X(p[0]) + X(p[1])) / 2, 1)).ToList();
+				for (int i = 0; i < pairs.Length; i++)
+					flows[i].get_CellsU("BeginX").GlueTo(pairs[i][0].get_CellsU("PinX"));
+				for (int i = 0; i < pairs.Length; i++)
+					flows[i].get_CellsU("EndX").GlueTo(pairs[i][1].get_CellsU("PinX"));
+			}
+
+			public BPMNElement Element(Shape shape)
+			{
+				return Process.ElementModel.GetElementByShapeId(shape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID));
+			}
+
+			public void Select(Shape shape)
+			{
+				Application.ActiveWindow.Select(shape, (short)VisSelectArgs.visDeselectAll | (short)VisSelectArgs.visSelect);
+			}
+
+			/// <summary>Clicks the menu entry or toolbar button with the tag.</summary>
+			public void Click(int tag, Action<Form> answer = null)
+			{
+				CommandBarButton button = (CommandBarButton)Application.CommandBars.ActiveMenuBar.FindControl(Tag: tag.ToString(), Recursive: true);
+				Assert.NotNull(button);
+				Answering(answer, () => { button.Execute(); return 0; });
+			}
+
+			public void Dispose()
+			{
+				Array custom = new object[0];
+				addin.OnBeginShutdown(ref custom);
+				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+				Application.Quit();
+			}
+		}
+
+		private static double X(Shape shape)
+		{
+			return shape.get_CellsU("PinX").ResultIU;
+		}
+
+		private static IDTExtensibility2 CreateByProgId(string progId)
+		{
+			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
+			{
+				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+				if (attribute != null && attribute.Value == progId)
+					return (IDTExtensibility2)Activator.CreateInstance(type);
+			}
+			throw new InvalidOperationException(progId);
+		}
+
+		/// <summary>
+		/// Runs the action while a user answers the modal dialogs it opens: the answer sees each new
+		/// dialog first (it may close it); dialogs it leaves open get OK (the evaluation screen gets
+		/// "evaluate").
+		/// </summary>
+		private static T Answering<T>(Action<Form> answer, Func<T> action)
+		{
+			HashSet<Form> seen = new HashSet<Form>();
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+				if (dialog == null)
+					return;
+				if (seen.Add(dialog) && answer != null)
+				{
+					answer(dialog);
+					return;
+				}
+				if (dialog.GetType().Name == "StartupForm")
+				{
+					Call(dialog, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
+					Call(dialog, "OnClick", EventArgs.Empty);
+				}
+				else if (dialog.AcceptButton != null)
+					dialog.AcceptButton.PerformClick();
+				else
+					dialog.DialogResult = DialogResult.OK;
+			};
+			timer.Start();
+			try
+			{
+				return action();
+			}
+			finally
+			{
+				timer.Stop();
+			}
+		}
+
+		private static void Call(Control control, string method, EventArgs e)
+		{
+			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+		}
+
+		private static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		[Fact]
+		public void AnAttributeChangedInTheAttributeExplorerReachesTheShapeAndTheModel()
+		{
+			using (Session session = new Session())
+			{
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				session.Select(task);
+				session.Click(2005);
+
+				object gridForm = Field<object>(session.Process.AttributeExplorer, "attributeGridForm");
+				SourceGrid.Grid grid = Field<SourceGrid.Grid>(gridForm, "attributeGridElement");
+				int row = Enumerable.Range(0, grid.Rows.Count).First(r => grid[r, 1] != null && "Name".Equals(((SourceGrid.Cells.Cell)grid[r, 1]).Value));
+				((SourceGrid.Cells.Cell)grid[row, 2]).Value = "Check invoice";
+
+				Assert.Equal("Check invoice", session.Element(task).DisplayText);
+				Assert.Equal("Check invoice", task.Text);
+			}
+		}
+
+		[Fact]
+		public void TheProcessExplorerListsThePagesAndTheSubprocesses()
+		{
+			using (Session session = new Session())
+			{
+				session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				Shape sub = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 3, "Ship goods");
+				session.Click(2006);
+
+				TreeView tree = Field<TreeView>(Field<object>(session.Process.ProcessExplorer, "processExplorerForm"), "treeViewMain");
+				List<string> texts = new List<string>();
+				Action<TreeNodeCollection> walk = null;
+				// The user opens every node of the tree.
+				walk = nodes => { foreach (TreeNode node in nodes.Cast<TreeNode>().ToList()) { node.Expand(); texts.Add(node.Text); walk(node.Nodes); } };
+				walk(tree.Nodes);
+				Assert.Contains(session.Application.ActivePage.Name, texts);
+				Assert.Contains("Ship goods", texts);
+			}
+		}
+
+		[Fact]
+		public void ValidationMarksATaskThatIsNotConnected()
+		{
+			using (Session session = new Session())
+			{
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 1, 3);
+				Shape check = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				Shape end = session.Drop(SHAPE_TYPES.end_event, 5, 3);
+				Shape loose = session.Drop(SHAPE_TYPES.task, 3, 6, "Loose task");
+				session.Connect(new[] { start, check }, new[] { check, end });
+				session.Click(2007);
+
+				Assert.Empty(VisioViolationList.GetViolations(session.Element(check)));
+				Assert.True(session.Process.Validator.ViolationList.IsVisible());
+				Assert.NotEmpty(VisioViolationList.GetViolations(session.Element(loose)));
+			}
+		}
+
+		[Fact]
+		public void NumberingNumbersTheActivitiesInFlowOrder()
+		{
+			using (Session session = new Session())
+			{
+				// The flow runs from right to left: flow order and left-to-right order differ.
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 8, 3);
+				Shape first = session.Drop(SHAPE_TYPES.task, 6, 3, "Check order");
+				Shape second = session.Drop(SHAPE_TYPES.task, 4, 3, "Ship goods");
+				Shape end = session.Drop(SHAPE_TYPES.end_event, 2, 3);
+				session.Connect(new[] { start, first }, new[] { first, second }, new[] { second, end });
+				session.Click(2018);
+
+				// By default activities and sequence flows are numbered: flow 1, task 2, flow 3, task 4.
+				Assert.Equal("2", Number(session.Element(first)));
+				Assert.Equal("4", Number(session.Element(second)));
+			}
+		}
+
+		private static string Number(BPMNElement element)
+		{
+			SystemDefinedAttribute number = element.GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.NUMBER);
+			return number == null ? null : Convert.ToString(number.Value);
+		}
+	}
+}
