@@ -744,6 +744,12 @@ namespace Microsoft.Office.Interop.Visio
 			int[] ids = { 30002, 30003, 30004, 30005, 30006, 30007, 30011, 30017, 30009, 30010 };
 			for (int i = 0; i < menus.Length; i++)
 				menuBar.AddBuiltIn(MsoControlType.msoControlPopup, ids[i], menus[i]);
+			// the File menu's own entries, before and after which the add-in places its menus
+			CommandBar file = ((CommandBarPopup)menuBar.Controls[1]).CommandBar;
+			string[] entries = { "&New", "&Open...", "&Close", "&Save", "Save &As...", "&Print...", "E&xit" };
+			int[] entryIds = { 18, 23, 106, 3, 748, 4, 752 };
+			for (int i = 0; i < entries.Length; i++)
+				file.AddBuiltIn(MsoControlType.msoControlButton, entryIds[i], entries[i]);
 			bars.AddBuiltIn("Standard", "2", MsoBarPosition.msoBarTop);
 			bars.AddBuiltIn("Formatting", "2", MsoBarPosition.msoBarTop);
 			// the shortcut menus that the add-in finds by their context numbers
