@@ -50,6 +50,7 @@ namespace PelvoLin.ProcessModeler.Addin
 			documentSavedAsEventHandler = new EApplication_DocumentSavedAsEventHandler(DocumentSavedAs);
 			documentSavedEventHandler = new EApplication_DocumentSavedEventHandler(DocumentSaved);
 			mouseMoveEventHandler = new EApplication_MouseMoveEventHandler(MouseMove);
+			mouseUpEventHandler = new EApplication_MouseUpEventHandler(MouseUp);
 			appDeactivatedEventHandler = new EApplication_AppDeactivatedEventHandler(AppDeactivated);
 			viewChangedEventHandler = new EApplication_ViewChangedEventHandler(ViewChanged);
 			beforeModalEventHandler = new EApplication_BeforeModalEventHandler(BeforeModal);
@@ -100,6 +101,7 @@ namespace PelvoLin.ProcessModeler.Addin
 				application.DocumentSaved += documentSavedEventHandler;
 
 				application.MouseMove += mouseMoveEventHandler;
+				application.MouseUp += mouseUpEventHandler;
 				application.AppDeactivated += appDeactivatedEventHandler;
 				application.ViewChanged += viewChangedEventHandler;
 				application.BeforeModal += beforeModalEventHandler;
@@ -134,6 +136,31 @@ namespace PelvoLin.ProcessModeler.Addin
 				PMLogger.Instance.ErrorLog(GetType(), exc.Message);
 				PMLogger.Instance.DebugLog(exc);
 			}
+		}
+
+		private EApplication_MouseUpEventHandler mouseUpEventHandler;
+
+		/// <summary>
+		/// A right click on the drawing opens the add-in's shortcut menu in place of Visio's own:
+		/// the full screen menu in full screen mode, else the menu of the selected shapes (the page
+		/// menu when nothing is selected).
+		/// </summary>
+		private void MouseUp(int button, int keyButtonState, double x, double y, ref bool cancelDefault)
+		{
+			if (button != (int)VisKeyButtonFlags.visMouseRight || ActiveDocumentInstance != this)
+			{
+				return;
+			}
+			if (IsFullScreen)
+			{
+				VisioMenu.Instance.FullscreenContextMenuEnabled = true;
+			}
+			else
+			{
+				VisioMenu.Instance.DrawObjSelContextMenuEnabled = true;
+			}
+			VisioMenu.Instance.CreateContextMenu();
+			cancelDefault = true;
 		}
 	}
 }

@@ -1105,6 +1105,8 @@ namespace PelvoLin.ProcessModeler.Addin
 
 			try { application.MouseMove -= mouseMoveEventHandler; }
 			catch {/* Nothing to do */}
+			try { application.MouseUp -= mouseUpEventHandler; }
+			catch {/* Nothing to do */}
 			try { application.AppDeactivated -= appDeactivatedEventHandler; }
 			catch {/* Nothing to do */}
 			try { application.ViewChanged -= viewChangedEventHandler; }

@@ -246,6 +246,9 @@ namespace VisioHost
 			if (menu.Items.Count == 0)
 				return;
 			menu.Show(new Point(x, y));
+			// Office's ShowPopup returns when the menu is closed, after a chosen entry has run
+			while (menu.Visible)
+				System.Windows.Forms.Application.DoEvents();
 		}
 
 		// ------------------------------------------------------------------ stencil and page
@@ -300,7 +303,10 @@ namespace VisioHost
 				window.Select((Visio.Shape)item.Tag, (short)Visio.VisSelectArgs.visSelect);
 		}
 
-		/// <summary>A right-click on a shape opens Visio's shortcut menu of a selected drawing object.</summary>
+		/// <summary>
+		/// A right-click on a shape is told to the add-ins (Visio's MouseUp event, at the shape's pin);
+		/// unless one of them cancelled it, Visio's shortcut menu of a selected drawing object opens.
+		/// </summary>
 		private void ShapesMouseUp(object sender, MouseEventArgs e)
 		{
 			if (e.Button != MouseButtons.Right)
@@ -313,6 +319,9 @@ namespace VisioHost
 				shapes.SelectedItems.Clear();
 				item.Selected = true;
 			}
+			Visio.Shape shape = (Visio.Shape)item.Tag;
+			if (application.OnMouseUp((int)Visio.VisKeyButtonFlags.visMouseRight, 0, shape.get_Cells("PinX").ResultIU, shape.get_Cells("PinY").ResultIU))
+				return;
 			foreach (CommandBar bar in application.CommandBars)
 			{
 				if (bar.Position == MsoBarPosition.msoBarPopup && bar.Context.StartsWith("9"))

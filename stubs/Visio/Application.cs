@@ -265,6 +265,7 @@ namespace Microsoft.Office.Interop.Visio
 		public event EApplication_AppDeactivatedEventHandler AppDeactivated;
 		public event EApplication_BeforeModalEventHandler BeforeModal;
 		public event EApplication_MouseMoveEventHandler MouseMove;
+		public event EApplication_MouseUpEventHandler MouseUp;
 		public event EApplication_EnterScopeEventHandler EnterScope;
 		public event EApplication_ExitScopeEventHandler ExitScope;
 
@@ -464,6 +465,19 @@ namespace Microsoft.Office.Interop.Visio
 			EApplication_SelectionChangedEventHandler handler = SelectionChanged;
 			if (handler != null && Raising)
 				handler(window);
+		}
+
+		/// <summary>
+		/// Called by the host program when a mouse button is released over the drawing window, at
+		/// page coordinates; true when a handler cancelled what the host would do by default.
+		/// </summary>
+		public bool OnMouseUp(int button, int keyButtonState, double x, double y)
+		{
+			bool cancelDefault = false;
+			EApplication_MouseUpEventHandler handler = MouseUp;
+			if (handler != null && Raising)
+				handler(button, keyButtonState, x, y, ref cancelDefault);
+			return cancelDefault;
 		}
 
 		internal void OnViewChanged(Window window)

@@ -145,6 +145,11 @@ namespace Microsoft.Office.Interop.Visio
 		visDeleteGUID = 2
 	}
 
+	public enum VisKeyButtonFlags
+	{
+		visMouseRight = 2
+	}
+
 	public enum VisSelectArgs
 	{
 		visDeselect = 1,

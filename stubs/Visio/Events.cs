@@ -40,6 +40,7 @@ namespace Microsoft.Office.Interop.Visio
 	public delegate void EApplication_BeforeModalEventHandler(Application app);
 
 	public delegate void EApplication_MouseMoveEventHandler(int Button, int KeyButtonState, double x, double y, ref bool CancelDefault);
+	public delegate void EApplication_MouseUpEventHandler(int Button, int KeyButtonState, double x, double y, ref bool CancelDefault);
 
 	public delegate void EApplication_EnterScopeEventHandler(Application app, int nScopeID, string bstrDescription);
 	public delegate void EApplication_ExitScopeEventHandler(Application app, int nScopeID, string bstrDescription, bool bErrOrCancelled);
