@@ -1,15 +1,25 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using Extensibility;
+using VisioApplication = Microsoft.Office.Interop.Visio.Application;
+using VisioDocument = Microsoft.Office.Interop.Visio.Document;
 
+using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
+using PelvoLin.ProcessModeler.Addin.Repository.Transaction;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
 using PelvoLin.ProcessModeler.Database.Configuration;
@@ -74,6 +84,86 @@ namespace ProcessModeler.Tests.Addin.Repository
 			{
 				ConnectionConfigurations.IsAdmin = false;
 				RepositoryAccessPermission.ResetCurrentConnectionId();
+			}
+		}
+
+		[Fact]
+		public void ExplorerListsTheChildFoldersOfAFolderBelowTheLicenceGate()
+		{
+			FolderData parent = NewFolder();
+			FolderData child = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)parent, "Orders"));
+
+			// the explorer as the menu opens it: without the repository licence its folder tree stays empty
+			RepositoryExplorerForm explorer = RepositoryExplorerFactory.Instance.CreateNew();
+			try
+			{
+				explorer.Show();
+				Assert.Empty(Descendants(explorer).OfType<TreeView>().Single(t => t.Name == "treeViewFolders").Nodes);
+			}
+			finally
+			{
+				RepositoryExplorerFactory.Instance.CloseAll();
+			}
+
+			// below the gate the explorer's folder node reads the child folders from the repository
+			RepositoryNode node = new RepositoryNode(RepositoryAccessPermission.RepositoryId, parent, true, new RepositoryFolderTreeControl());
+			Assert.Equal("Orders", node.GetChildFolderNode(child.FolderId).Text);
+		}
+
+		[Fact]
+		public void ProcessDocumentSavedToTheRepositoryOpensAgainWithItsShapes()
+		{
+			VisioApplication application = new VisioApplication();
+			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
+			Array custom = new object[0];
+			application.Visible = false;
+			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+			addin.OnStartupComplete(ref custom);
+			application.Visible = true;
+			try
+			{
+				VisioDocument drawing = Answering(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				VisibleVisioDocument process = VisibleVisioDocument.GetInstance(drawing, false);
+				application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.task, VisioDocumentHelper.GetStencil(application.Documents)), 3, 3).Text = "Check order";
+
+				// the Repository menu is hidden and its Save entry does nothing without the repository licence
+				Assert.False(application.CommandBars.ActiveMenuBar.FindControl(Tag: "3000", Recursive: true).Visible);
+				((Microsoft.Office.Core.CommandBarButton)application.CommandBars.ActiveMenuBar.FindControl(Tag: "3102", Recursive: true)).Execute();
+				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is SaveForm);
+
+				// below the menu: the save dialog's transaction with the drawing's file, as the dialog stores it
+				string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".vsd");
+				drawing.SaveAsEx(file, (short)Microsoft.Office.Interop.Visio.VisSaveAsFlags.visSaveAsWS);
+				DocumentData document = DocumentData.CreateEmptyDocumentData();
+				document.Name = "Order " + Guid.NewGuid();
+				document.Guid = process.Diagram.GetId();
+				document.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument;
+				document.Filename = "order.vsd";
+				document.Revision = new Revision();
+				document.DocumentBinaryData = DocumentBinaryData.CreateDocumentBinaryData(null, null, null, File.ReadAllBytes(file));
+				File.Delete(file);
+				FolderDocumentData folderDocument = FolderDocumentData.CreateEmptyFolderDocumentData();
+				folderDocument.DocumentData = document;
+				FolderData folder = NewFolder();
+				folderDocument.FolderData = folder;
+				new SaveBPDTransaction(folderDocument, process, RepositoryDocument.Make(drawing), true).StartTransactionSynchronous();
+
+				Assert.Contains("Task", DocumentData.LoadFromDB(document.DocumentId).Elements.Cast<ElementData>().Select(e => e.Type));
+				Answering(() => { drawing.Close(); return 0; });
+				// opened as the explorer opens a document of a folder, read-only
+				Assert.Empty(CloseMessageBoxes(() => new Document().OpenDocument(FolderDocumentData.LoadFromDB(document.DocumentId, folder.FolderId), true)));
+
+				VisioDocument opened = application.ActiveDocument;
+				Assert.NotSame(drawing, opened);
+				Assert.Contains("Check order", opened.Pages[1].Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Select(s => s.Text));
+				// the link to the repository document, which the add-in reads when the document opens
+				Assert.Equal(document.DocumentId, VisioConnect.GetRepositoryDocument(opened.FullName).DocumentId);
+			}
+			finally
+			{
+				addin.OnBeginShutdown(ref custom);
+				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+				application.Quit();
 			}
 		}
 
@@ -183,6 +273,60 @@ namespace ProcessModeler.Tests.Addin.Repository
 				search.Controls.OfType<Button>().Single().PerformClick();
 				Assert.Equal(new[] { notes.Name, process.Name }, results.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray());
 			}
+		}
+
+		private static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+		}
+
+		private static IDTExtensibility2 CreateByProgId(string progId)
+		{
+			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
+			{
+				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+				if (attribute != null && attribute.Value == progId)
+					return (IDTExtensibility2)Activator.CreateInstance(type);
+			}
+			throw new InvalidOperationException(progId);
+		}
+
+		/// <summary>
+		/// Runs the action while a user answers its modal dialogs: the evaluation screen with
+		/// "evaluate", every other dialog with OK.
+		/// </summary>
+		private static T Answering<T>(Func<T> action)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+				if (dialog == null)
+					return;
+				if (dialog.GetType().Name == "StartupForm")
+				{
+					Call(dialog, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
+					Call(dialog, "OnClick", EventArgs.Empty);
+				}
+				else if (dialog.AcceptButton != null)
+					dialog.AcceptButton.PerformClick();
+				else
+					dialog.DialogResult = DialogResult.OK;
+			};
+			timer.Start();
+			try
+			{
+				return action();
+			}
+			finally
+			{
+				timer.Stop();
+			}
+		}
+
+		private static void Call(Control control, string method, EventArgs e)
+		{
+			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
 		}
 
 		private static int[] DocumentIds(ICollection documents)
