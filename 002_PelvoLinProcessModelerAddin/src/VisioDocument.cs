@@ -118,7 +118,7 @@ namespace PelvoLin.ProcessModeler.Addin
 		{
 			get
 			{
-				foreach (Visio.Window window in VisioApplication.Instance.Windows)
+				foreach (Visio.Window window in Application.Windows)
 				{
 					if (window.Document == document)
 					{

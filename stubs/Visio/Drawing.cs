@@ -294,7 +294,7 @@ namespace Microsoft.Office.Interop.Visio
 			}
 			foreach (KeyValuePair<IVShape, Shape> pair in copies)
 				CopyCells(pair.Key, pair.Value, ids);
-			if (target != null)
+			if (target != null && sources.Count > 0)
 			{
 				IVShape sourceTop = sources[0].TopSheet;
 				IVShape targetTop = target.TopSheet;

@@ -341,13 +341,13 @@ namespace Microsoft.Office.Interop.Visio
 		public string Name
 		{
 			get { return name; }
-			set { Rename(value); }
+			set { Rename(value, false); }
 		}
 
 		public string NameU
 		{
 			get { return nameU ?? name; }
-			set { Rename(value); }
+			set { Rename(value, true); }
 		}
 
 		public int ID
@@ -459,16 +459,19 @@ namespace Microsoft.Office.Interop.Visio
 				master.document.saved = false;
 		}
 
-		private void Rename(string value)
+		// The universal name follows the local name only while the two are the same.
+		private void Rename(string value, bool universal)
 		{
 			if (string.IsNullOrEmpty(value))
 				throw new COMException("A master needs a name.");
 			if (document != null)
 				foreach (IVMaster master in document.masters)
-					if (master != this && string.Equals(master.name, value, StringComparison.OrdinalIgnoreCase))
+					if (master != this && string.Equals(universal ? master.NameU : master.name, value, StringComparison.OrdinalIgnoreCase))
 						throw new COMException("A master named " + value + " exists already.");
-			name = value;
-			nameU = value;
+			if (universal || nameU == null || nameU == name)
+				nameU = value;
+			if (!universal)
+				name = value;
 		}
 	}
 
@@ -543,11 +546,13 @@ namespace Microsoft.Office.Interop.Visio
 			return AddEx(VisMasterTypes.visTypeMaster);
 		}
 
-		/// <summary>Adds an empty master of the type (a shape master, theme colors or theme effects).</summary>
+		/// <summary>Adds an empty master of the type (a shape master, or theme colors or theme effects with the one shape that holds the theme's cells).</summary>
 		public Master AddEx(VisMasterTypes Type)
 		{
 			Master master = document.NewMaster(null);
 			master.masterType = (short)Type;
+			if (Type != VisMasterTypes.visTypeMaster)
+				ShapeDrawing.NewShape(master.pageSheet);
 			return master;
 		}
 

@@ -168,15 +168,16 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
             try
             {
                 image = new VisioPageImage(visioDocument);
+                // The preview is built when the page is assigned.
+                image.PmPage = pmPage;
             }
             catch (Exception ex)
             {
                 PMLogger.Instance.ErrorLog(typeof(PageImage), ex.Message);
                 PMLogger.Instance.DebugLog(ex);
                 image = new NoPreviewPageImage(visioDocument);
+                image.PmPage = pmPage;
             }
-
-            image.PmPage = pmPage;
             return image;
         }
 

@@ -95,7 +95,14 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		}		
 		private void ShowWaitForm()
 		{
-			this.ShowDialog();
+			// CloseWaitDialog before this thread has shown the dialog disposes it: it is then not shown.
+			try
+			{
+				this.ShowDialog();
+			}
+			catch (ObjectDisposedException)
+			{
+			}
 		}
 		/// <summary>
 		/// Dispose of resources

@@ -316,11 +316,6 @@ namespace PelvoLin.ProcessModeler.Core.Input
 					((BPMNEvent) element).SetLinkID(attributeNode.GetAttribute("value"));
 					continue;
 				}
-				if (name == PelvoLin.ProcessModeler.Core.Output.SimpleXmlOutput.MainPoolName && element is BPMNPool)
-				{
-					((BPMNPool) element).MainPool = attributeNode.GetAttribute("value") == Boolean.TrueString;
-					continue;
-				}
 				if (!IsRelation(name) || attributeNode.GetAttribute("empty") == Boolean.TrueString)
 				{
 					continue;

@@ -129,6 +129,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			pool.MainPool = true;
 			BPMNProcess process = BPMNElementFactory.GetInstance().CreateProcess();
 			pool.SetProcess(process);
+			pool.AddExternalId();
+			process.AddExternalId();
 			elementModel.AddElement(pool);
 			elementModel.AddElement(process);
 			return pool;

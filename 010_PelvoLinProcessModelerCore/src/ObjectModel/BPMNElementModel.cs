@@ -243,11 +243,11 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			return result;
 		}
 
-		/// <summary>Removes every element that no shape shows (the invisible main pool stays).</summary>
+		/// <summary>Removes every element that no shape shows (the invisible main pool and the processes, which no shape shows, stay).</summary>
 		public void RemoveAllElementsWithNoGraphicalShape()
 		{
 			foreach (BPMNElement element in new ArrayList(elements))
-				if (elements.Contains(element) && element.PMShapes.Count == 0 && !(element is BPMNPool && ((BPMNPool)element).MainPool))
+				if (elements.Contains(element) && element.PMShapes.Count == 0 && !(element is BPMNPool && ((BPMNPool)element).MainPool) && !(element is BPMNProcess))
 					RemoveElement(element);
 		}
 

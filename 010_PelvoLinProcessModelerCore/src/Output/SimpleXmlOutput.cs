@@ -21,7 +21,7 @@ namespace PelvoLin.ProcessModeler.Core.Output
 	///   its BPMN attributes and its relations to other elements (attributes whose value is the
 	///   other element's id: Source, Target, GraphicalElements, Process, ParentPool, ParentLane,
 	///   Pool, AttachedTo, CompensatedActivity, TaskRef, SubProcessRef, ProcessRef) and the link id
-	/// of link events (LinkID) and the mark of the diagram's invisible main pool (MainPool),
+	/// of link events (LinkID),
 	/// - "user" and "system": the user- and system-defined attributes of the diagram, and of each
 	///   element in an "element-ref" with its id,
 	/// each attribute an "attribute" element (name, type, value, format) with its hyperlinks and
@@ -38,11 +38,6 @@ namespace PelvoLin.ProcessModeler.Core.Output
 		/// The name under which the link id of a link event is written.
 		/// </summary>
 		internal const string LinkIdName = "LinkID";
-
-		/// <summary>
-		/// The name under which the invisible main pool is marked.
-		/// </summary>
-		internal const string MainPoolName = "MainPool";
 
 		/// <summary>
 		/// The diagram as a "diagram" element that is not part of its document (so that paths
@@ -172,14 +167,6 @@ namespace PelvoLin.ProcessModeler.Core.Output
 				}
 				Hashtable relations = Relations(element, written);
 				WriteBpmnAttributes(elementNode, element, relations, withLocalizedNames);
-				if (element is BPMNPool && ((BPMNPool) element).MainPool)
-				{
-					XmlElement mainNode = document.CreateElement("attribute");
-					mainNode.SetAttribute("name", MainPoolName);
-					mainNode.SetAttribute("type", "Boolean");
-					mainNode.SetAttribute("value", Boolean.TrueString);
-					elementNode.AppendChild(mainNode);
-				}
 				if (element is BPMNEvent && ((BPMNEvent) element).GetLinkID() != null)
 				{
 					XmlElement linkNode = document.CreateElement("attribute");

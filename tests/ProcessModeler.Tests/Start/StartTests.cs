@@ -117,5 +117,31 @@ namespace ProcessModeler.Tests.Start
 			addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
 			application.Quit();
 		}
+
+		[Fact]
+		public void ASavedProcessDocumentOpenedAgainHasItsTask()
+		{
+			Application application = new Application();
+			IDTExtensibility2 addin = CreateByProgId();
+			Array custom = new object[0];
+			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+			addin.OnStartupComplete(ref custom);
+			System.Windows.Forms.Timer answer = AnswerEvaluationDialogs();
+			Document document = application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName());
+			Master task = VisioDocumentHelper.GetMaster((int)PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.SHAPE_TYPES.task, VisioDocumentHelper.GetStencil(application.Documents));
+			string shapeId = application.ActivePage.Drop(task, 2, 2).get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
+			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-" + Guid.NewGuid() + ".vsd");
+			document.SaveAs(file);
+			document.Close();
+
+			document = application.Documents.Open(file);
+			answer.Stop();
+			VisibleVisioDocument processDocument = VisibleVisioDocument.GetInstance(document, false);
+			Assert.NotNull(processDocument);
+			Assert.IsType<BPMNTask>(processDocument.ElementModel.GetElementByShapeId(shapeId));
+			addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			application.Quit();
+			System.IO.File.Delete(file);
+		}
 	}
 }

@@ -9,7 +9,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane
 	{
 		private BPMNProcess process;
 		private ArrayList lanes = new ArrayList();
-		private bool mainPool;
 
 		public BPMNPool() : base("Pool")
 		{
@@ -18,8 +17,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane
 		/// <summary>Whether this is the diagram's invisible main pool.</summary>
 		public bool MainPool
 		{
-			get { return mainPool; }
-			set { mainPool = value; }
+			get { BPMNAttribute a = GetAttributeByName("MainPool"); return a != null && a.GetBoolAttributeValue(); }
+			set { SetAttributeText("MainPool", value ? "true" : "false"); }
 		}
 
 		public BPMNProcess GetProcess()
@@ -77,7 +76,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane
 		private ArrayList GetContent()
 		{
 			ArrayList content = new ArrayList();
-			if (mainPool && ElementModel != null)
+			if (MainPool && ElementModel != null)
 			{
 				foreach (BPMNElement element in ElementModel.Elements)
 					if (element != this)

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Extensibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
@@ -15,6 +16,7 @@ using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
@@ -34,6 +36,10 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 			public Session()
 			{
+				// The add-in keeps the shape menu bars of the first Visio it met for the life of the
+				// process (Visio runs once a process); each test is a Visio of its own.
+				foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
+					typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
 				Array custom = new object[0];
 				// The splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in.
@@ -136,7 +142,11 @@ namespace ProcessModeler.Tests.Addin.Modelling
 					Call(dialog, "OnClick", EventArgs.Empty);
 				}
 				else if (dialog.AcceptButton != null)
-					dialog.AcceptButton.PerformClick();
+				{
+					// Clicked after this tick: a dialog that the click opens is answered by the next ticks.
+					IButtonControl accept = dialog.AcceptButton;
+					dialog.BeginInvoke((Action)accept.PerformClick);
+				}
 				else
 					dialog.DialogResult = DialogResult.OK;
 			};
@@ -234,6 +244,115 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				// By default activities and sequence flows are numbered: flow 1, task 2, flow 3, task 4.
 				Assert.Equal("2", Number(session.Element(first)));
 				Assert.Equal("4", Number(session.Element(second)));
+			}
+		}
+
+		[Fact]
+		public void ATaskConvertedThroughTheShapeMenuBecomesACollapsedSubprocess()
+		{
+			using (Session session = new Session())
+			{
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				session.Select(task);
+				// The user right-clicks the task and chooses "convert to collapsed subprocess".
+				session.Application.CommandBars.PopupHandler = (bar, x, y) =>
+					((CommandBarButton)bar.FindControl(Tag: "502", Recursive: true)).Execute();
+				session.Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, 3, 3);
+
+				BPMNSubProcess sub = Assert.IsType<BPMNSubProcess>(session.Element(task));
+				Assert.True(sub.IsCollapsed);
+				Assert.Equal("Check order", sub.DisplayText);
+			}
+		}
+
+		[Fact]
+		public void AnXpdlExportFromTheMenuWritesAFileThatListsTheTasks()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xpdl");
+			using (Session session = new Session())
+			{
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 1, 3);
+				Shape check = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				Shape ship = session.Drop(SHAPE_TYPES.task, 5, 3, "Ship goods");
+				Shape end = session.Drop(SHAPE_TYPES.end_event, 7, 3);
+				session.Connect(new[] { start, check }, new[] { check, ship }, new[] { ship, end });
+				// Process menu, "Export": the user picks XPDL 2.0, then names the file.
+				session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", "XPDL 2.0", file));
+			}
+			try
+			{
+				XNamespace xpdl = "http://www.wfmc.org/2004/XPDL2.0alpha";
+				List<string> tasks = XDocument.Load(file).Descendants(xpdl + "Activity")
+					.Where(activity => activity.Descendants(xpdl + "Task").Any())
+					.Select(activity => (string)activity.Attribute("Name")).ToList();
+				Assert.Equal(new[] { "Check order", "Ship goods" }, tasks);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void AnXpdlFileIsImportedIntoANewPage()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			string file = Path.Combine(folder, "Orders.xpdl");
+			File.WriteAllText(file,
+				"<Package xmlns='http://www.wfmc.org/2004/XPDL2.0alpha' Id='orders' Name='Orders'>" +
+				"<PackageHeader><XPDLVersion>2.0</XPDLVersion></PackageHeader>" +
+				"<Pools><Pool Id='pool' Process='process' BoundaryVisible='false' /></Pools>" +
+				"<WorkflowProcesses><WorkflowProcess Id='process' Name='Orders'><Activities>" +
+				"<Activity Id='start'><Event><StartEvent Trigger='None' /></Event></Activity>" +
+				"<Activity Id='check' Name='Check order'><Implementation><Task /></Implementation></Activity>" +
+				"<Activity Id='ship' Name='Ship goods'><Implementation><Task /></Implementation></Activity>" +
+				"<Activity Id='end'><Event><EndEvent Result='None' /></Event></Activity>" +
+				"</Activities><Transitions>" +
+				"<Transition Id='t1' From='start' To='check' /><Transition Id='t2' From='check' To='ship' /><Transition Id='t3' From='ship' To='end' />" +
+				"</Transitions></WorkflowProcess></WorkflowProcesses></Package>");
+			try
+			{
+				using (Session session = new Session())
+				{
+					// BPMN menu, "Import": the user picks XPDL 2.0, then the file; the drawing opens.
+					session.Click(4002, dialog => ChooseFormatOrFile(dialog, "importComboBox", "XPDL 2.0", file));
+
+					Document imported = session.Application.ActiveDocument;
+					Assert.NotSame(session.Document, imported);
+					List<string> texts = imported.Pages[1].Shapes.Cast<Shape>().Select(shape => shape.Text).ToList();
+					Assert.Contains("Check order", texts);
+					Assert.Contains("Ship goods", texts);
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		/// <summary>
+		/// The user answers an export or import dialog by choosing the format in its list, and a
+		/// file dialog by typing the file's path into the name box (both are then confirmed).
+		/// </summary>
+		private static void ChooseFormatOrFile(Form dialog, string formatList, string format, string path)
+		{
+			List<Control> controls = AllControls(dialog).ToList();
+			ComboBox formats = (ComboBox)controls.FirstOrDefault(c => c.Name == formatList);
+			Control name = controls.FirstOrDefault(c => c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
+			if (formats != null)
+				formats.SelectedItem = formats.Items.Cast<object>().First(item => Convert.ToString(item) == format);
+			else if (name != null)
+				name.Text = path;
+		}
+
+		private static IEnumerable<Control> AllControls(Control parent)
+		{
+			foreach (Control control in parent.Controls)
+			{
+				yield return control;
+				foreach (Control child in AllControls(control))
+					yield return child;
 			}
 		}
 

@@ -151,13 +151,13 @@ namespace ProcessModeler.Tests.Addin.Repository
 				Assert.Contains("Task", DocumentData.LoadFromDB(document.DocumentId).Elements.Cast<ElementData>().Select(e => e.Type));
 				Answering(() => { drawing.Close(); return 0; });
 				// opened as the explorer opens a document of a folder, read-only
-				Assert.Empty(CloseMessageBoxes(() => new Document().OpenDocument(FolderDocumentData.LoadFromDB(document.DocumentId, folder.FolderId), true)));
+				Assert.Empty(Answering(() => CloseMessageBoxes(() => new Document().OpenDocument(FolderDocumentData.LoadFromDB(document.DocumentId, folder.FolderId), true))));
 
 				VisioDocument opened = application.ActiveDocument;
 				Assert.NotSame(drawing, opened);
 				Assert.Contains("Check order", opened.Pages[1].Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Select(s => s.Text));
-				// the link to the repository document, which the add-in reads when the document opens
-				Assert.Equal(document.DocumentId, VisioConnect.GetRepositoryDocument(opened.FullName).DocumentId);
+				// the add-in's open handler takes over the link to the repository document
+				Assert.Equal(document.DocumentId, RepositoryDocument.Get(opened).FolderDocumentData.DocumentData.DocumentId);
 			}
 			finally
 			{
