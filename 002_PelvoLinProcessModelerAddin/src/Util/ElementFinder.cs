@@ -152,12 +152,19 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
                             // The form must become a child window before reparenting, otherwise it
                             // keeps its top-level frame inside the editor pane.
-                            SetWindowLong(hwnd, GWL_STYLE, WS_CHILD | WS_VISIBLE);
-                            SetParent(hwnd, handle);
-                            // Moving first to a size one pixel smaller, then to the real size,
-                            // makes the size actually change so the form lays itself out again.
-                            MoveWindow(hwnd, 0, 0, width - 1, height - 1, true);//for resized
-                            MoveWindow(hwnd, 0, 0, width, height, true);//set WindowSize
+                            try
+                            {
+                                SetWindowLong(hwnd, GWL_STYLE, WS_CHILD | WS_VISIBLE);
+                                SetParent(hwnd, handle);
+                                // Moving first to a size one pixel smaller, then to the real size,
+                                // makes the size actually change so the form lays itself out again.
+                                MoveWindow(hwnd, 0, 0, width - 1, height - 1, true);//for resized
+                                MoveWindow(hwnd, 0, 0, width, height, true);//set WindowSize
+                            }
+                            catch (Exception e) when (DockedForm.IsMissingUser32(e))
+                            {
+                                DockedForm.Embed(findElementForm, handle);
+                            }
                             if (!eventHandlersAdded)
                             {
                                 // Subscribes only after the window exists, and the list is filled

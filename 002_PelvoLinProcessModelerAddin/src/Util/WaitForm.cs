@@ -36,6 +36,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		/// </summary>
 		public event CanceledEventHandler Canceled;
 		private Thread thread = null;
+		private readonly ManualResetEvent shown = new ManualResetEvent(false);
 		/// <summary>
 		/// Constructor
 		/// </summary>
@@ -92,17 +93,25 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 			// is open.
 			this.thread = new Thread(new ThreadStart(ShowWaitForm));
 			this.thread.Start();
+			// The caller goes on once the dialog is up: CloseWaitDialog before that would dispose the
+			// form while its thread is still creating the window.
+			this.shown.WaitOne();
 		}		
 		private void ShowWaitForm()
 		{
-			// CloseWaitDialog before this thread has shown the dialog disposes it: it is then not shown.
 			try
 			{
 				this.ShowDialog();
 			}
-			catch (ObjectDisposedException)
+			finally
 			{
+				this.shown.Set();
 			}
+		}
+		protected override void OnShown(EventArgs e)
+		{
+			base.OnShown(e);
+			this.shown.Set();
 		}
 		/// <summary>
 		/// Dispose of resources

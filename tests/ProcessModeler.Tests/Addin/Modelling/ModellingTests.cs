@@ -125,6 +125,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		private static T Answering<T>(Action<Form> answer, Func<T> action)
 		{
 			HashSet<Form> seen = new HashSet<Form>();
+			HashSet<Form> clicked = new HashSet<Form>();
 			Timer timer = new Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
@@ -143,9 +144,10 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				}
 				else if (dialog.AcceptButton != null)
 				{
-					// Clicked after this tick: a dialog that the click opens is answered by the next ticks.
+					// Clicked once, after this tick: a dialog that the click opens is answered by the next ticks.
 					IButtonControl accept = dialog.AcceptButton;
-					dialog.BeginInvoke((Action)accept.PerformClick);
+					if (clicked.Add(dialog))
+						dialog.BeginInvoke((Action)accept.PerformClick);
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;
