@@ -1,0 +1,180 @@
+// The Options dialog and the element finder of the add-in as a user opens them from the Process
+// menu in Visio.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Extensibility;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Visio;
+using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Preference;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using Xunit;
+using Application = Microsoft.Office.Interop.Visio.Application;
+using Shape = Microsoft.Office.Interop.Visio.Shape;
+
+namespace ProcessModeler.Tests.Addin.Modelling
+{
+	public class OptionsAndFinderTests
+	{
+		/// <summary>Visio with the add-in and a new BPMN document (as in ModellingTests).</summary>
+		private sealed class Session : IDisposable
+		{
+			public readonly Application Application = new Application();
+			private readonly IDTExtensibility2 addin;
+			public readonly VisibleVisioDocument Process;
+			private readonly Document stencil;
+
+			public Session()
+			{
+				foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
+					typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
+				Array custom = new object[0];
+				Application.Visible = false;
+				addin.OnConnection(Application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+				addin.OnStartupComplete(ref custom);
+				Application.Visible = true;
+				Document document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Process = VisibleVisioDocument.GetInstance(document, false);
+				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
+			}
+
+			public Shape Drop(SHAPE_TYPES type, double x, double y, string text)
+			{
+				Shape shape = Application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)type, stencil), x, y);
+				shape.Text = text;
+				return shape;
+			}
+
+			/// <summary>Clicks the menu entry with the tag.</summary>
+			public void Click(int tag, Action<Form> answer = null)
+			{
+				CommandBarButton button = (CommandBarButton)Application.CommandBars.ActiveMenuBar.FindControl(Tag: tag.ToString(), Recursive: true);
+				Assert.NotNull(button);
+				Answering(answer, () => { button.Execute(); return 0; });
+			}
+
+			public void Dispose()
+			{
+				Array custom = new object[0];
+				addin.OnBeginShutdown(ref custom);
+				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+				Application.Quit();
+			}
+		}
+
+		private static IDTExtensibility2 CreateByProgId(string progId)
+		{
+			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
+			{
+				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
+				if (attribute != null && attribute.Value == progId)
+					return (IDTExtensibility2)Activator.CreateInstance(type);
+			}
+			throw new InvalidOperationException(progId);
+		}
+
+		/// <summary>
+		/// Runs the action while a user answers the modal dialogs it opens: the answer sees each new
+		/// dialog first (it may close it); dialogs it leaves open get OK (the evaluation screen gets
+		/// "evaluate").
+		/// </summary>
+		private static T Answering<T>(Action<Form> answer, Func<T> action)
+		{
+			HashSet<Form> seen = new HashSet<Form>();
+			HashSet<Form> clicked = new HashSet<Form>();
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+				if (dialog == null)
+					return;
+				if (seen.Add(dialog) && answer != null)
+				{
+					answer(dialog);
+					return;
+				}
+				if (dialog.GetType().Name == "StartupForm")
+				{
+					Call(dialog, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
+					Call(dialog, "OnClick", EventArgs.Empty);
+				}
+				else if (dialog.AcceptButton != null)
+				{
+					IButtonControl accept = dialog.AcceptButton;
+					if (clicked.Add(dialog))
+						dialog.BeginInvoke((Action)accept.PerformClick);
+				}
+				else
+					dialog.DialogResult = DialogResult.OK;
+			};
+			timer.Start();
+			try
+			{
+				return action();
+			}
+			finally
+			{
+				timer.Stop();
+			}
+		}
+
+		private static void Call(Control control, string method, EventArgs e)
+		{
+			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+		}
+
+		private static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		[Fact]
+		public void TheOptionsDialogOpensWithoutErrorBoxesAndStoresAChangedOption()
+		{
+			bool visible = Preferences.Instance.GetBool(Preferences.EntryId.XORDataMarkerVisible);
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> dialogs = new List<string>();
+					// The user turns the XOR marker option over on the General tab; the dialog then gets OK.
+					session.Click(2011, dialog =>
+					{
+						dialogs.Add(dialog.GetType().Name + " " + dialog.Text);
+						if (dialog is PreferencesForm)
+						{
+							CheckBox marker = Field<CheckBox>(Field<object>(dialog, "generalPrefControl"), "checkBoxXORDataMarkerVisible");
+							marker.Checked = !marker.Checked;
+						}
+					});
+
+					Assert.Equal(new[] { "PreferencesForm" }, dialogs.Select(d => d.Split(' ')[0]));
+					Assert.Equal(!visible, Preferences.Instance.GetBool(Preferences.EntryId.XORDataMarkerVisible));
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetBool(Preferences.EntryId.XORDataMarkerVisible, visible);
+			}
+		}
+
+		[Fact]
+		public void TheElementFinderListsADroppedTask()
+		{
+			using (Session session = new Session())
+			{
+				session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				session.Click(2022);
+
+				Assert.True(session.Process.ElementFinder.IsVisible());
+				ListView list = Field<ListView>(Field<object>(session.Process.ElementFinder, "findElementForm"), "listViewElements");
+				Assert.Contains("Check order", list.Items.Cast<ListViewItem>().Select(item => item.Text));
+			}
+		}
+	}
+}
