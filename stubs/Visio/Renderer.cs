@@ -23,13 +23,24 @@ namespace Microsoft.Office.Interop.Visio
 				bitmap.Save(path, FormatOf(path));
 		}
 
-		/// <summary>Puts a picture of the shapes on the system clipboard, when there is one.</summary>
+		/// <summary>
+		/// Puts a picture of the shapes on the system clipboard, when there is one: as a bitmap and as
+		/// a "PNG" stream (the form that Mono's X11 clipboard carries; it drops the bitmap).
+		/// </summary>
 		internal static void CopyPicture(List<IVShape> shapes, Page page)
 		{
 			try
 			{
 				using (Bitmap bitmap = Render(shapes, page, false))
-					System.Windows.Forms.Clipboard.SetImage(new Bitmap(bitmap));
+				{
+					MemoryStream png = new MemoryStream();
+					bitmap.Save(png, ImageFormat.Png);
+					png.Position = 0;
+					System.Windows.Forms.DataObject data = new System.Windows.Forms.DataObject();
+					data.SetData(System.Windows.Forms.DataFormats.Bitmap, true, new Bitmap(bitmap));
+					data.SetData("PNG", false, png);
+					System.Windows.Forms.Clipboard.SetDataObject(data, true);
+				}
 			}
 			catch (Exception)
 			{

@@ -132,6 +132,24 @@ namespace Interop.Word
 				{
 				}
 			}
+			// A "PNG" stream, as drawing programs put it beside the bitmap (and the only picture
+			// form that Mono's X11 clipboard carries).
+			try
+			{
+				if (data.GetDataPresent("PNG"))
+				{
+					object png = data.GetData("PNG");
+					Stream stream = png is byte[] ? new MemoryStream((byte[])png) : png as Stream;
+					if (stream != null)
+					{
+						stream.Position = 0;
+						return Image.FromStream(stream);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
 			return null;
 		}
 

@@ -259,6 +259,10 @@ namespace ProcessModeler.Tests.Addin.Docs
 			Assert.Contains("Ship goods", text);
 			// the activities follow the heading of their pattern, in the order of the flow
 			Assert.True(text.IndexOf("Ship goods", text.IndexOf("Activities")) > text.IndexOf("Check order", text.IndexOf("Activities")));
+			// the graphics pattern pasted the diagram's picture
+			Assert.DoesNotContain("<unable to insert picture>", text);
+			using (DocumentFormat.OpenXml.Packaging.WordprocessingDocument saved = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(file, false))
+				Assert.NotEmpty(saved.MainDocumentPart.ImageParts);
 		}
 
 		[Fact]
