@@ -21,6 +21,7 @@ using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
 using LicenseManager = PelvoLin.ProcessModeler.Core.License.LicenseManager;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Api
 {
@@ -198,17 +199,6 @@ namespace ProcessModeler.Tests.Api
 			}
 		}
 
-		private static IDTExtensibility2 CreateByProgId(string progId)
-		{
-			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
-			{
-				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (attribute != null && attribute.Value == progId)
-					return (IDTExtensibility2)Activator.CreateInstance(type);
-			}
-			throw new InvalidOperationException(progId);
-		}
-
 		/// <summary>
 		/// Runs the action while a user answers the modal dialogs it opens: "evaluate" on the
 		/// evaluation's start screen, OK on the others.
@@ -242,9 +232,5 @@ namespace ProcessModeler.Tests.Api
 			}
 		}
 
-		private static void Call(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-		}
 	}
 }

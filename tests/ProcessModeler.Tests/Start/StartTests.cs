@@ -11,25 +11,13 @@ using Shape = Microsoft.Office.Interop.Visio.Shape;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using Xunit;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Start
 {
 	public class StartTests
 	{
 		private const string ProgId = "ProcessModelerVisioConnect.Connect";
-
-		/// <summary>The add-in as COM makes it for Visio: the class with the add-in's ProgId.</summary>
-		private static IDTExtensibility2 CreateByProgId()
-		{
-			Assembly assembly = Assembly.Load("PelvoLin.ProcessModeler.VisioConnect");
-			foreach (Type type in assembly.GetTypes())
-			{
-				ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (progId != null && progId.Value == ProgId)
-					return (IDTExtensibility2)Activator.CreateInstance(type);
-			}
-			throw new InvalidOperationException("no class with ProgId " + ProgId);
-		}
 
 		private static CommandBarPopup ToolsMenu(Application application)
 		{
@@ -52,8 +40,8 @@ namespace ProcessModeler.Tests.Start
 						continue;
 					if (form.GetType().Name == "StartupForm")
 					{
-						Invoke(form, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
-						Invoke(form, "OnClick", EventArgs.Empty);
+						Call(form, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
+						Call(form, "OnClick", EventArgs.Empty);
 					}
 					else if (form.AcceptButton != null)
 					{
@@ -70,17 +58,12 @@ namespace ProcessModeler.Tests.Start
 			return timer;
 		}
 
-		private static void Invoke(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-		}
-
 		[Fact]
 		public void ConnectingMakesTheMenusAndDisconnectingRemovesThem()
 		{
 			Application application = new Application();
 			int builtIn = ToolsMenu(application).Controls.Count;
-			IDTExtensibility2 addin = CreateByProgId();
+			IDTExtensibility2 addin = CreateByProgId(ProgId);
 			Array custom = new object[0];
 
 			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
@@ -97,7 +80,7 @@ namespace ProcessModeler.Tests.Start
 		public void ATaskDroppedOnANewBpmnDocumentIsATaskOfItsDiagram()
 		{
 			Application application = new Application();
-			IDTExtensibility2 addin = CreateByProgId();
+			IDTExtensibility2 addin = CreateByProgId(ProgId);
 			Array custom = new object[0];
 			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
 			addin.OnStartupComplete(ref custom);
@@ -122,7 +105,7 @@ namespace ProcessModeler.Tests.Start
 		public void ASavedProcessDocumentOpenedAgainHasItsTask()
 		{
 			Application application = new Application();
-			IDTExtensibility2 addin = CreateByProgId();
+			IDTExtensibility2 addin = CreateByProgId(ProgId);
 			Array custom = new object[0];
 			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
 			addin.OnStartupComplete(ref custom);

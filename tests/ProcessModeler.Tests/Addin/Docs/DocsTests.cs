@@ -19,6 +19,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Docs
 {
@@ -114,17 +115,6 @@ namespace ProcessModeler.Tests.Addin.Docs
 			}
 		}
 
-		private static IDTExtensibility2 CreateByProgId(string progId)
-		{
-			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
-			{
-				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (attribute != null && attribute.Value == progId)
-					return (IDTExtensibility2)Activator.CreateInstance(type);
-			}
-			throw new InvalidOperationException(progId);
-		}
-
 		/// <summary>
 		/// Runs the action while the user answers each new modal dialog: the evaluation screens get
 		/// "evaluate" and OK until they close; a message box is noted and closed; any other dialog goes to the answer
@@ -210,11 +200,6 @@ namespace ProcessModeler.Tests.Addin.Docs
 		private static T Named<T>(Control form, string name) where T : Control
 		{
 			return Controls(form).OfType<T>().First(c => c.Name == name);
-		}
-
-		private static void Call(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
 		}
 
 		private static T Field<T>(object owner, string name)

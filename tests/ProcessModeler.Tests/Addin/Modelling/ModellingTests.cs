@@ -20,6 +20,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Modelling
 {
@@ -106,17 +107,6 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			return shape.get_CellsU("PinX").ResultIU;
 		}
 
-		private static IDTExtensibility2 CreateByProgId(string progId)
-		{
-			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
-			{
-				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (attribute != null && attribute.Value == progId)
-					return (IDTExtensibility2)Activator.CreateInstance(type);
-			}
-			throw new InvalidOperationException(progId);
-		}
-
 		/// <summary>
 		/// Runs the action while a user answers the modal dialogs it opens: the answer sees each new
 		/// dialog first (it may close it); dialogs it leaves open get OK (the evaluation screen gets
@@ -161,11 +151,6 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				timer.Stop();
 			}
-		}
-
-		private static void Call(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
 		}
 
 		private static T Field<T>(object owner, string name)

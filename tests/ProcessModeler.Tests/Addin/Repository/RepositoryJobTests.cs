@@ -27,6 +27,7 @@ using PelvoLin.ProcessModeler.Database.ObjectData;
 using PelvoLin.ProcessModeler.Database.Queries;
 using PelvoLin.ProcessModeler.Database.Transport;
 using ProcessModeler.Tests.Database;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Repository
 {
@@ -280,17 +281,6 @@ namespace ProcessModeler.Tests.Addin.Repository
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 		}
 
-		private static IDTExtensibility2 CreateByProgId(string progId)
-		{
-			foreach (Type type in Assembly.Load("PelvoLin.ProcessModeler.VisioConnect").GetTypes())
-			{
-				ProgIdAttribute attribute = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (attribute != null && attribute.Value == progId)
-					return (IDTExtensibility2)Activator.CreateInstance(type);
-			}
-			throw new InvalidOperationException(progId);
-		}
-
 		/// <summary>
 		/// Runs the action while a user answers its modal dialogs: the evaluation screen with
 		/// "evaluate", every other dialog with OK.
@@ -322,11 +312,6 @@ namespace ProcessModeler.Tests.Addin.Repository
 			{
 				timer.Stop();
 			}
-		}
-
-		private static void Call(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
 		}
 
 		private static int[] DocumentIds(ICollection documents)
