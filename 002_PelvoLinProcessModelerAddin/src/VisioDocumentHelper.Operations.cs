@@ -7,6 +7,7 @@ using PelvoLin.ProcessModeler.Addin.SheetHandling;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.Util;
 using Hyperlink = PelvoLin.ProcessModeler.Core.Util.Hyperlink;
 
@@ -126,22 +127,32 @@ namespace PelvoLin.ProcessModeler.Addin
 		#region Link partners
 
 		/// <summary>
-		/// Links an event with its partner: the other event shape that is selected together with it
-		/// (both then carry the same link id).
+		/// Links an event with its partner: the user chooses it from the other link events of the
+		/// document, listed by name and page (both then carry the same link id).
 		/// </summary>
 		public void AttachPartner(Shape eventShape)
 		{
-			foreach (Shape shape in GetSelectedShapes())
+			PMShape pmShape = visioDocument.ObjectModelUpdater.GetShape(eventShape);
+			if (pmShape == null || !(pmShape.Element is BPMNEvent))
 			{
-				if (shape != eventShape)
+				return;
+			}
+			ArrayList partners = new ArrayList();
+			ArrayList names = new ArrayList();
+			foreach (BPMNElement element in visioDocument.ElementModel.Elements)
+			{
+				BPMNEvent partner = element as BPMNEvent;
+				if (partner != null && partner != pmShape.Element && partner.IsEventTypeLink && partner.PMShapes.Count > 0)
 				{
-					PMShape partner = visioDocument.ObjectModelUpdater.GetShape(shape);
-					if (partner != null && partner.Element is BPMNEvent)
-					{
-						visioDocument.ObjectModelUpdater.AttachPartner(visioDocument.ObjectModelUpdater.GetShape(eventShape), partner);
-						return;
-					}
+					PMShape partnerShape = partner.PMShapes[0];
+					partners.Add(partnerShape);
+					names.Add(partner.DisplayText + " (" + ((Shape)partnerShape.Shape).ContainingPage.Name + ")");
 				}
+			}
+			int index = ChooseFromList(eventShape.Text, names);
+			if (index >= 0)
+			{
+				visioDocument.ObjectModelUpdater.AttachPartner(pmShape, (PMShape)partners[index]);
 			}
 		}
 
@@ -199,14 +210,7 @@ namespace PelvoLin.ProcessModeler.Addin
 		{
 			BPMNElement clone = BPMNElementFactory.GetInstance().CreateElementType(element.Name);
 			string id = clone.GetId();
-			foreach (BPMNAttribute attribute in element.GetAttributesCollection())
-			{
-				BPMNAttribute cloneAttribute = clone.GetAttributeByName(attribute.Name);
-				if (cloneAttribute != null && attribute.Name != "Id")
-				{
-					cloneAttribute.SetStringAttributeValue(attribute.GetStringAttributeValue());
-				}
-			}
+			CopyAttributeValues(element, clone);
 			foreach (SystemDefinedAttribute sda in element.GetSystemDefinedAttributesCollection())
 			{
 				clone.AddSystemDefinedAttribute(sda.Clone());
@@ -222,11 +226,51 @@ namespace PelvoLin.ProcessModeler.Addin
 			return clone;
 		}
 
+		/// <summary>
+		/// Gives the copy's attributes the values of the object's attributes of the same name, each as
+		/// what it is: basic values as they are, supporting types (event details, categories, ...) as
+		/// copies of their own, and the objects that an attribute refers to as the same objects.
+		/// </summary>
+		private static void CopyAttributeValues(BPMNObject bpmnObject, BPMNObject copy)
+		{
+			foreach (BPMNAttribute attribute in bpmnObject.GetAttributesCollection())
+			{
+				BPMNAttribute copyAttribute = copy.GetAttributeByName(attribute.Name);
+				if (copyAttribute == null)
+				{
+					continue;
+				}
+				copyAttribute.ClearAttributeValues(false);
+				foreach (IBPMNAttributeValue value in attribute.GetAttributeValues())
+				{
+					BPMNSupportingType supportingType = value as BPMNSupportingType;
+					if (supportingType != null)
+					{
+						BPMNSupportingType supportingTypeCopy = BPMNElementFactory.GetInstance().CreateSupporingType(supportingType.Name);
+						CopyAttributeValues(supportingType, supportingTypeCopy);
+						if (supportingType is BPMNProperty)
+						{
+							((BPMNProperty)supportingTypeCopy).PropertyFormat = ((BPMNProperty)supportingType).PropertyFormat;
+						}
+						copyAttribute.AddAttributeValue(supportingTypeCopy);
+					}
+					else
+					{
+						copyAttribute.AddAttributeValue(value);
+					}
+				}
+			}
+		}
+
 		#endregion
 
 		#region Referred activities
 
-		/// <summary>Lets the user choose the task or sub-process (or process) that the activity refers to.</summary>
+		/// <summary>
+		/// Lets the user choose the task or sub-process (or process) that the activity refers to; the
+		/// activity becomes a reference task or sub-process (a reusable one for a process), the type
+		/// that the BPMN description gives such a reference.
+		/// </summary>
 		public void ReferActivity(Shape shape, BPMNActivity activity)
 		{
 			using (ReferActivityForm form = new ReferActivityForm(visioDocument))
@@ -238,14 +282,17 @@ namespace PelvoLin.ProcessModeler.Addin
 				}
 				if (activity is BPMNTask && form.ReferencedElement is BPMNTask)
 				{
+					activity.GetAttributeByName("TaskType").SetStringAttributeValue(BPMNTask.TaskTypeReference);
 					((BPMNTask)activity).SetTaskRef((BPMNTask)form.ReferencedElement);
 				}
 				else if (activity is BPMNSubProcess && form.ReferencedElement is BPMNSubProcess)
 				{
+					activity.GetAttributeByName("SubProcessType").SetStringAttributeValue(BPMNSubProcess.SUBPROCESSTYPE_REFERENCE);
 					((BPMNSubProcess)activity).SetSubProcessRef((BPMNSubProcess)form.ReferencedElement);
 				}
 				else if (activity is BPMNSubProcess && form.ReferencedElement is BPMNProcess)
 				{
+					activity.GetAttributeByName("SubProcessType").SetStringAttributeValue(BPMNSubProcess.SUBPROCESSTYPE_REUSABLE);
 					((BPMNSubProcess)activity).SetProcessRef((BPMNProcess)form.ReferencedElement);
 				}
 				activity.UpdateActivityRefName();

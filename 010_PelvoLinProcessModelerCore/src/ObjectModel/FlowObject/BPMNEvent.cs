@@ -83,8 +83,9 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject
 		}
 
 		/// <summary>
-		/// Sets the event type: None clears the details, Multiple keeps several details (a
-		/// single one is kept), any other type makes one detail of that type. Refused
+		/// Sets the event type: None clears the details, Multiple gives the event more than one
+		/// detail (the details it has are kept; details of the description's default type are
+		/// added up to two), any other type makes one detail of that type. Refused
 		/// (ArgumentException) when this kind of event does not take the type.
 		/// </summary>
 		public void SetEventType(string eventType)
@@ -100,7 +101,11 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject
 				return;
 			}
 			if (eventType == TYPE_MULTIPLE)
+			{
+				while (attribute.GetAttributeValuesCollection().Count < 2)
+					attribute.AddAttributeValue(BPMNElementFactory.GetInstance().CreateEventDetail());
 				return;
+			}
 			if (GetSimpleEventDetailType() == eventType)
 				return;
 			BPMNEventDetail detail = BPMNElementFactory.GetInstance().CreateEventDetail();

@@ -16,7 +16,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject
 
 		private GraphicalElements graphicalElements;
 		private bool isCollapsed;
-		private string logicalSheetId;
+		private string logicalSheetId = string.Empty;
 		private BPMNSubProcess subProcessRef;
 		private BPMNProcess processRef;
 
@@ -37,7 +37,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject
 			set { isCollapsed = !value; }
 		}
 
-		/// <summary>The logical id of the page that shows the collapsed sub-process's level.</summary>
+		/// <summary>
+		/// The logical id of the page that shows the collapsed sub-process's level; empty while it
+		/// has none (as a detached level leaves it).
+		/// </summary>
 		public string LogicalSheetId
 		{
 			get { return logicalSheetId; }

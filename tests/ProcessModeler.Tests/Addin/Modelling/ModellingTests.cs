@@ -13,10 +13,12 @@ using Extensibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
+using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
@@ -91,6 +93,31 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				CommandBarButton button = (CommandBarButton)Application.CommandBars.ActiveMenuBar.FindControl(Tag: tag.ToString(), Recursive: true);
 				Assert.NotNull(button);
 				Answering(answer, () => { button.Execute(); return 0; });
+			}
+
+			/// <summary>
+			/// Right-clicks the shape and chooses the shape-menu entry with the tag while a user answers
+			/// the dialogs it opens; false when the menu lacks the entry.
+			/// </summary>
+			public bool RightClick(Shape shape, int tag, Action<Form> answer = null)
+			{
+				Select(shape);
+				bool found = false;
+				Application.CommandBars.PopupHandler = (bar, x, y) =>
+				{
+					CommandBarControl control = bar.FindControl(Tag: tag.ToString(), Recursive: true);
+					found = control != null && control.Visible;
+					if (found)
+						Answering(answer, () => { control.Execute(); return 0; });
+				};
+				Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, X(shape), shape.get_CellsU("PinY").ResultIU);
+				return found;
+			}
+
+			public Shape Selected()
+			{
+				Selection selection = Application.ActiveWindow.Selection;
+				return selection.Count == 1 ? selection[1] : null;
 			}
 
 			public void Dispose()
@@ -253,6 +280,119 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TheMultipleTriggerOrResultMakesAnEventAMultipleEvent()
+		{
+			using (Session session = new Session())
+			{
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 1, 3);
+				Shape end = session.Drop(SHAPE_TYPES.end_event, 5, 3);
+				// Trigger > Multiple and Result > Multiple: the last entries of the start and end event's lists.
+				Assert.True(session.RightClick(start, 606));
+				Assert.True(session.RightClick(end, 608));
+
+				Assert.True(((BPMNEvent)session.Element(start)).IsEventTypeMultiple);
+				Assert.True(((BPMNEvent)session.Element(end)).IsEventTypeMultiple);
+			}
+		}
+
+		[Fact]
+		public void ReferringATaskOrASubprocessMakesItAReferenceThatTheNextEntriesFollow()
+		{
+			using (Session session = new Session())
+			{
+				Shape check = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				Shape recheck = session.Drop(SHAPE_TYPES.task, 5, 3, "Check again");
+				Shape ship = session.Drop(SHAPE_TYPES.sub_process_collapsed, 3, 5, "Ship goods");
+				Shape reship = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 5, "Ship again");
+				// Task refer and subprocess refer: the user picks the activity in the refer form.
+				Assert.True(session.RightClick(recheck, 20, dialog => Pick(dialog, "Check order")));
+				Assert.True(session.RightClick(reship, 18, dialog => Pick(dialog, "Ship goods")));
+
+				Assert.Same(session.Element(check), ((BPMNTask)session.Element(recheck)).GetTaskRef());
+				// Go to refered selects the activity referred to, show referencing elements the one that
+				// refers to it; subprocess unrefer drops the reference.
+				Assert.True(session.RightClick(recheck, 32));
+				Assert.Same(check, session.Selected());
+				Assert.True(session.RightClick(check, 38, dialog => Pick(dialog, "Check again")));
+				Assert.Same(recheck, session.Selected());
+				Assert.True(session.RightClick(reship, 31));
+				Assert.Same(ship, session.Selected());
+				Assert.True(session.RightClick(reship, 19));
+				Assert.Null(((BPMNSubProcess)session.Element(reship)).GetSubProcessRef());
+			}
+		}
+
+		[Fact]
+		public void ExpandReferedOpensTheSheetOfTheSubprocessReferredTo()
+		{
+			using (Session session = new Session())
+			{
+				Page main = session.Application.ActivePage;
+				Shape ship = session.Drop(SHAPE_TYPES.sub_process_collapsed, 3, 3, "Ship goods");
+				Shape reship = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 3, "Ship again");
+				// "Go to new sheet" gives Ship goods a sheet of its own; back on the main page, Ship again refers to it.
+				Assert.True(session.RightClick(ship, CommandMenuConstants.CMDID_GO_TO_SHEET + 2));
+				Page sheet = session.Application.ActivePage;
+				Assert.NotSame(main, sheet);
+				session.Application.ActiveWindow.Page = main;
+				Assert.True(session.RightClick(reship, 18, dialog => Pick(dialog, "Ship goods")));
+
+				Assert.True(session.RightClick(reship, CommandMenuConstants.CMDID_OPEN_REFERENCED_SUBPROCESS));
+				Assert.Same(sheet, session.Application.ActivePage);
+			}
+		}
+
+		[Fact]
+		public void DetachIdentityGivesTheShapeACopyOfTheElementItShared()
+		{
+			using (Session session = new Session())
+			{
+				Shape order = session.Drop(SHAPE_TYPES.data_object, 3, 3, "Order");
+				Shape invoice = session.Drop(SHAPE_TYPES.data_object, 5, 3, "Invoice");
+				// "Is identical with": the second data object becomes the first one's element.
+				Assert.True(session.RightClick(invoice, 17, dialog => Pick(dialog, "Order")));
+				BPMNElement shared = session.Element(order);
+				Assert.Same(shared, session.Element(invoice));
+				// The element has a category (a complex attribute) when it is detached.
+				BPMNSupportingType category = BPMNElementFactory.GetInstance().CreateSupporingType("Category");
+				category.GetAttributeByName("Name").SetStringAttributeValue("Sales");
+				shared.GetAttributeByName("Categories").AddAttributeValue(category);
+
+				Assert.True(session.RightClick(invoice, 29));
+				BPMNElement copy = session.Element(invoice);
+				Assert.NotSame(shared, copy);
+				Assert.Same(shared, session.Element(order));
+				Assert.Equal("Order", copy.DisplayText);
+				BPMNSupportingType copied = Assert.IsType<BPMNSupportingType>(copy.GetAttributeByName("Categories").GetAttributeValue());
+				Assert.NotSame(category, copied);
+				Assert.Equal("Sales", copied.GetAttributeByName("Name").GetStringAttributeValue());
+			}
+		}
+
+		[Fact]
+		public void PartnerAttachLinksALinkEventWithThePartnerChosenThenGoToAndDetachWork()
+		{
+			using (Session session = new Session())
+			{
+				Shape away = session.Drop(SHAPE_TYPES.intermediate_event, 3, 3, "To shipping");
+				Shape back = session.Drop(SHAPE_TYPES.intermediate_event, 6, 3, "From ordering");
+				// Trigger > Link (the eighth entry of the intermediate event's list) for the two.
+				Assert.True(session.RightClick(away, 607));
+				Assert.True(session.RightClick(back, 607));
+				// Partner attach: the user picks the other link event.
+				Assert.True(session.RightClick(away, CommandMenuConstants.CMDID_ATTACH_LINK_PARTNER, dialog => Pick(dialog, "From ordering")));
+				BPMNEvent awayEvent = (BPMNEvent)session.Element(away);
+				Assert.False(string.IsNullOrEmpty(awayEvent.GetLinkID()));
+				Assert.Equal(awayEvent.GetLinkID(), ((BPMNEvent)session.Element(back)).GetLinkID());
+
+				Assert.True(session.RightClick(away, CommandMenuConstants.CMDID_GO_TO_LINK_PARTNER, dialog => Pick(dialog, "From ordering")));
+				Assert.Same(back, session.Selected());
+				Assert.True(session.RightClick(away, CommandMenuConstants.CMDID_DETACH_LINK_PARTNER));
+				Assert.True(string.IsNullOrEmpty(awayEvent.GetLinkID()));
+			}
+		}
+
+		[Fact]
 		public void AnXpdlExportFromTheMenuWritesAFileThatListsTheTasks()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xpdl");
@@ -331,6 +471,18 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				formats.SelectedItem = formats.Items.Cast<object>().First(item => Convert.ToString(item) == format);
 			else if (name != null)
 				name.Text = path;
+		}
+
+		/// <summary>The user selects the entry that begins with the text in the dialog's list and clicks OK.</summary>
+		private static void Pick(Form dialog, string text)
+		{
+			List<Control> controls = AllControls(dialog).ToList();
+			foreach (ListView list in controls.OfType<ListView>())
+				foreach (ListViewItem item in list.Items)
+					item.Selected = item.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(sub => sub.Text.StartsWith(text));
+			foreach (ListBox list in controls.OfType<ListBox>())
+				list.SelectedIndex = list.Items.Cast<object>().ToList().FindIndex(item => Convert.ToString(item).StartsWith(text));
+			controls.OfType<Button>().First(button => button.DialogResult == DialogResult.OK || button.Name == "buttonOK").PerformClick();
 		}
 
 		private static IEnumerable<Control> AllControls(Control parent)
