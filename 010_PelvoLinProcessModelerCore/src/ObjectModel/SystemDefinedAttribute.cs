@@ -44,7 +44,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			Integer,
 			Float,
 			Currency,
-			Duration,
 			/// <summary>The hyperlinks of the object.</summary>
 			Hyperlink,
 			HYPERLINK = Hyperlink,
@@ -79,6 +78,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			Drd_Token_Id,
 			/// <summary>The duration of an element: the sum of its children active and wait time.</summary>
 			KPIDuration,
+			Duration = KPIDuration,
 			KPIDurationActiveTime,
 			KPIDurationWaitTime,
 			KPIActiveTime,
@@ -299,7 +299,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				case AttributeType.UNIT_COST:
 					sda.format = new AttributeFormat(sda, AttributeFormat.FormatType.Currency);
 					break;
-				case AttributeType.Duration:
 				case AttributeType.Time:
 				case AttributeType.KPIActiveTime:
 				case AttributeType.KPIWaitTime:
@@ -364,6 +363,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				case AttributeType.Hyperlink: return "Hyperlink";
 				case AttributeType.REPOSITORY_REFERENCE: return "REPOSITORY_REFERENCE";
 				case AttributeType.TaskRef: return "TaskRef";
+				case AttributeType.KPIDuration: return "KPIDuration";
 				default: return attrType.ToString();
 			}
 		}
@@ -401,7 +401,6 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 					case AttributeType.Float:
 					case AttributeType.Date:
 					case AttributeType.Time:
-					case AttributeType.Duration:
 					case AttributeType.Simulation_Probability:
 					case AttributeType.KPIDuration:
 					case AttributeType.KPIActiveTime:

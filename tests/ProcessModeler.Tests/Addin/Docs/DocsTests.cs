@@ -311,11 +311,17 @@ namespace ProcessModeler.Tests.Addin.Docs
 			string file = Path.Combine(folder, "plan.mpp");
 			using (Session session = new Session())
 			{
+				// the active and wait time that the user enters for "Check order" (Element > Simulation): 2 and 1 hours
+				SystemDefinedAttribute duration = session.Element(session.CheckOrder).GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.KPIDuration);
+				duration.GetChildByName(SystemDefinedAttribute.AttributeType.KPIDurationActiveTime).Value = 7200.0;
+				duration.GetChildByName(SystemDefinedAttribute.AttributeType.KPIDurationWaitTime).Value = 3600.0;
+				duration.RecalculateKPIDuration();
 				List<string> messages = session.Click(MenuPlanning, dialog =>
 				{
 					if (dialog.GetType().Name == "CreatePlanningForm")
 					{
 						Named<CheckBox>(dialog, "checkBoxOpenMSProj").Checked = false;
+						Named<CheckBox>(dialog, "checkBoxDuration").Checked = true;
 						Named<Button>(dialog, "buttonOk").PerformClick();
 						return true;
 					}
@@ -332,8 +338,8 @@ namespace ProcessModeler.Tests.Addin.Docs
 			foreach (XmlElement task in project.SelectNodes("/p:Project/p:Tasks/p:Task", ns))
 				durations[task.SelectSingleNode("p:Name", ns).InnerText] = task.SelectSingleNode("p:Duration", ns).InnerText;
 
-			Assert.Equal("PT8H", durations["Check order"]);
-			Assert.Equal("PT8H", durations["Ship goods"]);
+			Assert.Equal("PT3H", durations["Check order"]);
+			Assert.Equal("PT0S", durations["Ship goods"]);
 		}
 
 		[Fact]
