@@ -866,7 +866,8 @@ namespace PelvoLin.ProcessModeler.Database
             {
                 DBSession.StartCurrentSession();
 
-                DBSession.CurrentSession.SessionInstance.CreateSQLQuery(query).AddEntity(string.Empty, type).List();
+                // NHibernate takes no empty alias: the entity's own name is its alias.
+                DBSession.CurrentSession.SessionInstance.CreateSQLQuery(query).AddEntity(type).List();
             }
             catch (Exception e)
             {

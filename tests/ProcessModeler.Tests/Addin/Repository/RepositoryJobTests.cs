@@ -19,6 +19,8 @@ using PelvoLin.ProcessModeler.Addin.Repository.Code;
 using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Repository.Transaction;
+using PelvoLin.ProcessModeler.Addin.RiskControl;
+using RiskControls = PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
@@ -276,6 +278,55 @@ namespace ProcessModeler.Tests.Addin.Repository
 			}
 		}
 
+		[Fact]
+		public void RisksOfAWorkbookAreImportedIntoTheRepositoryAndExportedBack()
+		{
+			// a workbook of risks: the risk ID column and a description, two rows
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+			string idName = CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.risk.id");
+			Interop.Excel.Application excel = new Interop.Excel.ApplicationClass();
+			Interop.Excel.Workbook book = excel.Workbooks.Add(Interop.Excel.XlWBATemplate.xlWBATWorksheet);
+			Interop.Excel.Worksheet sheet = (Interop.Excel.Worksheet)book.Worksheets[1];
+			string[,] cells = { { idName, "Description" }, { "R-1", "Late delivery" }, { "R-2", "Wrong price" } };
+			for (int row = 0; row < 3; row++)
+				for (int column = 0; column < 2; column++)
+					((Interop.Excel.Range)sheet.Cells[row + 1, column + 1]).Value2 = cells[row, column];
+			book.SaveAs(file, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Interop.Excel.XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+			excel.Quit();
+
+			// Repository > Risk and Controls > Import, behind the repository and risk/control licences: a backup
+			// of the risks there are is declined, the workbook is chosen in the open dialog
+			Answering(() =>
+			{
+				if (new RiskControls(RiskControlData.Type.Risk).GetRiskControlAttributeData().Count > 0)
+					Assert.Equal(DialogResult.No, MessageBox.Show(string.Format(CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.import.backup"), CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.risks")),
+						string.Format(CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.import.caption"), CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.risk")), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question));
+				return new RiskControlImport(RiskControlData.Type.Risk).ImportRiskControlData();
+			}, dialog => Choose(dialog, file));
+			File.Delete(file);
+			Assert.Equal(new[] { "R-1", "R-2" }, new RiskControls(RiskControlData.Type.Risk).GetRiskControlData().Cast<RiskControlData>().Select(r => r.Id).OrderBy(i => i).ToArray());
+
+			// Repository > Risk and Controls > Export shows the risks in a workbook of Excel
+			RiskControlExport export = new RiskControlExport(RiskControlData.Type.Risk);
+			Answering(() => { export.ExportRiskControlData(); return 0; });
+			Interop.Excel.Worksheet shown = (Interop.Excel.Worksheet)((Interop.Excel.Workbook)typeof(RiskControlExport).GetField("workbook", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(export)).ActiveSheet;
+			Func<int, int, string> cell = (row, column) => Convert.ToString(((Interop.Excel.Range)shown.Cells[row, column]).Value2);
+			Assert.Equal(new[] { idName, "Description", "R-1", "Late delivery", "R-2", "Wrong price" }, new[] { cell(1, 1), cell(1, 2), cell(3, 1), cell(3, 2), cell(4, 1), cell(4, 2) });
+		}
+
+		/// <summary>The user answers the open dialog with the file and the backup question with No.</summary>
+		private static bool Choose(Form dialog, string file)
+		{
+			List<Control> controls = Descendants(dialog).ToList();
+			Button button = controls.OfType<Button>().FirstOrDefault(b => b.Text == "Open" || b.Text == "&No" || b.Text == "No");
+			if (button == null)
+				return false;
+			if (button.Text == "Open")
+				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+			button.PerformClick();
+			return true;
+		}
+
 		private static IEnumerable<Control> Descendants(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
@@ -283,15 +334,15 @@ namespace ProcessModeler.Tests.Addin.Repository
 
 		/// <summary>
 		/// Runs the action while a user answers its modal dialogs: the evaluation screen with
-		/// "evaluate", every other dialog with OK.
+		/// "evaluate", every other dialog with the answer (when given and it takes the dialog) or OK.
 		/// </summary>
-		private static T Answering<T>(Func<T> action)
+		private static T Answering<T>(Func<T> action, Func<Form, bool> answer = null)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
 				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-				if (dialog == null)
+				if (dialog == null || (answer != null && answer(dialog)))
 					return;
 				if (dialog.GetType().Name == "StartupForm")
 				{
