@@ -153,7 +153,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 
 		#region BPMN attributes
 
-		public BPMNAttribute GetAttributeByName(string name)
+		public virtual BPMNAttribute GetAttributeByName(string name)
 		{
 			foreach (BPMNAttribute attribute in attributes)
 				if (attribute.Name == name)

@@ -17,6 +17,9 @@ using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
+using PelvoLin.ProcessModeler.Database.ObjectData;
+using PelvoLin.ProcessModeler.Database.Transport;
+using ProcessModeler.Tests.Database;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
@@ -61,6 +64,12 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				return shape;
 			}
 
+			/// <summary>Drops the stencil's master of that name (a shape that is no BPMN element).</summary>
+			public Shape Drop(string master, double x, double y)
+			{
+				return Application.ActivePage.Drop(stencil.Masters[master], x, y);
+			}
+
 			/// <summary>
 			/// Sequence flows dropped and glued from shape to shape: first every flow's begin, then every
 			/// flow's end (the add-in treats two moves of one connector with the same pin as one move, and the
@@ -83,6 +92,26 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			public void Select(Shape shape)
 			{
 				Application.ActiveWindow.Select(shape, (short)VisSelectArgs.visDeselectAll | (short)VisSelectArgs.visSelect);
+			}
+
+			/// <summary>
+			/// The user right-clicks the shape and chooses the shape menu's entry with the tag; gives the
+			/// texts of the message boxes that show (the answer sees the other dialogs first).
+			/// </summary>
+			public List<string> ShapeMenu(Shape shape, int tag, Action<Form> answer = null)
+			{
+				List<string> boxes = new List<string>();
+				CommandBarButton entry = null;
+				Select(shape);
+				Application.CommandBars.PopupHandler = (bar, x, y) =>
+				{
+					entry = (CommandBarButton)bar.FindControl(Tag: tag.ToString(), Recursive: true);
+					if (entry != null)
+						entry.Execute();
+				};
+				Answering(dialog => Note(dialog, boxes, answer), () => Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, X(shape), shape.get_CellsU("PinY").ResultIU));
+				Assert.True(entry != null, "The shape menu offers no entry " + tag);
+				return boxes;
 			}
 
 			/// <summary>Clicks the menu entry or toolbar button with the tag.</summary>
@@ -151,6 +180,16 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				timer.Stop();
 			}
+		}
+
+		/// <summary>Notes the text of a message box; hands any other dialog to the answer.</summary>
+		private static void Note(Form dialog, List<string> boxes, Action<Form> answer)
+		{
+			// Mono's message box keeps its text in a private field.
+			if (dialog.GetType().Name == "MessageBoxForm")
+				boxes.Add(dialog.Text + ": " + Field<string>(dialog, "msgbox_text"));
+			else if (answer != null)
+				answer(dialog);
 		}
 
 		private static T Field<T>(object owner, string name)
@@ -231,6 +270,9 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				// By default activities and sequence flows are numbered: flow 1, task 2, flow 3, task 4.
 				Assert.Equal("2", Number(session.Element(first)));
 				Assert.Equal("4", Number(session.Element(second)));
+				// A flow's number stands at the middle of the flow (on its third connection point).
+				foreach (Shape flow in session.Application.ActivePage.Shapes.Cast<Shape>().Where(s => VisioDocumentHelper.GetShapeTypeId(s) == (int)SHAPE_TYPES.sequence_flow))
+					Assert.Equal(flow.get_CellsU("Width").ResultIU / 2, flow.Shapes.Cast<Shape>().Single(s => s.NameU == "ElementNumber").get_CellsU("PinX").ResultIU, 6);
 			}
 		}
 
@@ -249,6 +291,98 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				BPMNSubProcess sub = Assert.IsType<BPMNSubProcess>(session.Element(task));
 				Assert.True(sub.IsCollapsed);
 				Assert.Equal("Check order", sub.DisplayText);
+			}
+		}
+
+		[Fact]
+		public void ALaneConvertedThroughTheShapeMenuBecomesAPool()
+		{
+			using (Session session = new Session())
+			{
+				Shape lane = session.Drop(SHAPE_TYPES.lane, 5, 5, "Sales");
+				// The user right-clicks the lane and chooses "convert to pool".
+				Assert.Empty(session.ShapeMenu(lane, 504));
+
+				Assert.IsType<PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane.BPMNPool>(session.Element(lane));
+				PMShapeSwimlane pool = Assert.IsType<PMShapeSwimlane>(session.Element(lane).PMShapes[0]);
+				Assert.Equal(lane.get_CellsU("Geometry2.X1").get_Result(VisUnitCodes.visMillimeters), pool.HeightOfDescription, 3);
+			}
+		}
+
+		[Fact]
+		public void AGroupDroppedFromTheStencilIsInTheModelWithItsName()
+		{
+			using (Session session = new Session())
+			{
+				List<string> boxes = new List<string>();
+				Shape group = Answering(dialog => Note(dialog, boxes, null), () => session.Drop(SHAPE_TYPES.group, 5, 5, "Order team"));
+
+				Assert.Empty(boxes);
+				Assert.Equal("Order team", Assert.IsType<PelvoLin.ProcessModeler.Core.ObjectModel.Artifact.BPMNGroup>(session.Element(group)).DisplayText);
+			}
+		}
+
+		[Fact]
+		public void AnIconChosenInTheIconDialogIsShownOnTheTask()
+		{
+			string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(16, 16))
+				bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Png);
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					// Element > Icon: the user types the image's path, leaves the box, and confirms.
+					List<string> boxes = session.ShapeMenu(task, 44, dialog =>
+					{
+						Control path = AllControls(dialog).First(c => c.Name == "textBoxFileReference");
+						path.Text = image;
+						dialog.BeginInvoke((Action)delegate
+						{
+							Call(path, "OnLeave", EventArgs.Empty);
+							if (!AllControls(dialog).First(c => c.Name == "buttonOK").Enabled)
+								dialog.DialogResult = DialogResult.Cancel;
+						});
+					});
+
+					Assert.Empty(boxes);
+					Assert.Single(task.Shapes.Cast<Shape>(), s => s.NameU == "UserDefinedIcon");
+				}
+			}
+			finally
+			{
+				File.Delete(image);
+			}
+		}
+
+		[Fact]
+		public void ARiskDroppedFromTheStencilGetsItsRiskFromTheRepositoryBehindTheLicenceGate()
+		{
+			// The repository (the MariaDB of scripts/database.sh) holds a risk.
+			new RepositoryFixture();
+			string riskId = "Risk " + Guid.NewGuid().ToString("N");
+			new PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Risk).InsertRiskControl(new TRisk(riskId));
+			using (Session session = new Session())
+			{
+				// Without the risk and control licence a dropped risk shape is taken away again.
+				session.Drop("Risk", 3, 3);
+				Assert.DoesNotContain(session.Application.ActivePage.Shapes.Cast<Shape>(), s => VisioDocumentHelper.GetShapeTypeId(s) == (int)BPMNShapeType.Risk);
+
+				// Just behind that gate the dropped shape stays: the add-in leaves this drop alone (for a risk
+				// shape on the page its handling past the gate changes nothing: empty text, no activity).
+				session.Process.DisableShapeAddedEventHandlerForOneTime();
+				Shape risk = session.Drop("Risk", 3, 3);
+				session.Select(risk);
+				// The shape menu takes it for a risk shape, which gets the entry "Risk edit" behind the gate ...
+				Assert.Equal(new[] { risk }, session.Process.VisioDocumentHelper.GetSelectedShapes(true).Cast<Shape>());
+				Assert.Equal((int)BPMNShapeType.Risk, VisioDocumentHelper.GetShapeTypeId(risk));
+				// ... whose dialog the entry opens behind the gate: the user picks the repository's risk.
+				Answering(dialog => AllControls(dialog).OfType<ListBox>().Single().SelectedItem = riskId,
+					() => { session.Process.RiskControlHelper.ShowEditRiskDialog(risk); return 0; });
+
+				Assert.Equal(riskId, session.Process.RiskControlHelper.GetRiskId(risk));
+				Assert.Equal(riskId, risk.Text);
 			}
 		}
 
