@@ -260,7 +260,9 @@ namespace VisioHost
 			foreach (Visio.Document document in application.Documents)
 				if (document.Type == (short)Visio.VisDocumentTypes.visTypeStencil)
 					foreach (Visio.Master master in document.Masters)
-						masters.Items.Add(master);
+						// as Visio's stencil window: the hidden masters are not listed
+						if (master.Hidden == 0)
+							masters.Items.Add(master);
 			if (selected != null && masters.Items.Contains(selected))
 				masters.SelectedItem = selected;
 		}
