@@ -93,6 +93,26 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				Answering(answer, () => { button.Execute(); return 0; });
 			}
 
+			/// <summary>
+			/// Right-clicks the shape, or the empty page when there is none; the menu that opens goes to
+			/// onMenu. Gives the texts of the message boxes shown meanwhile.
+			/// </summary>
+			public List<string> RightClick(Shape shape, Action<CommandBar> onMenu)
+			{
+				if (shape != null)
+					Select(shape);
+				else
+					Application.ActiveWindow.DeselectAll();
+				List<string> messages = new List<string>();
+				Application.CommandBars.PopupHandler = (bar, x, y) => onMenu(bar);
+				Answering(dialog => { if (dialog.GetType().Name == "MessageBoxForm") messages.Add(Field<string>(dialog, "msgbox_text")); }, () =>
+				{
+					Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, shape == null ? 10 : X(shape), shape == null ? 7.5 : shape.get_CellsU("PinY").ResultIU);
+					return 0;
+				});
+				return messages;
+			}
+
 			public void Dispose()
 			{
 				Array custom = new object[0];
@@ -340,6 +360,51 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				yield return control;
 				foreach (Control child in AllControls(control))
 					yield return child;
+			}
+		}
+
+		[Fact]
+		public void TheShapeMenuNamesTheMessageTriggerLikeTheOtherTriggers()
+		{
+			using (Session session = new Session())
+			{
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 1, 3);
+				List<string> captions = new List<string>();
+				session.RightClick(start, bar => captions.AddRange(Captions(bar.Controls)));
+
+				Assert.Contains(captions, c => c.IndexOf("trigger", StringComparison.OrdinalIgnoreCase) >= 0 && c.IndexOf("message", StringComparison.OrdinalIgnoreCase) >= 0);
+			}
+		}
+
+		[Fact]
+		public void ThePageMenuOpensWithoutAMissingKeyAndItsAddSheetEntryAddsAPage()
+		{
+			using (Session session = new Session())
+			{
+				int pages = session.Document.Pages.Count;
+				string caption = null;
+				// The user right-clicks the empty page and chooses "add sheet".
+				List<string> messages = session.RightClick(null, bar =>
+				{
+					CommandBarButton add = (CommandBarButton)bar.FindControl(Tag: "1001", Recursive: true);
+					caption = add.Caption;
+					add.Execute();
+				});
+
+				Assert.Empty(messages);
+				Assert.False(string.IsNullOrEmpty(caption));
+				Assert.Equal(pages + 1, session.Document.Pages.Count);
+			}
+		}
+
+		private static IEnumerable<string> Captions(CommandBarControls controls)
+		{
+			foreach (CommandBarControl control in controls)
+			{
+				yield return control.Caption;
+				if (control is CommandBarPopup)
+					foreach (string caption in Captions(((CommandBarPopup)control).Controls))
+						yield return caption;
 			}
 		}
 
