@@ -13,6 +13,7 @@ using Extensibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Util.BPMNMarker;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
@@ -394,6 +395,17 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				Assert.Empty(messages);
 				Assert.False(string.IsNullOrEmpty(caption));
 				Assert.Equal(pages + 1, session.Document.Pages.Count);
+			}
+		}
+
+		[Fact]
+		public void ACollapsedSubprocessGetsItsMarker()
+		{
+			using (Session session = new Session())
+			{
+				Shape sub = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 3, "Ship goods");
+
+				Assert.Contains(sub.Shapes.Cast<Shape>(), inner => inner.NameU == BPMNMarkerHelper.SHAPE_NAME_COLLAPSEDMARKER);
 			}
 		}
 
