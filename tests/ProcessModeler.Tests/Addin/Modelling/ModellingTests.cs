@@ -7,12 +7,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Extensibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util.BPMNMarker;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
@@ -407,6 +409,55 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 				Assert.Contains(sub.Shapes.Cast<Shape>(), inner => inner.NameU == BPMNMarkerHelper.SHAPE_NAME_COLLAPSEDMARKER);
 			}
+		}
+
+		/// <summary>
+		/// The question of "create unique copy", the Options dialog and the element finder: no text
+		/// is only its key or its control's name spelled out, nor a bare number.
+		/// </summary>
+		[Fact]
+		public void TheQuestionsAndLabelsSayWhatTheyAsk()
+		{
+			using (Session session = new Session())
+			{
+				session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				string question = null;
+				// The changed diagram is not saved: the user is asked to save it, and declines.
+				session.Click(2031, dialog =>
+				{
+					if (dialog.GetType().Name == "MessageBoxForm")
+					{
+						// Mono's message box keeps its text in a private field
+						question = Field<string>(dialog, "msgbox_text");
+						dialog.Close();
+					}
+				});
+				List<Control> controls = new List<Control>();
+				session.Click(2011, dialog =>
+				{
+					if (dialog is PreferencesForm)
+					{
+						controls.AddRange(AllControls(dialog));
+						dialog.DialogResult = DialogResult.Cancel;
+					}
+				});
+				session.Click(2022);
+				controls.AddRange(AllControls(Field<Form>(session.Process.ElementFinder, "findElementForm")));
+
+				Assert.EndsWith("?", question);
+				Assert.False(SpelledOut(question, "pm.interaction.savediagram"), question);
+				// (the texts of text boxes and number boxes are values, not labels)
+				Assert.Empty(controls.Where(c => !(c is TextBoxBase) && !(c is UpDownBase) && (Regex.IsMatch(c.Text, @"^\d+:?$")
+					|| (SpelledOut(c.Text, c.Name) && Regex.IsMatch(c.Text, @"\b(box|page|label|button|radio)\b", RegexOptions.IgnoreCase))))
+					.Select(c => c.Name + " '" + c.Text + "'"));
+			}
+		}
+
+		/// <summary>True when the text is nothing but (a part of) the name spelled out in words.</summary>
+		private static bool SpelledOut(string text, string name)
+		{
+			string letters = new string(text.ToLowerInvariant().Where(char.IsLetter).ToArray());
+			return letters.Length > 0 && new string(name.ToLowerInvariant().Where(char.IsLetter).ToArray()).Contains(letters);
 		}
 
 		private static IEnumerable<string> Captions(CommandBarControls controls)
