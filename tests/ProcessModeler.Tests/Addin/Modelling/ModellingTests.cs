@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Extensibility;
@@ -14,6 +15,8 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Menu;
+using PelvoLin.ProcessModeler.Addin.Preference;
+using PelvoLin.ProcessModeler.Addin.Util.BPMNMarker;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
@@ -147,6 +150,26 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				Selection selection = Application.ActiveWindow.Selection;
 				return selection.Count == 1 ? selection[1] : null;
+			}
+
+			/// <summary>
+			/// Right-clicks the shape, or the empty page when there is none; the menu that opens goes to
+			/// onMenu. Gives the texts of the message boxes shown meanwhile.
+			/// </summary>
+			public List<string> RightClick(Shape shape, Action<CommandBar> onMenu)
+			{
+				if (shape != null)
+					Select(shape);
+				else
+					Application.ActiveWindow.DeselectAll();
+				List<string> messages = new List<string>();
+				Application.CommandBars.PopupHandler = (bar, x, y) => onMenu(bar);
+				Answering(dialog => { if (dialog.GetType().Name == "MessageBoxForm") messages.Add(Field<string>(dialog, "msgbox_text")); }, () =>
+				{
+					Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, shape == null ? 10 : X(shape), shape == null ? 7.5 : shape.get_CellsU("PinY").ResultIU);
+					return 0;
+				});
+				return messages;
 			}
 
 			public void Dispose()
@@ -626,6 +649,111 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				yield return control;
 				foreach (Control child in AllControls(control))
 					yield return child;
+			}
+		}
+
+		[Fact]
+		public void TheShapeMenuNamesTheMessageTriggerLikeTheOtherTriggers()
+		{
+			using (Session session = new Session())
+			{
+				Shape start = session.Drop(SHAPE_TYPES.start_event, 1, 3);
+				List<string> captions = new List<string>();
+				session.RightClick(start, bar => captions.AddRange(Captions(bar.Controls)));
+
+				Assert.Contains(captions, c => c.IndexOf("trigger", StringComparison.OrdinalIgnoreCase) >= 0 && c.IndexOf("message", StringComparison.OrdinalIgnoreCase) >= 0);
+			}
+		}
+
+		[Fact]
+		public void ThePageMenuOpensWithoutAMissingKeyAndItsAddSheetEntryAddsAPage()
+		{
+			using (Session session = new Session())
+			{
+				int pages = session.Document.Pages.Count;
+				string caption = null;
+				// The user right-clicks the empty page and chooses "add sheet".
+				List<string> messages = session.RightClick(null, bar =>
+				{
+					CommandBarButton add = (CommandBarButton)bar.FindControl(Tag: "1001", Recursive: true);
+					caption = add.Caption;
+					add.Execute();
+				});
+
+				Assert.Empty(messages);
+				Assert.False(string.IsNullOrEmpty(caption));
+				Assert.Equal(pages + 1, session.Document.Pages.Count);
+			}
+		}
+
+		[Fact]
+		public void ACollapsedSubprocessGetsItsMarker()
+		{
+			using (Session session = new Session())
+			{
+				Shape sub = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 3, "Ship goods");
+
+				Assert.Contains(sub.Shapes.Cast<Shape>(), inner => inner.NameU == BPMNMarkerHelper.SHAPE_NAME_COLLAPSEDMARKER);
+			}
+		}
+
+		/// <summary>
+		/// The question of "create unique copy", the Options dialog and the element finder: no text
+		/// is only its key or its control's name spelled out, nor a bare number.
+		/// </summary>
+		[Fact]
+		public void TheQuestionsAndLabelsSayWhatTheyAsk()
+		{
+			using (Session session = new Session())
+			{
+				session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				string question = null;
+				// The changed diagram is not saved: the user is asked to save it, and declines.
+				session.Click(2031, dialog =>
+				{
+					if (dialog.GetType().Name == "MessageBoxForm")
+					{
+						// Mono's message box keeps its text in a private field
+						question = Field<string>(dialog, "msgbox_text");
+						dialog.Close();
+					}
+				});
+				List<Control> controls = new List<Control>();
+				session.Click(2011, dialog =>
+				{
+					if (dialog is PreferencesForm)
+					{
+						controls.AddRange(AllControls(dialog));
+						dialog.DialogResult = DialogResult.Cancel;
+					}
+				});
+				session.Click(2022);
+				controls.AddRange(AllControls(Field<Form>(session.Process.ElementFinder, "findElementForm")));
+
+				Assert.EndsWith("?", question);
+				Assert.False(SpelledOut(question, "pm.interaction.savediagram"), question);
+				// (the texts of text boxes and number boxes are values, not labels)
+				Assert.Empty(controls.Where(c => !(c is TextBoxBase) && !(c is UpDownBase) && (Regex.IsMatch(c.Text, @"^\d+:?$")
+					|| (SpelledOut(c.Text, c.Name) && Regex.IsMatch(c.Text, @"\b(box|page|label|button|radio)\b", RegexOptions.IgnoreCase))))
+					.Select(c => c.Name + " '" + c.Text + "'"));
+			}
+		}
+
+		/// <summary>True when the text is nothing but (a part of) the name spelled out in words.</summary>
+		private static bool SpelledOut(string text, string name)
+		{
+			string letters = new string(text.ToLowerInvariant().Where(char.IsLetter).ToArray());
+			return letters.Length > 0 && new string(name.ToLowerInvariant().Where(char.IsLetter).ToArray()).Contains(letters);
+		}
+
+		private static IEnumerable<string> Captions(CommandBarControls controls)
+		{
+			foreach (CommandBarControl control in controls)
+			{
+				yield return control.Caption;
+				if (control is CommandBarPopup)
+					foreach (string caption in Captions(((CommandBarPopup)control).Controls))
+						yield return caption;
 			}
 		}
 
