@@ -605,11 +605,16 @@ namespace Microsoft.Office.Interop.Visio
 			type = (short)VisShapeTypes.visTypeGroup;
 		}
 
-		/// <summary>Dissolves the group: its sub-shapes move to the group's parent.</summary>
+		/// <summary>
+		/// Dissolves the group: its sub-shapes move to the group's parent and, as in Visio, are left
+		/// selected in the active window when it shows the group's page.
+		/// </summary>
 		public void Ungroup()
 		{
 			if (type != (short)VisShapeTypes.visTypeGroup || parentShape == null)
 				throw new COMException("The shape is not a group.");
+			Page page = ContainingPage;
+			Application application = Application;
 			IVShape target = parentShape;
 			int position = target.children.IndexOf((Shape)this);
 			List<Shape> members = new List<Shape>(children);
@@ -626,6 +631,9 @@ namespace Microsoft.Office.Interop.Visio
 			Delete();
 			foreach (Shape member in members)
 				member.RaiseParentChanged();
+			Window window = application == null ? null : application.ActiveWindow;
+			if (window != null && window.page == page)
+				window.SelectOnly(members);
 		}
 
 		public Shape DrawRectangle(double x1, double y1, double x2, double y2)

@@ -253,6 +253,21 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TheTitleBlockFromTheDiagramMenuIsOneGroupWithItsLogo()
+		{
+			using (Session session = new Session())
+			{
+				// Diagram menu, "Titleblock", answered with its defaults ("Refresh logo" ticked).
+				session.Click(2023);
+
+				Shape block = Assert.Single(session.Application.ActivePage.Shapes.Cast<Shape>());
+				List<string> parts = block.Shapes.Cast<Shape>().Select(shape => shape.NameU).ToList();
+				Assert.Contains("Logo", parts);
+				Assert.Contains("Status", parts);
+			}
+		}
+
+		[Fact]
 		public void AnXpdlExportFromTheMenuWritesAFileThatListsTheTasks()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xpdl");
