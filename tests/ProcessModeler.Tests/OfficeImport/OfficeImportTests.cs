@@ -208,7 +208,7 @@ namespace ProcessModeler.Tests.OfficeImport
 		}
 
 		/// <summary>A shape with text (the prefix is xdr: on a sheet, p: on a slide).</summary>
-		private static string Box(int id, string name, double x, double y, string text, string prefix = "xdr", string geometry = "rect")
+		internal static string Box(int id, string name, double x, double y, string text, string prefix = "xdr", string geometry = "rect")
 		{
 			return "<" + prefix + ":sp><" + prefix + ":nvSpPr><" + prefix + ":cNvPr id=\"" + id + "\" name=\"" + name + "\"/><" + prefix + ":cNvSpPr/>"
 				+ (prefix == "p" ? "<p:nvPr/>" : "") + "</" + prefix + ":nvSpPr><" + prefix + ":spPr>" + Xfrm(x, y, 90, 40)
@@ -217,7 +217,7 @@ namespace ProcessModeler.Tests.OfficeImport
 		}
 
 		/// <summary>An arrow glued from the right side of one shape to the left side of another.</summary>
-		private static string Connector(int id, int from, int to, string prefix = "xdr", string geometry = "straightConnector1")
+		internal static string Connector(int id, int from, int to, string prefix = "xdr", string geometry = "straightConnector1")
 		{
 			return "<" + prefix + ":cxnSp><" + prefix + ":nvCxnSpPr><" + prefix + ":cNvPr id=\"" + id + "\" name=\"Connector " + id + "\"/><" + prefix + ":cNvCxnSpPr>"
 				+ "<a:stCxn id=\"" + from + "\" idx=\"3\"/><a:endCxn id=\"" + to + "\" idx=\"1\"/></" + prefix + ":cNvCxnSpPr>" + (prefix == "p" ? "<p:nvPr/>" : "") + "</" + prefix + ":nvCxnSpPr>"
@@ -251,7 +251,7 @@ namespace ProcessModeler.Tests.OfficeImport
 		}
 
 		/// <summary>A presentation of one slide with the shapes given.</summary>
-		private static void WritePresentation(string path, string slideName, string shapes)
+		internal static void WritePresentation(string path, string slideName, string shapes)
 		{
 			const string namespaces = " xmlns:a=\"" + A + "\" xmlns:p=\"http://schemas.openxmlformats.org/presentationml/2006/main\""
 				+ " xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"";

@@ -16,10 +16,12 @@ using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
+using ProcessModeler.Tests.OfficeImport;
 using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Modelling
@@ -330,6 +332,51 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void APowerPointFlowchartImportedFromTheBpmnMenuOpensAsAProcess()
+		{
+			string pptx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pptx");
+			OfficeImportTests.WritePresentation(pptx, "Orders", OfficeImportTests.Box(2, "Start", 20, 40, "Order received", "p", "ellipse")
+				+ OfficeImportTests.Box(3, "Check", 150, 40, "Check order", "p") + OfficeImportTests.Box(4, "Decide", 280, 40, "Complete?", "p", "diamond")
+				+ OfficeImportTests.Box(5, "End", 410, 40, "Done", "p", "flowChartTerminator")
+				+ OfficeImportTests.Connector(6, 2, 3, "p") + OfficeImportTests.Connector(7, 3, 4, "p") + OfficeImportTests.Connector(8, 4, 5, "p", "bentConnector3"));
+			string converted = null;
+			try
+			{
+				using (Session session = new Session())
+				{
+					// BPMN menu, "Import": the user picks PowerPoint, then the file; the mapping dialog
+					// is confirmed as the default mapping fills it, after each shape has been looked at.
+					session.Click(4002, dialog =>
+					{
+						if (dialog.GetType().Name == "MappingForm")
+						{
+							TreeView drawing = AllControls(dialog).OfType<TreeView>().Single();
+							foreach (TreeNode node in drawing.Nodes.Cast<TreeNode>().ToList())
+								drawing.SelectedNode = node;
+						}
+						else
+							ChooseFormatOrFile(dialog, "importComboBox", "PowerPoint", pptx);
+					});
+
+					converted = session.Application.ActiveDocument.FullName;
+					BPMNElementModel model = VisibleVisioDocument.ActiveDocumentInstance.ElementModel;
+					Assert.NotSame(session.Process.ElementModel, model);
+					List<string> elements = model.Elements.Cast<BPMNElement>().Where(e => e is BPMNFlowObject)
+						.Select(e => e.GetType().Name + ":" + e.DisplayText).ToList();
+					Assert.Equal(new[] { "BPMNStartEvent:Order received", "BPMNTask:Check order", "BPMNGateway:Complete?", "BPMNEndEvent:Done" }, elements);
+					Assert.Equal(3, model.Elements.OfType<BPMNSequenceFlow>().Count());
+				}
+			}
+			finally
+			{
+				File.Delete(pptx);
+				File.Delete(Path.ChangeExtension(pptx, ".vsd"));
+				if (converted != null)
+					File.Delete(converted);
 			}
 		}
 
