@@ -81,6 +81,7 @@ namespace VisioHost
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
+			HandleFileCommands();
 			RefreshAll();
 			if (Screenshot != null)
 			{
@@ -249,6 +250,78 @@ namespace VisioHost
 			// Office's ShowPopup returns when the menu is closed, after a chosen entry has run
 			while (menu.Visible)
 				System.Windows.Forms.Application.DoEvents();
+		}
+
+		// ------------------------------------------------------------------ the File menu's own entries
+
+		/// <summary>The ids of the built-in File entries: New, Open, Close, Save, Save As, Exit.</summary>
+		private const int FileNew = 18, FileOpen = 23, FileClose = 106, FileSave = 3, FileSaveAs = 748, FileExit = 752;
+		private const string DrawingFilter = "Drawings (*.vsd;*.vdx)|*.vsd;*.vdx|All files (*.*)|*.*";
+
+		/// <summary>
+		/// As in Visio, a built-in File entry runs its command after the add-ins' click handlers,
+		/// unless one of them cancelled it: the host's handler is attached once the add-in is connected.
+		/// </summary>
+		private void HandleFileCommands()
+		{
+			foreach (int id in new[] { FileNew, FileOpen, FileClose, FileSave, FileSaveAs, FileExit })
+			{
+				CommandBarButton button = application.CommandBars.ActiveMenuBar.FindControl(Id: id, Recursive: true) as CommandBarButton;
+				if (button != null)
+					button.Click += FileCommand;
+			}
+		}
+
+		private void FileCommand(CommandBarButton control, ref bool cancelDefault)
+		{
+			if (cancelDefault)
+				return;
+			Visio.Document document = application.ActiveDocument;
+			switch (control.Id)
+			{
+				case FileNew:
+					application.Documents.Add(Program.NewTemplate(application));
+					break;
+				case FileOpen:
+					using (OpenFileDialog dialog = new OpenFileDialog { Filter = DrawingFilter })
+						if (dialog.ShowDialog(this) == DialogResult.OK)
+							application.Documents.Open(dialog.FileName);
+					break;
+				case FileSave:
+				case FileSaveAs:
+					if (document != null)
+						Save(document, control.Id == FileSaveAs);
+					break;
+				case FileClose:
+					if (document == null)
+						break;
+					// as Visio does, a changed document is offered to be saved first
+					DialogResult answer = document.Saved ? DialogResult.No
+						: MessageBox.Show(this, "Save changes to " + document.Name + "?", "Visio", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+					if (answer == DialogResult.No || (answer == DialogResult.Yes && Save(document, false)))
+						document.Close();
+					break;
+				case FileExit:
+					Close();
+					break;
+			}
+		}
+
+		/// <summary>Saves the document to its file; Save As, or a document not saved before, asks for the file first.</summary>
+		private bool Save(Visio.Document document, bool saveAs)
+		{
+			if (!saveAs && document.Path.Length > 0)
+			{
+				document.Save();
+				return true;
+			}
+			using (SaveFileDialog dialog = new SaveFileDialog { Filter = DrawingFilter, DefaultExt = "vsd", FileName = document.Name })
+			{
+				if (dialog.ShowDialog(this) != DialogResult.OK)
+					return false;
+				document.SaveAs(dialog.FileName);
+				return true;
+			}
 		}
 
 		// ------------------------------------------------------------------ stencil and page

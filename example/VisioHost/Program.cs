@@ -58,7 +58,7 @@ namespace VisioHost
 
 			// as Visio does, the document opens once the main window is on the screen
 			string document = documentName != null ? Path.GetFullPath(documentName) : null;
-			string template = document == null ? templateName ?? RecentTemplate() ?? FirstTemplate(application.TemplatePaths) : null;
+			string template = document == null ? templateName ?? NewTemplate(application) : null;
 			form.Shown += delegate { form.BeginInvoke(new MethodInvoker(delegate { OpenDocument(application, document, template); })); };
 
 			form.Screenshot = screenshot;
@@ -106,6 +106,12 @@ namespace VisioHost
 		private static string Join(string paths, string folder)
 		{
 			return paths.Length == 0 ? folder : paths + ";" + folder;
+		}
+
+		/// <summary>The template of a new drawing: the recent one, else the first in the template folders.</summary>
+		internal static string NewTemplate(Visio.Application application)
+		{
+			return RecentTemplate() ?? FirstTemplate(application.TemplatePaths);
 		}
 
 		/// <summary>The template that Visio lists first among the recent ones, or null.</summary>
