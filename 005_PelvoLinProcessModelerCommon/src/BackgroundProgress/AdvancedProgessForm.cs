@@ -25,6 +25,7 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 		private Thread jobThread;
 		private volatile bool userCanceled;
 		private volatile bool jobEnded;
+		private volatile bool closedByJob;
 		private bool jobStarted;
 
 		public AdvancedProgessForm(IProgressJob job, string caption, bool isVisio2007)
@@ -214,10 +215,20 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 			cancelButton.Enabled = false;
 		}
 
+		/// <summary>
+		/// Closes the dialog while the job goes on (the PowerPoint import shows dialogs of its own
+		/// then); this close cancels nothing.
+		/// </summary>
+		public new void Close()
+		{
+			closedByJob = true;
+			OnFormThread(new MethodInvoker(base.Close));
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			// Closing the dialog while the job runs asks the job to cancel.
-			if (!jobEnded && e.CloseReason == CloseReason.UserClosing && DialogResult == DialogResult.None)
+			// The user closing the dialog while the job runs asks the job to cancel.
+			if (!jobEnded && !closedByJob && e.CloseReason == CloseReason.UserClosing && DialogResult == DialogResult.None)
 			{
 				userCanceled = true;
 			}
