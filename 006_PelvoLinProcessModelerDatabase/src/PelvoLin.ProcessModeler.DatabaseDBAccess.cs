@@ -733,7 +733,10 @@ namespace PelvoLin.ProcessModeler.Database
 
                 DBSession.StartCurrentSession();
 
-                DBSession.CurrentSession.SessionInstance.Save(obj);
+                // A stored object that an earlier, closed session loaded (a document opened for
+                // update) is stored again under its id; NHibernate's Save would insert it as a new
+                // row whose collections still carry the old id.
+                DBSession.CurrentSession.SessionInstance.SaveOrUpdate(obj);
 
                 return true;
             }

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Extensibility;
 using Microsoft.Office.Core;
@@ -76,6 +77,17 @@ namespace VisioHost
 			application.BeforeShapeDelete += delegate { RefreshLater(); };
 			application.TextChanged += delegate { RefreshLater(); };
 			application.WindowActivated += delegate { RefreshLater(); };
+		}
+
+		/// <summary>
+		/// The window is Visio's main window, of Visio's window class (VISIOA), by which the add-in
+		/// finds it; on X11 that is the class (WM_CLASS) of Mono's outer window around the form's.
+		/// </summary>
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				X11.SetClass(Handle, "visio", "VISIOA");
 		}
 
 		protected override void OnShown(EventArgs e)
@@ -353,6 +365,52 @@ namespace VisioHost
 			{
 				// a page that cannot be drawn is left blank
 			}
+		}
+	}
+
+	/// <summary>The X11 calls with which the host gives its window a window class.</summary>
+	internal static class X11
+	{
+		[StructLayout(LayoutKind.Sequential)]
+		private struct XClassHint
+		{
+			public IntPtr Name;
+			public IntPtr Class;
+		}
+
+		[DllImport("libX11")]
+		private static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11")]
+		private static extern int XCloseDisplay(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+
+		[DllImport("libX11")]
+		private static extern int XFree(IntPtr data);
+
+		[DllImport("libX11")]
+		private static extern int XSetClassHint(IntPtr display, IntPtr window, ref XClassHint hint);
+
+		/// <summary>The class of the top-level window that holds the form's window.</summary>
+		internal static void SetClass(IntPtr handle, string name, string className)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			if (display == IntPtr.Zero)
+				return;
+			IntPtr root, parent, children;
+			int count;
+			if (XQueryTree(display, handle, out root, out parent, out children, out count) != 0)
+			{
+				if (children != IntPtr.Zero)
+					XFree(children);
+				XClassHint hint = new XClassHint { Name = Marshal.StringToHGlobalAnsi(name), Class = Marshal.StringToHGlobalAnsi(className) };
+				XSetClassHint(display, parent != root ? parent : handle, ref hint);
+				Marshal.FreeHGlobal(hint.Name);
+				Marshal.FreeHGlobal(hint.Class);
+			}
+			XCloseDisplay(display);
 		}
 	}
 }

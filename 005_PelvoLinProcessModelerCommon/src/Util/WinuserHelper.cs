@@ -240,16 +240,8 @@ namespace PelvoLin.ProcessModeler.Common.Util
 		public bool TerminateExcel(string caption)
 		{
 			// XLMAIN is the window class; the caption must equal the window title exactly. The
-			// result is 0 when nothing matches, as on a system without these windows.
-			int hwnd;
-			try
-			{
-				hwnd = FindWindow("XLMAIN", caption);
-			}
-			catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
-			{
-				return false;
-			}
+			// result is 0 when nothing matches.
+			int hwnd = FindWindow("XLMAIN", caption);
 			if (hwnd == 0) 
 			{
 				return false;
