@@ -10,15 +10,18 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using Extensibility;
+using log4net;
 using VisioApplication = Microsoft.Office.Interop.Visio.Application;
 using VisioDocument = Microsoft.Office.Interop.Visio.Document;
 
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
 using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Repository.Transaction;
+using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
@@ -114,58 +117,71 @@ namespace ProcessModeler.Tests.Addin.Repository
 		[Fact]
 		public void ProcessDocumentSavedToTheRepositoryOpensAgainWithItsShapes()
 		{
-			VisioApplication application = new VisioApplication();
-			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-			Array custom = new object[0];
-			application.Visible = false;
-			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-			addin.OnStartupComplete(ref custom);
-			application.Visible = true;
-			try
+			WithAddin(application =>
 			{
-				VisioDocument drawing = Answering(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
-				VisibleVisioDocument process = VisibleVisioDocument.GetInstance(drawing, false);
-				application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.task, VisioDocumentHelper.GetStencil(application.Documents)), 3, 3).Text = "Check order";
+				VisioDocument drawing = NewProcess(application, "Check order");
 
 				// the Repository menu is hidden and its Save entry does nothing without the repository licence
 				Assert.False(application.CommandBars.ActiveMenuBar.FindControl(Tag: "3000", Recursive: true).Visible);
 				((Microsoft.Office.Core.CommandBarButton)application.CommandBars.ActiveMenuBar.FindControl(Tag: "3102", Recursive: true)).Execute();
 				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is SaveForm);
 
-				// below the menu: the save dialog's transaction with the drawing's file, as the dialog stores it
-				string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".vsd");
-				drawing.SaveAsEx(file, (short)Microsoft.Office.Interop.Visio.VisSaveAsFlags.visSaveAsWS);
-				DocumentData document = DocumentData.CreateEmptyDocumentData();
-				document.Name = "Order " + Guid.NewGuid();
-				document.Guid = process.Diagram.GetId();
-				document.Type = PelvoLin.ProcessModeler.Common.ObjectType.Document.BpmnDocument;
-				document.Filename = "order.vsd";
-				document.Revision = new Revision();
-				document.DocumentBinaryData = DocumentBinaryData.CreateDocumentBinaryData(null, null, null, File.ReadAllBytes(file));
-				File.Delete(file);
-				FolderDocumentData folderDocument = FolderDocumentData.CreateEmptyFolderDocumentData();
-				folderDocument.DocumentData = document;
-				FolderData folder = NewFolder();
-				folderDocument.FolderData = folder;
-				new SaveBPDTransaction(folderDocument, process, RepositoryDocument.Make(drawing), true).StartTransactionSynchronous();
-
-				Assert.Contains("Task", DocumentData.LoadFromDB(document.DocumentId).Elements.Cast<ElementData>().Select(e => e.Type));
+				// behind the licence gate: the menu's Save, the new document's first revision
+				string revision = SaveThroughTheMenu(true);
+				Assert.Equal("1", revision);
+				FolderDocumentData saved = RepositoryDocument.Get(drawing).FolderDocumentData;
+				Assert.Contains("Task", DocumentData.LoadFromDB(saved.DocumentData.DocumentId).Elements.Cast<ElementData>().Select(e => e.Type));
 				Answering(() => { drawing.Close(); return 0; });
 				// opened as the explorer opens a document of a folder, read-only
-				Assert.Empty(Answering(() => CloseMessageBoxes(() => new Document().OpenDocument(FolderDocumentData.LoadFromDB(document.DocumentId, folder.FolderId), true))));
+				Assert.Empty(Answering(() => CloseMessageBoxes(() => new Document().OpenDocument(FolderDocumentData.LoadFromDB(saved.DocumentData.DocumentId, saved.FolderId), true))));
 
 				VisioDocument opened = application.ActiveDocument;
 				Assert.NotSame(drawing, opened);
 				Assert.Contains("Check order", opened.Pages[1].Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Select(s => s.Text));
 				// the add-in's open handler takes over the link to the repository document
-				Assert.Equal(document.DocumentId, RepositoryDocument.Get(opened).FolderDocumentData.DocumentData.DocumentId);
-			}
-			finally
+				Assert.Equal(saved.DocumentData.DocumentId, RepositoryDocument.Get(opened).FolderDocumentData.DocumentData.DocumentId);
+			});
+		}
+
+		[Fact]
+		public void DocumentOpenedForUpdateIsCheckedOutAndItsNewRevisionChecksItIn()
+		{
+			WithAddin(application =>
 			{
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				application.Quit();
-			}
+				int id = OpenForUpdate(application, SavedProcess(application));
+				DocumentData opened = DocumentData.LoadFromDB(id);
+				Assert.True(opened.CheckedOutByCurrentUser);
+				Assert.NotNull(opened.RestoreDocumentData);
+
+				Drop(application, "Ship order");
+				Assert.Equal("2", SaveThroughTheMenu(true));
+
+				DocumentData saved = DocumentData.LoadFromDB(id);
+				Assert.Equal("2", saved.Revision.DisplayRevision);
+				Assert.False(saved.CheckedOut);
+				Assert.Null(saved.RestoreDocumentData);
+				Assert.Contains("Ship order", saved.Elements.Cast<ElementData>().Select(e => e.Name));
+			});
+		}
+
+		[Fact]
+		public void ReleaseChecksInTheDocumentOpenedForUpdateAsItWas()
+		{
+			WithAddin(application =>
+			{
+				int id = OpenForUpdate(application, SavedProcess(application));
+				Assert.True(DocumentData.LoadFromDB(id).CheckedOutByCurrentUser);
+
+				// the explorer's "close revision" on the document, behind its permission check
+				DBAccess.Instance.BeginGlobalOperation(true);
+				DocumentData.LoadFromDB(id).CheckInDocument();
+				Commit();
+
+				DocumentData released = DocumentData.LoadFromDB(id);
+				Assert.False(released.CheckedOut);
+				Assert.Null(released.RestoreDocumentData);
+				Assert.Equal("1", released.Revision.DisplayRevision);
+			});
 		}
 
 		[Fact]
@@ -208,27 +224,24 @@ namespace ProcessModeler.Tests.Addin.Repository
 		[Fact]
 		public void RevertPutsBackTheDocumentAsItWasBeforeTheCheckout()
 		{
-			DocumentData document = SaveNewDocument(NewFolder(), "first");
-			Document code = new Document();
+			WithAddin(application =>
+			{
+				int id = OpenForUpdate(application, SavedProcess(application));
+				Drop(application, "Ship order");
+				Assert.Equal("1", SaveThroughTheMenu(false));
+				Assert.Contains("Ship order", DocumentData.LoadFromDB(id).Elements.Cast<ElementData>().Select(e => e.Name));
 
-			DBAccess.Instance.BeginGlobalOperation();
-			Assert.True(code.CheckoutDocument(DocumentData.LoadFromDB(document.DocumentId)));
-			Commit();
-			DocumentData changed = DocumentData.LoadFromDB(document.DocumentId);
-			Assert.True(changed.CheckedOutByCurrentUser);
-			changed.Description = "changed";
-			changed.DocumentBinaryData.Content = Encoding.UTF8.GetBytes("Changed content");
-			DBAccess.Instance.BeginGlobalOperation();
-			DBAccess.Instance.Update(changed);
-			Commit();
+				// the menu's Revert, confirmed
+				Answering(() => { MenuHandler("RepositoryMenu_Revert"); return 0; });
 
-			code.RevertDocument(DocumentData.LoadFromDB(document.DocumentId));
-
-			DocumentData reverted = DocumentData.LoadFromDB(document.DocumentId);
-			Assert.Equal("first", reverted.Description);
-			Assert.Equal("Content", Encoding.UTF8.GetString(reverted.DocumentBinaryData.Content));
-			Assert.False(reverted.CheckedOut);
-			Assert.Equal(string.Empty, code.GetCheckoutUser(document.DocumentId));
+				DocumentData reverted = DocumentData.LoadFromDB(id);
+				Assert.DoesNotContain("Ship order", reverted.Elements.Cast<ElementData>().Select(e => e.Name));
+				Assert.False(reverted.CheckedOut);
+				Assert.Equal(string.Empty, new Document().GetCheckoutUser(id));
+				// the document is open again as it was
+				Assert.Contains("Check order", application.ActiveDocument.Pages[1].Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Select(s => s.Text));
+				Assert.DoesNotContain("Ship order", application.ActiveDocument.Pages[1].Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Select(s => s.Text));
+			});
 		}
 
 		[Fact]
@@ -276,18 +289,209 @@ namespace ProcessModeler.Tests.Addin.Repository
 			}
 		}
 
+		[Fact]
+		public void NewPackageStopsAtTheRepositorysOwnLicence()
+		{
+			FolderData folder = NewFolder();
+			string revision = null;
+			List<string> messages = new List<string>();
+			// the explorer's New package, behind the folder's permission check; the user OKs the dialog
+			using (PelvoLin.ProcessModeler.Addin.Repository.Package.PackageDefinitionForm packageForm = new PelvoLin.ProcessModeler.Addin.Repository.Package.PackageDefinitionForm())
+			{
+				packageForm.New(folder.FolderId);
+				Answering(() => packageForm.ShowDialog(), dialog =>
+				{
+					if (dialog.GetType().Name == "MessageBoxForm")
+					{
+						messages.Add(MessageText(dialog));
+						return false;
+					}
+					revision = Field<TextBox>(dialog, "textBoxRevision").Text;
+					Field<Button>(dialog, "buttonOK").PerformClick();
+					// the dialog stays open after the refusal; the user cancels it
+					dialog.DialogResult = DialogResult.Cancel;
+					return true;
+				});
+			}
+
+			Assert.Equal("1", revision);
+			Assert.Equal(new[] { string.Format(CoreResourceHelper.Instance.GetStringValue("repository.error.license.max.docs"), AccessQuery.GetMaxDocs()) }, messages);
+			Assert.Empty(new Folder().GetReferencedDocuments(folder).Cast<DocumentData>());
+		}
+
+		[Fact]
+		public void TransactionProgressShowsTheSaveThatRuns()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "pmlog-" + Guid.NewGuid().ToString("N") + ".txt");
+			try
+			{
+				WithAddin(application =>
+				{
+					NewProcess(application, "Check order");
+					// the add-in's log, to a file of the test's
+					PMLogger.Instance.SetLogConfiguration((int)PMLogger.LogLevels.Normal, 0, path, false);
+					TransactionProgress progress = TransactionProgress.Instance;
+					Form window = null;
+					int rows = 0;
+					// while the save runs: the menu's Transaction progress, behind its licence gate
+					SaveThroughTheMenu(true, null, () =>
+					{
+						typeof(TransactionProgress).GetMethod("InitForm", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(progress, null);
+						window = Field<Form>(progress, "transactionProgressStyleForm");
+						window.Visible = true;
+						progress.AddEvents(TransactionManager.Instance);
+						object list = Field<object>(window, "glacialListTransactions");
+						object items = list.GetType().GetProperty("Items").GetValue(list, null);
+						rows = window.Visible ? (int)items.GetType().GetProperty("Count", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(items, null) : 0;
+					});
+
+					Assert.Equal(1, rows);
+					window.Close();
+				});
+				Assert.DoesNotContain("EntryPointNotFoundException", ReadLog(path));
+			}
+			finally
+			{
+				LogManager.ResetConfiguration();
+				File.Delete(path);
+			}
+		}
+
+		private static string ReadLog(string path)
+		{
+			using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			using (StreamReader reader = new StreamReader(stream))
+			{
+				return reader.ReadToEnd();
+			}
+		}
+
 		private static IEnumerable<Control> Descendants(Control control)
 		{
 			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 		}
 
 		/// <summary>
-		/// Runs the action while a user answers its modal dialogs: the evaluation screen with
-		/// "evaluate", every other dialog with OK.
+		/// Visio with the add-in connected as at Visio's start, for the job; then shut down.
 		/// </summary>
-		private static T Answering<T>(Func<T> action)
+		private static void WithAddin(Action<VisioApplication> job)
+		{
+			VisioApplication application = new VisioApplication();
+			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
+			Array custom = new object[0];
+			application.Visible = false;
+			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+			addin.OnStartupComplete(ref custom);
+			application.Visible = true;
+			try
+			{
+				job(application);
+			}
+			finally
+			{
+				addin.OnBeginShutdown(ref custom);
+				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+				application.Quit();
+			}
+		}
+
+		/// <summary>A new BPMN diagram with a task.</summary>
+		private static VisioDocument NewProcess(VisioApplication application, string task)
+		{
+			VisioDocument drawing = Answering(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+			VisibleVisioDocument.GetInstance(drawing, false);
+			Drop(application, task);
+			return drawing;
+		}
+
+		private static void Drop(VisioApplication application, string task)
+		{
+			application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.task, VisioDocumentHelper.GetStencil(application.Documents)), 3, 3).Text = task;
+		}
+
+		/// <summary>A new process with the task "Check order", saved through the menu and closed; its name.</summary>
+		private static string SavedProcess(VisioApplication application)
+		{
+			VisioDocument drawing = NewProcess(application, "Check order");
+			string name = "Order " + Guid.NewGuid();
+			SaveThroughTheMenu(true, name);
+			Answering(() => { drawing.Close(); return 0; });
+			return name;
+		}
+
+		/// <summary>
+		/// The Open dialog finds the process by its name, and it is opened for update as the menu's
+		/// Open opens it, behind the document's permission check; its id.
+		/// </summary>
+		private static int OpenForUpdate(VisioApplication application, string name)
+		{
+			FolderDocumentData found;
+			using (OpenForm openForm = new OpenForm())
+			{
+				openForm.Show();
+				openForm.RepositorySearchControl.Controls.OfType<TextBox>().Single().Text = name;
+				openForm.RepositorySearchControl.Controls.OfType<Button>().Single().PerformClick();
+				found = openForm.FolderDocumentData;
+			}
+			Assert.Empty(Answering(() => CloseMessageBoxes(() => new Document().OpenVisioDocument(found, false))));
+			Assert.Equal(found.DocumentData.DocumentId, RepositoryDocument.Get(application.ActiveDocument).FolderDocumentData.DocumentData.DocumentId);
+			return found.DocumentData.DocumentId;
+		}
+
+		/// <summary>The handler of a Repository menu entry, as the entry calls it behind the licence gate.</summary>
+		private static void MenuHandler(string handler)
+		{
+			typeof(VisioMenu).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(VisioMenu.Instance, null);
+		}
+
+		/// <summary>
+		/// The menu's Save on the active document; the user answers the save dialog with OK (which
+		/// waits on the repository's licence row, passed over), with or without a new revision, and
+		/// the save's transaction runs to its end. Gives the revision that the dialog showed.
+		/// </summary>
+		private static string SaveThroughTheMenu(bool newRevision, string name = null, Action whileSaving = null)
+		{
+			string revision = null;
+			Answering(() => { MenuHandler("RepositoryMenu_Save"); return 0; }, dialog =>
+			{
+				if (!(dialog is SaveForm))
+					return false;
+				CheckBox newRevisionBox = Field<CheckBox>(dialog, "checkBoxNewRevision");
+				if (newRevisionBox.Enabled)
+					newRevisionBox.Checked = newRevision;
+				if (name != null)
+					Field<TextBox>(dialog, "textBoxName").Text = name;
+				revision = Field<Label>(dialog, "labelRevisionData").Text;
+				Button ok = Field<Button>(dialog, "buttonOK");
+				ok.Enabled = true;
+				ok.PerformClick();
+				if (whileSaving != null)
+					whileSaving();
+				return true;
+			});
+			DateTime end = DateTime.Now.AddSeconds(30);
+			while (TransactionManager.Instance.HasTransactions && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+			Assert.False(TransactionManager.Instance.HasTransactions);
+			return revision;
+		}
+
+		private static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		/// <summary>
+		/// Runs the action while a user answers its modal dialogs: the evaluation screen with
+		/// "evaluate", a dialog that the answer takes (true) as it says, every other dialog with OK.
+		/// </summary>
+		private static T Answering<T>(Func<T> action, Func<Form, bool> answer = null)
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+			HashSet<Form> answered = new HashSet<Form>();
 			timer.Tick += delegate
 			{
 				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
@@ -298,10 +502,17 @@ namespace ProcessModeler.Tests.Addin.Repository
 					Call(dialog, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 380, 360, 0));
 					Call(dialog, "OnClick", EventArgs.Empty);
 				}
-				else if (dialog.AcceptButton != null)
-					dialog.AcceptButton.PerformClick();
-				else
-					dialog.DialogResult = DialogResult.OK;
+				else if (answer == null)
+					Accept(dialog);
+				else if (answered.Add(dialog))
+				{
+					// each dialog once, after this tick: as the answer says, otherwise with OK
+					dialog.BeginInvoke(new MethodInvoker(() =>
+					{
+						if (!answer(dialog))
+							Accept(dialog);
+					}));
+				}
 			};
 			timer.Start();
 			try
@@ -312,6 +523,14 @@ namespace ProcessModeler.Tests.Addin.Repository
 			{
 				timer.Stop();
 			}
+		}
+
+		private static void Accept(Form dialog)
+		{
+			if (dialog.AcceptButton != null)
+				dialog.AcceptButton.PerformClick();
+			else
+				dialog.DialogResult = DialogResult.OK;
 		}
 
 		private static int[] DocumentIds(ICollection documents)
