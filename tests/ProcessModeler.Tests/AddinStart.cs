@@ -24,7 +24,7 @@ namespace ProcessModeler.Tests
 
 		public static void Call(Control control, string method, EventArgs e)
 		{
-			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+			control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
 		}
 	}
 }

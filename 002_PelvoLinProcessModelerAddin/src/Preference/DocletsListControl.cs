@@ -95,6 +95,8 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
       comboBoxPattern.Items.Add("");
 
       listViewDocDefs.Items.Clear();
+      // The columns are added below on each call.
+      listViewDocDefs.Columns.Clear();
 
       // A null list offers all four patterns. Otherwise a pattern is offered only if its Name
       // equals the localized display name. The order is generic, activity, pool, lane.

@@ -14,8 +14,12 @@ using Extensibility;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;
+using PelvoLin.ProcessModeler.Addin.Preference;
+using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.Util;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
@@ -56,6 +60,12 @@ namespace ProcessModeler.Tests.Addin.Docs
 
 			public Session()
 			{
+				// The documentation wizard's template helper and the patterns it read last live as long as
+				// the process (Visio runs once a process), and the add-in's shutdown ends the helper; each
+				// test is a Visio of its own.
+				Type templateHelper = typeof(PelvoLin.ProcessModeler.Addin.DocumentationWizard.TemplateHelper);
+				templateHelper.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				templateHelper.GetField("lastPatterns", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new DocumentPattern[0]);
 				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
 				Array custom = new object[0];
 				// The splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in.
@@ -118,7 +128,8 @@ namespace ProcessModeler.Tests.Addin.Docs
 		/// <summary>
 		/// Runs the action while the user answers each new modal dialog: the evaluation screens get
 		/// "evaluate" and OK until they close; a message box is noted and closed; any other dialog goes to the answer
-		/// (true when it handled the dialog, else it is asked again). The texts of the message boxes are returned.
+		/// (true when it handled the dialog, else it is asked again). The texts of the message boxes (and the
+		/// failures of the answers) are returned.
 		/// </summary>
 		private static List<string> Answering(Func<Form, bool> answer, Action action)
 		{
@@ -159,8 +170,17 @@ namespace ProcessModeler.Tests.Addin.Docs
 						Form asked = dialog;
 						asked.BeginInvoke((MethodInvoker)delegate
 						{
-							if (!answer(asked))
-								seen.Remove(asked);
+							try
+							{
+								if (!answer(asked))
+									seen.Remove(asked);
+							}
+							catch (Exception e)
+							{
+								// an answer that fails is noted with the messages, and its dialog closed
+								messages.Add(e.ToString());
+								asked.Close();
+							}
 						});
 					}
 				}
@@ -207,6 +227,72 @@ namespace ProcessModeler.Tests.Addin.Docs
 			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 		}
 
+		/// <summary>Lets the program work until the condition holds, a minute at most.</summary>
+		private static void Until(Func<bool> condition)
+		{
+			DateTime until = DateTime.Now.AddSeconds(60);
+			while (!condition() && DateTime.Now < until)
+			{
+				System.Windows.Forms.Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+		}
+
+		/// <summary>
+		/// In the process documentation dialog the user picks the shipped template on the first tab (the
+		/// doclets have a tab of their own) and creates the documentation without opening Word.
+		/// </summary>
+		private static void CreateFromShippedTemplate(Form dialog)
+		{
+			ListView templates = Controls(Named<TabControl>(dialog, "tabControlTemplates").TabPages[0]).OfType<ListView>().Single();
+			ListViewItem template = templates.Items.Cast<ListViewItem>().Single(i => Path.GetFileName(i.SubItems[1].Text) == "default.dot");
+			template.Focused = true;
+			template.Selected = true;
+			Named<CheckBox>(dialog, "checkBoxOpenWord").Checked = false;
+			Named<Button>(dialog, "buttonOk").PerformClick();
+		}
+
+		/// <summary>
+		/// The documentation wizard as the user goes through it: the shipped template clicked in the
+		/// template tree, Next, and once the doclets page lists the template's patterns (read in the
+		/// background) the page goes to the action, which closes the wizard.
+		/// </summary>
+		private static bool Wizard(Form wizard, Action<Form> docletsPage)
+		{
+			if (wizard.GetType().Name != "DocumentationWizardForm")
+				return false;
+			TreeView tree = Named<TreeView>(wizard, "treeViewTemplates");
+			Func<TreeNode> shipped = () => tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Text == "default");
+			// the tree is filled a moment after the wizard opens
+			Until(() => shipped() != null);
+			TreeNode template = shipped();
+			tree.SelectedNode = template;
+			Call(tree, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(template, MouseButtons.Left, 1, 0, 0));
+			Named<Button>(wizard, "buttonNext").PerformClick();
+			ComboBox patterns = Named<ComboBox>(wizard, "comboBoxPattern");
+			Until(() => patterns.Items.Count > 1);
+			docletsPage(wizard);
+			return true;
+		}
+
+		private static string DocumentText(string file)
+		{
+			Interop.Word.Application word = new Interop.Word.ApplicationClass();
+			object name = file, missing = System.Reflection.Missing.Value;
+			Interop.Word.Document document = word.Documents.Open(ref name, ref missing, ref missing, ref missing, ref missing, ref missing,
+				ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+			string text = document.Content.Text;
+			word.Quit(ref missing, ref missing, ref missing);
+			return text;
+		}
+
+		/// <summary>The next start of the add-in is a first one: it copies the shipped templates and doclets to the user's folder.</summary>
+		private static void FirstStartNext()
+		{
+			Preferences.Instance.SetBool(Preferences.EntryId.FirstTimeCopy, true);
+			Preferences.Instance.StoreToRegistry(Preferences.EntryId.FirstTimeCopy);
+		}
+
 		[Fact]
 		public void TheProcessDocumentationFromTheShippedTemplateHoldsTheActivitiesAndTheirAttributes()
 		{
@@ -217,13 +303,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				{
 					if (dialog.GetType().Name == "CreateDocumentationForm")
 					{
-						// the user picks the shipped template on the first tab (the doclets have a tab of their own)
-						ListView templates = Controls(Named<TabControl>(dialog, "tabControlTemplates").TabPages[0]).OfType<ListView>().Single();
-						ListViewItem template = templates.Items.Cast<ListViewItem>().Single(i => Path.GetFileName(i.SubItems[1].Text) == "default.dot");
-						template.Focused = true;
-						template.Selected = true;
-						Named<CheckBox>(dialog, "checkBoxOpenWord").Checked = false;
-						Named<Button>(dialog, "buttonOk").PerformClick();
+						CreateFromShippedTemplate(dialog);
 						return true;
 					}
 					return SaveAs(dialog, file);
@@ -231,13 +311,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				Assert.Empty(messages);
 			}
 
-			Interop.Word.Application word = new Interop.Word.ApplicationClass();
-			object name = file, missing = System.Reflection.Missing.Value;
-			Interop.Word.Document document = word.Documents.Open(ref name, ref missing, ref missing, ref missing, ref missing, ref missing,
-				ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
-			string text = document.Content.Text;
-			word.Quit(ref missing, ref missing, ref missing);
-
+			string text = DocumentText(file);
 			Assert.Contains("Activities", text);
 			Assert.Contains("Check order", text);
 			Assert.Contains("Checks the order against the stock", text);
@@ -248,6 +322,80 @@ namespace ProcessModeler.Tests.Addin.Docs
 			Assert.DoesNotContain("<unable to insert picture>", text);
 			using (DocumentFormat.OpenXml.Packaging.WordprocessingDocument saved = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(file, false))
 				Assert.NotEmpty(saved.MainDocumentPart.ImageParts);
+		}
+
+		[Fact]
+		public void TheWizardsDocletsPageListsThePatternsOfTheTemplateOnceTheyAreRead()
+		{
+			List<string> patterns = null;
+			using (Session session = new Session())
+			{
+				List<string> messages = session.Click(MenuProcessDocumentation, dialog =>
+				{
+					if (dialog.GetType().Name == "CreateDocumentationForm")
+					{
+						Named<Button>(dialog, "buttonWizard").PerformClick();
+						Named<Button>(dialog, "buttonCancel").PerformClick();
+						return true;
+					}
+					return Wizard(dialog, wizard =>
+					{
+						patterns = Named<ComboBox>(wizard, "comboBoxPattern").Items.Cast<object>().Select(Convert.ToString).ToList();
+						Named<Button>(wizard, "buttonCancel").PerformClick();
+					});
+				});
+				Assert.Empty(messages);
+			}
+
+			// the blank entry, then the patterns that the shipped template holds
+			Assert.Equal(new[] { "", "activity", "pool", "lane" }.Select(p => p.Length == 0 ? p : CoreResourceHelper.Instance.GetStringValue("pm.processdoc.pattern." + p)), patterns);
+		}
+
+		[Fact]
+		public void ALineAddedToADocletInTheWizardAppearsWithTheRestOfTheDocletInTheProcessDocumentation()
+		{
+			string file = Path.Combine(folder, "process.docx");
+			FirstStartNext();
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> messages = session.Click(MenuProcessDocumentation, dialog =>
+					{
+						if (dialog.GetType().Name == "CreateDocumentationForm")
+						{
+							Named<Button>(dialog, "buttonWizard").PerformClick();
+							CreateFromShippedTemplate(dialog);
+							return true;
+						}
+						if (SaveAs(dialog, file))
+							return true;
+						return Wizard(dialog, wizard =>
+						{
+							// the activity pattern's doclet of tasks gets a line at its start, and is saved
+							ComboBox patterns = Named<ComboBox>(wizard, "comboBoxPattern");
+							patterns.SelectedItem = CoreResourceHelper.Instance.GetStringValue("pm.processdoc.pattern.activity");
+							ListView doclets = Named<ListView>(wizard, "listViewDocDefs");
+							doclets.Items.Cast<ListViewItem>().First(i => i.SubItems[1].Text.EndsWith("Task.doc")).Selected = true;
+							RichTextBoxExtended editor = Controls(wizard).OfType<RichTextBoxExtended>().Single();
+							RichTextBox box = editor.RichTextBox;
+							Until(() => box.Enabled && box.Text.Length > 0);
+							box.Select(0, 0);
+							box.SelectedText = "Checked by the wizard\n";
+							Field<ToolStripButton>(editor, "buttonSave").PerformClick();
+							Named<Button>(wizard, "buttonFinish").PerformClick();
+						});
+					});
+					Assert.Empty(messages);
+				}
+			}
+			finally
+			{
+				// the shipped templates come back for the next tests
+				FirstStartNext();
+			}
+
+			Assert.Contains("Checked by the wizard\rCheck order\rTask, task type None\rPerformers: \rDocumentation: Checks the order against the stock\r", DocumentText(file));
 		}
 
 		[Fact]
@@ -354,12 +502,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				List<string> messages = Answering(dialog => SaveAs(dialog, file), () =>
 				{
 					Named<Button>(simulation, "buttonAnalysisStart").PerformClick();
-					DateTime until = DateTime.Now.AddSeconds(60);
-					while (!File.Exists(file) && DateTime.Now < until)
-					{
-						System.Windows.Forms.Application.DoEvents();
-						System.Threading.Thread.Sleep(20);
-					}
+					Until(() => File.Exists(file));
 				});
 				Assert.Empty(messages);
 			}
