@@ -422,7 +422,8 @@ namespace PelvoLin.ProcessModeler.Addin
 
 		/// <summary>
 		/// Opens a hyperlink of an element or diagram: the only one at once, of several the one the
-		/// user chooses.
+		/// user chooses. Its hyperlinks are its own and those of its user-defined attributes, as the
+		/// ShapeUpdater hands them to the shape.
 		/// </summary>
 		public void ShowHyperlinks(BPMNObject bpmnObject)
 		{
@@ -430,7 +431,11 @@ namespace PelvoLin.ProcessModeler.Addin
 			{
 				return;
 			}
-			ArrayList hyperlinks = bpmnObject.GetHyperlinksCollection();
+			ArrayList hyperlinks = new ArrayList(bpmnObject.GetHyperlinksCollection());
+			foreach (UserDefinedAttribute uda in bpmnObject.GetUserDefinedAttributes())
+			{
+				hyperlinks.AddRange(uda.GetHyperlinksCollection());
+			}
 			if (hyperlinks.Count == 0)
 			{
 				return;

@@ -19,6 +19,7 @@ using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
+using Hyperlink = PelvoLin.ProcessModeler.Core.Util.Hyperlink;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
 using static ProcessModeler.Tests.AddinStart;
 
@@ -253,6 +254,51 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TheHyperlinksEntriesOpenTheLinksAddedToTheUserDefinedAttributes()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					// The user gave an attribute of the task two links and one of the diagram one
+					// (Hyperlinks > Manipulate); each link is a program that notes its opening.
+					AddLinks(session.Element(task), folder, "order-form", "stock-list");
+					AddLinks(session.Process.Diagram, folder, "handbook");
+					session.Select(task);
+
+					// Element > Hyperlinks on the task lists its links; the user picks the second.
+					List<string> listed = null;
+					session.Application.CommandBars.PopupHandler = (bar, x, y) => Answering(dialog =>
+					{
+						ListBox links = dialog.Controls.OfType<ListBox>().Single();
+						listed = links.Items.Cast<string>().ToList();
+						links.SelectedIndex = 1;
+					}, () => { ((CommandBarButton)bar.FindControl(Tag: "34", Recursive: true)).Execute(); return 0; });
+					session.Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, 3, 3);
+					// Processmodeler > Diagram > Hyperlinks opens the diagram's only link at once.
+					session.Click(2024);
+
+					Assert.Equal(2, listed.Count);
+					Assert.Contains("order-form", listed[0]);
+					Func<string, bool> opened = name => File.Exists(Path.Combine(folder, name + ".opened"));
+					DateTime until = DateTime.Now.AddSeconds(10);
+					while (!(opened("stock-list") && opened("handbook")) && DateTime.Now < until)
+						System.Threading.Thread.Sleep(50);
+					Assert.True(opened("stock-list"));
+					Assert.True(opened("handbook"));
+					Assert.False(opened("order-form"));
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
 		public void AnXpdlExportFromTheMenuWritesAFileThatListsTheTasks()
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xpdl");
@@ -331,6 +377,25 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				formats.SelectedItem = formats.Items.Cast<object>().First(item => Convert.ToString(item) == format);
 			else if (name != null)
 				name.Text = path;
+		}
+
+		/// <summary>
+		/// A user-defined attribute of the owner with a link to each named program in the folder (a
+		/// script that leaves a file named after it with ".opened").
+		/// </summary>
+		private static void AddLinks(BPMNObject owner, string folder, params string[] names)
+		{
+			UserDefinedAttribute sources = new UserDefinedAttribute("Sources", null, "String", null, null);
+			owner.AddUserDefinedAttribute(sources);
+			List<Hyperlink> links = new List<Hyperlink>();
+			foreach (string name in names)
+			{
+				string program = Path.Combine(folder, name);
+				File.WriteAllText(program, "#!/bin/sh\ntouch \"$0.opened\"\n");
+				System.Diagnostics.Process.Start("chmod", "+x " + program).WaitForExit();
+				links.Add(new Hyperlink(program, name));
+			}
+			sources.SetHyperlinks(links);
 		}
 
 		private static IEnumerable<Control> AllControls(Control parent)
