@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -100,13 +102,19 @@ namespace ProcessModeler.Tests.OfficeImport
 		private static string Import(Func<string> import, int expectedMessages)
 		{
 			string path = null;
-			Assert.Equal(expectedMessages, CloseMessageBoxes(() => path = import()));
+			List<string> messages = CloseMessageBoxes(() => path = import());
+			Assert.True(expectedMessages == messages.Count, "The import showed: " + string.Join(" | ", messages));
 			return path;
 		}
 
-		private static int CloseMessageBoxes(Action action)
+		/// <summary>
+		/// Closes each message box that comes up while the action runs and gives their texts; a box that
+		/// was open before (left by another part of the suite) is not the action's.
+		/// </summary>
+		private static List<string> CloseMessageBoxes(Action action)
 		{
-			int closed = 0;
+			List<string> messages = new List<string>();
+			HashSet<Form> before = new HashSet<Form>(System.Windows.Forms.Application.OpenForms.Cast<Form>());
 			ManualResetEvent done = new ManualResetEvent(false);
 			Thread watcher = new Thread(() =>
 			{
@@ -116,10 +124,11 @@ namespace ProcessModeler.Tests.OfficeImport
 					{
 						foreach (Form form in System.Windows.Forms.Application.OpenForms)
 						{
-							if (form.GetType().Name == "MessageBoxForm" && form.Visible && form.Tag == null)
+							if (form.GetType().Name == "MessageBoxForm" && form.Visible && form.Tag == null && !before.Contains(form))
 							{
 								form.Tag = "closed";
-								closed++;
+								// Mono's message box keeps its text in a private field.
+								messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
 								form.BeginInvoke(new MethodInvoker(form.Close));
 							}
 						}
@@ -141,7 +150,7 @@ namespace ProcessModeler.Tests.OfficeImport
 				done.Set();
 				watcher.Join();
 			}
-			return closed;
+			return messages;
 		}
 
 		private static Page OpenDrawing(string path)

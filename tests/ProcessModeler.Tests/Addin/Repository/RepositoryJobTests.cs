@@ -546,7 +546,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 			timer.Tick += delegate
 			{
 				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-				if (dialog == null || (answer != null && answer(dialog)))
+				if (dialog == null)
 					return;
 				if (dialog.GetType().Name == "StartupForm")
 				{
