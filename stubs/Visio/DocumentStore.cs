@@ -14,7 +14,7 @@
 //     </Master>
 //   </Masters>
 //   <Pages>
-//     <Page ID="0" Name="Page-1" NameU="Page-1" Background="0" BackPage="" ThemeColors="0" ThemeEffects="0">
+//     <Page ID="0" Name="Page-1" NameU="Page-1" Background="0" BackPage="" ThemeColors="0" ThemeEffects="0">  (the IDs of the theme masters, 0: none)
 //       <PageSheet> cells (PageWidth ...), sections (Layers ...), <Shapes>, <Connects> </PageSheet>
 //     </Page>
 //   </Pages>
@@ -153,8 +153,8 @@ namespace Microsoft.Office.Interop.Visio
 				element.SetAttribute("NameU", page.NameU);
 				element.SetAttribute("Background", page.background ? "1" : "0");
 				element.SetAttribute("BackPage", page.backPage == null ? "" : page.backPage.Name);
-				element.SetAttribute("ThemeColors", page.themeColors.ToString(CultureInfo.InvariantCulture));
-				element.SetAttribute("ThemeEffects", page.themeEffects.ToString(CultureInfo.InvariantCulture));
+				element.SetAttribute("ThemeColors", page.themeColors == null ? "0" : page.themeColors.id.ToString(CultureInfo.InvariantCulture));
+				element.SetAttribute("ThemeEffects", page.themeEffects == null ? "0" : page.themeEffects.id.ToString(CultureInfo.InvariantCulture));
 				WriteSheet(Child(element, "PageSheet"), page.pageSheet);
 			}
 
@@ -370,8 +370,8 @@ namespace Microsoft.Office.Interop.Visio
 				page.name = Attribute(element, "Name", "Page-" + (document.pages.Count + 1));
 				page.nameU = Attribute(element, "NameU", page.name);
 				page.background = Attribute(element, "Background", "0") == "1";
-				page.themeColors = int.Parse(Attribute(element, "ThemeColors", "0"), CultureInfo.InvariantCulture);
-				page.themeEffects = int.Parse(Attribute(element, "ThemeEffects", "0"), CultureInfo.InvariantCulture);
+				page.themeColors = document.masters.Find(m => m.id.ToString(CultureInfo.InvariantCulture) == Attribute(element, "ThemeColors", "0"));
+				page.themeEffects = document.masters.Find(m => m.id.ToString(CultureInfo.InvariantCulture) == Attribute(element, "ThemeEffects", "0"));
 				string backPage = Attribute(element, "BackPage", "");
 				if (backPage.Length > 0)
 					backPages[page] = backPage;

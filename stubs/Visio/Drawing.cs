@@ -180,6 +180,8 @@ namespace Microsoft.Office.Interop.Visio
 			double centerX = dropped.oneD ? (dropped.CellValue("BeginX") + dropped.CellValue("EndX")) / 2 : dropped.CellValue("PinX");
 			double centerY = dropped.oneD ? (dropped.CellValue("BeginY") + dropped.CellValue("EndY")) / 2 : dropped.CellValue("PinY");
 			dropped.MoveBy(x - centerX, y - centerY);
+			if (dropped.ContainingPage != null)
+				dropped.ContainingPage.ApplyThemeColors(dropped);
 			dropped.RaiseAdded();
 			return dropped;
 		}

@@ -18,8 +18,9 @@ namespace Microsoft.Office.Interop.Visio
 		internal string nameU;
 		internal bool background;
 		internal Page backPage;
-		internal int themeColors;
-		internal int themeEffects;
+		/// <summary>The theme masters of the page (null: no theme).</summary>
+		internal Master themeColors;
+		internal Master themeEffects;
 
 		internal IVPage()
 		{
@@ -120,25 +121,67 @@ namespace Microsoft.Office.Interop.Visio
 			}
 		}
 
-		/// <summary>The theme colors of the page (a visThemeColors value).</summary>
+		/// <summary>
+		/// The theme colors of the page: a theme colors master of the document, or visThemeColorsNone.
+		/// Setting a theme gives the page's shapes its colors (see ApplyThemeColors).
+		/// </summary>
 		public object ThemeColors
 		{
-			get { return themeColors; }
+			get { return themeColors == null ? (object)VisThemeColors.visThemeColorsNone : themeColors; }
 			set
 			{
-				themeColors = Convert.ToInt32(value);
+				themeColors = ThemeMaster(value, VisMasterTypes.visTypeThemeColors);
+				foreach (Shape shape in pageSheet.children)
+					ApplyThemeColors(shape);
 				Changed();
 			}
 		}
 
+		/// <summary>The theme effects of the page: a theme effects master of the document, or visThemeEffectsNone.</summary>
 		public object ThemeEffects
 		{
-			get { return themeEffects; }
+			get { return themeEffects == null ? (object)VisThemeEffects.visThemeEffectsNone : themeEffects; }
 			set
 			{
-				themeEffects = Convert.ToInt32(value);
+				themeEffects = ThemeMaster(value, VisMasterTypes.visTypeThemeEffects);
 				Changed();
 			}
+		}
+
+		/// <summary>The theme master that a value names: a master of the type, or none (0); this Visio has no built-in themes.</summary>
+		private static Master ThemeMaster(object value, VisMasterTypes type)
+		{
+			Master master = value as Master;
+			if (master != null && master.masterType == (short)type)
+				return master;
+			if (master == null && !(value is IVShape) && Convert.ToInt32(value) == 0)
+				return null;
+			throw new COMException("Not a theme of this kind: " + value);
+		}
+
+		/// <summary>
+		/// Gives the shape (and the shapes in it) the colors of the page's theme, as the theme's User
+		/// cells hold them: fill, line (the connector color for a 1-D shape) and text; a shape whose
+		/// LockThemeColors is set keeps its colors.
+		/// </summary>
+		internal void ApplyThemeColors(Shape shape)
+		{
+			if (themeColors == null || themeColors.pageSheet.children.Count == 0 || shape.CellValue("LockThemeColors") != 0)
+				return;
+			Shape theme = themeColors.pageSheet.children[0];
+			ThemeColor(theme, "msvThemeFillColor", shape, "FillForegnd");
+			ThemeColor(theme, shape.oneD ? "msvThemeConnectorColor" : "msvThemeLineColor", shape, "LineColor");
+			if (shape.FindCell("Char.Color", false) != null)
+				ThemeColor(theme, "msvThemeTextColor", shape, "Char.Color");
+			foreach (Shape child in shape.children)
+				ApplyThemeColors(child);
+		}
+
+		private static void ThemeColor(Shape theme, string themeCell, Shape shape, string cell)
+		{
+			Cell color = theme.FindCell("User." + themeCell, false);
+			if (color != null)
+				shape.SetCellFormula(cell, color.FormulaU);
 		}
 
 		public Shape Drop(object ObjectToDrop, double xPos, double yPos)

@@ -3,15 +3,17 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Xml;
 using log4net;
+using log4net.Appender;
 using log4net.Config;
 
 namespace PelvoLin.ProcessModeler.Common.Logger
 {
 	/// <summary>
 	/// The process-wide logger of the Process Modeler. It writes through the log4net logger named
-	/// after this type, which LogConfiguration sets up with the file, levels and lock the
-	/// preferences hold.
+	/// after this type, which LogConfiguration sets up with the file and levels the preferences
+	/// hold; the file is held only while an entry is written (see Apply).
 	/// </summary>
 	public sealed class PMLogger
 	{
@@ -103,7 +105,14 @@ namespace PelvoLin.ProcessModeler.Common.Logger
 		private void Apply(LogConfiguration newConfiguration)
 		{
 			LogManager.ResetConfiguration();
-			XmlConfigurator.Configure(newConfiguration.GetConfigurationElement());
+			// The log options create, replace and empty the log file while logging runs, so the
+			// appender holds the file only while it writes an entry (exclusively for that write).
+			XmlElement element = (XmlElement)newConfiguration.GetConfigurationElement().CloneNode(true);
+			foreach (XmlElement lockingModel in element.GetElementsByTagName("lockingModel"))
+			{
+				lockingModel.SetAttribute("type", typeof(FileAppender.MinimalLock).FullName);
+			}
+			XmlConfigurator.Configure(element);
 			configuration = newConfiguration;
 		}
 

@@ -560,14 +560,14 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 
 		#region Names
 
-		/// <summary>The names from the top attribute down, joined by the separator; with the element prefix the holder's display text leads.</summary>
+		/// <summary>The names from the top attribute down, joined by the separator; with the element prefix the holder's type name leads.</summary>
 		public string GetFullQualifiedName(char separator, bool withElementPrefix)
 		{
 			string name = Name;
 			for (SystemDefinedAttribute p = parent; p != null; p = p.parent)
 				name = p.Name + separator + name;
 			if (withElementPrefix && AttributeHolder != null)
-				name = AttributeHolder.DisplayText + separator + name;
+				name = AttributeHolder.Name + separator + name;
 			return name;
 		}
 

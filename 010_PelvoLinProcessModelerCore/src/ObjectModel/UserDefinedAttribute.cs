@@ -254,7 +254,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			for (UserDefinedAttribute p = parent; p != null; p = p.parent)
 				fullName = p.name + separator + fullName;
 			if (withElementPrefix && AttributeHolder != null)
-				fullName = AttributeHolder.DisplayText + separator + fullName;
+				fullName = AttributeHolder.Name + separator + fullName;
 			return fullName;
 		}
 

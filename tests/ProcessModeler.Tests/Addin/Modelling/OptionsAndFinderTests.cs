@@ -11,6 +11,7 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Preference;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
@@ -146,6 +147,146 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				Preferences.Instance.SetBool(Preferences.EntryId.XORDataMarkerVisible, visible);
 			}
+		}
+
+		/// <summary>The control of a page of the dialog (by their field names), the page shown as the user clicks its tab.</summary>
+		private static T Page<T>(Form dialog, string page, string field)
+		{
+			Control control = Field<Control>(dialog, page);
+			Field<TabControl>(dialog, "tabControl").SelectedTab = (TabPage)control.Parent;
+			return Field<T>(control, field);
+		}
+
+		[Fact]
+		public void EveryPageOfTheOptionsDialogCanBeReached()
+		{
+			using (Session session = new Session())
+			{
+				List<string> boxes = new List<string>();
+				int pages = 0, reached = 0;
+				// Each change of tab checks every page (the reporting page its templates); a refused check keeps the page.
+				session.Click(2011, dialog =>
+				{
+					if (dialog.GetType().Name == "MessageBoxForm")
+						boxes.Add(Field<string>(dialog, "msgbox_text"));
+					else if (dialog is PreferencesForm)
+						dialog.BeginInvoke((MethodInvoker)delegate
+						{
+							TabControl tabs = Field<TabControl>(dialog, "tabControl");
+							for (pages = 0; pages < tabs.TabCount; pages++)
+							{
+								tabs.SelectedIndex = pages;
+								reached += tabs.SelectedIndex == pages ? 1 : 0;
+							}
+							dialog.DialogResult = DialogResult.Cancel;
+						});
+				});
+
+				Assert.Empty(boxes);
+				Assert.Equal(pages, reached);
+			}
+		}
+
+		[Fact]
+		public void ANewLogFileTypedOnTheLogPageIsStored()
+		{
+			string logFile = Preferences.Instance.GetString(Preferences.EntryId.LogFilePath);
+			string newLogFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pmlog-" + Guid.NewGuid().ToString("N") + ".txt");
+			try
+			{
+				using (Session session = new Session())
+				{
+					// OK checks the log file while logging runs: a file that is not there yet falls back to the default log, which is created anew.
+					session.Click(2011, dialog =>
+					{
+						if (dialog is PreferencesForm)
+							dialog.BeginInvoke((MethodInvoker)delegate
+							{
+								Page<TextBox>(dialog, "loggingPrefControl", "textBoxLogPath").Text = newLogFile;
+								try
+								{
+									dialog.AcceptButton.PerformClick();
+								}
+								finally
+								{
+									if (dialog.Visible)
+										dialog.DialogResult = DialogResult.Cancel;
+								}
+							});
+					});
+
+					Assert.Equal(newLogFile, Preferences.Instance.GetString(Preferences.EntryId.LogFilePath));
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetString(Preferences.EntryId.LogFilePath, logFile);
+			}
+		}
+
+		[Fact]
+		public void TheShapesOfANewDocumentHaveTheColorsOfTheChosenTheme()
+		{
+			using (Session session = new Session())
+			{
+				// (the evaluation screen, passed with "evaluate", chooses the theme of the licensed edition)
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+
+				Master theme = Assert.IsType<Master>(session.Application.ActivePage.ThemeColors);
+				Assert.Equal(Preferences.Instance.GetString(Preferences.EntryId.ThemeColors), theme.NameU);
+				Assert.Equal(theme.Shapes[1].get_CellsU("User.msvThemeFillColor").FormulaU, task.get_CellsU("FillForegnd").FormulaU);
+			}
+		}
+
+		[Fact]
+		public void AnAttributeOfATaskSavedAsTemplateIsGivenToEachNewTask()
+		{
+			string template = Preferences.Instance.GetString(Preferences.EntryId.UserTemplateFile);
+			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "template-" + Guid.NewGuid().ToString("N") + ".atx");
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape checkOrder = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					session.Process.ElementModel.GetElementByShapeId(checkOrder.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID))
+						.AddUserDefinedAttribute(new UserDefinedAttribute("Approver", null, "String", null, null));
+
+					// Attributes page > New template: the attribute ticked, saved, the template replaced
+					session.Click(2011, dialog =>
+					{
+						if (dialog is PreferencesForm)
+							dialog.BeginInvoke((MethodInvoker)Page<Button>(dialog, "attributesPrefControl", "buttonNewTemplate").PerformClick);
+						else if (dialog is UserDefinedAttributesTemplateForm)
+						{
+							Field<TreeView>(dialog, "treeView").Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Approver").Checked = true;
+							dialog.BeginInvoke((MethodInvoker)Field<Button>(dialog, "buttonSave").PerformClick);
+						}
+						else if (dialog.Text == "Save As")
+						{
+							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+						}
+						else if (dialog.GetType().Name == "MessageBoxForm")
+							dialog.DialogResult = DialogResult.Yes;
+					});
+					Shape shipGoods = session.Drop(SHAPE_TYPES.task, 5, 3, "Ship goods");
+
+					Assert.Equal(new[] { "Task" }, System.Xml.Linq.XDocument.Load(file).Descendants("element-type")
+						.Where(e => e.Descendants().Any(a => (string)a.Attribute("name") == "Approver")).Select(e => (string)e.Attribute("name")).Distinct());
+					Assert.Contains("Approver", session.Process.ElementModel.GetElementByShapeId(shipGoods.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID))
+						.GetUserDefinedAttributes().Select(a => a.Name));
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetString(Preferences.EntryId.UserTemplateFile, template);
+				System.IO.File.Delete(file);
+			}
+		}
+
+		private static IEnumerable<Control> Descendants(Control control)
+		{
+			return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
 		}
 
 		[Fact]
