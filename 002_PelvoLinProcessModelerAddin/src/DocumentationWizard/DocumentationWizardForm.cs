@@ -86,24 +86,10 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
 			try
 			{
 				this.BeginInvoke(new InvokeDelegate(this.HandlePatternReadout), new object[]{false});
-				// The page in hand is loaded again, so that the doclets page lists the patterns just read.
-				this.BeginInvoke(new MethodInvoker(this.CurrentStateReload));
 			}
 				catch
 			{
 				this.HandlePatternReadout(false);
-			}
-		}
-
-		/// <summary>
-		/// Loads the page in hand again; a wizard already closed (its handlers stay on the shared
-		/// TemplateHelper) leaves the pages to the wizard that is open.
-		/// </summary>
-		private void CurrentStateReload()
-		{
-			if (this.Visible)
-			{
-				((INavigation)StateMachine.Instance.CurrentState.StateControl).Current();
 			}
 		}
 

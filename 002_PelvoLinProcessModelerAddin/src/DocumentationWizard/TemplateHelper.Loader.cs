@@ -1,3 +1,4 @@
+using System.Threading;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 
@@ -62,6 +63,26 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
 			if (patternWorkDocument != null && !patternReadWorker.IsBusy)
 			{
 				GetPatterns();
+			}
+		}
+
+		/// <summary>
+		/// Waits until the readout of the patterns that follows the template just queued through
+		/// SetDocument has ended, at most as long as the readout itself, so that LastPatterns
+		/// holds that template's patterns. The readout's events reach their handlers as before.
+		/// </summary>
+		public void WaitForPatterns()
+		{
+			ManualResetEvent read = new ManualResetEvent(false);
+			PatternReadoutFinishedEvent finished = delegate { read.Set(); };
+			OnPatternReadoutFinished += finished;
+			try
+			{
+				read.WaitOne(TIMEOUT_VALUE * 1000);
+			}
+			finally
+			{
+				OnPatternReadoutFinished -= finished;
 			}
 		}
 

@@ -91,7 +91,9 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.States
 		}
 
 		/// <summary>
-		/// Moves to the next step (the last one stays) and returns it.
+		/// Moves to the next step (the last one stays) and returns it. The template step has just
+		/// queued the chosen template (TemplatesControl.Next), and the doclets step lists that
+		/// template's patterns, so the move waits until they are read.
 		/// </summary>
 		public IState NextState
 		{
@@ -100,6 +102,10 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.States
 				Build();
 				if (current < states.Length - 1)
 				{
+					if (states[current] is TemplateState)
+					{
+						TemplateHelper.Instance.WaitForPatterns();
+					}
 					current++;
 				}
 				return states[current];
