@@ -97,18 +97,13 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 		}
 
 		/// <summary>
-		/// The top object that handles the attribute: for an attribute of a supporting type, the
-		/// object that holds the supporting type (walking up), else the owner.
+		/// The object that handles the attribute: the one that holds it, for an attribute of a
+		/// supporting type (an event detail, a web service, ...) that supporting type; the callers
+		/// walk up through its OwnerBPMNAttribute to the element.
 		/// </summary>
 		public BPMNObject AttributeHandler
 		{
-			get
-			{
-				BPMNObject handler = owner;
-				while (handler is BPMNSupportingType && ((BPMNSupportingType)handler).OwnerBPMNAttribute != null)
-					handler = ((BPMNSupportingType)handler).OwnerBPMNAttribute.OwnerBPMNObject;
-				return handler;
-			}
+			get { return owner; }
 		}
 
 		/// <summary>

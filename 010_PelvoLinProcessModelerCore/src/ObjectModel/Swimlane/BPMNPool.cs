@@ -31,7 +31,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane
 			return process != null;
 		}
 
-		/// <summary>Gives the pool its process; a process belongs to one pool.</summary>
+		/// <summary>
+		/// Gives the pool its process; a process belongs to one pool. The pool's PROCESS_REF
+		/// attribute holds the id of its process (none while it has no process).
+		/// </summary>
 		public void SetProcess(BPMNProcess process)
 		{
 			if (this.process != null && this.process != process)
@@ -40,9 +43,27 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane
 			if (process != null)
 			{
 				if (process.Pool != null && process.Pool != this)
+				{
 					process.Pool.process = null;
+					process.Pool.UpdateProcessRef();
+				}
 				process.SetPool(this);
 			}
+			UpdateProcessRef();
+		}
+
+		private void UpdateProcessRef()
+		{
+			SystemDefinedAttribute processRef = GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.PROCESS_REF);
+			if (process == null)
+			{
+				if (processRef != null)
+					RemoveSystemDefinedAttribute(processRef);
+			}
+			else if (processRef == null)
+				SystemDefinedAttribute.CreateByType(SystemDefinedAttribute.AttributeType.PROCESS_REF, this, process.GetId());
+			else
+				processRef.Value = process.GetId();
 		}
 
 		internal void RemoveProcess()
