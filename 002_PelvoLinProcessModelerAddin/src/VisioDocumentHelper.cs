@@ -398,10 +398,55 @@ namespace PelvoLin.ProcessModeler.Addin
 			new PelvoLin.ProcessModeler.Addin.Util.ExportForm().ShowDialog(null, true, visioDocument);
 		}
 
-		/// <summary>Imports a process into the document (the import dialog).</summary>
+		/// <summary>
+		/// Imports the implementations of the diagram's processes (the import dialog reads the
+		/// file): what it read for a process or sub-process of the diagram is stored in the
+		/// diagram's implementations as the repository's package import stores it, after its
+		/// import rules are shown, and the diagram's implementation becomes that technology.
+		/// </summary>
 		public void Import()
 		{
-			new PelvoLin.ProcessModeler.Addin.Import.ImportForm(PelvoLin.ProcessModeler.Addin.Import.ImportHelper.ImportType.Process, visioDocument).ShowDialog();
+			PelvoLin.ProcessModeler.Addin.Import.ImportForm importForm = new PelvoLin.ProcessModeler.Addin.Import.ImportForm(PelvoLin.ProcessModeler.Addin.Import.ImportHelper.ImportType.Process, visioDocument);
+			if (importForm.ShowDialog() != DialogResult.OK)
+			{
+				return;
+			}
+			PelvoLin.ProcessModeler.Interchange.DiagramImplementations diagramImplementations = visioDocument.DiagramImplementations;
+			ArrayList implementations = new ArrayList();
+			ArrayList messages = new ArrayList();
+			foreach (BPMNElement element in visioDocument.ElementModel.GetGraphicalElementsCollections())
+			{
+				PelvoLin.ProcessModeler.Interchange.Implementation implementation = importForm.GetImplementation(element, diagramImplementations);
+				if (implementation != null)
+				{
+					implementations.Add(implementation);
+					messages.AddRange(implementation.CheckImportRules(visioDocument.Diagram));
+				}
+			}
+			if (messages.Count > 0)
+			{
+				PelvoLin.ProcessModeler.Addin.Util.MessageListForm messageListForm = new PelvoLin.ProcessModeler.Addin.Util.MessageListForm();
+				messageListForm.Init(CoreResourceHelper.Instance.GetStringValue("pm.import.rule.violations.caption"),
+					CoreResourceHelper.Instance.GetStringValue("pm.import.rule.violations.intro"), false, messages);
+				if (messageListForm.ShowDialog() == DialogResult.Cancel)
+				{
+					return;
+				}
+			}
+			foreach (PelvoLin.ProcessModeler.Interchange.Implementation implementation in implementations)
+			{
+				PelvoLin.ProcessModeler.Interchange.Implementation current = diagramImplementations.GetImplementation(implementation.ExternalProcessId, implementation.Technologie);
+				if (current == null || current.ImplementationChanged(implementation))
+				{
+					diagramImplementations.ImportImplementation(implementation, visioDocument.Diagram);
+				}
+				else
+				{
+					current.UpdateState(PelvoLin.ProcessModeler.Interchange.ImplementationState.Import);
+				}
+				visioDocument.Diagram.UpdateImplementation().Value = implementation.Technologie.ToString();
+				visioDocument.Document.Saved = false;
+			}
 		}
 
 		#endregion
