@@ -114,7 +114,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			if (kind == KIND_USER_DEFINED)
 				return holder.GetUserDefinedAttributeByFullname(fullName);
 			if (kind == KIND_SYSTEM_DEFINED)
-				foreach (SystemDefinedAttribute sda in holder.GetSystemDefinedAttributesCollection(true))
+				foreach (SystemDefinedAttribute sda in holder.GetSystemDefinedAttributesWithChilds())
 					if (sda.FullQualifiedName == fullName)
 						return sda;
 			return null;

@@ -546,7 +546,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 					{
 						foreach (UserDefinedAttribute uda in holder.GetUserDefinedAttributesCollection())
 							changed |= Recalculate(uda);
-						foreach (SystemDefinedAttribute sda in holder.GetSystemDefinedAttributesCollection(true))
+						foreach (SystemDefinedAttribute sda in holder.GetSystemDefinedAttributesWithChilds())
 							changed |= Recalculate(sda);
 					}
 					if (!changed)

@@ -316,7 +316,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			ArrayList result = new ArrayList();
 			foreach (UserDefinedAttribute uda in GetUserDefinedAttributesCollection())
 				AddKPIAttributes(uda, result);
-			foreach (SystemDefinedAttribute sda in GetSystemDefinedAttributesCollection(true))
+			foreach (SystemDefinedAttribute sda in GetSystemDefinedAttributesWithChilds())
 				if (sda.Format != null && sda.Format.IsKPI)
 					result.Add(new KpiAttribute(sda));
 			return result;

@@ -229,11 +229,19 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			return systemDefinedAttributes;
 		}
 
-		/// <summary>The system-defined attributes; with includeChilds their children follow each one.</summary>
-		public ArrayList GetSystemDefinedAttributesCollection(bool includeChilds)
+		/// <summary>
+		/// The system-defined attributes of the object; with copy a list of their own that the
+		/// caller may keep or walk while the object's attributes change. The children of an
+		/// attribute are not in the list: the callers reach them through GetChildsCollection.
+		/// </summary>
+		public ArrayList GetSystemDefinedAttributesCollection(bool copy)
 		{
-			if (!includeChilds)
-				return systemDefinedAttributes;
+			return copy ? new ArrayList(systemDefinedAttributes) : systemDefinedAttributes;
+		}
+
+		/// <summary>The system-defined attributes with their children, each child after its parent.</summary>
+		internal ArrayList GetSystemDefinedAttributesWithChilds()
+		{
 			ArrayList result = new ArrayList();
 			foreach (SystemDefinedAttribute sda in systemDefinedAttributes)
 				AddWithChilds(sda, result);
