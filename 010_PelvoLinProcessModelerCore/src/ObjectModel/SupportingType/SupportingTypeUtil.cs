@@ -9,7 +9,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 	/// Expression, the name of a Message, of a Participant (its Role or Entity) and of a
 	/// Variable with its part and query, the interface, operation and participant of a
 	/// WebService. Each takes the attribute whose value the supporting type is; an attribute
-	/// that is null or holds no such value reads as empty (null for names) and is not written.
+	/// that is null or holds no such value reads as empty (names too) and is not written.
 	/// </summary>
 	public class SupportingTypeUtil
 	{
@@ -33,12 +33,12 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 			return value;
 		}
 
-		/// <summary>The text of the named attribute of the attribute's supporting-type value; null when there is none.</summary>
+		/// <summary>The text of the named attribute of the attribute's supporting-type value; empty when there is none.</summary>
 		private static string GetText(BPMNAttribute attribute, string name)
 		{
 			BPMNSupportingType value = GetValue(attribute, false);
 			BPMNAttribute inner = value != null ? value.GetAttributeByName(name) : null;
-			return inner != null ? inner.GetStringAttributeValue() : null;
+			return inner != null ? inner.GetStringAttributeValue() : string.Empty;
 		}
 
 		private static void SetText(BPMNAttribute attribute, string name, string text)
@@ -54,7 +54,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 		/// <summary>The body of the Expression the attribute holds; empty when it holds none.</summary>
 		public string GetExpressionBody(BPMNAttribute expressionAttribute)
 		{
-			return GetText(expressionAttribute, "ExpressionBody") ?? string.Empty;
+			return GetText(expressionAttribute, "ExpressionBody");
 		}
 
 		/// <summary>Sets the body of the Expression the attribute holds (one is made when it holds none).</summary>
@@ -101,7 +101,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 		{
 			BPMNSupportingType participant = GetValue(participantAttribute, false);
 			if (participant == null)
-				return null;
+				return string.Empty;
 			return GetText(participant.GetAttributeByNameIfConditionsFulfilled(IsEntity(participant) ? "EntityRef" : "RoleRef"), "Name");
 		}
 
@@ -167,7 +167,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType
 		{
 			BPMNSupportingType webService = GetValue(webServiceAttribute, false);
 			if (webService == null)
-				return null;
+				return string.Empty;
 			BPMNAttribute participant = webService.GetAttributeByName("Participant") ?? webService.GetAttributeByName("ParticipantRef");
 			return GetParticipantName(participant);
 		}
