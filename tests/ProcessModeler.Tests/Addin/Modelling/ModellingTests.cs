@@ -24,7 +24,7 @@ using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Modelling
 {
-	public class ModellingTests
+	public partial class ModellingTests
 	{
 		/// <summary>Visio with the add-in and a new BPMN document.</summary>
 		private sealed class Session : IDisposable

@@ -1,0 +1,333 @@
+// The interchange jobs of the add-in as a user does them in Visio: the BPEL implementation form,
+// the BPEL and XPDL exports of the Diagram menu and its process-level import, on a pool
+// "Order handling" whose flow objects are glued in a row.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Visio;
+using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells;
+using PelvoLin.ProcessModeler.Addin.Util;
+using PelvoLin.ProcessModeler.Addin.Validation;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
+using PelvoLin.ProcessModeler.Core.Util;
+using PelvoLin.ProcessModeler.Core.Validation;
+using PelvoLin.ProcessModeler.Core.Validation.Violations;
+using PelvoLin.ProcessModeler.Interchange;
+using PelvoLin.ProcessModeler.Interchange.WSDL;
+using Xunit;
+using Shape = Microsoft.Office.Interop.Visio.Shape;
+
+namespace ProcessModeler.Tests.Addin.Modelling
+{
+	public partial class ModellingTests
+	{
+		private const string OrdersWsdl =
+			"<definitions xmlns='http://schemas.xmlsoap.org/wsdl/' xmlns:tns='urn:orders' xmlns:xsd='http://www.w3.org/2001/XMLSchema' targetNamespace='urn:orders' name='Orders'>" +
+			"<message name='Order'><part name='order' type='xsd:string'/></message>" +
+			"<portType name='OrderPT'><operation name='checkOrder'><input message='tns:Order'/></operation>" +
+			"<operation name='shipGoods'><input message='tns:Order'/><output message='tns:Order'/></operation></portType>" +
+			"</definitions>";
+
+		[Fact]
+		public void TheBpelImplementationFormKeepsTheLoadedWsdlAndTheProcess()
+		{
+			string folder = NewFolder();
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order");
+					ImplementInBpel(session, Path.Combine(folder, "orders.wsdl"), "Orders");
+
+					BPMNProcess process = ((BPMNPool)session.Element(shapes[0])).GetProcess();
+					Assert.Equal("Orders", process.GetName());
+					Assert.Equal("Private", process.GetAttributeByName("ProcessType").GetStringAttributeValue());
+					WSDLDocument wsdl = Assert.Single(session.Process.DiagramImplementations.WsdlSuite.WsdlDocuments.Cast<WSDLDocument>());
+					Assert.NotNull(wsdl.Definitions.GetPortType("OrderPT"));
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void TasksBoundToWsdlOperationsAreExportedToBpelInFlowOrderAndDrawnAgainOnImport()
+		{
+			string folder = NewFolder();
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order", "Ship goods");
+					ImplementInBpel(session, Path.Combine(folder, "orders.wsdl"), "Order handling");
+					// The receive task starts the process; both tasks get their operation.
+					ShapeMenu(session, shapes[2], null, "pm.menuentry.task.tasktype", "pm.menuentry.task.tasktype.receive");
+					ShapeMenu(session, shapes[3], null, "pm.menuentry.task.tasktype", "pm.menuentry.task.tasktype.service");
+					session.Select(shapes[2]);
+					TypeInAttributeExplorer(session, "attributeGridElement", "Instantiate", "True");
+					BindToOperation(session, shapes[2], "checkOrder");
+					BindToOperation(session, shapes[3], "shipGoods");
+					Assert.Equal("Check order", shapes[2].Text);
+
+					ExportBpel(session, folder);
+					string file = Path.Combine(folder, "Order_handling.bpel");
+					XNamespace bpel = "http://schemas.xmlsoap.org/ws/2003/03/business-process/";
+					List<string> steps = XDocument.Load(file).Root.Element(bpel + "sequence").Elements()
+						.Select(step => step.Name.LocalName + " " + (string)step.Attribute("name") + " " + (string)step.Attribute("operation")).ToList();
+					Assert.Equal(new[] { "receive Check_order checkOrder", "invoke Ship_goods shipGoods" }, steps);
+
+					// File > BPMN > BPMN import of the file draws its steps again.
+					session.Click(4002, dialog => ChooseFormatOrFile(dialog, "importComboBox", "BPEL", file));
+					List<string> texts = session.Application.ActiveDocument.Pages[1].Shapes.Cast<Shape>().Select(shape => shape.Text).ToList();
+					Assert.Contains("Check_order", texts);
+					Assert.Contains("Ship_goods", texts);
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void ABpelExportOfAReceiveTaskWithoutWebServiceListsTheMissingWebService()
+		{
+			string folder = NewFolder();
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order");
+					ImplementInBpel(session, Path.Combine(folder, "orders.wsdl"), "Order handling");
+					ShapeMenu(session, shapes[2], null, "pm.menuentry.task.tasktype", "pm.menuentry.task.tasktype.receive");
+					// The user assigns the receive task an operation and takes it away again: no web service is set.
+					BindToOperation(session, shapes[2], "checkOrder");
+					ShapeMenu(session, shapes[2], dialog =>
+					{
+						Field<Button>(dialog, "buttonOperationUnassign").PerformClick();
+						Field<Button>(dialog, "buttonOK").PerformClick();
+					}, "pm.menupopup.implementation", "pm.menuentry.bpel");
+
+					// Diagram menu, "Export": the user picks BPEL; the list of violations opens instead.
+					List<string> opened = new List<string>();
+					List<SyntaxViolation> listed = new List<SyntaxViolation>();
+					session.Click(2004, dialog =>
+					{
+						opened.Add(dialog.GetType().Name);
+						ChooseFormatOrFile(dialog, "exportComboBox", "BPEL", null);
+						if (dialog is ViolationListForm)
+							listed.AddRange(Field<IViolationProvider>(dialog, "violationProvider").DiagramViolations().Cast<SyntaxViolation>());
+					});
+
+					Assert.DoesNotContain(opened, name => name.Contains("MessageBox"));
+					Assert.Contains(listed, violation => violation.Code == TViolationCode.BPEL193202 && violation.Owner.DisplayText == "Check order");
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void XpdlExportsWithExtendedAttributesWriteEachSystemAttributeOnce()
+		{
+			string stem = SavedFile();
+			try
+			{
+				using (Session session = new Session())
+				{
+					OrderHandling(session, "Check order");
+					foreach (string format in new[] { "XPDL 1.0", "XPDL 2.0" })
+					{
+						string file = stem + format.Replace(" ", "") + ".xpdl";
+						// The user ticks "extended attributes" (with its system-defined attributes) in the options.
+						session.Click(2004, dialog =>
+						{
+							ChooseFormatOrFile(dialog, "exportComboBox", format, file);
+							TreeView options = (TreeView)AllControls(dialog).FirstOrDefault(control => control is TreeView);
+							if (options != null)
+								options.Nodes.OfType<OptionItemNode>().First(node => node.Id == Field<int>(dialog, "OptionExtAttr")).Checked = true;
+						});
+						List<string> names = XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute")
+							.Select(element => (string)element.Attribute("Name")).ToList();
+						Assert.Equal(1, names.Count(name => name == "Check order.KPIDuration.KPIDurationActiveTime"));
+						Assert.Equal(1, names.Count(name => name == "Check order.KPIDuration.KPIDurationWaitTime"));
+					}
+				}
+			}
+			finally
+			{
+				File.Delete(stem + "XPDL1.0.xpdl");
+				File.Delete(stem + "XPDL2.0.xpdl");
+			}
+		}
+
+		[Fact]
+		public void ADiagramImportStoresTheImplementationOfTheProcessAndOffersIt()
+		{
+			string file = SavedFile() + ".xpdl";
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order");
+					session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", "XPDL 2.0", file));
+
+					// Diagram menu, "Import": the user picks XPDL 2.0, then the file exported before.
+					session.Click(2003, dialog => ChooseFormatOrFile(dialog, "importComboBox", "XPDL 2.0", file));
+
+					BPMNProcess process = ((BPMNPool)session.Element(shapes[0])).GetProcess();
+					Implementation implementation = session.Process.DiagramImplementations.GetImplementation(process.GetExternalId(), ImplementationTechnologie.XPDL20);
+					Assert.Equal(ImplementationState.Import, implementation.State);
+					Assert.True(session.Process.Diagram.UpdateImplementation().IsXPDL20);
+					Assert.True(((CommandBarButton)session.Application.CommandBars.ActiveMenuBar.FindControl(Tag: "2025", Recursive: true)).Enabled);
+				}
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		/// <summary>
+		/// A new name (without extension) for a file that is saved through a file dialog, in a folder
+		/// that stays and holds little: the next file dialog opens in the folder of the last file
+		/// saved and lists it.
+		/// </summary>
+		private static string SavedFile()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "ProcessModeler.Tests.Saved");
+			Directory.CreateDirectory(folder);
+			return Path.Combine(folder, Guid.NewGuid().ToString("N"));
+		}
+
+		/// <summary>A new folder with the WSDL of the orders in it.</summary>
+		private static string NewFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "orders.wsdl"), OrdersWsdl);
+			return folder;
+		}
+
+		/// <summary>
+		/// A pool "Order handling" holding a start event, the tasks and an end event, glued in this
+		/// order: the pool's shape first, then the flow objects.
+		/// </summary>
+		private static Shape[] OrderHandling(Session session, params string[] tasks)
+		{
+			List<Shape> shapes = new List<Shape> { session.Drop(SHAPE_TYPES.pool, 5, 4, "Order handling"), session.Drop(SHAPE_TYPES.start_event, 1, 4) };
+			foreach (string task in tasks)
+				shapes.Add(session.Drop(SHAPE_TYPES.task, X(shapes.Last()) + 2, 4, task));
+			shapes.Add(session.Drop(SHAPE_TYPES.end_event, X(shapes.Last()) + 2, 4));
+			session.Connect(Enumerable.Range(1, shapes.Count - 2).Select(i => new[] { shapes[i], shapes[i + 1] }).ToArray());
+			return shapes.ToArray();
+		}
+
+		/// <summary>
+		/// The user right-clicks the shape and chooses the entry whose captions have the resource
+		/// keys, answering the dialogs it opens.
+		/// </summary>
+		private static void ShapeMenu(Session session, Shape shape, Action<Form> answer, params string[] captionKeys)
+		{
+			session.Select(shape);
+			session.Application.CommandBars.PopupHandler = (bar, x, y) =>
+			{
+				CommandBarControls controls = bar.Controls;
+				CommandBarControl entry = null;
+				foreach (string key in captionKeys)
+				{
+					entry = controls.Cast<CommandBarControl>().First(control => control.Visible && control.Caption.Replace("&", "") == CoreResourceHelper.Instance.GetStringValue(key));
+					if (entry is CommandBarPopup)
+						controls = ((CommandBarPopup)entry).Controls;
+				}
+				Answering(answer, () => { entry.Execute(); return 0; });
+			};
+			session.Application.OnMouseUp((int)VisKeyButtonFlags.visMouseRight, 0, X(shape), shape.get_CellsU("PinY").ResultIU);
+		}
+
+		/// <summary>
+		/// The user types the value of the attribute into the attribute explorer's grid (of the
+		/// selected element or of the diagram); a row that the personal view hides is shown first.
+		/// </summary>
+		private static void TypeInAttributeExplorer(Session session, string gridName, string attribute, object value)
+		{
+			if (!session.Process.AttributeExplorer.IsVisible())
+				session.Click(2005);
+			SourceGrid.Grid grid = Field<SourceGrid.Grid>(Field<object>(session.Process.AttributeExplorer, "attributeGridForm"), gridName);
+			Func<int> row = () => Enumerable.Range(0, grid.Rows.Count).FirstOrDefault(r => grid[r, 1] is SourceGrid.Cells.Cell && attribute.Equals(((SourceGrid.Cells.Cell)grid[r, 1]).Value));
+			if (row() == 0)
+				((UserViewCell)Enumerable.Range(0, grid.Rows.Count).Select(r => grid[r, 1]).First(cell => cell is UserViewCell)).Toggle();
+			((SourceGrid.Cells.Cell)grid[row(), 2]).Value = value;
+		}
+
+		/// <summary>
+		/// The diagram's implementation becomes BPEL in the attribute explorer; then in
+		/// Processmodeler > Implementation > BPEL the user adds the WSDL file on the import tab,
+		/// names the process and makes it private on the process tab, and presses OK.
+		/// </summary>
+		private static void ImplementInBpel(Session session, string wsdl, string processName)
+		{
+			session.Application.ActiveWindow.DeselectAll();
+			TypeInAttributeExplorer(session, "attributeGridDiagram", "IMPLEMENTATION", "BPEL");
+			session.Click(2017, dialog =>
+			{
+				if (dialog.GetType().Name == "WSDLImportForm")
+					Field<TextBox>(dialog, "textBoxLocation").Text = wsdl;
+				if (dialog.GetType().Name != "BPELForm")
+					return;
+				dialog.BeginInvoke((Action)delegate
+				{
+					Field<Button>(Field<object>(dialog, "wsdlSuiteControl"), "buttonNew").PerformClick();
+					Field<TabControl>(dialog, "tabControl").SelectedTab = Field<TabPage>(dialog, "tabPageProcessConfig");
+					Field<TextBox>(dialog, "processNameTextBox").Text = processName;
+					Field<ComboBox>(dialog, "processTypeComboBox").SelectedItem = "Private";
+					Field<Button>(dialog, "buttonOK").PerformClick();
+				});
+			});
+		}
+
+		/// <summary>Shape menu Implementation > BPEL of the task: the user picks the operation in the tree, assigns it and presses OK.</summary>
+		private static void BindToOperation(Session session, Shape task, string operation)
+		{
+			ShapeMenu(session, task, dialog =>
+			{
+				TreeView tree = Field<TreeView>(dialog, "operationTree");
+				tree.SelectedNode = Expanded(tree.Nodes).First(node => node.GetType().Name == "WSDLOperationNode" && node.Text.Contains(operation));
+				Field<Button>(dialog, "buttonOperationAssign").PerformClick();
+				Field<Button>(dialog, "buttonOK").PerformClick();
+			}, "pm.menupopup.implementation", "pm.menuentry.bpel");
+		}
+
+		private static IEnumerable<TreeNode> Expanded(TreeNodeCollection nodes)
+		{
+			foreach (TreeNode node in nodes.Cast<TreeNode>().ToList())
+			{
+				yield return node;
+				node.Expand();
+				foreach (TreeNode child in Expanded(node.Nodes))
+					yield return child;
+			}
+		}
+
+		/// <summary>Diagram menu, "Export": the user picks BPEL, then the folder.</summary>
+		private static void ExportBpel(Session session, string folder)
+		{
+			session.Click(2004, dialog =>
+			{
+				ChooseFormatOrFile(dialog, "exportComboBox", "BPEL", null);
+				if (dialog.GetType().Name == "ExportForm")
+					Field<FolderBrowserDialog>(dialog, "folderBrowserDialog").SelectedPath = folder;
+			});
+		}
+	}
+}
