@@ -159,8 +159,8 @@ namespace ProcessModeler.Tests.Addin.Modelling
 						});
 						List<string> names = XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute")
 							.Select(element => (string)element.Attribute("Name")).ToList();
-						Assert.Equal(1, names.Count(name => name == "Check order.KPIDuration.KPIDurationActiveTime"));
-						Assert.Equal(1, names.Count(name => name == "Check order.KPIDuration.KPIDurationWaitTime"));
+						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationActiveTime"));
+						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationWaitTime"));
 					}
 				}
 			}
