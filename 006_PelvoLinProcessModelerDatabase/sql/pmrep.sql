@@ -543,3 +543,8 @@ SET FOREIGN_KEY_CHECKS = 1;
 -- The schema version that the add-in checks; the repository id is set on first use.
 INSERT INTO repository_info (version, id, eula)
   SELECT '2.2.1103', NULL, NULL FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM repository_info);
+
+-- The repository's root folder, under which the explorer shows the others and to which the save
+-- dialog falls back; a new repository has it.
+INSERT INTO folder (name, LN_parent)
+  SELECT 'Repository', NULL FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM folder WHERE LN_parent IS NULL);
