@@ -1,8 +1,10 @@
-// What the tests that drive the add-in share: the add-in made as Visio makes it, by its ProgId, and
-// a protected method of a control called as the user's mouse or keyboard would raise it.
+// What the tests that drive the add-in share: the add-in made as Visio makes it, by its ProgId,
+// a protected method of a control called as the user's mouse or keyboard would raise it, Visio's
+// idle moment after a document is made, and a file dialog's folder listed.
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using Extensibility;
 
@@ -20,6 +22,37 @@ namespace ProcessModeler.Tests
 					return (IDTExtensibility2)Activator.CreateInstance(type);
 			}
 			throw new InvalidOperationException("no class with ProgId " + progId);
+		}
+
+		/// <summary>
+		/// Visio's message loop runs dry, as it does after a document is made or opened and before
+		/// the user's next step: Visio raises VisioIsIdle, on which the add-in hooks the new
+		/// document's events (Mono's DoEvents never raises the Idle event of Windows Forms).
+		/// </summary>
+		public static void Idle()
+		{
+			Application.RaiseIdle(EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// A file dialog has listed its folder, as the user sees it before typing a name. Mono's
+		/// file dialog reads the folder on a thread of its own, which hands the list to the dialog
+		/// and ends the process when the dialog has closed by then.
+		/// </summary>
+		public static void FolderListed(Control dialog)
+		{
+			foreach (Control control in dialog.Controls)
+			{
+				if (control.GetType().Name == "MWFFileView")
+				{
+					object folders = control.GetType().GetField("vfs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(control);
+					Thread reader = (Thread)folders.GetType().GetField("worker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(folders);
+					if (reader != null)
+						reader.Join(30000);
+					Application.DoEvents();
+				}
+				FolderListed(control);
+			}
 		}
 
 		public static void Call(Control control, string method, EventArgs e)

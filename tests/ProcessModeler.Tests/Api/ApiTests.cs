@@ -47,6 +47,7 @@ namespace ProcessModeler.Tests.Api
 			addin.OnStartupComplete(ref custom);
 			application.Visible = true;
 			Document document = AnsweringDialogs(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+			Idle();
 			process = VisibleVisioDocument.GetInstance(document, false);
 
 			Document stencil = VisioDocumentHelper.GetStencil(application.Documents);

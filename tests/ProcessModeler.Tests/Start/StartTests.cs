@@ -88,6 +88,7 @@ namespace ProcessModeler.Tests.Start
 			System.Windows.Forms.Timer answer = AnswerEvaluationDialogs();
 			Document document = application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName());
 			answer.Stop();
+			Idle();
 			VisibleVisioDocument processDocument = VisibleVisioDocument.GetInstance(document, false);
 			Assert.NotNull(processDocument);
 			Assert.Equal(1, processDocument.PMDrawing.PMPages.Count);
@@ -111,6 +112,7 @@ namespace ProcessModeler.Tests.Start
 			addin.OnStartupComplete(ref custom);
 			System.Windows.Forms.Timer answer = AnswerEvaluationDialogs();
 			Document document = application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName());
+			Idle();
 			Master task = VisioDocumentHelper.GetMaster((int)PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.SHAPE_TYPES.task, VisioDocumentHelper.GetStencil(application.Documents));
 			string shapeId = application.ActivePage.Drop(task, 2, 2).get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID);
 			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "start-" + Guid.NewGuid() + ".vsd");

@@ -75,6 +75,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				Application.Visible = true;
 				Document document = null;
 				Answering(form => false, () => document = Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				Process = VisibleVisioDocument.GetInstance(document, false);
 
 				Document stencil = VisioDocumentHelper.GetStencil(Application.Documents);
@@ -202,6 +203,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 		{
 			if (dialog.Text != "Save As")
 				return false;
+			FolderListed(dialog);
 			Controls(dialog).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
 			Controls(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
 			return true;

@@ -37,6 +37,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 			try
 			{
 				Document document = Answering(null, () => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				VisibleVisioDocument process = VisibleVisioDocument.GetInstance(document, false);
 				Document stencil = VisioDocumentHelper.GetStencil(application.Documents);
 				Shape task = application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.task, stencil), 3, 3);

@@ -60,6 +60,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				addin.OnStartupComplete(ref custom);
 				Application.Visible = true;
 				Document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				Process = VisibleVisioDocument.GetInstance(Document, false);
 				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
 			}
@@ -729,6 +730,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		/// </summary>
 		private static void ChooseFormatOrFile(Form dialog, string formatList, string format, string path)
 		{
+			FolderListed(dialog);
 			List<Control> controls = AllControls(dialog).ToList();
 			ComboBox formats = (ComboBox)controls.FirstOrDefault(c => c.Name == formatList);
 			Control name = controls.FirstOrDefault(c => c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);

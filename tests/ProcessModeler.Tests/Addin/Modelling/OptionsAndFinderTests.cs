@@ -41,6 +41,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				addin.OnStartupComplete(ref custom);
 				Application.Visible = true;
 				Document document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				Process = VisibleVisioDocument.GetInstance(document, false);
 				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
 			}
@@ -263,6 +264,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 						}
 						else if (dialog.Text == "Save As")
 						{
+							FolderListed(dialog);
 							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
 							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<Button>().First(b => b.Text == "Save").PerformClick();
 						}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -334,6 +335,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 			Button button = controls.OfType<Button>().FirstOrDefault(b => b.Text == "Open" || b.Text == "&No" || b.Text == "No");
 			if (button == null)
 				return false;
+			FolderListed(dialog);
 			if (button.Text == "Open")
 				controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
 			button.PerformClick();
@@ -384,6 +386,12 @@ namespace ProcessModeler.Tests.Addin.Repository
 					TransactionProgress progress = TransactionProgress.Instance;
 					Form window = null;
 					int rows = 0;
+					// the save's work waits at its start until the window has been looked at, as a
+					// longer save would; a short one may end before the window opens
+					ManualResetEvent looked = new ManualResetEvent(false);
+					DoWorkEventHandler hold = null;
+					hold = delegate { TransactionManager.Instance.TransactionStarted -= hold; looked.WaitOne(30000); };
+					TransactionManager.Instance.TransactionStarted += hold;
 					// while the save runs: the menu's Transaction progress, behind its licence gate
 					SaveThroughTheMenu(true, null, () =>
 					{
@@ -394,6 +402,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 						object list = Field<object>(window, "glacialListTransactions");
 						object items = list.GetType().GetProperty("Items").GetValue(list, null);
 						rows = window.Visible ? (int)items.GetType().GetProperty("Count", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(items, null) : 0;
+						looked.Set();
 					});
 
 					Assert.Equal(1, rows);
@@ -450,6 +459,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 		private static VisioDocument NewProcess(VisioApplication application, string task)
 		{
 			VisioDocument drawing = Answering(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+			Idle();
 			VisibleVisioDocument.GetInstance(drawing, false);
 			Drop(application, task);
 			return drawing;
@@ -485,6 +495,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 				found = openForm.FolderDocumentData;
 			}
 			Assert.Empty(Answering(() => CloseMessageBoxes(() => new Document().OpenVisioDocument(found, false))));
+			Idle();
 			Assert.Equal(found.DocumentData.DocumentId, RepositoryDocument.Get(application.ActiveDocument).FolderDocumentData.DocumentData.DocumentId);
 			return found.DocumentData.DocumentId;
 		}
