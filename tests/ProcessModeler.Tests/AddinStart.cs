@@ -1,7 +1,8 @@
 // What the tests that drive the add-in share: the add-in made as Visio makes it, by its ProgId,
 // a protected method of a control called as the user's mouse or keyboard would raise it, Visio's
-// idle moment after a document is made, and a file dialog's folder listed.
+// idle moment after a document is made, a file dialog's folder listed, and a dialog's OK in front.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -49,10 +50,26 @@ namespace ProcessModeler.Tests
 					Thread reader = (Thread)folders.GetType().GetField("worker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(folders);
 					if (reader != null)
 						reader.Join(30000);
-					Application.DoEvents();
 				}
 				FolderListed(control);
 			}
+		}
+
+		/// <summary>
+		/// Clicks the dialog's accept button when the innermost modal loop is the dialog's own, as a
+		/// user does once it is in front again: a dialog that it opened leaves it on top for a moment
+		/// while that dialog's loop ends. Otherwise it is left to a later tick (out of clicked).
+		/// </summary>
+		public static void AcceptInFront(Form dialog, HashSet<Form> clicked)
+		{
+			// Mono keeps the context of the running message loop with its form on the thread
+			Type thread = typeof(Application).GetNestedType("MWFThread", BindingFlags.NonPublic);
+			object current = thread.GetProperty("Current", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null, null);
+			ApplicationContext loop = (ApplicationContext)thread.GetProperty("Context", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(current, null);
+			if (loop != null && loop.MainForm == dialog)
+				dialog.AcceptButton.PerformClick();
+			else
+				clicked.Remove(dialog);
 		}
 
 		public static void Call(Control control, string method, EventArgs e)

@@ -97,9 +97,8 @@ namespace ProcessModeler.Tests.Addin.Docs
 				}
 				else if (dialog.AcceptButton != null)
 				{
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;

@@ -218,9 +218,8 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				else if (dialog.AcceptButton != null)
 				{
 					// Clicked once, after this tick: a dialog that the click opens is answered by the next ticks.
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;

@@ -97,9 +97,8 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				}
 				else if (dialog.AcceptButton != null)
 				{
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;
@@ -147,6 +146,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetBool(Preferences.EntryId.XORDataMarkerVisible, visible);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.XORDataMarkerVisible);
 			}
 		}
 
@@ -222,6 +222,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetString(Preferences.EntryId.LogFilePath, logFile);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.LogFilePath);
 			}
 		}
 
@@ -282,6 +283,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetString(Preferences.EntryId.UserTemplateFile, template);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.UserTemplateFile);
 				System.IO.File.Delete(file);
 			}
 		}
