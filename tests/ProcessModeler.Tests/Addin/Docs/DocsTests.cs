@@ -251,7 +251,17 @@ namespace ProcessModeler.Tests.Addin.Docs
 			template.Focused = true;
 			template.Selected = true;
 			Named<CheckBox>(dialog, "checkBoxOpenWord").Checked = false;
-			Named<Button>(dialog, "buttonOk").PerformClick();
+			Press(Named<Button>(dialog, "buttonOk"));
+		}
+
+		/// <summary>
+		/// The user clicks the button once it is enabled: the documentation dialog enables OK a moment
+		/// after it opens, and the wizard's button once its check for Word on a thread of its own is done.
+		/// </summary>
+		private static void Press(Button button)
+		{
+			Until(() => button.Enabled);
+			button.PerformClick();
 		}
 
 		/// <summary>
@@ -336,7 +346,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				{
 					if (dialog.GetType().Name == "CreateDocumentationForm")
 					{
-						Named<Button>(dialog, "buttonWizard").PerformClick();
+						Press(Named<Button>(dialog, "buttonWizard"));
 						Named<Button>(dialog, "buttonCancel").PerformClick();
 						return true;
 					}
@@ -366,7 +376,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 					{
 						if (dialog.GetType().Name == "CreateDocumentationForm")
 						{
-							Named<Button>(dialog, "buttonWizard").PerformClick();
+							Press(Named<Button>(dialog, "buttonWizard"));
 							CreateFromShippedTemplate(dialog);
 							return true;
 						}
