@@ -37,6 +37,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 			try
 			{
 				Document document = Answering(null, () => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				VisibleVisioDocument process = VisibleVisioDocument.GetInstance(document, false);
 				Document stencil = VisioDocumentHelper.GetStencil(application.Documents);
 				Shape task = application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.task, stencil), 3, 3);
@@ -96,9 +97,8 @@ namespace ProcessModeler.Tests.Addin.Docs
 				}
 				else if (dialog.AcceptButton != null)
 				{
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;

@@ -60,6 +60,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				addin.OnStartupComplete(ref custom);
 				Application.Visible = true;
 				Document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				Process = VisibleVisioDocument.GetInstance(Document, false);
 				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
 			}
@@ -217,9 +218,8 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				else if (dialog.AcceptButton != null)
 				{
 					// Clicked once, after this tick: a dialog that the click opens is answered by the next ticks.
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;
@@ -729,6 +729,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		/// </summary>
 		private static void ChooseFormatOrFile(Form dialog, string formatList, string format, string path)
 		{
+			FolderListed(dialog);
 			List<Control> controls = AllControls(dialog).ToList();
 			ComboBox formats = (ComboBox)controls.FirstOrDefault(c => c.Name == formatList);
 			Control name = controls.FirstOrDefault(c => c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);

@@ -41,6 +41,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				addin.OnStartupComplete(ref custom);
 				Application.Visible = true;
 				Document document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
+				Idle();
 				Process = VisibleVisioDocument.GetInstance(document, false);
 				stencil = VisioDocumentHelper.GetStencil(Application.Documents);
 			}
@@ -96,9 +97,8 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				}
 				else if (dialog.AcceptButton != null)
 				{
-					IButtonControl accept = dialog.AcceptButton;
 					if (clicked.Add(dialog))
-						dialog.BeginInvoke((Action)accept.PerformClick);
+						dialog.BeginInvoke((Action)(() => AcceptInFront(dialog, clicked)));
 				}
 				else
 					dialog.DialogResult = DialogResult.OK;
@@ -146,6 +146,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetBool(Preferences.EntryId.XORDataMarkerVisible, visible);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.XORDataMarkerVisible);
 			}
 		}
 
@@ -221,6 +222,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetString(Preferences.EntryId.LogFilePath, logFile);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.LogFilePath);
 			}
 		}
 
@@ -263,6 +265,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 						}
 						else if (dialog.Text == "Save As")
 						{
+							FolderListed(dialog);
 							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
 							dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<Button>().First(b => b.Text == "Save").PerformClick();
 						}
@@ -280,6 +283,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			finally
 			{
 				Preferences.Instance.SetString(Preferences.EntryId.UserTemplateFile, template);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.UserTemplateFile);
 				System.IO.File.Delete(file);
 			}
 		}
