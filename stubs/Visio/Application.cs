@@ -32,10 +32,16 @@ namespace Microsoft.Office.Interop.Visio
 		private bool idleHooked;
 		private string templatePaths = "", stencilPaths = "", helpPaths = "";
 		private readonly ApplicationSettings settings = new ApplicationSettings();
+		// Visio is a COM server of one apartment: a call from another thread (a job's thread) is
+		// carried out on the thread that made the application, so the events it raises and the
+		// windows it makes are on that thread, and the caller waits until they are done.
+		private readonly System.Threading.Thread visioThread = System.Threading.Thread.CurrentThread;
+		private readonly System.Windows.Forms.Control apartment = new System.Windows.Forms.Control();
 
 		internal IVApplication(bool visible)
 		{
 			this.visible = visible;
+			apartment.CreateControl();
 			commandBars = new CommandBars();
 			BuiltInCommandBars.Add(commandBars);
 		}
@@ -192,7 +198,7 @@ namespace Microsoft.Office.Interop.Visio
 			{
 				EApplication_EnterScopeEventHandler enter = EnterScope;
 				if (enter != null)
-					enter((Application)this, CommandID, "");
+					OnVisioThread(() => enter((Application)this, CommandID, ""));
 			}
 			try
 			{
@@ -211,7 +217,7 @@ namespace Microsoft.Office.Interop.Visio
 				{
 					EApplication_ExitScopeEventHandler exit = ExitScope;
 					if (exit != null)
-						exit((Application)this, CommandID, "", failed);
+						OnVisioThread(() => exit((Application)this, CommandID, "", failed));
 				}
 			}
 		}
@@ -225,7 +231,7 @@ namespace Microsoft.Office.Interop.Visio
 			{
 				EApplication_BeforeQuitEventHandler handler = BeforeQuit;
 				if (handler != null)
-					handler((Application)this);
+					OnVisioThread(() => handler((Application)this));
 			}
 			foreach (Document document in new List<Document>(documents))
 				CloseDocument(document);
@@ -292,7 +298,8 @@ namespace Microsoft.Office.Interop.Visio
 		private void OnIdle(object sender, EventArgs e)
 		{
 			EApplication_VisioIsIdleEventHandler handler = visioIsIdle;
-			if (handler != null && Raising)
+			// the idle moment of another thread's message loop (a dialog on a job's thread) is not Visio's
+			if (handler != null && Raising && System.Threading.Thread.CurrentThread == visioThread)
 				handler((Application)this);
 		}
 
@@ -309,6 +316,15 @@ namespace Microsoft.Office.Interop.Visio
 			get { return !quit; }
 		}
 
+		/// <summary>Runs the action on Visio's thread: at once when called there (or when that thread has ended), else there while the caller waits.</summary>
+		internal void OnVisioThread(Action action)
+		{
+			if (apartment.IsHandleCreated && visioThread.IsAlive && System.Threading.Thread.CurrentThread != visioThread)
+				apartment.Invoke(action);
+			else
+				action();
+		}
+
 		private static void Dirty(Document document)
 		{
 			if (document != null)
@@ -322,45 +338,45 @@ namespace Microsoft.Office.Interop.Visio
 		{
 			EApplication_DocumentCreatedEventHandler handler = DocumentCreated;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 		}
 
 		internal void OnDocumentOpened(Document document)
 		{
 			EApplication_DocumentOpenedEventHandler handler = DocumentOpened;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 		}
 
 		internal void OnBeforeDocumentSave(Document document)
 		{
 			EApplication_BeforeDocumentSaveEventHandler handler = BeforeDocumentSave;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 		}
 
 		internal void OnDocumentSaved(Document document)
 		{
 			EApplication_DocumentSavedEventHandler handler = DocumentSaved;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 		}
 
 		internal void OnBeforeDocumentSaveAs(Document document)
 		{
 			EApplication_BeforeDocumentSaveAsEventHandler handler = BeforeDocumentSaveAs;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 		}
 
 		internal void OnDocumentSavedAs(Document document)
 		{
 			EApplication_DocumentSavedAsEventHandler handler = DocumentSavedAs;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 			EApplication_DocumentChangedEventHandler changed = DocumentChanged;
 			if (changed != null && Raising)
-				changed(document);
+				OnVisioThread(() => changed(document));
 			foreach (Window window in windows)
 				if (window.document == document)
 					window.RefreshCaption();
@@ -371,7 +387,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(page.Document);
 			EApplication_PageAddedEventHandler handler = PageAdded;
 			if (handler != null && Raising)
-				handler(page);
+				OnVisioThread(() => handler(page));
 		}
 
 		internal void OnPageChanged(Page page)
@@ -379,7 +395,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(page.Document);
 			EApplication_PageChangedEventHandler handler = PageChanged;
 			if (handler != null && Raising)
-				handler(page);
+				OnVisioThread(() => handler(page));
 		}
 
 		internal void OnBeforePageDelete(Page page)
@@ -387,7 +403,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(page.Document);
 			EApplication_BeforePageDeleteEventHandler handler = BeforePageDelete;
 			if (handler != null && Raising)
-				handler(page);
+				OnVisioThread(() => handler(page));
 		}
 
 		internal void OnShapeAdded(Shape shape)
@@ -395,7 +411,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(shape.Document);
 			EApplication_ShapeAddedEventHandler handler = ShapeAdded;
 			if (handler != null && Raising)
-				handler(shape);
+				OnVisioThread(() => handler(shape));
 		}
 
 		internal void OnBeforeShapeDelete(Shape shape)
@@ -403,7 +419,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(shape.Document);
 			EApplication_BeforeShapeDeleteEventHandler handler = BeforeShapeDelete;
 			if (handler != null && Raising)
-				handler(shape);
+				OnVisioThread(() => handler(shape));
 		}
 
 		internal void OnShapeParentChanged(Shape shape)
@@ -411,7 +427,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(shape.Document);
 			EApplication_ShapeParentChangedEventHandler handler = ShapeParentChanged;
 			if (handler != null && Raising)
-				handler(shape);
+				OnVisioThread(() => handler(shape));
 		}
 
 		internal void OnTextChanged(Shape shape)
@@ -419,7 +435,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(shape.Document);
 			EApplication_TextChangedEventHandler handler = TextChanged;
 			if (handler != null && Raising)
-				handler(shape);
+				OnVisioThread(() => handler(shape));
 		}
 
 		internal void OnCellChanged(Cell cell)
@@ -427,7 +443,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(cell.Document);
 			EApplication_CellChangedEventHandler handler = CellChanged;
 			if (handler != null && Raising)
-				handler(cell);
+				OnVisioThread(() => handler(cell));
 		}
 
 		internal void OnConnectionsAdded(Connects connects)
@@ -435,7 +451,7 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(connects.FromSheet == null ? null : connects.FromSheet.Document);
 			EApplication_ConnectionsAddedEventHandler handler = ConnectionsAdded;
 			if (handler != null && Raising)
-				handler(connects);
+				OnVisioThread(() => handler(connects));
 		}
 
 		internal void OnConnectionsDeleted(Connects connects)
@@ -443,28 +459,28 @@ namespace Microsoft.Office.Interop.Visio
 			Dirty(connects.FromSheet == null ? null : connects.FromSheet.Document);
 			EApplication_ConnectionsDeletedEventHandler handler = ConnectionsDeleted;
 			if (handler != null && Raising)
-				handler(connects);
+				OnVisioThread(() => handler(connects));
 		}
 
 		internal void OnWindowOpened(Window window)
 		{
 			EApplication_WindowOpenedEventHandler handler = WindowOpened;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		internal void OnWindowTurnedToPage(Window window)
 		{
 			EApplication_WindowTurnedToPageEventHandler handler = WindowTurnedToPage;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		internal void OnSelectionChanged(Window window)
 		{
 			EApplication_SelectionChangedEventHandler handler = SelectionChanged;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		/// <summary>
@@ -476,7 +492,7 @@ namespace Microsoft.Office.Interop.Visio
 			bool cancelDefault = false;
 			EApplication_MouseUpEventHandler handler = MouseUp;
 			if (handler != null && Raising)
-				handler(button, keyButtonState, x, y, ref cancelDefault);
+				OnVisioThread(() => handler(button, keyButtonState, x, y, ref cancelDefault));
 			return cancelDefault;
 		}
 
@@ -484,7 +500,7 @@ namespace Microsoft.Office.Interop.Visio
 		{
 			EApplication_ViewChangedEventHandler handler = ViewChanged;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		// ------------------------------------------------------------------ documents and windows
@@ -623,7 +639,7 @@ namespace Microsoft.Office.Interop.Visio
 			activeWindow = window;
 			EApplication_WindowActivatedEventHandler handler = WindowActivated;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		internal Window WindowOf(Page page)
@@ -660,7 +676,7 @@ namespace Microsoft.Office.Interop.Visio
 		{
 			EApplication_BeforeWindowClosedEventHandler handler = BeforeWindowClosed;
 			if (handler != null && Raising)
-				handler(window);
+				OnVisioThread(() => handler(window));
 		}
 
 		private void RemoveWindow(Window window)
@@ -683,7 +699,7 @@ namespace Microsoft.Office.Interop.Visio
 		{
 			EApplication_BeforeDocumentCloseEventHandler handler = BeforeDocumentClose;
 			if (handler != null && Raising)
-				handler(document);
+				OnVisioThread(() => handler(document));
 			foreach (Window window in new List<Window>(windows))
 				if (window.document == document)
 					RemoveWindow(window);

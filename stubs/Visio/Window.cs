@@ -268,9 +268,17 @@ namespace Microsoft.Office.Interop.Visio
 			{
 				if (panel == null || panel.IsDisposed)
 				{
-					panel = new Panel();
-					panel.Text = Caption;
-					panel.SetBounds(left, top, width, height);
+					// made on Visio's thread, as Visio makes its windows
+					Action make = () =>
+					{
+						panel = new Panel();
+						panel.Text = Caption;
+						panel.SetBounds(left, top, width, height);
+					};
+					if (application != null)
+						application.OnVisioThread(make);
+					else
+						make();
 				}
 				return panel;
 			}
@@ -285,8 +293,14 @@ namespace Microsoft.Office.Interop.Visio
 
 		internal void DisposePanel()
 		{
-			if (panel != null && !panel.IsDisposed)
-				panel.Dispose();
+			Panel closed = panel;
+			if (closed != null && !closed.IsDisposed)
+			{
+				if (application != null)
+					application.OnVisioThread(closed.Dispose);
+				else
+					closed.Dispose();
+			}
 			panel = null;
 		}
 
