@@ -1,5 +1,5 @@
 // What the tests that drive the add-in share: the add-in made as Visio makes it, by its ProgId,
-// a protected method of a control called as the user's mouse or keyboard would raise it, Visio's
+// connected at Visio's start and shut down at its end, a protected method of a control called as the user's mouse or keyboard would raise it, Visio's
 // idle moment after a document is made, a file dialog's folder listed, and a dialog's OK in front.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,31 @@ namespace ProcessModeler.Tests
 					return (IDTExtensibility2)Activator.CreateInstance(type);
 			}
 			throw new InvalidOperationException("no class with ProgId " + progId);
+		}
+
+		/// <summary>
+		/// The add-in connected as at Visio's start: made by its ProgId, connected and told that the
+		/// start is complete while Visio is not shown yet (the splash screen, a form on a thread of its
+		/// own, is left out), then Visio shown.
+		/// </summary>
+		public static IDTExtensibility2 ConnectAtStart(Microsoft.Office.Interop.Visio.Application application)
+		{
+			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
+			Array custom = new object[0];
+			application.Visible = false;
+			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
+			addin.OnStartupComplete(ref custom);
+			application.Visible = true;
+			return addin;
+		}
+
+		/// <summary>Visio quits as at its end: the add-in is told of the shutdown and disconnected first.</summary>
+		public static void ShutDown(IDTExtensibility2 addin, Microsoft.Office.Interop.Visio.Application application)
+		{
+			Array custom = new object[0];
+			addin.OnBeginShutdown(ref custom);
+			addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
+			application.Quit();
 		}
 
 		/// <summary>

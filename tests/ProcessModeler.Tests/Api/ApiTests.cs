@@ -39,13 +39,7 @@ namespace ProcessModeler.Tests.Api
 			// each test is a Visio process of its own: the add-in finds the shortcut menu bars of this one
 			foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
 				typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-			Array custom = new object[0];
-			// the splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in
-			application.Visible = false;
-			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-			addin.OnStartupComplete(ref custom);
-			application.Visible = true;
+			addin = ConnectAtStart(application);
 			Document document = AnsweringDialogs(() => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
 			Idle();
 			process = VisibleVisioDocument.GetInstance(document, false);
@@ -61,10 +55,7 @@ namespace ProcessModeler.Tests.Api
 
 		public void Dispose()
 		{
-			Array custom = new object[0];
-			addin.OnBeginShutdown(ref custom);
-			addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-			application.Quit();
+			ShutDown(addin, application);
 		}
 
 		private static string Guid(Shape shape)

@@ -66,13 +66,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				Type templateHelper = typeof(PelvoLin.ProcessModeler.Addin.DocumentationWizard.TemplateHelper);
 				templateHelper.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				templateHelper.GetField("lastPatterns", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new DocumentPattern[0]);
-				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-				Array custom = new object[0];
-				// The splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in.
-				Application.Visible = false;
-				addin.OnConnection(Application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-				addin.OnStartupComplete(ref custom);
-				Application.Visible = true;
+				addin = ConnectAtStart(Application);
 				Document document = null;
 				Answering(form => false, () => document = Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
 				Idle();
@@ -119,10 +113,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 
 			public void Dispose()
 			{
-				Array custom = new object[0];
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				Application.Quit();
+				ShutDown(addin, Application);
 			}
 		}
 

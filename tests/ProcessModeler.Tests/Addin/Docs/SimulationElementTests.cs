@@ -28,12 +28,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 			foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
 				typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			Application application = new Application();
-			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-			Array custom = new object[0];
-			application.Visible = false;
-			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-			addin.OnStartupComplete(ref custom);
-			application.Visible = true;
+			IDTExtensibility2 addin = ConnectAtStart(application);
 			try
 			{
 				Document document = Answering(null, () => application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
@@ -65,9 +60,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 			}
 			finally
 			{
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				application.Quit();
+				ShutDown(addin, application);
 			}
 		}
 

@@ -52,13 +52,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				// process (Visio runs once a process); each test is a Visio of its own.
 				foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
 					typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-				Array custom = new object[0];
-				// The splash screen (a form on a thread of its own) is left out: Visio is shown once the add-in is in.
-				Application.Visible = false;
-				addin.OnConnection(Application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-				addin.OnStartupComplete(ref custom);
-				Application.Visible = true;
+				addin = ConnectAtStart(Application);
 				Document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
 				Idle();
 				Process = VisibleVisioDocument.GetInstance(Document, false);
@@ -178,10 +172,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 			public void Dispose()
 			{
-				Array custom = new object[0];
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				Application.Quit();
+				ShutDown(addin, Application);
 			}
 		}
 

@@ -34,12 +34,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
 					typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-				addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-				Array custom = new object[0];
-				Application.Visible = false;
-				addin.OnConnection(Application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-				addin.OnStartupComplete(ref custom);
-				Application.Visible = true;
+				addin = ConnectAtStart(Application);
 				Document document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
 				Idle();
 				Process = VisibleVisioDocument.GetInstance(document, false);
@@ -63,10 +58,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 			public void Dispose()
 			{
-				Array custom = new object[0];
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				Application.Quit();
+				ShutDown(addin, Application);
 			}
 		}
 

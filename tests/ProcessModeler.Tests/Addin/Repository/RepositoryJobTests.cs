@@ -437,21 +437,14 @@ namespace ProcessModeler.Tests.Addin.Repository
 		private static void WithAddin(Action<VisioApplication> job)
 		{
 			VisioApplication application = new VisioApplication();
-			IDTExtensibility2 addin = CreateByProgId("ProcessModelerVisioConnect.Connect");
-			Array custom = new object[0];
-			application.Visible = false;
-			addin.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addin, ref custom);
-			addin.OnStartupComplete(ref custom);
-			application.Visible = true;
+			IDTExtensibility2 addin = ConnectAtStart(application);
 			try
 			{
 				job(application);
 			}
 			finally
 			{
-				addin.OnBeginShutdown(ref custom);
-				addin.OnDisconnection(ext_DisconnectMode.ext_dm_HostShutdown, ref custom);
-				application.Quit();
+				ShutDown(addin, application);
 			}
 		}
 
