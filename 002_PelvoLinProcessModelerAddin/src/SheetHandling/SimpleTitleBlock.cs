@@ -180,10 +180,14 @@ namespace PelvoLin.ProcessModeler.Addin.SheetHandling
                 selectedShapes.Add(shapeToAdd);
             }
             visioDocument.VisioDocumentHelper.SelectShapes(selectedShapes);
-            // Regrouping makes a new shape, so the caller must use the returned shape. Any earlier
-            // reference to the old group, such as PMPage.TitleblockShape, no longer points to the
-            // live block.
             simpleTitleBlock = (Microsoft.Office.Interop.Visio.Shape)visioDocument.Window.Selection.Group();
+
+            //the regrouped titleBlock is a new shape: connect it to Page
+            PMPage pmPage = visioDocument.PMDrawing.GetPMPageByShapeId(simpleTitleBlock.ContainingPage.PageSheet.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID));
+            if (pmPage != null)
+            {
+                pmPage.TitleblockShape = simpleTitleBlock;
+            }
 
             UpdateShape(simpleTitleBlock, 1, 1, 1, pinX, pinY, 0, 0);
 
@@ -224,8 +228,6 @@ namespace PelvoLin.ProcessModeler.Addin.SheetHandling
 
              if (logoShape != null)
              {
-                 // Only the local variable is updated here. The page link in PMPage is not
-                 // refreshed, so callers should keep the returned shape.
                  simpleTitleBlock = AddShapeToExistingTitleBlock(simpleTitleBlock, logoShape);
              }
 
