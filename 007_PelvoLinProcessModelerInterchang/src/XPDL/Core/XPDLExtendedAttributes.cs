@@ -76,7 +76,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 			{
 				// A supporting type is exported through its own attributes, recursing until basic
 				// values or element references are reached.
-				foreach (BPMNAttribute supportingTypeAttribute in ((BPMNSupportingType) bpmnAttribute.GetAttributeValue()).GetAttributesCollection())
+				foreach (BPMNAttribute supportingTypeAttribute in ((BPMNSupportingType) bpmnAttributeValue).GetAttributesCollection())
 				{
 					ExportBPMNAttribute(supportingTypeAttribute);
 				}

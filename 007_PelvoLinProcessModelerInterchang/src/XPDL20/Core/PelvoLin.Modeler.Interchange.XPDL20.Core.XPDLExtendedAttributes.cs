@@ -84,7 +84,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 	        {
 	            // Supporting types recurse into their child attributes, so nested values appear as
 	            // separate entries with their own fully qualified names rather than as one entry.
-	            foreach ( BPMNAttribute childAttribute in ((BPMNSupportingType)bpmnAttribute.GetAttributeValue()).GetAttributesCollection() )
+	            foreach ( BPMNAttribute childAttribute in ((BPMNSupportingType)bpmnAttributeValue).GetAttributesCollection() )
 		        	ExportBPMNAttribute(childAttribute);
 			}
 	        else if ( bpmnAttributeValue is BPMNElement )    // various references to elements

@@ -13,7 +13,9 @@ using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Addin.Validation;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.ObjectModel.SupportingType;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Core.Validation;
@@ -138,14 +140,19 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
-		public void XpdlExportsWithExtendedAttributesWriteEachSystemAttributeOnce()
+		public void XpdlExportsWithExtendedAttributesWriteEachSystemAttributeOnceAndEachGateWithItsOwnValues()
 		{
 			string stem = SavedFile();
 			try
 			{
 				using (Session session = new Session())
 				{
-					OrderHandling(session, "Check order");
+					Shape[] shapes = OrderHandling(session, "Check order");
+					// A gateway after the start event whose two outgoing flows lead to the task and to the end event: two gates.
+					Shape gateway = session.Drop(SHAPE_TYPES.gateway, 2, 5);
+					session.Connect(new[] { shapes[1], gateway }, new[] { gateway, shapes[2] }, new[] { gateway, shapes[3] });
+					List<string> gates = ((BPMNGateway)session.Element(gateway)).GetGates().Cast<BPMNGate>()
+						.SelectMany(gate => new[] { gate.GetAttributeByName("GateId").ToString(), gate.GetOutgoingSequenceFlow().GetExternalId() }).ToList();
 					foreach (string format in new[] { "XPDL 1.0", "XPDL 2.0" })
 					{
 						string file = stem + format.Replace(" ", "") + ".xpdl";
@@ -157,10 +164,13 @@ namespace ProcessModeler.Tests.Addin.Modelling
 							if (options != null)
 								options.Nodes.OfType<OptionItemNode>().First(node => node.Id == Field<int>(dialog, "OptionExtAttr")).Checked = true;
 						});
-						List<string> names = XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute")
-							.Select(element => (string)element.Attribute("Name")).ToList();
+						List<XElement> attributes = XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute").ToList();
+						List<string> names = attributes.Select(element => (string)element.Attribute("Name")).ToList();
 						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationActiveTime"));
 						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationWaitTime"));
+						// Each gate once, with its own id and flow.
+						Assert.Equal(gates, attributes.Where(element => new[] { "Gateway.Gates.GateId", "Gateway.Gates.OutgoingSequenceFlowRef" }.Contains((string)element.Attribute("Name")))
+							.Select(element => (string)element.Attribute("Value")));
 					}
 				}
 			}
