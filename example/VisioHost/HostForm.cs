@@ -144,6 +144,9 @@ namespace VisioHost
 		private void RefreshAll()
 		{
 			refreshPending = false;
+			// a refresh asked for while the window closed (the add-in's shutdown changes its menus) comes after it is gone
+			if (IsDisposed)
+				return;
 			BuildMenus();
 			ListMasters();
 			ListShapes();
@@ -319,21 +322,14 @@ namespace VisioHost
 			}
 		}
 
-		/// <summary>Saves the document to its file; Save As, or a document not saved before, asks for the file first.</summary>
+		/// <summary>
+		/// Saves the active document with Visio's Save or Save As command (Save As, or a document not
+		/// saved before, asks for the file first); true when it is saved.
+		/// </summary>
 		private bool Save(Visio.Document document, bool saveAs)
 		{
-			if (!saveAs && document.Path.Length > 0)
-			{
-				document.Save();
-				return true;
-			}
-			using (SaveFileDialog dialog = new SaveFileDialog { Filter = DrawingFilter, DefaultExt = "vsd", FileName = document.Name })
-			{
-				if (dialog.ShowDialog(this) != DialogResult.OK)
-					return false;
-				document.SaveAs(dialog.FileName);
-				return true;
-			}
+			application.DoCmd((short)(saveAs ? Visio.VisUICmds.visCmdFileSaveAs : Visio.VisUICmds.visCmdFileSave));
+			return document.Saved;
 		}
 
 		// ------------------------------------------------------------------ stencil and page

@@ -187,8 +187,8 @@ namespace Microsoft.Office.Interop.Visio
 
 		/// <summary>
 		/// Runs a Visio command in a scope with the command's ID (EnterScope, CurrentScope,
-		/// ExitScope): visCmdFileSave saves the active document; the other commands need the Visio
-		/// user interface and do nothing here.
+		/// ExitScope): visCmdFileSave saves the active document, visCmdFileSaveAs saves it under a new
+		/// name (see SaveCommand); the other commands need the Visio user interface and do nothing here.
 		/// </summary>
 		public void DoCmd(short CommandID)
 		{
@@ -202,11 +202,11 @@ namespace Microsoft.Office.Interop.Visio
 			}
 			try
 			{
-				if (CommandID == (short)VisUICmds.visCmdFileSave)
+				if (CommandID == (short)VisUICmds.visCmdFileSave || CommandID == (short)VisUICmds.visCmdFileSaveAs)
 				{
 					Document document = ActiveDocument;
 					if (document != null)
-						document.Save();
+						SaveCommand(document, CommandID == (short)VisUICmds.visCmdFileSaveAs);
 				}
 				failed = false;
 			}
@@ -220,6 +220,26 @@ namespace Microsoft.Office.Interop.Visio
 						OnVisioThread(() => exit((Application)this, CommandID, "", failed));
 				}
 			}
+		}
+
+		/// <summary>
+		/// Visio's Save and Save As commands: a document saved before is saved to its file; Save As, or
+		/// a document never saved, asks for the file in the Save As dialog (cancelled, nothing is saved).
+		/// </summary>
+		private void SaveCommand(Document document, bool saveAs)
+		{
+			if (!saveAs && document.Path.Length > 0)
+			{
+				document.Save();
+				return;
+			}
+			OnVisioThread(() =>
+			{
+				using (System.Windows.Forms.SaveFileDialog dialog = new System.Windows.Forms.SaveFileDialog
+					{ Filter = "Drawings (*.vsd;*.vdx)|*.vsd;*.vdx|All files (*.*)|*.*", DefaultExt = "vsd", FileName = document.Name })
+					if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+						document.SaveAs(dialog.FileName);
+			});
 		}
 
 		/// <summary>Closes all documents (without saving) and ends the application; raises BeforeQuit first.</summary>

@@ -172,7 +172,10 @@ namespace Microsoft.Office.Interop.Visio
 				ShapeCopier.NameInstance(dropped, master.NameU);
 			}
 			else if (objectToDrop is IVShape)
+			{
 				dropped = ShapeCopier.CopySet(new List<IVShape> { (IVShape)objectToDrop }, parent)[0];
+				LocalMasters(parent.Document, dropped);
+			}
 			else if (objectToDrop is System.Windows.Forms.IDataObject)
 				dropped = Picture(parent, (System.Windows.Forms.IDataObject)objectToDrop);
 			else
@@ -216,6 +219,15 @@ namespace Microsoft.Office.Interop.Visio
 				if (local.baseId == master.baseId || string.Equals(local.NameU, master.NameU, StringComparison.OrdinalIgnoreCase))
 					return local;
 			return document.Masters.Drop(master, 0, 0);
+		}
+
+		/// <summary>A shape dropped from another document and its sub-shapes take the document's own copies of their masters.</summary>
+		private static void LocalMasters(Document document, IVShape shape)
+		{
+			if (shape.master != null)
+				shape.master = LocalMaster(document, shape.master);
+			foreach (Shape child in shape.children)
+				LocalMasters(document, child);
 		}
 
 		/// <summary>The shapes of a master as one group the size of their bounds.</summary>

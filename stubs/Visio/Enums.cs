@@ -273,6 +273,7 @@ namespace Microsoft.Office.Interop.Visio
 	public enum VisUICmds
 	{
 		visCmdFileSave = 1028,
+		visCmdFileSaveAs = 1029,
 		visCmdHelpTopicSearch = 1308
 	}
 
