@@ -780,7 +780,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				List<string> captions = new List<string>();
 				session.RightClick(start, bar => captions.AddRange(Captions(bar.Controls)));
 
-				Assert.Contains(captions, c => c.IndexOf("trigger", StringComparison.OrdinalIgnoreCase) >= 0 && c.IndexOf("message", StringComparison.OrdinalIgnoreCase) >= 0);
+				Assert.Contains(captions, c => c.Equals("Message", StringComparison.OrdinalIgnoreCase));
 			}
 		}
 
