@@ -216,6 +216,11 @@ namespace PelvoLin.ProcessModeler.Addin.ElementNumbering
 				helper.InitOptions(recursive, manuallyConfirm, prefix, startingNumber, numberingType, numberingFormat,
 					numberingOrder, numberingColor, numberingStyle);
 				helper.ElementTypesToNumber = elementTypesToNumber;
+				// the helper asks for each number through the confirm dialog that it is handed
+				if (manuallyConfirm && helper.ManuallyConfirmForm == null)
+				{
+					helper.ManuallyConfirmForm = new ManuallyConfirmForm();
+				}
 				helper.ClearQueue();
 				switch (numberingLevel)
 				{

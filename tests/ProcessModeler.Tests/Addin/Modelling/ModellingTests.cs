@@ -321,6 +321,32 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void NumberingWithConfirmationGivesTheNumberTheUserConfirms()
+		{
+			// The option "confirm each number" is set; the user types another number in the confirm dialog.
+			Preferences.Instance.SetBool(Preferences.EntryId.NumberingConfirm, true);
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					session.Click(2018, dialog =>
+					{
+						if (dialog.GetType().Name == "ManuallyConfirmForm")
+							AllControls(dialog).First(c => c.Name == "textBoxNewNumber").Text = "A-1";
+					});
+
+					Assert.Equal("A-1", Number(session.Element(task)));
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetBool(Preferences.EntryId.NumberingConfirm, false);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.NumberingConfirm);
+			}
+		}
+
+		[Fact]
 		public void ATaskConvertedThroughTheShapeMenuBecomesACollapsedSubprocess()
 		{
 			using (Session session = new Session())
