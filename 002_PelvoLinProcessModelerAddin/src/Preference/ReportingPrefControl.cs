@@ -38,8 +38,9 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
 			buttonExcelTemplate.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			buttonExcelTemplate.Click += delegate { Browse(textBoxExcelTemplate, "Excel templates (*.xlt;*.xltx)|*.xlt;*.xltx|All files (*.*)|*.*"); };
 
-			Controls.AddRange(new Control[] { labelReportsFile, textBoxReportsFile, buttonReportsFile, labelExcelTemplate, textBoxExcelTemplate, buttonExcelTemplate });
+			// the size first: the anchored boxes and buttons keep their distances to the edges of this size
 			Size = new Size(412, 120);
+			Controls.AddRange(new Control[] { labelReportsFile, textBoxReportsFile, buttonReportsFile, labelExcelTemplate, textBoxExcelTemplate, buttonExcelTemplate });
 		}
 
 		private static void Browse(TextBox textBox, string filter)
