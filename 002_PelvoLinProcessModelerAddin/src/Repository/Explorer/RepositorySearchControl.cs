@@ -41,6 +41,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 
 		public RepositorySearchControl()
 		{
+			Size = new Size(476, 280);
 			labelName = new Label();
 			labelName.Text = CoreResourceHelper.Instance.GetStringValue("pmr.search.name");
 			labelName.Location = new Point(4, 8);
@@ -114,7 +115,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 			Controls.Add(labelResult);
 			Controls.Add(checkBoxOpenForUpdate);
 			Controls.Add(checkBoxCreateCopy);
-			Size = new Size(476, 280);
 		}
 
 		#region Properties

@@ -43,11 +43,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 			buttonCancel.Location = new Point(repositoryHistoryControl.Right - 75, buttonsTop);
 			buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 
+			ClientSize = new Size(repositoryHistoryControl.Right + 8, buttonsTop + 31);
 			Controls.Add(repositoryHistoryControl);
 			Controls.Add(buttonOK);
 			Controls.Add(buttonCancel);
 			CancelButton = buttonCancel;
-			ClientSize = new Size(repositoryHistoryControl.Right + 8, buttonsTop + 31);
 		}
 
 		/// <summary>
