@@ -1,8 +1,6 @@
 // The title block of the Diagram menu as a user edits and deletes it in Visio.
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
-using PelvoLin.ProcessModeler.Addin.SheetHandling;
 using Xunit;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
 
@@ -28,8 +26,6 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 				// "Delete" takes the block off the page.
 				session.Click(2023, dialog => AllControls(dialog).OfType<RadioButton>().First(c => c.Name == "radioButtonDelete").Checked = true);
-				// The dialog keeps its last choices for the life of the process (Visio's); each test is a Visio of its own.
-				typeof(TitleBlockForm).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				Assert.Empty(session.Application.ActivePage.Shapes.Cast<Shape>());
 			}
 		}

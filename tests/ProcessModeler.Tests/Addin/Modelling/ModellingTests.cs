@@ -48,10 +48,12 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 			public Session()
 			{
-				// The add-in keeps the shape menu bars of the first Visio it met for the life of the
-				// process (Visio runs once a process); each test is a Visio of its own.
+				// The add-in keeps the shape menu bars of the first Visio it met, and the title block
+				// dialog with its last choices, for the life of the process (Visio runs once a process);
+				// each test is a Visio of its own.
 				foreach (string bar in new[] { "drawObjSelContextMenuCommandBar", "fullscreenContextMenuCommandBar" })
 					typeof(VisioApplication).GetField(bar, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				typeof(PelvoLin.ProcessModeler.Addin.SheetHandling.TitleBlockForm).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				addin = ConnectAtStart(Application);
 				Document = Answering(null, () => Application.Documents.Add(VisioDocumentHelper.GetBPMNVisioTemplateName()));
 				Idle();
