@@ -280,8 +280,8 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 		}
 
 		/// <summary>
-		/// Writes the matrix of the activity from its risk shapes and their control shapes,
-		/// leaving out the shape that is being deleted.
+		/// Writes the matrix of the activity (its RCMatrix attribute, made when it has none) from
+		/// its risk shapes and their control shapes, leaving out the shape that is being deleted.
 		/// </summary>
 		private void UpdateMatrix(Shape activityShape, Shape removedShape)
 		{
@@ -292,10 +292,14 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 
 			PMShape pmShape = visioDocument.PMDrawing.GetPMShapeByShapeId(activityShape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID));
 			BPMNElement element = pmShape != null ? pmShape.Element : null;
-			SystemDefinedAttribute matrix = element != null ? element.GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.RCMatrix) : null;
-			if (matrix == null)
+			if (element == null)
 			{
 				return;
+			}
+			SystemDefinedAttribute matrix = element.GetSystemDefinedAttributeByType(SystemDefinedAttribute.AttributeType.RCMatrix);
+			if (matrix == null)
+			{
+				matrix = SystemDefinedAttribute.CreateByType(SystemDefinedAttribute.AttributeType.RCMatrix, element);
 			}
 
 			XmlDocument document = new XmlDocument();

@@ -572,6 +572,40 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TheRiskControlMatrixExportListsTheRiskOfATaskWithItsControlsBehindTheLicenceGate()
+		{
+			new RepositoryFixture();
+			string mark = Guid.NewGuid().ToString("N");
+			string riskId = "Risk " + mark, first = "Control A " + mark, second = "Control B " + mark;
+			new PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Risk).InsertRiskControl(new TRisk(riskId));
+			foreach (string id in new[] { first, second })
+				new PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Control).InsertRiskControl(new TControl(id));
+			using (Session session = new Session())
+			{
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Ship goods");
+				// Behind the gate (as in the test above): a risk shape placed in the task gets the risk,
+				// a control shape placed in that risk the two controls, through their edit dialogs.
+				session.Process.DisableShapeAddedEventHandlerForOneTime();
+				Document stencil = VisioDocumentHelper.GetStencil(session.Application.Documents);
+				Shape risk = task.Drop(stencil.Masters["Risk"], 0.5, 0.5);
+				Answering(dialog => AllControls(dialog).OfType<ListBox>().Single().SelectedItem = riskId,
+					() => { session.Process.RiskControlHelper.ShowEditRiskDialog(risk); return 0; });
+				session.Process.DisableShapeAddedEventHandlerForOneTime();
+				Shape control = risk.Drop(stencil.Masters["Control"], 0.2, 0.2);
+				Answering(dialog => { ListBox list = AllControls(dialog).OfType<ListBox>().Single(); list.SetSelected(list.Items.IndexOf(first), true); list.SetSelected(list.Items.IndexOf(second), true); },
+					() => { session.Process.RiskControlHelper.ShowEditControlDialog(control); return 0; });
+
+				// The risk control matrix export (Export > SOX RCM) writes the task's rows just behind its gate.
+				Interop.Excel.Worksheet sheet = (Interop.Excel.Worksheet)new Interop.Excel.ApplicationClass().Workbooks.Add(Interop.Excel.XlWBATemplate.xlWBATWorksheet).Worksheets[1];
+				int next = 2;
+				foreach (BPMNElement element in session.Process.Diagram.ElementModel.GetElements())
+					next = (int)typeof(PelvoLin.ProcessModeler.Addin.RiskControl.RCMExport).GetMethod("WriteMatrix", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { sheet, next, element });
+				Func<int, string> row = r => string.Join(" | ", Enumerable.Range(2, 3).Select(c => Convert.ToString(((Interop.Excel.Range)sheet.Cells[r, c]).Value2)));
+				Assert.Equal(new[] { "Ship goods | " + riskId + " | " + first, "Ship goods | " + riskId + " | " + second }, new[] { row(2), row(3) });
+			}
+		}
+
+		[Fact]
 		public void TheTitleBlockFromTheDiagramMenuIsOneGroupWithItsLogo()
 		{
 			using (Session session = new Session())
