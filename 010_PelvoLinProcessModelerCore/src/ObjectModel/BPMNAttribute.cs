@@ -320,7 +320,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 
 		/// <summary>
 		/// The name qualified by the names of the supporting types above it, joined by the
-		/// separator; with the element prefix the owner's type name leads.
+		/// separator; with the element prefix "bpmn" leads (the prefix of the fully qualified names
+		/// of BPMN attributes, beside "system" and "user").
 		/// </summary>
 		public string GetFullQualifiedName(char separator, bool withElementPrefix)
 		{
@@ -332,8 +333,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 				name = parent.Name + separator + name;
 				current = parent.OwnerBPMNObject;
 			}
-			if (withElementPrefix && current != null)
-				name = current.Name + separator + name;
+			if (withElementPrefix)
+				name = "bpmn" + separator + name;
 			return name;
 		}
 

@@ -559,14 +559,14 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 
 		#region Names
 
-		/// <summary>The names from the top attribute down, joined by the separator; with the element prefix the holder's type name leads.</summary>
+		/// <summary>The names from the top attribute down, joined by the separator; with the element prefix "system" leads.</summary>
 		public string GetFullQualifiedName(char separator, bool withElementPrefix)
 		{
 			string name = Name;
 			for (SystemDefinedAttribute p = parent; p != null; p = p.parent)
 				name = p.Name + separator + name;
-			if (withElementPrefix && AttributeHolder != null)
-				name = AttributeHolder.Name + separator + name;
+			if (withElementPrefix)
+				name = "system" + separator + name;
 			return name;
 		}
 
@@ -575,9 +575,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			get { return GetFullQualifiedName('.', false); }
 		}
 
+		/// <summary>The full name led by the holder's type name (the key of the user view and templates).</summary>
 		public string FullQualifiedNameWithElementPrefix
 		{
-			get { return GetFullQualifiedName('.', true); }
+			get { return AttributeHolder != null ? AttributeHolder.Name + "." + FullQualifiedName : FullQualifiedName; }
 		}
 
 		/// <summary>The full name with only letters, digits and '_' (for cell and variable names).</summary>

@@ -253,8 +253,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			string fullName = name;
 			for (UserDefinedAttribute p = parent; p != null; p = p.parent)
 				fullName = p.name + separator + fullName;
-			if (withElementPrefix && AttributeHolder != null)
-				fullName = AttributeHolder.Name + separator + fullName;
+			if (withElementPrefix)
+				fullName = "user" + separator + fullName;
 			return fullName;
 		}
 
@@ -263,9 +263,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 			get { return GetFullQualifiedName('.', false); }
 		}
 
+		/// <summary>The full name led by the holder's type name (the key of the user view and templates).</summary>
 		public string FullQualifiedNameWithElementPrefix
 		{
-			get { return GetFullQualifiedName('.', true); }
+			get { return AttributeHolder != null ? AttributeHolder.Name + "." + FullQualifiedName : FullQualifiedName; }
 		}
 
 		public string SimpleFullQualifiedName

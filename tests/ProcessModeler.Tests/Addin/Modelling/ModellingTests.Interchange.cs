@@ -156,20 +156,13 @@ namespace ProcessModeler.Tests.Addin.Modelling
 					foreach (string format in new[] { "XPDL 1.0", "XPDL 2.0" })
 					{
 						string file = stem + format.Replace(" ", "") + ".xpdl";
-						// The user ticks "extended attributes" (with its system-defined attributes) in the options.
-						session.Click(2004, dialog =>
-						{
-							ChooseFormatOrFile(dialog, "exportComboBox", format, file);
-							TreeView options = (TreeView)AllControls(dialog).FirstOrDefault(control => control is TreeView);
-							if (options != null)
-								options.Nodes.OfType<OptionItemNode>().First(node => node.Id == Field<int>(dialog, "OptionExtAttr")).Checked = true;
-						});
-						List<XElement> attributes = XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute").ToList();
+						ExportXpdlWithExtendedAttributes(session, format, file);
+						List<XElement> attributes = ExtendedAttributes(file);
 						List<string> names = attributes.Select(element => (string)element.Attribute("Name")).ToList();
-						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationActiveTime"));
-						Assert.Equal(1, names.Count(name => name == "Task.KPIDuration.KPIDurationWaitTime"));
+						Assert.Equal(1, names.Count(name => name == "system.KPIDuration.KPIDurationActiveTime"));
+						Assert.Equal(1, names.Count(name => name == "system.KPIDuration.KPIDurationWaitTime"));
 						// Each gate once, with its own id and flow.
-						Assert.Equal(gates, attributes.Where(element => new[] { "Gateway.Gates.GateId", "Gateway.Gates.OutgoingSequenceFlowRef" }.Contains((string)element.Attribute("Name")))
+						Assert.Equal(gates, attributes.Where(element => new[] { "bpmn.Gates.GateId", "bpmn.Gates.OutgoingSequenceFlowRef" }.Contains((string)element.Attribute("Name")))
 							.Select(element => (string)element.Attribute("Value")));
 					}
 				}
@@ -178,6 +171,34 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			{
 				File.Delete(stem + "XPDL1.0.xpdl");
 				File.Delete(stem + "XPDL2.0.xpdl");
+			}
+		}
+
+		[Fact]
+		public void AnXpdlFileExportedAgainAfterItsDiagramImportHoldsEachExtendedAttributeOnce()
+		{
+			string stem = SavedFile();
+			try
+			{
+				using (Session session = new Session())
+				{
+					OrderHandling(session, "Check order");
+					foreach (string format in new[] { "XPDL 1.0", "XPDL 2.0" })
+					{
+						string file = stem + format.Replace(" ", "") + ".xpdl";
+						ExportXpdlWithExtendedAttributes(session, format, file);
+						// Diagram menu, "Import" of the file, then "Export" again: the stored definitions are merged.
+						session.Click(2003, dialog => ChooseFormatOrFile(dialog, "importComboBox", format, file));
+						ExportXpdlWithExtendedAttributes(session, format, stem + "again" + format.Replace(" ", "") + ".xpdl");
+						Assert.Equal(ExtendedAttributes(file).Select(element => (string)element.Attribute("Name")).OrderBy(name => name),
+							ExtendedAttributes(stem + "again" + format.Replace(" ", "") + ".xpdl").Select(element => (string)element.Attribute("Name")).OrderBy(name => name));
+					}
+				}
+			}
+			finally
+			{
+				foreach (string file in Directory.GetFiles(Path.GetDirectoryName(stem), Path.GetFileName(stem) + "*"))
+					File.Delete(file);
 			}
 		}
 
@@ -218,6 +239,23 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			string folder = Path.Combine(Path.GetTempPath(), "ProcessModeler.Tests.Saved");
 			Directory.CreateDirectory(folder);
 			return Path.Combine(folder, Guid.NewGuid().ToString("N"));
+		}
+
+		/// <summary>Diagram menu, "Export": the user picks the format and ticks "extended attributes" (with its system-defined attributes) in the options, then the file.</summary>
+		private static void ExportXpdlWithExtendedAttributes(Session session, string format, string file)
+		{
+			session.Click(2004, dialog =>
+			{
+				ChooseFormatOrFile(dialog, "exportComboBox", format, file);
+				TreeView options = (TreeView)AllControls(dialog).FirstOrDefault(control => control is TreeView);
+				if (options != null)
+					options.Nodes.OfType<OptionItemNode>().First(node => node.Id == Field<int>(dialog, "OptionExtAttr")).Checked = true;
+			});
+		}
+
+		private static List<XElement> ExtendedAttributes(string file)
+		{
+			return XDocument.Load(file).Descendants().Where(element => element.Name.LocalName == "ExtendedAttribute").ToList();
 		}
 
 		/// <summary>A new folder with the WSDL of the orders in it.</summary>
