@@ -203,6 +203,34 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void AnXpdlFileImportedFromTheBpmnMenuDrawsThePoolsOfTheFileAndNoOthers()
+		{
+			string stem = SavedFile();
+			try
+			{
+				using (Session session = new Session())
+				{
+					OrderHandling(session, "Check order");
+					string[] formats = { "XPDL 1.0", "XPDL 2.0" };
+					foreach (string format in formats)
+						session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", format, stem + format.Replace(" ", "") + ".xpdl"));
+					foreach (string format in formats)
+					{
+						// BPMN menu, "Import": the user picks the format, then the file; the drawing opens.
+						session.Click(4002, dialog => ChooseFormatOrFile(dialog, "importComboBox", format, stem + format.Replace(" ", "") + ".xpdl"));
+						Assert.Equal(new[] { "Order handling" }, session.Application.ActiveDocument.Pages.Cast<Page>().SelectMany(page => page.Shapes.Cast<Shape>())
+							.Where(shape => shape.Master != null && shape.Master.Name == "Pool").Select(shape => shape.Text));
+					}
+				}
+			}
+			finally
+			{
+				foreach (string file in Directory.GetFiles(Path.GetDirectoryName(stem), Path.GetFileName(stem) + "*"))
+					File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void ADiagramImportStoresTheImplementationOfTheProcessAndOffersIt()
 		{
 			string file = SavedFile() + ".xpdl";

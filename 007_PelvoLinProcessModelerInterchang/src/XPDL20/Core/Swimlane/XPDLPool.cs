@@ -108,13 +108,14 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Swimlane
 
 		/// <summary>
 		/// Makes the BPMN pool with its lanes; the process is made by the WorkflowProcess that the
-		/// pool names.
+		/// pool names. A pool written with BoundaryVisible="false" is the invisible main pool.
 		/// </summary>
 		public BPMNPool ConvertInto(XPDLConverter converter)
 		{
 			BPMNPool bpmnPool = BPMNElementFactory.GetInstance().CreatePool();
 			converter.UpdateConvertedBpmnObject(bpmnPool, this);
 			ImportTo(bpmnPool);
+			bpmnPool.MainPool = GetAttribute(XPDLConstants.ATTRIBUTE_BOUNDARY_VISIBLE) == "false";
 			if (HasChildElement(XPDLConstants.ELEMENT_LANES))
 			{
 				MakeOrGetLanes().ConvertInto(converter, bpmnPool);

@@ -84,7 +84,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator
 		}
 
 		/// <summary>
-		/// Shape type code of an element's shape, 0 for an element that is not drawn.
+		/// Shape type code of an element's shape, 0 for an element that is not drawn (the invisible
+		/// main pool among them).
 		/// </summary>
 		public static int GetShapeType(BPMNElement element)
 		{
@@ -103,7 +104,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Graphic.PMDrawingCreator
 			if (element is BPMNTextAnnotation) return (int) SHAPE_TYPES.text_annotation;
 			if (element is BPMNDataObject) return (int) SHAPE_TYPES.data_object;
 			if (element is BPMNGroup) return (int) SHAPE_TYPES.group;
-			if (element is BPMNPool) return (int) SHAPE_TYPES.pool;
+			if (element is BPMNPool) return ((BPMNPool) element).MainPool ? 0 : (int) SHAPE_TYPES.pool;
 			if (element is BPMNLane) return (int) SHAPE_TYPES.lane;
 			return 0;
 		}
