@@ -373,24 +373,25 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 
 		#region Removal
 
-		/// <summary>The elements that go when this one is removed: the connecting objects at it and what it holds.</summary>
+		/// <summary>The elements that go when this one is removed: what it holds.</summary>
 		internal virtual ArrayList GetDependentElements()
 		{
-			ArrayList result = new ArrayList();
-			foreach (BPMNConnectingObject connector in incoming)
-				if (!result.Contains(connector))
-					result.Add(connector);
-			foreach (BPMNConnectingObject connector in outgoing)
-				if (!result.Contains(connector))
-					result.Add(connector);
-			return result;
+			return new ArrayList();
 		}
 
-		/// <summary>Cuts the element loose from its container and its relations before it leaves the model.</summary>
+		/// <summary>
+		/// Cuts the element loose from its container and its relations before it leaves the model;
+		/// the connecting objects at it stay, without this end (their shapes stay on the page and
+		/// are joined again to what they are glued to).
+		/// </summary>
 		internal virtual void Detach()
 		{
 			if (graphicalParent != null)
 				graphicalParent.RemoveGraphicalElement(this);
+			foreach (BPMNConnectingObject connector in new ArrayList(incoming))
+				connector.RemoveTarget();
+			foreach (BPMNConnectingObject connector in new ArrayList(outgoing))
+				connector.RemoveSource();
 		}
 
 		#endregion

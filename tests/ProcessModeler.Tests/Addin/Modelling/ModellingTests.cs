@@ -80,13 +80,14 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			/// flow's end (the add-in treats two moves of one connector with the same pin as one move, and the
 			/// stand-in's connector keeps its pin while its ends are glued).
 			/// </summary>
-			public void Connect(params Shape[][] pairs)
+			public List<Shape> Connect(params Shape[][] pairs)
 			{
 				List<Shape> flows = pairs.Select(p => Drop(SHAPE_TYPES.sequence_flow, (X(p[0]) + X(p[1])) / 2, 1)).ToList();
 				for (int i = 0; i < pairs.Length; i++)
 					flows[i].get_CellsU("BeginX").GlueTo(pairs[i][0].get_CellsU("PinX"));
 				for (int i = 0; i < pairs.Length; i++)
 					flows[i].get_CellsU("EndX").GlueTo(pairs[i][1].get_CellsU("PinX"));
+				return flows;
 			}
 
 			public BPMNElement Element(Shape shape)
@@ -363,6 +364,24 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				BPMNSubProcess sub = Assert.IsType<BPMNSubProcess>(session.Element(task));
 				Assert.True(sub.IsCollapsed);
 				Assert.Equal("Check order", sub.DisplayText);
+			}
+		}
+
+		[Fact]
+		public void ATaskConvertedThroughTheShapeMenuKeepsItsSequenceFlows()
+		{
+			using (Session session = new Session())
+			{
+				Shape check = session.Drop(SHAPE_TYPES.task, 2, 3, "Check order");
+				Shape ship = session.Drop(SHAPE_TYPES.task, 5, 3, "Ship goods");
+				Shape bill = session.Drop(SHAPE_TYPES.task, 8, 3, "Send invoice");
+				List<Shape> flows = session.Connect(new[] { check, ship }, new[] { ship, bill });
+				Assert.True(session.RightClick(ship, CommandMenuConstants.CMDID_CONVERT_TO_COLLAPSEDSUBPROCESS));
+
+				// The flows stay in the model, joined to the sub-process that the task became.
+				BPMNSubProcess sub = Assert.IsType<BPMNSubProcess>(session.Element(ship));
+				Assert.Same(sub, Assert.IsType<BPMNSequenceFlow>(session.Element(flows[0])).GetTarget());
+				Assert.Same(sub, Assert.IsType<BPMNSequenceFlow>(session.Element(flows[1])).GetSource());
 			}
 		}
 

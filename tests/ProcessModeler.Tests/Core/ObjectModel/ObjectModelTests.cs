@@ -117,7 +117,7 @@ namespace ProcessModeler.Tests.Core.ObjectModel
 		}
 
 		[Fact]
-		public void RemovingAnElementTakesItsFlowsAndThePoolTakesItsContent()
+		public void RemovingAnElementLeavesItsFlowsWithoutThatEndAndThePoolTakesItsContent()
 		{
 			BuildDiagram();
 			int before = diagram.ElementModel.Elements.Count;
@@ -125,9 +125,9 @@ namespace ProcessModeler.Tests.Core.ObjectModel
 
 			diagram.ElementModel.RemoveElement(gateway);
 
-			Assert.Equal(before - 4, diagram.ElementModel.Elements.Count);
-			Assert.Equal(0, task.CountOutgoingSequenceFlows());
-			Assert.Equal(0, endA.CountIncomingSequenceFlows());
+			Assert.Equal(before - 1, diagram.ElementModel.Elements.Count);
+			Assert.Null(((BPMNSequenceFlow)task.GetOutgoingSequenceFlows()[0]).GetTarget());
+			Assert.Null(((BPMNSequenceFlow)endA.GetIncomingSequenceFlows()[0]).GetSource());
 			Assert.DoesNotContain(gateway, pool.GetProcess().GetGraphicalElements().ToArray());
 			Assert.Same(gateway, diagram.ElementModel.GetDeletedElementById(gatewayId));
 
