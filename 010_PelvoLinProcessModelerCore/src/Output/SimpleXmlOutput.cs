@@ -227,8 +227,8 @@ namespace PelvoLin.ProcessModeler.Core.Output
 			Hashtable relations = new Hashtable();
 			if (element is BPMNConnectingObject)
 			{
-				AddRelation(relations, "Source", ((BPMNConnectingObject) element).GetSource(), written);
-				AddRelation(relations, "Target", ((BPMNConnectingObject) element).GetTarget(), written);
+				AddRelation(relations, "SourceRef", ((BPMNConnectingObject) element).GetSource(), written);
+				AddRelation(relations, "TargetRef", ((BPMNConnectingObject) element).GetTarget(), written);
 			}
 			if (element is IBPMNGraphicalElementsCollection)
 			{

@@ -40,7 +40,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject
 			return target != null;
 		}
 
-		/// <summary>Sets the source; the element then counts it among its outgoing flows. Refused (ArgumentException) for an element it can not start at.</summary>
+		/// <summary>Sets the source (also the value of SourceRef); the element then counts it among its outgoing flows. Refused (ArgumentException) for an element it can not start at.</summary>
 		public void SetSource(BPMNElement element)
 		{
 			if (element != null && !CanConnect(element))
@@ -50,9 +50,10 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject
 			source = element;
 			if (element != null)
 				element.AddOutgoing(this);
+			SetEndAttribute("SourceRef", element);
 		}
 
-		/// <summary>Sets the target; the element then counts it among its incoming flows. Refused (ArgumentException) for an element it can not end at.</summary>
+		/// <summary>Sets the target (also the value of TargetRef); the element then counts it among its incoming flows. Refused (ArgumentException) for an element it can not end at.</summary>
 		public void SetTarget(BPMNElement element)
 		{
 			if (element != null && !CanConnect(element))
@@ -62,6 +63,17 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.ConnectingObject
 			target = element;
 			if (element != null)
 				element.AddIncoming(this);
+			SetEndAttribute("TargetRef", element);
+		}
+
+		// The attribute of the BPMN description that names the end (SourceRef, TargetRef) holds it too.
+		private void SetEndAttribute(string name, BPMNElement element)
+		{
+			BPMNAttribute attribute = GetAttributeByName(name);
+			if (element == null)
+				attribute.ClearAttributeValues();
+			else
+				attribute.SetAttributeValue(element);
 		}
 
 		public void RemoveSource()

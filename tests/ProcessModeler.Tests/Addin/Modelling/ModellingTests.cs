@@ -386,6 +386,23 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void AnExpressionOnAFlowOutOfAGatewayDrawsNoMarkerWhereTheDefaultDrawsOne()
+		{
+			using (Session session = new Session())
+			{
+				Shape gateway = session.Drop(SHAPE_TYPES.gateway, 2, 3);
+				Shape yes = session.Drop(SHAPE_TYPES.task, 5, 2, "Ship goods");
+				Shape no = session.Drop(SHAPE_TYPES.task, 5, 5, "Cancel order");
+				Shape flow = session.Connect(new[] { gateway, yes }, new[] { gateway, no })[0];
+
+				Assert.True(session.RightClick(flow, CommandMenuConstants.CMDID_SEQFLOW_COND_EXPRESSION));
+				Assert.Equal(0, flow.get_CellsU("BeginArrow").ResultIU);
+				Assert.True(session.RightClick(flow, CommandMenuConstants.CMDID_SEQFLOW_COND_DEFAULT));
+				Assert.Equal(23, flow.get_CellsU("BeginArrow").ResultIU);
+			}
+		}
+
+		[Fact]
 		public void TheMultipleTriggerOrResultMakesAnEventAMultipleEvent()
 		{
 			using (Session session = new Session())
