@@ -22,7 +22,7 @@ namespace PelvoLin.ProcessModeler.Core.Input
 	/// </summary>
 	public class SimpleXmlInput
 	{
-		private static readonly string[] RelationNames = { "SourceRef", "TargetRef", "Source", "Target", "GraphicalElements", "Process", "ParentPool", "ParentLane", "Pool", "AttachedTo", "CompensatedActivity", "TaskRef", "SubProcessRef", "ProcessRef" };
+		private static readonly string[] RelationNames = { "SourceRef", "TargetRef", "GraphicalElements", "Process", "ParentPool", "ParentLane", "Pool", "AttachedTo", "CompensatedActivity", "TaskRef", "SubProcessRef", "ProcessRef" };
 
 		private string version = string.Empty;
 
@@ -341,11 +341,9 @@ namespace PelvoLin.ProcessModeler.Core.Input
 			switch (name)
 			{
 				case "SourceRef":
-				case "Source":
 					((BPMNConnectingObject) element).SetSource(other);
 					break;
 				case "TargetRef":
-				case "Target":
 					((BPMNConnectingObject) element).SetTarget(other);
 					break;
 				case "GraphicalElements":

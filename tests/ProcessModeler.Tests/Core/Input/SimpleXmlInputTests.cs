@@ -28,9 +28,9 @@ namespace ProcessModeler.Tests.Core.Input
 			"  <element type=\"Task\"><attribute name=\"Id\" type=\"String\" value=\"t\"/><attribute name=\"Name\" type=\"String\" value=\"Check order\"/></element>" +
 			"  <element type=\"EndEvent\"><attribute name=\"Id\" type=\"String\" value=\"e\"/></element>" +
 			"  <element type=\"SequenceFlow\"><attribute name=\"Id\" type=\"String\" value=\"f1\"/>" +
-			"   <attribute name=\"Source\" type=\"StartEvent\" value=\"s\"/><attribute name=\"Target\" type=\"Task\" value=\"t\"/></element>" +
+			"   <attribute name=\"SourceRef\" type=\"StartEvent\" value=\"s\"/><attribute name=\"TargetRef\" type=\"Task\" value=\"t\"/></element>" +
 			"  <element type=\"SequenceFlow\"><attribute name=\"Id\" type=\"String\" value=\"f2\"/>" +
-			"   <attribute name=\"Source\" type=\"Task\" value=\"t\"/><attribute name=\"Target\" type=\"EndEvent\" value=\"e\"/></element>" +
+			"   <attribute name=\"SourceRef\" type=\"Task\" value=\"t\"/><attribute name=\"TargetRef\" type=\"EndEvent\" value=\"e\"/></element>" +
 			" </bpmn>" +
 			" <user><element-ref ref-id=\"t\">" +
 			"  <attribute name=\"Owner\" type=\"String\" value=\"Ann\"><hyperlink address=\"http://x/ann\" desc=\"Ann's page\"/>" +
