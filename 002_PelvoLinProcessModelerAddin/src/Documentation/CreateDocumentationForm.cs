@@ -759,7 +759,6 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 			// buttonOk
 			// 
 			resources.ApplyResources(this.buttonOk, "buttonOk");
-			this.buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOk.Name = "buttonOk";
 			this.toolTip.SetToolTip(this.buttonOk, resources.GetString("buttonOk.ToolTip"));
 			this.buttonOk.Click += new System.EventHandler(this.buttonOk_Click);
@@ -850,10 +849,6 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 			}
 
 			ArrayList keysToReset = new ArrayList();
-			DialogResult = DialogResult.None;
-			// Both the form's and the button's DialogResult are reset; otherwise the OK button
-			// would still close the dialog after the message.
-			buttonOk.DialogResult = DialogResult.None;
 			MessageBox.Show(formResourceManager.GetStringValueOrEmpty(PROCESS_DOC_MISSING));
 
 			// Remembered choices that point at the missing file are cleared so the next rebuild

@@ -517,7 +517,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
       // buttonOK
       // 
       resources.ApplyResources(this.buttonOK, "buttonOK");
-      this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
       this.buttonOK.Name = "buttonOK";
       this.toolTip.SetToolTip(this.buttonOK, resources.GetString("buttonOK.ToolTip"));
       this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
@@ -892,6 +891,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         if (repositoryDocument.Document == null ||
             repositoryDocument.Document.FullName.Length == 0)
         {
+          this.DialogResult = DialogResult.OK;
           return;
         }
       }
@@ -927,6 +927,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         if (documentDataExists && documentDataToSave.DocumentId == 0)
         {
           System.Windows.Forms.MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pmr.error.document.lost"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"));
+          this.DialogResult = DialogResult.OK;
           return;
         }
 
@@ -934,8 +935,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         // The values must keep rising across both methods.
         this.progressBar.Value = 10;
 
-        // The save button has DialogResult.OK, which the form already holds when this handler
-        // runs. Setting None keeps the dialog open so the user can react.
         if (documentDataExists && documentDataToSave.CheckedOut && !documentDataToSave.CheckedOutByCurrentUserOrBackground)
         {
           MessageBox.Show(windowOwner,
@@ -943,8 +942,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
                           CoreResourceHelper.Instance.GetStringValue("pmr.repository"),
                           MessageBoxButtons.OK,
                           MessageBoxIcon.Asterisk);
-          // Keeps the dialog open instead of closing it with OK.
-          this.DialogResult = DialogResult.None;
           return;
         }
 
@@ -966,7 +963,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
           this.selectedFolderId = rootFolder.FolderId;
           this.textBoxFolder.Text = rootFolder.FullName;
           this.UpdateOkButtonByCheckPermission();
-          this.DialogResult = DialogResult.None;
           return;
         }
 
@@ -1064,12 +1060,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         }
         TransactionManager.Instance.StartNewTransaction(transaction);
         this.progressBar.Value = 100;
+        this.DialogResult = DialogResult.OK;
       }
       catch (Exception ex)
       {
         // Any failure leaves the dialog open so the user can retry or cancel.
         PMLogger.Instance.Log(ex);
-        this.DialogResult = DialogResult.None;
         ExceptionUtil.Instance.ShowException(ex);
       }
       finally
@@ -1271,12 +1267,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
       EnableDisableControlsWhileSaving(false);
       SaveDocument();
       EnableDisableControlsWhileSaving(true);
-      // None is set by SaveDocument when the save was refused or failed, and the dialog then stays
-      // open.
-      if (this.DialogResult != DialogResult.None)
-      {
-        Close();
-      }
       
       // evtl. ButtonProperties initialisieren
       if (!this.saveExternDocument && this.Visible)
@@ -1381,8 +1371,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         // If the box is already checked, no CheckedChanged is raised, so the revision is not
         // raised twice.
         this.checkBoxNewRevision.Checked = true;
-        // Called directly, so the button's DialogResult is not applied. If OK is disabled,
-        // SaveDocument returns without saving.
+        // Called directly on the form that is not shown. If OK is disabled, SaveDocument returns
+        // without saving.
         this.buttonOK_Click(null, null);
     }
     #endregion EventHandlers

@@ -286,7 +286,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 			// buttonOK
 			// 
 			resources.ApplyResources(this.buttonOK, "buttonOK");
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOK.Name = "buttonOK";
 			this.toolTip.SetToolTip(this.buttonOK, resources.GetString("buttonOK.ToolTip"));
 			this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
@@ -770,6 +769,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 				if((documentData != null) && (!documentData.Exists()))
 				{
 					MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pmr.error.document.lost"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"));
+					this.DialogResult = DialogResult.OK;
 					return;
 				}
 
@@ -794,7 +794,10 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 				// overwritten.
 				if(revision.DisplayRevision != textBoxRevision.Text)
 					if(MessageBox.Show(this, CoreResourceHelper.Instance.GetStringValue("pmr.confirm.overwrite.head.revision"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+					{
+						this.DialogResult = DialogResult.OK;
 						return;
+					}
 
 				// The folder may have been deleted since it was chosen. The selection falls back
 				// to the root folder and the user has to press OK again.
@@ -805,10 +808,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 					selectedFolderId = folderData.FolderId;
 					textBoxFolder.Text = folderData.FullName;
 					UpdateControls();
-					// The OK button has DialogResult.OK, which would close the form after this
-					// handler. Resetting it to None keeps the dialog open so the corrected folder
-					// can be reviewed.
-					this.DialogResult = DialogResult.None;
 					return;
 				}
 
@@ -834,11 +833,10 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 			{
 				PMLogger.Instance.Log(exc);
 				// After a failure the operation is rolled back and closed, so none stays open.
-				// None keeps the dialog open for another try.
+				// The dialog stays open for another try.
 				DBAccess.Instance.RollbackActiveGlobalOperation();
 				DBAccess.Instance.CloseGlobalOperation();
 				ExceptionUtil.Instance.ShowException(exc);
-				this.DialogResult = DialogResult.None;
 			}
 		}
 

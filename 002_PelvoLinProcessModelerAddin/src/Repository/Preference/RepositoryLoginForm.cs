@@ -36,8 +36,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Preference {
 		}
 
 		/// <summary>
-		/// OK closes the dialog through the button's own DialogResult, so the login is saved only
-		/// after the password check passes.
+		/// OK saves the login and closes the dialog only after the password check passes; otherwise
+		/// the dialog stays open for another attempt.
 		/// </summary>
 		private void buttonOK_Click(object sender, System.EventArgs e) {
 			if (repositoryLoginControl.ValidPasswordEntered()) {
@@ -47,9 +47,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Preference {
 				// The localized message carries a {0} placeholder that is filled with the licensed
 				// user name.
 				System.Windows.Forms.MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pmr.invalid.user.password").Replace("{0}", PelvoLin.ProcessModeler.Addin.Repository.License.License.Username), CoreResourceHelper.Instance.GetStringValue("pmr.repository"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
-			// Overrides the OK result the button would otherwise apply, so the dialog stays open
-			// for another attempt.
-			DialogResult = System.Windows.Forms.DialogResult.None;
 			}
 		}
 
@@ -108,7 +105,6 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Preference {
 			// 
 			this.buttonOK.AccessibleDescription = null;
 			this.buttonOK.AccessibleName = null;
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			resources.ApplyResources(this.buttonOK, "buttonOK");
 			this.buttonOK.BackgroundImage = null;
 			this.buttonOK.Font = null;

@@ -432,7 +432,6 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario
             this.buttonOK.AccessibleName = null;
             resources.ApplyResources(this.buttonOK, "buttonOK");
             this.buttonOK.BackgroundImage = null;
-            this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.buttonOK.Font = null;
             this.buttonOK.Name = "buttonOK";
             this.toolTip.SetToolTip(this.buttonOK, resources.GetString("buttonOK.ToolTip"));
@@ -752,15 +751,13 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario
         }
 
         /// <summary>
-        /// The button's DialogResult is OK, so the form would close when clicked. Setting None here
-        /// keeps the dialog open when there is nothing to save.
+        /// The dialog closes with OK only once there is something to save; otherwise it stays open.
         /// </summary>
         private void buttonOK_Click(object sender, EventArgs e)
         {
             EnableDisableApplyAndOkButton();
             if (!buttonOK.Enabled)
             {
-                this.DialogResult = DialogResult.None;
                 return;
             }
 

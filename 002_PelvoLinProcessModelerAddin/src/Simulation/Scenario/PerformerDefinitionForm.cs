@@ -833,7 +833,6 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario
 			// buttonOK
 			// 
 			resources.ApplyResources(this.buttonOK, "buttonOK");
-			this.buttonOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.buttonOK.Name = "buttonOK";
 			this.toolTip.SetToolTip(this.buttonOK, resources.GetString("buttonOK.ToolTip"));
 			this.buttonOK.Click += new System.EventHandler(this.buttonOK_Click);
@@ -922,9 +921,6 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario
 		private void ShowErrorMessage(string text)
 		{
 			MessageBox.Show(text, this.GetFormResourceString(KEYS_RESOURCE_TEXT), MessageBoxButtons.OK, MessageBoxIcon.Error);
-			// buttonOK carries DialogResult.OK. Without this reset to None, the dialog would close
-			// despite the error.
-			this.DialogResult = DialogResult.None;
 		}
 
 		private void buttonHelp_Click(object sender, EventArgs e)

@@ -25,10 +25,12 @@ namespace ProcessModeler.Tests.Addin.Modelling
 					tree.SelectedNode = tree.Nodes[0];
 					((Button)AllControls(form).First(c => c.Name == "buttonScenarioAddGroup")).PerformClick();
 					group = tree.SelectedNode.Text;
+					bool closed = false;
+					form.FormClosed += delegate { closed = true; };
 					form.BeginInvoke((Action)delegate
 					{
 						((Button)AllControls(form).First(c => c.Name == "buttonOK")).PerformClick();
-						open = form.DialogResult == DialogResult.None;
+						open = !closed;
 						form.DialogResult = DialogResult.Cancel;
 					});
 				}));

@@ -168,6 +168,42 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void SaveDialogStaysOpenWhenItsFolderWasDeletedMeanwhile()
+		{
+			WithAddin(application =>
+			{
+				NewProcess(application, "Check order");
+				FolderData folder = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)new Folder().GetRootFolderData(), "Orders " + Guid.NewGuid()));
+				List<string> boxes = new List<string>();
+				bool open = false;
+				// the user types the folder into the menu's Save dialog; another user deletes it, then OK
+				Answering(() => { MenuHandler("RepositoryMenu_Save"); return 0; }, dialog =>
+				{
+					if (!(dialog is SaveForm))
+					{
+						boxes.Add(MessageText(dialog));
+						return false;
+					}
+					TextBox folderBox = Field<TextBox>(dialog, "textBoxFolder");
+					folderBox.Text = folder.FullName;
+					Call(folderBox, "OnLeave", EventArgs.Empty);
+					new FolderQuery().DeleteFolderQuery(folder);
+					bool closed = false;
+					dialog.FormClosed += delegate { closed = true; };
+					Button ok = Field<Button>(dialog, "buttonOK");
+					ok.Enabled = true;
+					ok.PerformClick();
+					open = !closed;
+					dialog.DialogResult = DialogResult.Cancel;
+					return true;
+				});
+
+				Assert.Equal(new[] { CoreResourceHelper.Instance.GetStringValue("pmr.error.folderNotFound") }, boxes);
+				Assert.True(open, "The save dialog closed");
+			});
+		}
+
+		[Fact]
 		public void ReleaseChecksInTheDocumentOpenedForUpdateAsItWas()
 		{
 			WithAddin(application =>
@@ -347,6 +383,7 @@ namespace ProcessModeler.Tests.Addin.Repository
 		{
 			FolderData folder = NewFolder();
 			string revision = null;
+			bool open = false;
 			List<string> messages = new List<string>();
 			// the explorer's New package, behind the folder's permission check; the user OKs the dialog
 			using (PelvoLin.ProcessModeler.Addin.Repository.Package.PackageDefinitionForm packageForm = new PelvoLin.ProcessModeler.Addin.Repository.Package.PackageDefinitionForm())
@@ -360,14 +397,18 @@ namespace ProcessModeler.Tests.Addin.Repository
 						return false;
 					}
 					revision = Field<TextBox>(dialog, "textBoxRevision").Text;
+					bool closed = false;
+					dialog.FormClosed += delegate { closed = true; };
 					Field<Button>(dialog, "buttonOK").PerformClick();
 					// the dialog stays open after the refusal; the user cancels it
+					open = !closed;
 					dialog.DialogResult = DialogResult.Cancel;
 					return true;
 				});
 			}
 
 			Assert.Equal("1", revision);
+			Assert.True(open, "The package dialog closed");
 			Assert.Equal(new[] { string.Format(CoreResourceHelper.Instance.GetStringValue("repository.error.license.max.docs"), AccessQuery.GetMaxDocs()) }, messages);
 			Assert.Empty(new Folder().GetReferencedDocuments(folder).Cast<DocumentData>());
 		}
