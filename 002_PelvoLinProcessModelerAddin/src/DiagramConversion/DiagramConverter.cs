@@ -512,7 +512,8 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
                         // following calls then throw, and the catch only logs the error.
                         if (master != null)
                         {
-                            newShape = newPage.Drop(master, x, y);
+                            newShape = newPage.Drop(master, newPage.Application.ConvertResult(x, VisUnitCodes.visMillimeters, VisUnitCodes.visNumber),
+                                newPage.Application.ConvertResult(y, VisUnitCodes.visMillimeters, VisUnitCodes.visNumber));
                             masterUsed = true;
                         }
                     }
@@ -611,7 +612,8 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
                         Master master = VisioDocumentHelper.GetMaster(mappingEntry.ShapeTypeId, invisibleStencil);
                         if (master != null)
                         {
-                            newShape = newPage.Drop(master, differenceX, differenceY);
+                            newShape = newPage.Drop(master, newPage.Application.ConvertResult(differenceX, VisUnitCodes.visMillimeters, VisUnitCodes.visNumber),
+                                newPage.Application.ConvertResult(differenceY, VisUnitCodes.visMillimeters, VisUnitCodes.visNumber));
                             masterUsed = true;
                         }
                     }

@@ -201,7 +201,7 @@ namespace ProcessModeler.Tests.OfficeImport
 
 		// ---------------------------------------------------------------- the Office files
 
-		private static string TextCell(string reference, string text)
+		internal static string TextCell(string reference, string text)
 		{
 			return "<c r=\"" + reference + "\" t=\"inlineStr\"><is><t>" + text + "</t></is></c>";
 		}
@@ -240,8 +240,8 @@ namespace ProcessModeler.Tests.OfficeImport
 				part.FeedData(stream);
 		}
 
-		/// <summary>A workbook of one sheet with the rows given and the shapes given in its drawing.</summary>
-		private static void WriteWorkbook(string path, string rows, string shapes)
+		/// <summary>A workbook of one sheet with the rows given and the shapes given in its drawing (and the column widths given).</summary>
+		internal static void WriteWorkbook(string path, string rows, string shapes, string columns = "")
 		{
 			using (SpreadsheetDocument package = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
 			{
@@ -251,7 +251,7 @@ namespace ProcessModeler.Tests.OfficeImport
 				Feed(workbook, "<workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
 					+ "<sheets><sheet name=\"Orders\" sheetId=\"1\" r:id=\"" + workbook.GetIdOfPart(sheet) + "\"/></sheets></workbook>");
 				Feed(sheet, "<worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\">"
-					+ "<sheetData>" + rows + "</sheetData><drawing r:id=\"" + sheet.GetIdOfPart(drawing) + "\"/></worksheet>");
+					+ (columns == "" ? "" : "<cols>" + columns + "</cols>") + "<sheetData>" + rows + "</sheetData><drawing r:id=\"" + sheet.GetIdOfPart(drawing) + "\"/></worksheet>");
 				Feed(drawing, "<xdr:wsDr xmlns:xdr=\"http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing\" xmlns:a=\"" + A + "\">"
 					+ shapes.Replace("<xdr:sp>", "<xdr:absoluteAnchor><xdr:pos x=\"0\" y=\"0\"/><xdr:ext cx=\"0\" cy=\"0\"/><xdr:sp>").Replace("</xdr:sp>", "</xdr:sp><xdr:clientData/></xdr:absoluteAnchor>")
 						.Replace("<xdr:cxnSp>", "<xdr:absoluteAnchor><xdr:pos x=\"0\" y=\"0\"/><xdr:ext cx=\"0\" cy=\"0\"/><xdr:cxnSp>").Replace("</xdr:cxnSp>", "</xdr:cxnSp><xdr:clientData/></xdr:absoluteAnchor>")

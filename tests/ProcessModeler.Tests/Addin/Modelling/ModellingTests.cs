@@ -742,6 +742,47 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			}
 		}
 
+		[Fact]
+		public void AnExcelSheetImportedWithLanesFromTheBpmnMenuKeepsItsShapesWhereTheSheetHadThem()
+		{
+			string xlsx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			OfficeImportTests.WriteWorkbook(xlsx, "<row r=\"1\">" + OfficeImportTests.TextCell("A1", "Sales") + OfficeImportTests.TextCell("B1", "Service") + "</row>",
+				OfficeImportTests.Box(2, "Start", 15, 120, "Order received", "xdr", "ellipse") + OfficeImportTests.Box(3, "Ship", 135, 40, "Ship goods")
+				+ OfficeImportTests.Connector(4, 2, 3), "<col min=\"1\" max=\"2\" width=\"22\" customWidth=\"1\"/>");
+			string converted = null;
+			try
+			{
+				using (Session session = new Session())
+				{
+					// BPMN menu, "Import": Excel with Convert and Lanes (row 1) ticked, then the file.
+					session.Click(4002, dialog =>
+					{
+						ChooseFormatOrFile(dialog, "importComboBox", "Excel", xlsx);
+						foreach (TreeNode option in AllControls(dialog).OfType<TreeView>().SelectMany(tree => tree.Nodes.Cast<TreeNode>()))
+							option.Checked = true;
+					});
+
+					converted = session.Application.ActiveDocument.FullName;
+					Page drawing = new InvisibleAppClass().Documents.Open(Path.ChangeExtension(xlsx, ".vsd")).Pages[1];
+					foreach (Shape shape in drawing.Shapes.Cast<Shape>().Where(s => s.OneD == 0 && s.Text != ""))
+					{
+						Shape bpmn = session.Application.ActivePage.Shapes.Cast<Shape>().Single(s => s.Text == shape.Text);
+						Assert.Equal(X(shape), X(bpmn), 2);
+						Assert.Equal(shape.get_CellsU("PinY").ResultIU, bpmn.get_CellsU("PinY").ResultIU, 2);
+					}
+					Assert.Equal(new[] { "Order received in Sales", "Ship goods in Service" }, VisibleVisioDocument.ActiveDocumentInstance.ElementModel.Elements
+						.OfType<BPMNFlowObject>().Select(e => e.DisplayText + " in " + string.Join(",", e.GetLanes().Select(l => l.DisplayText))));
+				}
+			}
+			finally
+			{
+				File.Delete(xlsx);
+				File.Delete(Path.ChangeExtension(xlsx, ".vsd"));
+				if (converted != null)
+					File.Delete(converted);
+			}
+		}
+
 		/// <summary>
 		/// The user answers an export or import dialog by choosing the format in its list, and a
 		/// file dialog by typing the file's path into the name box (both are then confirmed).
