@@ -796,8 +796,8 @@ namespace Microsoft.Office.Interop.Visio
 				menuBar.AddBuiltIn(MsoControlType.msoControlPopup, ids[i], menus[i]);
 			// the File menu's own entries, before and after which the add-in places its menus
 			CommandBar file = ((CommandBarPopup)menuBar.Controls[1]).CommandBar;
-			string[] entries = { "&New", "&Open...", "&Close", "&Save", "Save &As...", "&Print...", "E&xit" };
-			int[] entryIds = { 18, 23, 106, 3, 748, 4, 752 };
+			string[] entries = { "&New", "&Open...", "&Close", "&Save", "Save &As...", "E&xit" };
+			int[] entryIds = { 18, 23, 106, 3, 748, 752 };
 			for (int i = 0; i < entries.Length; i++)
 				file.AddBuiltIn(MsoControlType.msoControlButton, entryIds[i], entries[i]);
 			bars.AddBuiltIn("Standard", "2", MsoBarPosition.msoBarTop);
