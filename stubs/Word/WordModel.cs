@@ -125,6 +125,9 @@ namespace Interop.Word
 		public string StylesXml;
 		/// <summary>Numbering part of the file the document came from.</summary>
 		public string NumberingXml;
+		/// <summary>Core properties (title, subject, author...) and extended properties (company...) of the file the document came from.</summary>
+		public string CorePropertiesXml;
+		public string ExtendedPropertiesXml;
 		/// <summary>Outline level of each paragraph style that has one (from the styles part).</summary>
 		public readonly Dictionary<string, int> StyleOutlineLevels = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
 		/// <summary>Bullet lists by numbering instance (from the numbering part).</summary>

@@ -257,10 +257,11 @@ namespace ProcessModeler.Tests.Addin.Docs
 
 		/// <summary>
 		/// The documentation wizard as the user goes through it: the shipped template clicked in the
-		/// template tree, Next, and once the doclets page lists the template's patterns (read in the
-		/// background) the page goes to the action, which closes the wizard.
+		/// template tree (its properties then go to templatePage, where given), Next, and once the doclets
+		/// page lists the template's patterns (read in the background) the page goes to the action, which
+		/// closes the wizard.
 		/// </summary>
-		private static bool Wizard(Form wizard, Action<Form> docletsPage)
+		private static bool Wizard(Form wizard, Action<Form> docletsPage, Action<Form> templatePage = null)
 		{
 			if (wizard.GetType().Name != "DocumentationWizardForm")
 				return false;
@@ -271,6 +272,8 @@ namespace ProcessModeler.Tests.Addin.Docs
 			TreeNode template = shipped();
 			tree.SelectedNode = template;
 			Call(tree, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(template, MouseButtons.Left, 1, 0, 0));
+			if (templatePage != null)
+				templatePage(wizard);
 			Named<Button>(wizard, "buttonNext").PerformClick();
 			ComboBox patterns = Named<ComboBox>(wizard, "comboBoxPattern");
 			Until(() => patterns.Items.Count > 1);
@@ -399,6 +402,55 @@ namespace ProcessModeler.Tests.Addin.Docs
 			}
 
 			Assert.Contains("Checked by the wizard\rCheck order\rTask, task type None\rPerformers: \rDocumentation: Checks the order against the stock\r", DocumentText(file));
+		}
+
+		[Fact]
+		public void TheTemplatePropertiesSavedInTheWizardReadBackAndTheTemplateStillDocumentsTheProcess()
+		{
+			string file = Path.Combine(folder, "process.docx");
+			string[] boxes = { "textBoxTitle", "textBoxSubject", "textBoxAuthor", "textBoxCompany" };
+			string[] entered = { "Order handling", "Orders", "Jane Doe", "PelvoLin" };
+			List<string[]> read = new List<string[]>();
+			FirstStartNext();
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> messages = session.Click(MenuProcessDocumentation, dialog =>
+					{
+						if (dialog.GetType().Name == "CreateDocumentationForm")
+						{
+							// the properties changed and saved in one wizard, finished; the next wizard shows them
+							Press(Named<Button>(dialog, "buttonWizard"));
+							Press(Named<Button>(dialog, "buttonWizard"));
+							CreateFromShippedTemplate(dialog);
+							return true;
+						}
+						if (SaveAs(dialog, file))
+							return true;
+						return Wizard(dialog, wizard => Named<Button>(wizard, read.Count == 1 ? "buttonFinish" : "buttonCancel").PerformClick(), wizard =>
+						{
+							read.Add(boxes.Select(b => Named<TextBox>(wizard, b).Text).ToArray());
+							if (read.Count > 1)
+								return;
+							Named<Button>(wizard, "buttonChange").PerformClick();
+							for (int i = 0; i < boxes.Length; i++)
+								Named<TextBox>(wizard, boxes[i]).Text = entered[i];
+							Named<Button>(wizard, "buttonSave").PerformClick();
+						});
+					});
+					Assert.Empty(messages);
+				}
+			}
+			finally
+			{
+				FirstStartNext();
+			}
+
+			Assert.Equal(new[] { "Process documentation", "", "", "" }, read[0]);
+			Assert.Equal(entered, read[1]);
+			string text = DocumentText(file);
+			Assert.True(text.IndexOf("Ship goods", text.IndexOf("Activities")) > text.IndexOf("Check order", text.IndexOf("Activities")));
 		}
 
 		[Fact]
