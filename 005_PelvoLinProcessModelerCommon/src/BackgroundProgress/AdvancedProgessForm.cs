@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
@@ -9,10 +8,10 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 {
 	/// <summary>
 	/// Dialog that runs an IProgressJob once it is shown and shows the job's info and progress
-	/// with a button to cancel. Visio 2007 and later take calls from another thread, so there the
-	/// job runs on a thread of its own; with earlier versions it runs on the dialog's thread, which
-	/// handles the dialog's events whenever the job sets its progress or asks for UserCanceled.
-	/// Either way ShowDialog returns once the job has ended.
+	/// with a button to cancel. The job runs on the dialog's thread, whatever the Visio version:
+	/// the jobs open dialogs and message boxes of their own, and Windows Forms under Mono and
+	/// libgdiplus take windows on one thread only. The dialog handles its events whenever the job
+	/// sets its progress or asks for UserCanceled; ShowDialog returns once the job has ended.
 	/// </summary>
 	public class AdvancedProgessForm : Form
 	{
@@ -21,11 +20,9 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 		private Button cancelButton;
 
 		private readonly IProgressJob job;
-		private readonly bool isVisio2007;
-		private Thread jobThread;
-		private volatile bool userCanceled;
-		private volatile bool jobEnded;
-		private volatile bool closedByJob;
+		private bool userCanceled;
+		private bool jobEnded;
+		private bool closedByJob;
 		private bool jobStarted;
 
 		public AdvancedProgessForm(IProgressJob job, string caption, bool isVisio2007)
@@ -36,7 +33,6 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 		public AdvancedProgessForm(IProgressJob job, string caption, string text, bool isVisio2007)
 		{
 			this.job = job;
-			this.isVisio2007 = isVisio2007;
 			InitializeComponent();
 			Text = caption;
 			infoLabel.Text = text;
@@ -89,30 +85,6 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 
 		#region Running the job
 
-		/// <summary>
-		/// Shows the dialog and runs the job; returns when the job has ended (also when the job
-		/// closed the dialog before).
-		/// </summary>
-		public new DialogResult ShowDialog()
-		{
-			return WaitForJob(base.ShowDialog());
-		}
-
-		public new DialogResult ShowDialog(IWin32Window owner)
-		{
-			return WaitForJob(base.ShowDialog(owner));
-		}
-
-		private DialogResult WaitForJob(DialogResult result)
-		{
-			while (jobStarted && !jobEnded)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			return result;
-		}
-
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
@@ -121,17 +93,7 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 				return;
 			}
 			jobStarted = true;
-			if (isVisio2007)
-			{
-				jobThread = new Thread(new ThreadStart(RunJob));
-				jobThread.IsBackground = true;
-				jobThread.SetApartmentState(ApartmentState.STA);
-				jobThread.Start();
-			}
-			else
-			{
-				RunJob();
-			}
+			RunJob();
 		}
 
 		private void RunJob()
@@ -177,8 +139,7 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 		}
 
 		/// <summary>
-		/// Runs the method on the dialog's thread while the dialog is open; returns false when the
-		/// dialog is closed.
+		/// Runs the method while the dialog is open; returns false when the dialog is closed.
 		/// </summary>
 		private bool OnFormThread(MethodInvoker method)
 		{
@@ -186,27 +147,8 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 			{
 				return false;
 			}
-			try
-			{
-				if (InvokeRequired)
-				{
-					Invoke(method);
-				}
-				else
-				{
-					method();
-				}
-				return true;
-			}
-			catch (ObjectDisposedException)
-			{
-				return false;
-			}
-			catch (InvalidOperationException)
-			{
-				// The window was destroyed between the check and the call.
-				return false;
-			}
+			method();
+			return true;
 		}
 
 		private void cancelButton_Click(object sender, EventArgs e)
@@ -240,14 +182,14 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 		#region What the job calls
 
 		/// <summary>
-		/// True once the user cancelled. On the dialog's own thread the pending events are handled
-		/// first, so a click on the button is seen.
+		/// True once the user cancelled. The pending events are handled first, so a click on the
+		/// button is seen.
 		/// </summary>
 		public bool UserCanceled
 		{
 			get
 			{
-				if (!InvokeRequired && IsHandleCreated)
+				if (IsHandleCreated)
 				{
 					Application.DoEvents();
 				}

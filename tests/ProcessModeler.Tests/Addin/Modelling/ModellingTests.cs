@@ -742,6 +742,33 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			}
 		}
 
+		[Fact]
+		public void AnExcelImportFromTheBpmnMenuShowsItsWindowsOnVisiosThread()
+		{
+			string xlsx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			File.WriteAllText(xlsx, "Order received;Check order");
+			try
+			{
+				using (Session session = new Session())
+				{
+					// BPMN menu, "Import": Excel, then a file that is no workbook; the import reports it in a box.
+					List<string> dialogs = new List<string>();
+					session.Click(4002, dialog =>
+					{
+						dialogs.Add(dialog.GetType().Name + (dialog.InvokeRequired ? " on another thread" : ""));
+						ChooseFormatOrFile(dialog, "importComboBox", "Excel", xlsx);
+					});
+
+					Assert.Contains("MessageBoxForm", dialogs);
+					Assert.DoesNotContain(dialogs, d => d.EndsWith(" on another thread"));
+				}
+			}
+			finally
+			{
+				File.Delete(xlsx);
+			}
+		}
+
 		/// <summary>
 		/// The user answers an export or import dialog by choosing the format in its list, and a
 		/// file dialog by typing the file's path into the name box (both are then confirmed).
