@@ -275,6 +275,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting {
 				// the existing query.
 				report.Query = form.GetQuery();
 			}
+			form.Dispose();
 		}
 
 		/// <summary>
@@ -289,6 +290,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting {
 			// The sort dialog's result is ignored. The column list is refreshed however the dialog
 			// was closed, because the form was handed the live table.
 			form.ShowDialog();
+			form.Dispose();
 
 			this.chooseAttributeControl.UpdateColumnList (0);
 		}
@@ -303,6 +305,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting {
 			form.Init(this.report.Table);
 
 			form.ShowDialog();
+			form.Dispose();
 		}
 
 
@@ -329,6 +332,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting {
 			if (saveReportDefinitionForm.ShowDialog() == DialogResult.OK) {
 				this.DialogResult = DialogResult.OK;
 			}
+			saveReportDefinitionForm.Dispose();
 		}
 
 		/// <summary>

@@ -334,6 +334,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
                 CreateForm createForm = new CreateForm (this.visioDocument);
                 createForm.Init (this.report, this.elements, this.logicalId);
                 createForm.ShowDialog ();
+                createForm.Dispose ();
             }
         }
 
@@ -359,6 +360,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
                     this.UpdateControls ();
                 }
             }
+            form.Dispose ();
         }
 
         private void buttonEdit_Click (object sender, EventArgs e)
@@ -386,6 +388,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
                         this.UpdateControls ();
                     }
                 }
+                form.Dispose ();
             }
         }
 

@@ -240,6 +240,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
 			reportForm.Init( elements, caption, logicalId );
 			// Modal: this call does not return until the report form is closed.
 			reportForm.ShowDialog();
+			reportForm.Dispose();
 		}
 
 		/// <summary>
