@@ -45,7 +45,7 @@ namespace PelvoLin.ProcessModeler.Database
         /// <summary>
         /// Sessions are bound to threads
         /// </summary>
-        private static readonly System.Collections.Hashtable sessionContainer = new System.Collections.Hashtable();
+        private static readonly System.Collections.Hashtable sessionContainer = System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable());
         /// <summary>
         /// Shared by every thread. It must be assigned before the first CurrentSession access,
         /// because creating a DBSession opens a session from this factory.
