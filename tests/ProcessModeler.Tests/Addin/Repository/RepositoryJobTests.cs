@@ -543,11 +543,15 @@ namespace ProcessModeler.Tests.Addin.Repository
 		/// <summary>
 		/// The menu's Save on the active document; the user answers the save dialog with OK (which
 		/// waits on the repository's licence row, passed over), with or without a new revision, and
-		/// the save's transaction runs to its end. Gives the revision that the dialog showed.
+		/// the save's job runs to its end, as the user sees it end. Gives the revision that the dialog
+		/// showed.
 		/// </summary>
 		private static string SaveThroughTheMenu(bool newRevision, string name = null, Action whileSaving = null)
 		{
 			string revision = null;
+			BackgroundWorker save = null;
+			EventHandler added = (transaction, e) => save = ((ITransaction)transaction).GetBackgroundWorker();
+			TransactionManager.Instance.TransactionAdded += added;
 			Answering(() => { MenuHandler("RepositoryMenu_Save"); return 0; }, dialog =>
 			{
 				if (!(dialog is SaveForm))
@@ -565,12 +569,16 @@ namespace ProcessModeler.Tests.Addin.Repository
 					whileSaving();
 				return true;
 			});
+			TransactionManager.Instance.TransactionAdded -= added;
+			// the job ends with its worker: the transaction leaves the list first, then the worker resets
+			// the monitor and rebuilds the document's menus and attribute explorer
 			DateTime end = DateTime.Now.AddSeconds(30);
-			while (TransactionManager.Instance.HasTransactions && DateTime.Now < end)
+			while (save.IsBusy && DateTime.Now < end)
 			{
 				Application.DoEvents();
 				Thread.Sleep(20);
 			}
+			Assert.False(save.IsBusy);
 			Assert.False(TransactionManager.Instance.HasTransactions);
 			return revision;
 		}
