@@ -52,9 +52,11 @@ namespace PelvoLin.ProcessModeler.Core.License
 			DateTime start = GetEvaluationStart();
 
 			DateTime lastCheck;
-			bool clockTurnedBack = now < start
-				|| (TryReadDate(REGISTRY_EVALUATION_LAST_CHECK, out lastCheck) && now < lastCheck.AddMinutes(-5));
-			if (!clockTurnedBack)
+			bool checkedBefore = TryReadDate(REGISTRY_EVALUATION_LAST_CHECK, out lastCheck);
+			bool clockTurnedBack = now < start || (checkedBefore && now < lastCheck.AddMinutes(-5));
+			// the last check is kept to the minute: the add-in checks the licence for each menu entry,
+			// and each write of the registry leaves a timer of Mono's that flushes it
+			if (!clockTurnedBack && (!checkedBefore || now > lastCheck.AddMinutes(1)))
 			{
 				WriteDate(REGISTRY_EVALUATION_LAST_CHECK, now);
 			}
