@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using PelvoLin.ProcessModeler.Common.Localization;
 using PelvoLin.ProcessModeler.Common.Logger;
@@ -98,6 +100,9 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 
 		private void RunJob()
 		{
+			// A job sets the culture of its thread for its Office calls; it is Visio's thread here,
+			// so its culture is given back when the job ends.
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 			try
 			{
 				job.RunJob(this);
@@ -112,6 +117,7 @@ namespace PelvoLin.ProcessModeler.Common.BackgroundProgress
 			}
 			finally
 			{
+				Thread.CurrentThread.CurrentCulture = culture;
 				jobEnded = true;
 				OnFormThread(new MethodInvoker(JobEnded));
 			}

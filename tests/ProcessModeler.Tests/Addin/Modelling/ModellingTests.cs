@@ -858,10 +858,13 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		{
 			string xlsx = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
 			File.WriteAllText(xlsx, "Order received;Check order");
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
 			try
 			{
 				using (Session session = new Session())
 				{
+					// The user's culture; the import runs Excel under en-US.
+					System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 					// BPMN menu, "Import": Excel, then a file that is no workbook; the import reports it in a box.
 					List<string> dialogs = new List<string>();
 					session.Click(4002, dialog =>
@@ -872,10 +875,12 @@ namespace ProcessModeler.Tests.Addin.Modelling
 
 					Assert.Contains("MessageBoxForm", dialogs);
 					Assert.DoesNotContain(dialogs, d => d.EndsWith(" on another thread"));
+					Assert.Equal("de-DE", System.Threading.Thread.CurrentThread.CurrentCulture.Name);
 				}
 			}
 			finally
 			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 				File.Delete(xlsx);
 			}
 		}
