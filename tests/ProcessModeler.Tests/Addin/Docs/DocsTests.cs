@@ -411,6 +411,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 			string[] boxes = { "textBoxTitle", "textBoxSubject", "textBoxAuthor", "textBoxCompany" };
 			string[] entered = { "Order handling", "Orders", "Jane Doe", "PelvoLin" };
 			List<string[]> read = new List<string[]>();
+			List<bool> saveBeforeChange = new List<bool>();
 			FirstStartNext();
 			try
 			{
@@ -431,6 +432,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 						return Wizard(dialog, wizard => Named<Button>(wizard, read.Count == 1 ? "buttonFinish" : "buttonCancel").PerformClick(), wizard =>
 						{
 							read.Add(boxes.Select(b => Named<TextBox>(wizard, b).Text).ToArray());
+							saveBeforeChange.Add(Named<Button>(wizard, "buttonSave").Enabled);
 							if (read.Count > 1)
 								return;
 							Named<Button>(wizard, "buttonChange").PerformClick();
@@ -449,6 +451,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 
 			Assert.Equal(new[] { "Process documentation", "", "", "" }, read[0]);
 			Assert.Equal(entered, read[1]);
+			Assert.Equal(new[] { false, false }, saveBeforeChange);
 			string text = DocumentText(file);
 			Assert.True(text.IndexOf("Ship goods", text.IndexOf("Activities")) > text.IndexOf("Check order", text.IndexOf("Activities")));
 		}
