@@ -324,6 +324,8 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 			this.CreateDocumentationForm.CreateLevel = createLevel;
 			if (CreateDocumentationForm.ShowDialog() == DialogResult.OK)
 			{
+				// Declared here so that an error closes the wait dialog that is up.
+				WaitForm waitForm = null;
 				try
 				{
 
@@ -331,7 +333,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 					GetWordApplication();
 					if (wordApp == null) return;
 
-                    WaitForm waitForm = new WaitForm(CoreResourceHelper.Instance.GetStringValue("pm.processdoc.init.wait.form.title"), CoreResourceHelper.Instance.GetStringValue("pm.processdoc.init.wait.form.desc"));
+                    waitForm = new WaitForm(CoreResourceHelper.Instance.GetStringValue("pm.processdoc.init.wait.form.title"), CoreResourceHelper.Instance.GetStringValue("pm.processdoc.init.wait.form.desc"));
 					waitForm.Canceled += new CanceledEventHandler(waitForm_Canceled);
 					if (wordApp != null)
 					{
@@ -552,6 +554,10 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 				}
 				catch (System.Exception e)
 				{
+					if (waitForm != null)
+					{
+						waitForm.CloseWaitDialog();
+					}
 					if (!canceled)
 					{
 						ExceptionUtil.Instance.ShowException(e);

@@ -405,6 +405,36 @@ namespace ProcessModeler.Tests.Addin.Docs
 		}
 
 		[Fact]
+		public void AProcessDocumentationWhoseTemplateWasDeletedReportsItAndClosesItsWaitDialog()
+		{
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> messages = session.Click(MenuProcessDocumentation, dialog =>
+					{
+						if (dialog.GetType().Name != "CreateDocumentationForm")
+							return SaveAs(dialog, Path.Combine(folder, "process.docx"));
+						// the template chosen is deleted meanwhile
+						ListView templates = Controls(Named<TabControl>(dialog, "tabControlTemplates").TabPages[0]).OfType<ListView>().Single();
+						File.Delete(templates.Items.Cast<ListViewItem>().Single(i => Path.GetFileName(i.SubItems[1].Text) == "default.dot").SubItems[1].Text);
+						CreateFromShippedTemplate(dialog);
+						return true;
+					});
+					Assert.Single(messages);
+					DateTime end = DateTime.Now.AddSeconds(5);
+					while (System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "WaitForm") && DateTime.Now < end)
+						System.Threading.Thread.Sleep(50);
+					Assert.DoesNotContain(System.Windows.Forms.Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "WaitForm");
+				}
+			}
+			finally
+			{
+				FirstStartNext();
+			}
+		}
+
+		[Fact]
 		public void TheTemplatePropertiesSavedInTheWizardReadBackAndTheTemplateStillDocumentsTheProcess()
 		{
 			string file = Path.Combine(folder, "process.docx");
