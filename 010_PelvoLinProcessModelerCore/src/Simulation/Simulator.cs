@@ -56,6 +56,8 @@ namespace PelvoLin.ProcessModeler.Core.Simulation
 		private Hashtable faObjects = new Hashtable();
 
 		private Thread thread;
+		// The thread that started the run (the dialog's): its context gets the run's events.
+		private SynchronizationContext startContext;
 		private volatile bool running;
 		private volatile bool suspended;
 		private volatile bool stopRequested;
@@ -258,6 +260,7 @@ namespace PelvoLin.ProcessModeler.Core.Simulation
 			resumeEvent.Set();
 			stepEvent.Reset();
 			running = true;
+			startContext = SynchronizationContext.Current;
 			thread = new Thread(new ThreadStart(Run));
 			thread.IsBackground = true;
 			thread.Name = "Simulation";
@@ -359,7 +362,16 @@ namespace PelvoLin.ProcessModeler.Core.Simulation
 					mutex.ReleaseMutex();
 				}
 			}
-			RaiseSimulationFinished();
+			// Handed to the starting thread, the event fails once that thread's windows are gone.
+			try
+			{
+				RaiseSimulationFinished();
+			}
+			catch (System.Exception ex)
+			{
+				PMLogger.Instance.ErrorLog(GetType(), ex.Message);
+				PMLogger.Instance.DebugLog(ex);
+			}
 		}
 
 		// Waits while suspended; the mutex is free meanwhile.
@@ -1444,35 +1456,69 @@ namespace PelvoLin.ProcessModeler.Core.Simulation
 
 		#region Raising events
 
+		// The dialog's handlers change its controls and the diagram's shapes, which belong to the
+		// thread that started the run: the events go to that thread's context (the UI thread's)
+		// and the simulation waits until they are handled. The mutex is free meanwhile, so the
+		// handlers can take it to read the run's state; nothing changes it while the simulation
+		// waits. Without such a context (no UI) the handlers run in the simulation thread.
+		private void OnStartThread(bool mutexHeld, SendOrPostCallback handler)
+		{
+			SynchronizationContext context = startContext;
+			if (context == null || SynchronizationContext.Current == context)
+			{
+				handler(null);
+				return;
+			}
+			if (mutexHeld)
+			{
+				mutex.ReleaseMutex();
+			}
+			try
+			{
+				context.Send(handler, null);
+			}
+			finally
+			{
+				if (mutexHeld)
+				{
+					mutex.WaitOne();
+				}
+			}
+		}
+
 		private void RaiseSimulationStarted()
 		{
-			if (SimulationStarted != null)
+			SimulationEventHandler handler = SimulationStarted;
+			if (handler != null)
 			{
-				SimulationStarted();
+				OnStartThread(true, delegate { handler(); });
 			}
 		}
 
 		private void RaiseSimulationFinished()
 		{
-			if (SimulationFinished != null)
+			SimulationEventHandler handler = SimulationFinished;
+			if (handler != null)
 			{
-				SimulationFinished();
+				OnStartThread(false, delegate { handler(); });
 			}
 		}
 
 		private void RaiseTokenEnter(SimulationToken token)
 		{
-			if (TokenEnter != null)
+			TokenEventHandler handler = TokenEnter;
+			if (handler != null)
 			{
-				TokenEnter(token);
+				OnStartThread(true, delegate { handler(token); });
 			}
 		}
 
 		private void RaiseTokenLeave(SimulationToken token)
 		{
-			if (TokenLeave != null)
+			TokenEventHandler handler = TokenLeave;
+			if (handler != null)
 			{
-				TokenLeave(token);
+				OnStartThread(true, delegate { handler(token); });
 			}
 		}
 

@@ -579,6 +579,33 @@ namespace ProcessModeler.Tests.Addin.Docs
 		}
 
 		[Fact]
+		public void ATraceRunFromTheSimulationViewLogsEachStepOnVisiosThread()
+		{
+			// a control touched from another thread than its own throws, as the view's handlers must not
+			Control.CheckForIllegalCrossThreadCalls = true;
+			try
+			{
+				using (Session session = new Session())
+				{
+					session.Click(MenuSimulation, dialog => false);
+					Form simulation = session.Process.VisioSimulator.SimulationForm;
+					Named<TabControl>(simulation, "tabControlMain").SelectedTab = Named<TabPage>(simulation, "tabPageTrace");
+					Named<NumericUpDown>(simulation, "numericUpDownDisplayTime").Value = 10;
+					Named<Button>(simulation, "buttonTraceStart").PerformClick();
+					ListView log = Named<ListView>(simulation, "listViewLog");
+					Func<List<string>> steps = () => log.Items.Cast<ListViewItem>().Select(i => string.Join(";", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(2).Select(s => s.Text))).ToList();
+					Until(() => !Field<PelvoLin.ProcessModeler.Core.Simulation.Simulator>(simulation, "simulator").IsThreadStillAlive);
+
+					Assert.Equal(new[] { "Start Event", "Check order", "Ship goods", "End Event" }.SelectMany(shape => new[] { "Entered;" + shape + ";", "Left;" + shape + ";" }), steps().Select(step => step.Substring(0, step.LastIndexOf(';') + 1)));
+				}
+			}
+			finally
+			{
+				Control.CheckForIllegalCrossThreadCalls = false;
+			}
+		}
+
+		[Fact]
 		public void ASimulationRunFromTheMenuListsTheInstancesAndTheirTimes()
 		{
 			string file = Path.Combine(folder, "simulation.xlsx");
