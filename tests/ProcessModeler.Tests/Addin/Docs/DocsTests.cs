@@ -422,9 +422,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 						return true;
 					});
 					Assert.Single(messages);
-					DateTime end = DateTime.Now.AddSeconds(5);
-					while (System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "WaitForm") && DateTime.Now < end)
-						System.Threading.Thread.Sleep(50);
+					Until(() => !System.Windows.Forms.Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "WaitForm"));
 					Assert.DoesNotContain(System.Windows.Forms.Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "WaitForm");
 				}
 			}
@@ -592,11 +590,11 @@ namespace ProcessModeler.Tests.Addin.Docs
 					Named<TabControl>(simulation, "tabControlMain").SelectedTab = Named<TabPage>(simulation, "tabPageTrace");
 					Named<NumericUpDown>(simulation, "numericUpDownDisplayTime").Value = 10;
 					Named<Button>(simulation, "buttonTraceStart").PerformClick();
-					ListView log = Named<ListView>(simulation, "listViewLog");
-					Func<List<string>> steps = () => log.Items.Cast<ListViewItem>().Select(i => string.Join(";", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(2).Select(s => s.Text))).ToList();
 					Until(() => !Field<PelvoLin.ProcessModeler.Core.Simulation.Simulator>(simulation, "simulator").IsThreadStillAlive);
 
-					Assert.Equal(new[] { "Start Event", "Check order", "Ship goods", "End Event" }.SelectMany(shape => new[] { "Entered;" + shape + ";", "Left;" + shape + ";" }), steps().Select(step => step.Substring(0, step.LastIndexOf(';') + 1)));
+					// each step's action and shape (the log's third and fourth column)
+					IEnumerable<string> steps = Named<ListView>(simulation, "listViewLog").Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text + ";" + i.SubItems[3].Text);
+					Assert.Equal(new[] { "Start Event", "Check order", "Ship goods", "End Event" }.SelectMany(shape => new[] { "Entered;" + shape, "Left;" + shape }), steps);
 				}
 			}
 			finally
