@@ -1464,7 +1464,7 @@ namespace PelvoLin.ProcessModeler.Core.Simulation
 		private void OnStartThread(bool mutexHeld, SendOrPostCallback handler)
 		{
 			SynchronizationContext context = startContext;
-			if (context == null || SynchronizationContext.Current == context)
+			if (context == null)
 			{
 				handler(null);
 				return;
