@@ -300,15 +300,20 @@ namespace PelvoLin.ProcessModeler.Addin
 			}
 		}
 
-		/// <summary>Removes the reference of a task or sub-process to another activity.</summary>
+		/// <summary>
+		/// Removes the reference of a task or sub-process to another activity; the activity gets back
+		/// the type that refers to nothing (a task of type None, whose reference the shape update
+		/// removes, an embedded sub-process).
+		/// </summary>
 		public void UnreferActivity(Shape shape, BPMNActivity activity)
 		{
 			if (activity is BPMNTask)
 			{
-				((BPMNTask)activity).RemoveTaskRef();
+				activity.GetAttributeByName("TaskType").SetStringAttributeValue(BPMNTask.TaskTypeNone);
 			}
 			else if (activity is BPMNSubProcess)
 			{
+				activity.GetAttributeByName("SubProcessType").SetStringAttributeValue(BPMNSubProcess.SUBPROCESSTYPE_EMBEDDED);
 				((BPMNSubProcess)activity).RemoveSubProcessRef();
 				((BPMNSubProcess)activity).SetProcessRef(null);
 			}

@@ -461,6 +461,34 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void RemoveReferenceGivesTheTaskTheTypeNoneAndTheSubprocessTheEmbeddedType()
+		{
+			using (Session session = new Session())
+			{
+				session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+				Shape recheck = session.Drop(SHAPE_TYPES.task, 5, 3, "Check again");
+				session.Drop(SHAPE_TYPES.sub_process_collapsed, 3, 5, "Ship goods");
+				Shape reship = session.Drop(SHAPE_TYPES.sub_process_collapsed, 5, 5, "Ship again");
+				// Refer to task and to subprocess (the user picks the activity in the refer form), then Remove reference.
+				Assert.True(session.RightClick(recheck, CommandMenuConstants.CMDID_REFER_TASK, dialog => Pick(dialog, "Check order")));
+				Assert.True(session.RightClick(reship, CommandMenuConstants.CMDID_REFER_SUBPROCESS, dialog => Pick(dialog, "Ship goods")));
+				Assert.True(session.RightClick(recheck, CommandMenuConstants.CMDID_UNREFER_TASK));
+				Assert.True(session.RightClick(reship, CommandMenuConstants.CMDID_UNREFER_SUBPROCESS));
+
+				BPMNTask task = (BPMNTask)session.Element(recheck);
+				Assert.Equal(BPMNTask.TaskTypeNone, task.GetTaskType());
+				Assert.Null(task.GetTaskRef());
+				Assert.True(((BPMNSubProcess)session.Element(reship)).IsEmbedded());
+				// The Task type menu ticks None, the last of the task types; the subprocess's menu offers Ad hoc.
+				bool noneTicked = false, adHoc = false;
+				session.RightClick(recheck, bar => noneTicked = ((CommandBarButton)bar.FindControl(Tag: (CommandMenuConstants.CMDID_OPEN_ATTRIBUTEWINDOW + CommandMenuConstants.CMDIDSHIFT_TT + 8).ToString(), Recursive: true)).State == MsoButtonState.msoButtonDown);
+				session.RightClick(reship, bar => adHoc = bar.FindControl(Tag: CommandMenuConstants.CMDID_SUBPROCESS_ISADHOC.ToString(), Recursive: true) != null);
+				Assert.True(noneTicked);
+				Assert.True(adHoc);
+			}
+		}
+
+		[Fact]
 		public void AGroupDroppedFromTheStencilIsInTheModelWithItsName()
 		{
 			using (Session session = new Session())
