@@ -389,13 +389,17 @@ namespace PelvoLin.ProcessModeler.Addin
 		/// <summary>Exports the whole diagram (the export dialog with its formats).</summary>
 		public void ExportDiagram()
 		{
-			new PelvoLin.ProcessModeler.Addin.Util.ExportForm().ShowDialog(null, false, visioDocument);
+			PelvoLin.ProcessModeler.Addin.Util.ExportForm exportForm = new PelvoLin.ProcessModeler.Addin.Util.ExportForm();
+			exportForm.ShowDialog(null, false, visioDocument);
+			exportForm.Dispose();
 		}
 
 		/// <summary>Exports the selected elements only (the export dialog with its formats).</summary>
 		public void ExportElements()
 		{
-			new PelvoLin.ProcessModeler.Addin.Util.ExportForm().ShowDialog(null, true, visioDocument);
+			PelvoLin.ProcessModeler.Addin.Util.ExportForm exportForm = new PelvoLin.ProcessModeler.Addin.Util.ExportForm();
+			exportForm.ShowDialog(null, true, visioDocument);
+			exportForm.Dispose();
 		}
 
 		/// <summary>

@@ -113,6 +113,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import
 			// This overload opens its own modal progress dialog, while the overload that takes a
 			// form runs the job on a dialog that is already open.
 			form.ShowDialog();
+			form.Dispose();
 		}
 
 

@@ -1198,6 +1198,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 		{
 			DocumentationWizardForm wizardForm = new DocumentationWizardForm();
 			wizardForm.ShowDialog();
+			wizardForm.Dispose();
 			// Rescans the template folders after the wizard closes.
 			DoList();
 		}

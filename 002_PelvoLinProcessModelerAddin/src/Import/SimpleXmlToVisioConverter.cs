@@ -76,6 +76,7 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 
             AdvancedProgessForm progressForm = new AdvancedProgessForm(importJob, CoreResourceHelper.Instance.GetStringValue("pm.import"), String.Format(OfficeInterfaceResourceHelper.Instance.GetStringValue("import.visio.create.document"), visioFileName), VisioApplication.IsVisio2007OrHigher());
             progressForm.ShowDialog();
+            progressForm.Dispose();
         }
 
         /// <summary>

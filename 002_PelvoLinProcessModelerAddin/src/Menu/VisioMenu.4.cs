@@ -714,6 +714,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
                     {        
                         PreferencesForm preferencesForm = new PreferencesForm(VisibleVisioDocument.ActiveDocumentInstance);
                         preferencesForm.ShowDialog();
+                        preferencesForm.Dispose();
 
                     }
                     catch (Exception fsException)

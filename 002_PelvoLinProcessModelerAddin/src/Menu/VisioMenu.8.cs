@@ -121,6 +121,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
                         {
                             docu.SetStringAttributeValue(form.AttributeText);
                         }
+                        form.Dispose();
                         break;
                     case 1005:
                         VisibleVisioDocument.ActiveDocumentInstance.ObjectModelUpdater.UpdateAttributesForActiveProcessLevel();

@@ -1233,11 +1233,13 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
         /// </summary>
         private SystemDefinedAttribute ShowEditTextForm(SystemDefinedAttribute sda)
 		{
-            EditTextForm editTextForm = new EditTextForm(visioDocument);
-            editTextForm.SetData(sda.AttributeHolder, sda);     
-            if (editTextForm.ShowDialog() == DialogResult.OK)
+            using (EditTextForm editTextForm = new EditTextForm(visioDocument))
             {
-                return editTextForm.SDA;
+                editTextForm.SetData(sda.AttributeHolder, sda);     
+                if (editTextForm.ShowDialog() == DialogResult.OK)
+                {
+                    return editTextForm.SDA;
+                }
             }
             return null;
 		}

@@ -559,6 +559,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util {
 			if (editTextForm.ShowDialog() == DialogResult.OK) {
 				text = editTextForm.AttributeText;
 			}
+			editTextForm.Dispose();
 
 			return text;
 		}

@@ -69,6 +69,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
      // ShowDialog blocks until the progress form has run the job, so Successful below is read only
      // after the job has finished.
      progessForm.ShowDialog();
+     progessForm.Dispose();
 
 
      // Any exception is caught inside the job and logged, so a cancelled or failed run yields
@@ -99,6 +100,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
      AdvancedProgessForm progessForm = new AdvancedProgessForm(job, CoreResourceHelper.Instance.GetStringValueOrEmpty(Addin.Constants.HTML_EXPORT_TITLE), CoreResourceHelper.Instance.GetStringValueOrEmpty(Addin.Constants.HTML_EXPORT_TEXT), VisioApplication.IsVisio2007OrHigher());
      progessForm.ShowDialog();
+     progessForm.Dispose();
 
 
      // The single-diagram job never clears its success flag, so an exception thrown while

@@ -91,6 +91,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
                 IsVisio2007);
 
 			dlg.ShowDialog();
+			dlg.Dispose();
 			
 			// This is the Visio file name after a successful import, or null if the import failed.
 			return fileName;

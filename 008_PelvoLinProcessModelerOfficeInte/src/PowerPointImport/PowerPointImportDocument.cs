@@ -99,6 +99,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
 				IsVisio2007);
 
 			form.ShowDialog();
+			form.Dispose();
 			// After the dialog closes this is the new drawing file name, or null if the import
 			// failed.
 			return fileName;

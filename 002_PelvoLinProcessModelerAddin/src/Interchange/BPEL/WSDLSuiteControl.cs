@@ -473,6 +473,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
                 LoadWsdlItem(importForm.WsdlDocument, true).Selected = true;
                 OnWsdlChanged();
             }
+            importForm.Dispose();
         }
 
         private void buttonEdit_Click(object sender, EventArgs e)
@@ -494,6 +495,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
                     LoadWsdlList(new ArrayList(new object[] { importForm.WsdlDocument }));
                     OnWsdlChanged();
                 }
+                importForm.Dispose();
             }
         }
 

@@ -243,6 +243,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 PackageDefinitionForm packageDefinitionForm = new PackageDefinitionForm();
                 packageDefinitionForm.Open(documentData, noCheckout);
                 packageDefinitionForm.ShowDialog();
+                packageDefinitionForm.Dispose();
             }
         }
 

@@ -643,6 +643,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 				{
 					ExportForm exportForm = new ExportForm();
 					exportForm.ShowDialog(DocumentListControl.ParentForm,documentData);
+					exportForm.Dispose();
 					// No explorer update needed
 				}
 			}

@@ -415,6 +415,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 			UniqueCopyJob uniqueCopyJob = new UniqueCopyJob(targetFolder, this.items);
 			AdvancedProgessForm form = new AdvancedProgessForm(uniqueCopyJob, CoreResourceHelper.Instance.GetStringValueOrEmpty("pmr.uniquecopy"), CoreResourceHelper.Instance.GetStringValue("pmr.createuniquecopy"), VisioApplication.IsVisio2007OrHigher());
 			form.ShowDialog();
+			form.Dispose();
 
 			return uniqueCopyJob.Successful;
 		}

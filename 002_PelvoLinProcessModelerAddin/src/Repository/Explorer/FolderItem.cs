@@ -297,6 +297,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 						if (noPermissionFolders.Count > 0)
 							RepositoryAccessPermission.NoPermissionMessage(RepositoryFunction.ChangeProperties, noPermissionFolders);
 					}
+					folderPropertiesForm.Dispose();
 				}
 				else
 				{

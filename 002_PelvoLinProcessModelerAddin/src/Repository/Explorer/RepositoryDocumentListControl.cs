@@ -306,6 +306,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 			AdvancedProgessForm progress
 				= new AdvancedProgessForm(this, CoreResourceHelper.Instance.GetStringValueOrEmpty("pmr.delete"), VisioApplication.IsVisio2007OrHigher());
 			progress.ShowDialog(this);
+			progress.Dispose();
 		}
 
 		/// <summary>

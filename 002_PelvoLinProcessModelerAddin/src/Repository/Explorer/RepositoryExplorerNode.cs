@@ -558,6 +558,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 						FolderData = form.FolderData;
 						FolderTreeControl.RefreshSelectedNode(true);
 					}
+					form.Dispose();
 
 					ok = true;
 				}

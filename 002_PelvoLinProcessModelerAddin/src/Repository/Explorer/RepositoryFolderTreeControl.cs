@@ -941,6 +941,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 							// Enable refresh ...
 							folderInserted = true;
 						}
+						folderPropertiesForm.Dispose();
 					}
 					else if (showMessage)
 					{
@@ -1022,6 +1023,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 						// Refresh ...
 						RefreshContentList(false, true, false);
 					}
+					packageForm.Dispose();
 				}
 			}
 			catch (Exception exception)

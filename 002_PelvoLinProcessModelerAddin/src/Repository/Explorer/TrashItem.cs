@@ -100,6 +100,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
               new Group().UpdateGroup( ( (GroupData) pair ) );
             }
           }
+          folderPropertiesForm.Dispose();
 
           // Also true when the dialog is cancelled, so the result reports that the permission
           // check passed, not that anything was saved.

@@ -95,6 +95,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 							new Group().UpdateGroup(groupData);
 						}				
 					}
+					properties.Dispose();
 					success = true;
 				}
 				else if (showMessage) {

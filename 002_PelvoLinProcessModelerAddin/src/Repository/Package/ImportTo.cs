@@ -52,6 +52,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package {
         VisioApplication.IsVisio2007OrHigher()); 
 
       f.ShowDialog();
+      f.Dispose();
       return ht;
     }
 

@@ -61,6 +61,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
    // The job runs while this modal dialog is shown, so the fields below are read only after it has
    // finished or failed.
    progressForm.ShowDialog();
+   progressForm.Dispose();
    // After a failed or cancelled load, WsdlSuite is null, which callers can check.
    wsdlSuite = job.WsdlSuite;
    implementationPackage = job.ImplementationPackage;
@@ -95,6 +96,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
                                                              CoreResourceHelper.Instance.GetStringValue("pm.export"),
                                                              VisioApplication.IsVisio2007OrHigher());
    progressForm.ShowDialog();
+   progressForm.Dispose();
   }
  }
 }

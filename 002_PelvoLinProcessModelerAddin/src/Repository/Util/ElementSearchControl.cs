@@ -439,6 +439,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
       AdvancedProgessForm progress = new AdvancedProgessForm(this, CoreResourceHelper.Instance.GetStringValue("pmr.repository"),
         GetResourceString(PROGRESS_TEXT), VisioApplication.IsVisio2007OrHigher());
       progress.ShowDialog(this);
+      progress.Dispose();
     }
 
     public void RunJob(AdvancedProgessForm progress)

@@ -890,6 +890,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 				{
 					ExportForm exportForm = new ExportForm();
 					exportForm.ShowDialog(this, this.SelectedHistoryDocument.DocumentData);
+					exportForm.Dispose();
 				}
 			}
 		}
@@ -932,6 +933,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 		{
 			AdvancedProgessForm progressForm = new AdvancedProgessForm(this, CoreResourceHelper.Instance.GetStringValueOrEmpty("pmr.uniquecopy"), VisioApplication.IsVisio2007OrHigher());
 			progressForm.ShowDialog(this);
+			progressForm.Dispose();
 		}
 
 		private void CreateUniqueCopy(AdvancedProgessForm progress)

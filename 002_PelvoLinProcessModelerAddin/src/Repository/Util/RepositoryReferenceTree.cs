@@ -138,6 +138,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
         {
             var progress=new AdvancedProgessForm(this,ResourceHelper.Instance.GetStringValue("pmr.update.references"),string.Empty,VisioApplication.IsVisio2007OrHigher());
             progress.ShowDialog(owner);
+            progress.Dispose();
         }
 
 

@@ -61,6 +61,56 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TheWsdlImportFormThatWarnsOfAWsdlAlreadyImportedIsDisposedOnceClosed()
+		{
+			string folder = NewFolder();
+			try
+			{
+				using (Session session = new Session())
+				{
+					OrderHandling(session, "Check order");
+					string wsdl = Path.Combine(folder, "orders.wsdl");
+					ImplementInBpel(session, wsdl, "Orders");
+
+					// Implementation > BPEL again: New with the same WSDL, the warning (owned by the import
+					// form), Cancel in the import form and in the BPEL form.
+					Form importForm = null;
+					List<string> boxes = new List<string>();
+					session.Click(2017, dialog =>
+					{
+						if (dialog.GetType().Name == "BPELForm")
+							dialog.BeginInvoke((Action)delegate
+							{
+								Field<Button>(Field<object>(dialog, "wsdlSuiteControl"), "buttonNew").PerformClick();
+								Field<Button>(dialog, "buttonCancel").PerformClick();
+							});
+						else if (dialog.GetType().Name == "WSDLImportForm")
+						{
+							importForm = dialog;
+							Field<TextBox>(dialog, "textBoxLocation").Text = wsdl;
+						}
+						else if (dialog.GetType().Name == "MessageBoxForm" && dialog.Owner == importForm)
+						{
+							boxes.Add(Field<string>(dialog, "msgbox_text"));
+							dialog.BeginInvoke((Action)delegate
+							{
+								dialog.Close();
+								Field<Button>(importForm, "buttonCancel").PerformClick();
+							});
+						}
+					});
+
+					Assert.Equal(new[] { CoreResourceHelper.Instance.GetStringValue("pm.wsdl.import.exists") }, boxes);
+					Assert.True(importForm.IsDisposed, "The WSDL import form is not disposed once closed.");
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
 		public void TasksBoundToWsdlOperationsAreExportedToBpelInFlowOrderAndDrawnAgainOnImport()
 		{
 			string folder = NewFolder();

@@ -97,6 +97,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 			{
                 AttributeRow.Grid.ExternalDialogClosed();
 			}
+			editTextForm.Dispose();
 		}
 		#endregion
 	}

@@ -47,6 +47,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 			{
 				this.AttributeRow.Grid.ExternalDialogClosed();
 			}
+			editTextForm.Dispose();
 		}
 
 		protected override void ManipulateHyperlinks(object sender, EventArgs e)
@@ -75,6 +76,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 			{
 				AttributeRow.Grid.ExternalDialogClosed();
 			}
+			editTextForm.Dispose();
 		}
 	}
 }

@@ -210,6 +210,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Co
 			{
 				AttributeRow.Grid.ExternalDialogClosed();
 			}
+			attributeEditor.Dispose();
 		}
 	}
 }

@@ -65,6 +65,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
                     // pressed.
                     EndExternalEdit(false);
                 }
+                editTextForm.Dispose();
 
             }
         }
@@ -109,6 +110,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
                 {
                     EndExternalEdit(doCloseEditor);
                 }
+                editTextForm.Dispose();
             }
         }
 

@@ -51,6 +51,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
 					// Passes whether OK was pressed, so a cancelled dialog reports no change.
 					this.EndExternalEdit(valueWasEdited);
 				}
+				editTextForm.Dispose();
 			}
 		}
 	}

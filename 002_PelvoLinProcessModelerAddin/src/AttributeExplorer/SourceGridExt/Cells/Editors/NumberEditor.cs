@@ -54,6 +54,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
 				{
 					this.EndExternalEdit(false);
 				}
+				editTextForm.Dispose();
 			}
 		}
 
@@ -102,6 +103,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
 				{
 					this.EndExternalEdit(success);
 				}
+				editTextForm.Dispose();
 			}
 		}
 	}
