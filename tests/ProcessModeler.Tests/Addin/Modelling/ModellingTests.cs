@@ -264,6 +264,36 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void TwoLinesTypedWithEnterBetweenInTheDocumentationEditorReachTheModel()
+		{
+			using (Session session = new Session())
+			{
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Send invoice");
+				// Documentation from the shape menu: the user types a line, Enter, a second line, as the message
+				// loop delivers keys (key down first offered as a dialog key, then to the box), and clicks OK.
+				Assert.True(session.RightClick(task, CommandMenuConstants.CMDID_DOCUMENTATION, dialog =>
+				{
+					TextBox box = Field<TextBox>(dialog, "textBox");
+					MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+					foreach (char key in "Write the invoice\rSend it by mail")
+					{
+						if (dialog.DialogResult != DialogResult.None)
+							break;
+						Message down = Message.Create(box.Handle, 0x0100, (IntPtr)(key == '\r' ? 0x0D : char.ToUpper(key)), IntPtr.Zero);
+						if (box.PreProcessMessage(ref down))
+							continue;
+						wndProc.Invoke(box, new object[] { down });
+						wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero) });
+					}
+					if (dialog.DialogResult == DialogResult.None)
+						Field<Button>(dialog, "buttonOK").PerformClick();
+				}));
+
+				Assert.Equal("Write the invoice\nSend it by mail", session.Element(task).GetAttributeByName("Documentation").GetStringAttributeValue().Replace("\r\n", "\n"));
+			}
+		}
+
+		[Fact]
 		public void TheProcessExplorerListsThePagesAndTheSubprocesses()
 		{
 			using (Session session = new Session())
