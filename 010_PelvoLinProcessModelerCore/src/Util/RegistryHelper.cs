@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 
 using Microsoft.Win32;
 
@@ -18,6 +19,17 @@ namespace PelvoLin.ProcessModeler.Core.Util
 		private RegistryHelper()
 		{
 		}
+
+		/// <summary>
+		/// The keys of the preferences (the paths below Preferences) written since the last Flush,
+		/// kept open and unflushed: the preferences are written entry by entry and flushed once
+		/// (Preferences.StoreToRegistry). Under Mono a key is flushed when closed, and the first
+		/// write after a flush starts a flush timer of three seconds; further writes to a key kept
+		/// open start none. A value not yet flushed reaches the files by that timer, by the close
+		/// of any other key opened on its path (a read), or at the process's exit (Mono's key
+		/// handler flushes when finalized).
+		/// </summary>
+		private static readonly Hashtable preferenceKeys = new Hashtable();
 
 		/// <summary>
 		/// The product's key below HKEY_CURRENT_USER: the Process Modeler's, or the team
@@ -62,7 +74,8 @@ namespace PelvoLin.ProcessModeler.Core.Util
 
 		/// <summary>
 		/// Writes value at path, creating the keys on the way. Integers are stored as DWORD,
-		/// everything else as its string form.
+		/// everything else as its string form. A preference is flushed by Flush, any other value
+		/// as it is written.
 		/// </summary>
 		public static void SetValue(string path, object value)
 		{
@@ -70,8 +83,9 @@ namespace PelvoLin.ProcessModeler.Core.Util
 			string valueName;
 			Split(path, out keyPath, out valueName);
 
-			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(keyPath))
+			lock (preferenceKeys)
 			{
+				RegistryKey key = (RegistryKey)preferenceKeys[keyPath] ?? Registry.CurrentUser.CreateSubKey(keyPath);
 				if (value is int)
 				{
 					key.SetValue(valueName, value, RegistryValueKind.DWord);
@@ -80,7 +94,14 @@ namespace PelvoLin.ProcessModeler.Core.Util
 				{
 					key.SetValue(valueName, value == null ? string.Empty : value.ToString(), RegistryValueKind.String);
 				}
-				key.Flush();
+				if (path.TrimStart('\\').StartsWith(@"Preferences\", StringComparison.OrdinalIgnoreCase))
+				{
+					preferenceKeys[keyPath] = key;
+				}
+				else
+				{
+					key.Close();
+				}
 			}
 		}
 
@@ -118,16 +139,19 @@ namespace PelvoLin.ProcessModeler.Core.Util
 		}
 
 		/// <summary>
-		/// Writes the product's settings to their store now.
+		/// Writes the preferences written since the last Flush to their store now and closes their
+		/// keys. Every other value is flushed as it is written.
 		/// </summary>
 		public static void Flush()
 		{
-			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(BaseKeyPath, true))
+			lock (preferenceKeys)
 			{
-				if (key != null)
+				foreach (RegistryKey key in preferenceKeys.Values)
 				{
 					key.Flush();
+					key.Close();
 				}
+				preferenceKeys.Clear();
 			}
 		}
 

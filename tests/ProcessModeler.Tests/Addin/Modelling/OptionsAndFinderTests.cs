@@ -218,6 +218,52 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			}
 		}
 
+		/// <summary>The flush timers of Mono's registry pending for the keys of the preferences (each write that is flushed leaves one).</summary>
+		private static int PreferencesFlushTimers()
+		{
+			Type scheduler = typeof(System.Threading.Timer).GetNestedType("Scheduler", BindingFlags.NonPublic);
+			object instance = scheduler.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			System.Threading.Timer[] timers;
+			lock (instance)
+				timers = Field<List<System.Threading.Timer>>(instance, "list").ToArray();
+			return timers.Select(t => Field<Delegate>(t, "callback").Target).Count(handler => handler != null && handler.GetType().FullName == "Microsoft.Win32.KeyHandler"
+				&& ((string)handler.GetType().GetField("Dir").GetValue(handler)).ToLowerInvariant().Contains("/preferences"));
+		}
+
+		[Fact]
+		public void AnOptionsOkWritesTheSettingsToTheRegistryFilesWithAFlushTimerForEachKeyNotForEachSetting()
+		{
+			int size = Preferences.Instance.GetInt(Preferences.EntryId.MaximumRTFSize);
+			try
+			{
+				using (Session session = new Session())
+				{
+					int before = 0;
+					// Attributes page: the largest RTF text changed; the dialog then gets OK
+					session.Click(2011, dialog =>
+					{
+						if (dialog is PreferencesForm)
+						{
+							Page<TextBox>(dialog, "attributesPrefControl", "textBoxMaxRTFSize").Text = (size + 36).ToString();
+							before = PreferencesFlushTimers();
+						}
+					});
+					int after = PreferencesFlushTimers();
+
+					string registry = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono", "registry");
+					Assert.Contains(System.IO.Directory.GetFiles(registry, "values.xml", System.IO.SearchOption.AllDirectories),
+						file => System.Text.RegularExpressions.Regex.IsMatch(System.IO.File.ReadAllText(file), "<value name=\"MaximumRTFSize\"\\s+type=\"int\">" + (size + 36) + "<"));
+					// one for Preferences and one for Preferences\RiskControl at most
+					Assert.True(after - before <= 2, before + " -> " + after);
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetInt(Preferences.EntryId.MaximumRTFSize, size);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.MaximumRTFSize);
+			}
+		}
+
 		[Fact]
 		public void TheShapesOfANewDocumentHaveTheColorsOfTheChosenTheme()
 		{
