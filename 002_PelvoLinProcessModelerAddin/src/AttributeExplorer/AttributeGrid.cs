@@ -208,9 +208,9 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 
         public bool IsValidPosition(SourceGrid.Position position)
         {
-            // Only upper bounds are checked; the Position.Empty set in Load is assumed to be
-            // rejected by the grid's own lookup.
-            return position.Row < Rows.Count && position.Column < Columns.Count;
+            // Both bounds are checked, so the Position.Empty set in Load is rejected here.
+            return position.Row >= 0 && position.Column >= 0 &&
+                   position.Row < Rows.Count && position.Column < Columns.Count;
         }
 
         public override void InvalidateCell(SourceGrid.Position p_Position)
