@@ -284,6 +284,10 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 
     private void textBoxStringEnum_Leave(object sender, System.EventArgs e)
     {
+      if (listBoxProperties.SelectedIndex == -1)
+      {
+        return;
+      }
       BPMNProperty bpmnProperty = (BPMNProperty) properties[listBoxProperties.SelectedIndex];
       bpmnProperty.PropertyFormat = textBoxStringEnum.Text.Trim();
     }
@@ -323,6 +327,10 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
         return;
       }
       BPMNProperty bpmnProperty = (BPMNProperty) properties[listBoxProperties.SelectedIndex];
+      if (DoesPropertyNameExist(bpmnProperty, textBoxName.Text.Trim()))
+      {
+        return;
+      }
       bpmnProperty.PropertyName = textBoxName.Text.Trim();
 
       // Reassigning the same object refreshes its row in the list box. SelectedIndexChanged is
