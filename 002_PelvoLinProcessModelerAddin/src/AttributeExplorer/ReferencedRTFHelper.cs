@@ -143,6 +143,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
         public string SetRTFString(BPMNObject currentlySelectedObject, string temp, string referencedRTFGuid, bool storeInBuffer)
         {
             string referenceGuid = string.Empty;
+            string originalContent = temp;
 
             try
             {
@@ -156,12 +157,14 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                 }
 
                 if (storeInBuffer || currentlySelectedObject is BPMNDiagram ||
+                    (currentlySelectedObject is BPMNPool && ((BPMNPool)currentlySelectedObject).MainPool) ||
                     (currentlySelectedObject is BPMNProcess && ((BPMNProcess)currentlySelectedObject).Pool.MainPool))
                 {
                     visioDocument.RTFBuffer.AddToBuffer(currentlySelectedObject, referenceGuid, temp);
                 }
 
-                if (currentlySelectedObject is BPMNDiagram || (currentlySelectedObject is BPMNProcess && ((BPMNProcess)currentlySelectedObject).Pool.MainPool))
+                if (currentlySelectedObject is BPMNDiagram || (currentlySelectedObject is BPMNPool && ((BPMNPool)currentlySelectedObject).MainPool) ||
+                    (currentlySelectedObject is BPMNProcess && ((BPMNProcess)currentlySelectedObject).Pool.MainPool))
                 {
                     return "<ReferencedRTF;" + referenceGuid + ">";
                 }
@@ -227,7 +230,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 
                 PMLogger.Instance.DevelopLog("Reference: " + referencedRTFGuid);
                 PMLogger.Instance.Log(ex);
-                return string.Empty;
+                return originalContent;
             }
         }
 
@@ -899,9 +902,9 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 
         protected void MoveRTF(Microsoft.Office.Interop.Visio.Shape src, Microsoft.Office.Interop.Visio.Shape dest, string guid)
         {
-            // The copy uses a new key, but the removal uses the old one, so the content ends up
-            // under a different name on dest.
-            CopyRTF(src, dest, guid);
+            // The copy keeps the key, and the removal uses the same one, so the content ends up
+            // under the same name on dest.
+            CopyRTF(src, dest, guid, false);
             RemoveRTF(src, guid);
         }
 
