@@ -577,6 +577,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                         listBoxFolders.Items.Add(folder);
                     }
                     labelRevisionData.Text = currentRelatedDocument.DocumentData.RevisionAsString;
+                    labelCreatedData.Text = "";
                     // MinValue and MaxValue are treated as "no date" and are not written to the
                     // label.
                     if (currentRelatedDocument.DocumentData.CreatedOn != DateTime.MinValue &&
@@ -589,6 +590,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                     labelModifiedData.Text = currentRelatedDocument.DocumentData.ModifiedOn.ToShortDateString() + " " +
                        currentRelatedDocument.DocumentData.ModifiedOn.ToShortTimeString() + ", ";
                     labelModifiedData.Text += currentRelatedDocument.DocumentData.ModifiedBy;
+                    labelLockedData.Text = "";
                     // LockedOn is nullable. A null value or either sentinel date means the lock
                     // line is not written.
                     if (currentRelatedDocument.DocumentData.LockedOn != null)
