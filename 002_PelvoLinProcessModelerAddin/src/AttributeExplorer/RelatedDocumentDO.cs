@@ -214,14 +214,15 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
             // now on.
             documentData = null;
 
-            // Setting the property before the copy means the checksum is taken from whatever
-            // already exists at that path. If nothing exists yet, no checksum is calculated here.
+            // Setting the property before the copy takes the checksum from whatever already exists
+            // at that path; it is taken again once the copy is in place.
             TemporaryFilename = FileManagement.GetTemporaryFile(Filename, true);
 
             //Add to Temporary Folder
             try 
 			{
 				File.Copy(LocalFilename, TemporaryFilename);
+				CalculateSHA1ChecksumFromTemporaryFile();
 			} 
 			catch(Exception ex) 
 			{
@@ -314,16 +315,17 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
 			// data. Otherwise any earlier temporary file stays as it was.
 			if (updateContent && documentData != null && data.DocumentBinaryData != null)
 			{
-				// Opening with OpenOrCreate does not truncate. A file that already exists and is
-				// longer than the new content would keep its trailing bytes.
+				// Opening with Create truncates, so a file that already exists does not keep
+				// trailing bytes from earlier content.
 				TemporaryFilename = FileManagement.GetTemporaryFile(Filename,true);
 
 				FileInfo fig = new FileInfo (TemporaryFilename);
-				Stream stg = fig.Open (FileMode.OpenOrCreate);	             
+				Stream stg = fig.Open (FileMode.Create);	             
 				BinaryWriter srg = new BinaryWriter (stg);  
 				srg.Write (data.DocumentBinaryData.Content); 
 				srg.Close ();  
 				stg.Close (); 
+				CalculateSHA1ChecksumFromTemporaryFile();
 			}
 		}
 		
