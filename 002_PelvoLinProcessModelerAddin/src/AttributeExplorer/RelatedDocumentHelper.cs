@@ -740,7 +740,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
                 }
 
                 // save only if user defined attribute
-                if (bpmnElement != null)
+                if (bpmnElement != null && relatedDocumentDO != null)
                 {
                     foreach (Visio.Shape shape in bpmnElement.Shapes)
                     {
@@ -974,7 +974,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
             }
             else
             {
-                relatedDoc.Revision = (Revision)doc.Revision.Clone();
+                relatedDoc.Revision = (Revision)existingDoc.Revision.Clone();
 
                 // if current user does not have an exclusive lock or there is an exclusive lock by another user 
                 // to the document, create a new document
