@@ -322,7 +322,9 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
             {
                 this.Opacity = DefaultOpacity;
                 this.Bounds = bounds;
+                PMShape shownPmShape = activePmShape;
                 this.Visible = false;
+                activePmShape = shownPmShape;
                 Show(new VisioWindowHandle(visibleVisioDocument.Application.Window));
             }
             else
