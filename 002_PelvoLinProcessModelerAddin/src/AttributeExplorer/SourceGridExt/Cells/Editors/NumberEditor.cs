@@ -91,11 +91,14 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Ed
 								userDefinedAttribute.ChangeValue(editTextForm.AttributeText);
 							}
 						}
-						// Description and hyperlinks are applied on OK even when UDA is null, but
-						// the next SetExternalyEditedValue call dereferences UDA.
+						// Description and hyperlinks are applied on OK even when UDA is null;
+						// the cell text is only set from UDA when it is present.
 						userDefinedAttribute.Description = editTextForm.AttributeDescription;
 						userDefinedAttribute.SetHyperlinks(editTextForm.HyperLinks);
-						this.SetExternalyEditedValue(editTextForm.UDA.ToString());
+						if (editTextForm.UDA != null)
+						{
+							this.SetExternalyEditedValue(editTextForm.UDA.ToString());
+						}
                         success = true;
 					}
 				}
