@@ -333,6 +333,10 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
                 Document newDoc = this.Convert(app, visioDocument);
                 if (newDoc == null)
                 {
+                    if (!batchMode)
+                    {
+                        app.Quit();
+                    }
                     return null;
                 }
 
@@ -366,6 +370,16 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
             catch (Exception e)
             {
                 ExceptionUtil.Instance.ShowException(e);               
+                try
+                {
+                    if (!batchMode && app != null)
+                    {
+                        app.Quit();
+                    }
+                }
+                catch
+                {
+                }
                 return null;
             }
             finally
@@ -495,8 +509,8 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
                     oldShape.GetResults(ref cellIndexArray, 0, ref valueArray, out resultArray);
 
                     double x = System.Convert.ToDouble(resultArray[0]);
-                    double width = System.Convert.ToDouble(resultArray[1]);
-                    double y = System.Convert.ToDouble(resultArray[2]);
+                    double y = System.Convert.ToDouble(resultArray[1]);
+                    double width = System.Convert.ToDouble(resultArray[2]);
                     double height = System.Convert.ToDouble(resultArray[3]);
                     
                     // A mapping to type 0 means the shape is dropped from the result on purpose;
@@ -545,7 +559,7 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
                         valueArray = new object[] {
                             VisUnitCodes.visMillimeters
                         };
-                        resultArray = new object[] { x, width, y, height };
+                        resultArray = new object[] { x, y, width, height };
                         newShape.SetResults(ref cellIndexArray, ref valueArray, ref resultArray, 0);
                     }
                     else
