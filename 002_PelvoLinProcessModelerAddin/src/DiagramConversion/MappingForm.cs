@@ -1612,7 +1612,7 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
 
 		private void buttonBrowse_Click(object sender, System.EventArgs e)
 		{
-			if (this.BrowseForMappingDefinitionsFile())
+			if (this.ConfirmLossOfCurrentMappings() && this.BrowseForMappingDefinitionsFile())
 			{
 				this.ChangeMappings(this.textBoxMappingFile.Text);
 			}
