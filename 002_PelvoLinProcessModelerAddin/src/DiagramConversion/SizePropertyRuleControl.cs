@@ -98,6 +98,13 @@ namespace PelvoLin.ProcessModeler.Addin.DiagramConversion
 
 		private void InitHistogram(ICollection values)
 		{
+			foreach (ArrayList l in histogram)
+			{
+				l.Clear();
+			}
+			minValue = decimal.MaxValue;
+			maxValue = decimal.MinValue;
+			maxHistogram = 0;
 			if (values.Count > 0)
 			{
 				foreach (object o in values)
