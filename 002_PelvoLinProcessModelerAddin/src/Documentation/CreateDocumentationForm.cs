@@ -88,14 +88,18 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 			DoList();
 			tabControlTemplates.SelectedIndexChanged += new EventHandler(tabControlTemplates_SelectedIndexChanged_1);
 			UpdateState(true);
-
-			// The wizard button stays disabled until the Word check finishes.
-			new System.Threading.Thread(new System.Threading.ThreadStart(CheckWordInstallation)).Start();
 		}
 
 		private void CheckWordInstallation()
 		{
-			buttonWizard.Enabled = OfficeHelper.IsWordInstalled();
+			bool installed = OfficeHelper.IsWordInstalled();
+			try
+			{
+				BeginInvoke(new MethodInvoker(delegate { buttonWizard.Enabled = installed; }));
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 
 		/// <summary>
@@ -149,7 +153,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 						string itilDocFile = Preferences.Instance.GetDefaultITILProcessDocFile();
 						foreach (ListViewItem item in listView.Items)
 						{
-							if (item.SubItems[1].Text == Path.GetFileName(itilDocFile))
+							if (Path.GetFileName(item.SubItems[1].Text) == Path.GetFileName(itilDocFile))
 							{
 								item.Selected = true;
 							}
@@ -939,6 +943,9 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 			{
 				GetToolTips(control, loadedToolTip);
 			}
+
+			// The wizard button stays disabled until the Word check finishes.
+			new System.Threading.Thread(new System.Threading.ThreadStart(CheckWordInstallation)).Start();
 		}
 
 		/// <summary>
