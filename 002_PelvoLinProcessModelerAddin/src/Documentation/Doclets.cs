@@ -34,6 +34,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 		private string[,] docletFiles;
 		private string[,] defaultDocletFiles;
 		private Hashtable doclets;
+		private static readonly Random bookmarkRandom = new Random();
 
 		public Doclets(VisioDocument visioDocument)
 		{
@@ -846,8 +847,8 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
                 range.Start = s;
                 object node = range.Duplicate;
                 // The name gets a random suffix so that repeated substitutions do not collide.
-                // Duplicate names are still possible because a new Random is created per call.
-                doc.Bookmarks.Add("pm20_diagram_" + new Random().Next(), ref node);
+                // One shared Random is used, so calls in quick succession get different numbers.
+                doc.Bookmarks.Add("pm20_diagram_" + bookmarkRandom.Next(), ref node);
             }
             else
             {
@@ -1025,7 +1026,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
                 range.Font.Hidden = 0;
                 range.Start = s;
                 object node = range.Duplicate;
-                doc.Bookmarks.Add("pm20_diagram_" + new Random().Next(), ref node);
+                doc.Bookmarks.Add("pm20_diagram_" + bookmarkRandom.Next(), ref node);
             }
             else
             {
@@ -1120,7 +1121,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
                 range.Font.Hidden = 0;
                 range.Start = s;
                 object node = range.Duplicate;
-                doc.Bookmarks.Add("pm20_diagram_" + new Random().Next(), ref node);
+                doc.Bookmarks.Add("pm20_diagram_" + bookmarkRandom.Next(), ref node);
             }
             else
             {
@@ -1245,7 +1246,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
                 range.Font.Hidden = 0;
                 range.Start = s;
                 object node = range.Duplicate;
-                doc.Bookmarks.Add("pm20_diagram_" + new Random().Next(), ref node);
+                doc.Bookmarks.Add("pm20_diagram_" + bookmarkRandom.Next(), ref node);
             }
             else
             {
