@@ -893,7 +893,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 								{
 									if (!Path.GetDirectoryName(docletFile).Equals(DOCLETS))
 									{
-										filename = directory + "\\" + docFile.DirectoryName + "\\" + docletFile;
+										filename = directory + "\\" + docletFile;
 									}
 								}
 								else
@@ -928,7 +928,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 													if (filename != file)
 													{
 														result = form.ShowDialog();
-														if (result == DialogResult.OK)
+														if (result == DialogResult.OK || result == DialogResult.Yes)
 														{
 															File.Copy(filename, file, true);
 														}
@@ -964,7 +964,10 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 				}
 				// The table is saved even when the loop ended early through an exception, so
 				// entries already rewritten are kept.
-				SaveProcessDocDefinitions(doc, processDocFile);
+				if (doc != null)
+				{
+					SaveProcessDocDefinitions(doc, processDocFile);
+				}
 			}
 		}
 
@@ -1042,7 +1045,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation
 					{
 // ReSharper disable once PossibleNullReferenceException
 						int elementTypeIndex = GetElementTypeIndex(bpmnElement);
-						if (docletNode.ParentNode.Attributes.GetNamedItem("type") != null)
+						if (elementTypeIndex >= 0 && docletNode.ParentNode.Attributes.GetNamedItem("type") != null)
 						{
 							int patternIndex = GetPatternIndexByXmlPatternName(docletNode.ParentNode.Attributes.GetNamedItem("type").Value);
 							allFiles++;
