@@ -433,9 +433,9 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
 						foreach (BPMNMessageFlow msgFlow in msgFlows)
 						{
 							// Message flows sit two levels under the pool, one below the heading
-							// that was demoted under it. Add throws on an id already present, for
-							// example a flow seen before; the catch below handles it.
-							outlineLevels.Add(msgFlow.GetId(), (int)outlineLevels[pool.GetId()] + 2);
+							// that was demoted under it. An id already present, for example a flow
+							// seen before, has its level set again.
+							outlineLevels[msgFlow.GetId()] = (int)outlineLevels[pool.GetId()] + 2;
 							ProcessElement(msgFlow);
 						}
 					}
@@ -451,7 +451,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
 
 						foreach (BPMNMessageFlow msgFlow in msgFlows)
 						{
-							outlineLevels.Add(msgFlow.GetId(), (int)outlineLevels[pool.GetId()] + 2);
+							outlineLevels[msgFlow.GetId()] = (int)outlineLevels[pool.GetId()] + 2;
 							ProcessElement(msgFlow);
 						}
 					}
