@@ -36,6 +36,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 	    private string lastRtfContent = string.Empty;
 	    private bool firstTime = true;
 	    private Label processDocpathLabel;
+	    private bool pdxSaveFailed;
 
 	    /// <summary>
 	    /// Constructor
@@ -197,6 +198,12 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
         /// <returns>true when is switched</returns>
 	    public bool Prev()
 	    {
+	        SavePdxFile();
+	        if (pdxSaveFailed)
+	        {
+	            return false;
+	        }
+
 	        // Clearing the baseline and the editor means re-entering the step does not prompt
 	        // about old text.
 	        this.lastRtfContent = string.Empty;
@@ -204,13 +211,13 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 	        richTextBoxExtended1.RtfEnabled = false;
             richTextBoxExtended1.EnableToolStrip = false;
             richTextBoxExtended1.AllowOpen = false;
-	        SavePdxFile();
 
 	        return true;
 	    }
 
 	    private void SavePdxFile()
 	    {
+	        pdxSaveFailed = false;
 	        // Only a possibly changed, non-default process doc file is written, so the default
 	        // file stays untouched.
 	        if (docletsListControl1.ProcessDocFileMayHaveChanged)
@@ -219,7 +226,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 	            {
 	                if (!VisibleVisioDocument.ActiveDocumentInstance.DocumentationHelper.SaveProcessDocDefinitions(this.docletsListControl1.DocletFiles, processDocpathLabel.Text))
 	                {
-
+	                    pdxSaveFailed = true;
 	                }
 	            }
 	        }
@@ -256,7 +263,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 	    {
 	      // Closing the wizard saves the same way as going back.
 	      SavePdxFile();
-	      return true;
+	      return !pdxSaveFailed;
 	    }
 	    #endregion
 
