@@ -58,6 +58,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 
             // The main file moves first; if this throws, the .pdx file and the Doclets folder stay
             // where they were.
+            if (currentFile.Exists && !string.Equals(currentFile.FullName, selectedFile.FullName, StringComparison.OrdinalIgnoreCase)) currentFile.Delete();
             File.Move(selectedFile.FullName, currentFile.FullName);
 
             // The .pdx companion shares the template's base name and travels with it when present.
@@ -170,7 +171,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
                 directoryInfo = new DirectoryInfo(currentDirectoryInfo.Parent.FullName + @"\" + nodeNameToUse);
                 nodeInfo = new FileInfo(currentDirectoryInfo.FullName + @"\" + nodeNameToUse + Path.GetExtension(fileinfo.FullName));
 
-                if (File.Exists(directoryInfo.FullName + @"\" + fileinfo.Name))
+                if (directoryInfo.Exists)
                 {
                     MessageBox.Show(CoreResourceHelper.Instance.GetStringValueOrEmpty(RENAME_EXISTS));
                     return;
@@ -183,6 +184,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
                 // Done last so the file and .pdx renames above happen inside the still-existing
                 // old folder.
                 currentDirectoryInfo.MoveTo(directoryInfo.FullName);
+                nodeInfo = new FileInfo(directoryInfo.FullName + @"\" + nodeInfo.Name);
             }
 
             // New nodes are built from the renamed paths rather than updating this node's Text and
