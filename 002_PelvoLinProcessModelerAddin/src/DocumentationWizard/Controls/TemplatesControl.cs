@@ -873,7 +873,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 				// Each copy gets its own folder, and the template inside carries the folder's
 				// name. For example, copying Report.dot gives "<prefix> Report\<prefix>
 				// Report.dot".
-				string copyFile = copyFileDirectory.FullName + "\\" + copyFileDirectory.Name + ".dot";
+				string copyFile = copyFileDirectory.FullName + "\\" + copyFileDirectory.Name + file.Extension;
 
 				FileInfo docLetsFile = new FileInfo(docletsDirectory.FullName + "\\" + Path.GetFileNameWithoutExtension(file.Name) + ".pdx");
 				if(docLetsFile.Exists)
