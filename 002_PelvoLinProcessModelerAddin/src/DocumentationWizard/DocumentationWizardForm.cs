@@ -168,6 +168,11 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
 
 		private void DocumentationWizardForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
+			StateMachine.Instance.OnStateNext					-= new StateMachine.StateNextDelegate(this.StateMachine_OnStateNext);
+			TemplateHelper.Instance.OnTemplateClicked			-= new TemplateHelper.WordTemplateClicked(this.TemplateClicked);
+			TemplateHelper.Instance.OnPatternReadoutStarted		-= new TemplateHelper.PatternReadoutStartedEvent(this.PatternReadoutStarted);
+			TemplateHelper.Instance.OnPatternReadoutFinished	-= new TemplateHelper.PatternReadoutFinishedEvent(this.PatternReadoutFinished);
+			TemplateHelper.Instance.OnVisibilityChanged			-= new TemplateHelper.WordVisibilityChanged(this.WordVisibilityChanged);
 			// Every page is closed and the shared state machine is reset, so the next wizard
 			// opened starts again from the first state.
 			foreach(IState state in StateMachine.Instance.States)

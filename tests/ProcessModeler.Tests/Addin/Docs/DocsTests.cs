@@ -358,6 +358,43 @@ namespace ProcessModeler.Tests.Addin.Docs
 		}
 
 		[Fact]
+		public void ADoubleClickOnTheTemplateInAWizardOpenedAgainShowsTheDocletsPage()
+		{
+			List<bool> docletsShown = new List<bool>();
+			using (Session session = new Session())
+			{
+				List<string> messages = session.Click(MenuProcessDocumentation, dialog =>
+				{
+					if (dialog.GetType().Name == "CreateDocumentationForm")
+					{
+						Press(Named<Button>(dialog, "buttonWizard"));
+						Press(Named<Button>(dialog, "buttonWizard"));
+						Named<Button>(dialog, "buttonCancel").PerformClick();
+						return true;
+					}
+					if (dialog.GetType().Name != "DocumentationWizardForm")
+						return false;
+					// the user double-clicks the shipped template, which goes on to the doclets page
+					TreeView tree = Named<TreeView>(dialog, "treeViewTemplates");
+					Func<TreeNode> shipped = () => tree.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).FirstOrDefault(n => n.Text == "default");
+					Until(() => shipped() != null);
+					TreeNode template = shipped();
+					tree.SelectedNode = template;
+					Call(tree, "OnNodeMouseClick", new TreeNodeMouseClickEventArgs(template, MouseButtons.Left, 1, 0, 0));
+					Call(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(template, MouseButtons.Left, 2, 0, 0));
+					Func<ComboBox> patterns = () => Controls(dialog).OfType<ComboBox>().FirstOrDefault(c => c.Name == "comboBoxPattern");
+					Until(() => patterns() != null && patterns().Items.Count > 1);
+					docletsShown.Add(patterns() != null);
+					Named<Button>(dialog, "buttonCancel").PerformClick();
+					return true;
+				});
+				Assert.Empty(messages);
+			}
+
+			Assert.Equal(new[] { true, true }, docletsShown);
+		}
+
+		[Fact]
 		public void ALineAddedToADocletInTheWizardAppearsWithTheRestOfTheDocletInTheProcessDocumentation()
 		{
 			string file = Path.Combine(folder, "process.docx");
