@@ -138,7 +138,7 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
             // Set first, so Instantiated is true even if Word could not be started.
             instantiated = true;
             // A stack, so the latest requested path is loaded before older ones.
-            openStack = new Stack(1);
+            openStack = Stack.Synchronized(new Stack(1));
 
             //start a loader to handle the incoming documents
             loaderTimer = new Timer(new TimerCallback(RunningTimer));
@@ -318,7 +318,18 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
 					{
                         // Pops only while no load is running, so one document loads at a time. The
                         // most recently pushed path is loaded first.
-                        LoadDocument((string) openStack.Pop());
+                        string path = null;
+                        bool popped = false;
+                        lock (openStack.SyncRoot)
+                        {
+                            if (openStack.Count > 0)
+                            {
+                                path = (string) openStack.Pop();
+                                popped = true;
+                            }
+                        }
+                        if (popped)
+                            LoadDocument(path);
 					}
 				}
 			}
@@ -577,6 +588,11 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
             // file with different casing is queued again.
             if (!openStack.Contains(fullPath))
                 openStack.Push(fullPath);
+
+            // Started again after CloseDocument stopped it. The first tick comes one period later,
+            // so a load does not hold the file while the call that follows at once (the wizard's
+            // Next after a double-click) opens it for writing.
+            loaderTimer.Change(200, 200);
             
 
             if (activateEvent)
@@ -592,9 +608,9 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard
             //kill timer
             try
             {
-                // Disposed first so no new load starts during shutdown. Nothing here recreates the
-                // timer, so queued paths are not loaded afterwards.
-                loaderTimer.Dispose();
+                // Stopped first so no new load starts during shutdown. SetDocument starts the
+                // timer again, so queued paths are loaded afterwards.
+                loaderTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
             catch { }
 
