@@ -775,6 +775,7 @@ namespace PelvoLin.ProcessModeler.Addin.ElementNumbering
                             if (m == ManuallyConfirm.ForAll)
                             {
                                 addToQueue = true;
+                                GetNextNumber(prefix);
                             }
                             else if (m == ManuallyConfirm.Canceled)
                             {

@@ -380,6 +380,38 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void NumberingConfirmedForAllGivesEachTaskANumberOfItsOwn()
+		{
+			// The options "confirm each number" and "left to right" are set; the user confirms the first
+			// number "for all".
+			Preferences.Instance.SetBool(Preferences.EntryId.NumberingConfirm, true);
+			Preferences.Instance.SetInt(Preferences.EntryId.NumberingCounterOrder, 3);
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape first = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					Shape second = session.Drop(SHAPE_TYPES.task, 5, 3, "Ship goods");
+					session.Click(2018, dialog =>
+					{
+						if (dialog.GetType().Name == "ManuallyConfirmForm")
+							AllControls(dialog).OfType<Button>().First(c => c.Name == "buttonNumberAll").PerformClick();
+					});
+
+					Assert.Equal("1", Number(session.Element(first)));
+					Assert.Equal("2", Number(session.Element(second)));
+				}
+			}
+			finally
+			{
+				Preferences.Instance.SetBool(Preferences.EntryId.NumberingConfirm, false);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.NumberingConfirm);
+				Preferences.Instance.SetInt(Preferences.EntryId.NumberingCounterOrder, 1);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.NumberingCounterOrder);
+			}
+		}
+
+		[Fact]
 		public void ATaskConvertedThroughTheShapeMenuBecomesACollapsedSubprocess()
 		{
 			using (Session session = new Session())
