@@ -787,6 +787,8 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 						// PowerPoint conversion is given its own invisible Visio process, while
 						// the Excel path converts inside the running instance.
 						InvisibleApp visioApp = new InvisibleAppClass(); // Own Visio process.
+						try
+						{
 
 						// Open new Visio image.
 						Document visioDocument = VisioApplication.Instance.Documents.Open(path);
@@ -811,6 +813,15 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 						else
 						{
 							VisioApplication.Instance.Documents.Open(path);
+						}
+						}
+						finally
+						{
+							// The converter quits the process itself.
+							if (!IsOptionChecked(OptionConvert))
+							{
+								visioApp.Quit();
+							}
 						}
 					}
 					return true;
