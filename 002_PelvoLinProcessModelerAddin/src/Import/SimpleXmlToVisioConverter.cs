@@ -41,11 +41,21 @@ namespace PelvoLin.ProcessModeler.Addin.Import
 
         public void Import(string xmlFileName)
         {
-            this.Import(SimpleXmlToVisioConverter.GetDiagramFromSimpleXml(xmlFileName), null, xmlFileName);
+            BPMNDiagram bpmnDiagram = SimpleXmlToVisioConverter.GetDiagramFromSimpleXml(xmlFileName);
+            if (bpmnDiagram == null)
+            {
+                return;
+            }
+            this.Import(bpmnDiagram, null, xmlFileName);
         }
         public void Import(string xmlFileName, bool batchMode)
         {
-            this.Import(SimpleXmlToVisioConverter.GetDiagramFromSimpleXml(xmlFileName), null, xmlFileName, batchMode);
+            BPMNDiagram bpmnDiagram = SimpleXmlToVisioConverter.GetDiagramFromSimpleXml(xmlFileName);
+            if (bpmnDiagram == null)
+            {
+                return;
+            }
+            this.Import(bpmnDiagram, null, xmlFileName, batchMode);
         }
 
         public void Import(BPMNDiagram bpmnDiagram, DiagramImplementations diagramImplementations, string xmlFileName)
