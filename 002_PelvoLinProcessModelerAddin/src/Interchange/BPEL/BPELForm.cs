@@ -582,8 +582,8 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 
 			/// <summary>
 			/// This writes to the flow object only here, on OK. If nothing was picked in this
-			/// dialog, the flow object is cleared only when operation is empty. An operation that
-			/// Init read from the element leaves the existing link untouched.
+			/// dialog, the flow object is cleared only when operation and fault are both empty. An
+			/// operation or fault that Init read from the element leaves the existing link untouched.
 			/// </summary>
 			public void Save(WSDLSuite wsdlSuite)
 			{
@@ -595,7 +595,7 @@ namespace PelvoLin.ProcessModeler.Addin.Interchange.BPEL
 				{
 					WSDL2BPMN.Instance.InitFlowObject(wsdlSuite, bpmnFlowObject, ((WSDLFaultNode)assigned).Operation, ((WSDLFaultNode)assigned).Fault);
 				}
-				else if (operation == string.Empty)
+				else if (operation == string.Empty && fault == string.Empty)
 				{
 					WSDL2BPMN.Instance.ClearFlowObject(bpmnFlowObject);
 				}
