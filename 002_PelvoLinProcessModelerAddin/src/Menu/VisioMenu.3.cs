@@ -843,7 +843,8 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
 
 			// The simulation form exists only while a simulation window is open, so the repository
 			// setting is passed on only then.
-			if (VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.SimulationForm != null)
+			if (VisibleVisioDocument.ActiveDocumentInstance != null &&
+				VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.SimulationForm != null)
 				VisibleVisioDocument.ActiveDocumentInstance.VisioSimulator.SimulationForm.EnableRepository = Configuration.UseRepository;
 		}
         
