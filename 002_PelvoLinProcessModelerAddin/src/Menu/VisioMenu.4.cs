@@ -327,7 +327,7 @@ namespace PelvoLin.ProcessModeler.Addin.Menu
                 // Without the RiskControl licence, the handler does nothing and shows no message.
                 if (LicenseManager.GetInstance().IsExecutable(Feature.RiskControl))
                 {
-                    Repository.Code.RiskControl.RiskControl riskControl = new Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Risk);
+                    Repository.Code.RiskControl.RiskControl riskControl = new Repository.Code.RiskControl.RiskControl(riskControlType);
                     // When risk/control attribute data already exists, the user is offered a
                     // backup export first. Yes exports and then imports, No imports without
                     // exporting, and Cancel aborts both steps. Without existing data, the import
