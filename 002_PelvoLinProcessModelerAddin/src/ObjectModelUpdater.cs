@@ -390,10 +390,10 @@ namespace PelvoLin.ProcessModeler.Addin
 						switch ( visioShape.get_RowType( (short) VisSectionIndices.visSectionFirstComponent, (short)( 1 + i++ ) ) )
 						{
 							case (int) VisRowTags.visTagMoveTo:
-								gRow.Type = (int) PMShape.GeometryRow.Types.LINE_TO;
+								gRow.Type = (int) PMShape.GeometryRow.Types.MOVE_TO;
 								break;
 							case (int) VisRowTags.visTagLineTo:
-								gRow.Type = (int) PMShape.GeometryRow.Types.ARC_TO;
+								gRow.Type = (int) PMShape.GeometryRow.Types.LINE_TO;
 								break;
 							default:
 								continue;

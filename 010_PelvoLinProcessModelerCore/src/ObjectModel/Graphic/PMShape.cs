@@ -17,7 +17,8 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel.Graphic
 			public enum Types
 			{
 				LINE_TO,
-				ARC_TO
+				ARC_TO,
+				MOVE_TO
 			}
 
 			public int Type;
