@@ -483,7 +483,7 @@ namespace PelvoLin.ProcessModeler.Addin.Planning
 							return faObject;
 						}
 
-						if(flowObject is BPMNSubProcess)
+						if(flowObject is BPMNSubProcess && !insertedBefore)
 						{
 							FAStart faStart = flowAnalyser.CreateFAFlow((BPMNSubProcess) flowObject);
 							if(faStart != null)
