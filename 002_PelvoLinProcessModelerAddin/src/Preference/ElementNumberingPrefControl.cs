@@ -424,6 +424,18 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
             // Prepare toBeNumbered flags to be stored in the registry
             int elementsToNumberForRegistry = GetElementsToNumberForRegistry();
 
+            // The previously stored values are kept so that changes can be detected after writing
+            int oldElementTypes = Preferences.Instance.GetInt(Preferences.EntryId.NumberingElementTypes);
+            Color oldColor = Preferences.Instance.GetColor(Preferences.EntryId.NumberingColor);
+            bool oldRecursive = Preferences.Instance.GetBool(Preferences.EntryId.NumberingRecursive);
+            bool oldConfirm = Preferences.Instance.GetBool(Preferences.EntryId.NumberingConfirm);
+            string oldPrefix = Preferences.Instance.GetString(Preferences.EntryId.NumberingPrefix);
+            int oldStartNumber = Preferences.Instance.GetInt(Preferences.EntryId.NumberingStartNumber);
+            int oldFormat = Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterFormat);
+            int oldType = Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterType);
+            int oldOrder = Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterOrder);
+            string oldStyle = Preferences.Instance.GetString(Preferences.EntryId.NumberingStyle);
+
             Preferences.Instance.SetInt(Preferences.EntryId.NumberingElementTypes, elementsToNumberForRegistry);
 
             // Set numbering color
@@ -495,19 +507,19 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
             // The style is matched by its localized display text, not by index. These resource
             // keys must produce the same strings that GetLocalizedStringByStyle put into the combo
             // box. If nothing matches, an empty style string is stored.
-            if (comboBoxStyle.SelectedItem.ToString() == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.notes"))
+            if (Convert.ToString(comboBoxStyle.SelectedItem) == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.notes"))
             {
                 numberingStyle = ElementNumberingHelper.NumberingStyle.Notes.ToString();
             }
-            else if (comboBoxStyle.SelectedItem.ToString() == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.brackets"))
+            else if (Convert.ToString(comboBoxStyle.SelectedItem) == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.brackets"))
             {
                 numberingStyle = ElementNumberingHelper.NumberingStyle.Brackets.ToString();
             }
-            else if (comboBoxStyle.SelectedItem.ToString() == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.alternate"))
+            else if (Convert.ToString(comboBoxStyle.SelectedItem) == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.alternate"))
             {
                 numberingStyle = ElementNumberingHelper.NumberingStyle.Alternate.ToString();
             }
-            else if (comboBoxStyle.SelectedItem.ToString() == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.pm4"))
+            else if (Convert.ToString(comboBoxStyle.SelectedItem) == CoreResourceHelper.Instance.GetStringValue("pm.numbering.style.pm4"))
             {
                 numberingStyle = ElementNumberingHelper.NumberingStyle.PM4.ToString();
             }
@@ -625,16 +637,16 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
                     numberingOrderInOptions = 2;
                 }
 
-                modifiedSettings = ((Preferences.Instance.GetInt(Preferences.EntryId.NumberingElementTypes) != GetElementsToNumberForRegistry()) ||
-                                    (Preferences.Instance.GetColor(Preferences.EntryId.NumberingColor) != panelColor.BackColor) ||
-                                    (Preferences.Instance.GetBool(Preferences.EntryId.NumberingRecursive) != checkBoxRecursion.Checked) ||
-                                    (Preferences.Instance.GetBool(Preferences.EntryId.NumberingConfirm) != checkBoxManuallyConfirm.Checked) ||
-                                    (Preferences.Instance.GetString(Preferences.EntryId.NumberingPrefix) != textBoxPrefix.Text) ||
-                                    (Preferences.Instance.GetInt(Preferences.EntryId.NumberingStartNumber) != startingNumber) ||
-                                    (Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterFormat) != numberingFormatInOptions) ||
-                                    (Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterType) != numberingTypeInOptions) ||
-                                    (Preferences.Instance.GetInt(Preferences.EntryId.NumberingCounterOrder) != numberingOrderInOptions) ||
-                                    (Preferences.Instance.GetString(Preferences.EntryId.NumberingStyle) != numberingStyle));
+                modifiedSettings = ((oldElementTypes != GetElementsToNumberForRegistry()) ||
+                                    (oldColor != panelColor.BackColor) ||
+                                    (oldRecursive != checkBoxRecursion.Checked) ||
+                                    (oldConfirm != checkBoxManuallyConfirm.Checked) ||
+                                    (oldPrefix != textBoxPrefix.Text) ||
+                                    (oldStartNumber != startingNumber) ||
+                                    (oldFormat != numberingFormatInOptions) ||
+                                    (oldType != numberingTypeInOptions) ||
+                                    (oldOrder != numberingOrderInOptions) ||
+                                    (oldStyle != numberingStyle));
             }
 
             // Only reinit the number matrix if necessary
