@@ -454,15 +454,15 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
         private string GetFilePath()
         {
             // A null result falls back to the default log file name from Preferences inside the
-            // application data folder. That file is created at once without asking. Create
-            // truncates an existing file, so this branch leaves the default log empty.
+            // application data folder. That file is created at once without asking. OpenWrite
+            // keeps the content of an existing file.
             string filePath = Preferences.Instance.GetFilePath(textBoxLogPath.Text);
             FileInfo file;
             if (filePath == null)
             {
                 string path = VisioDocumentHelper.GetApplicationDataPath() + Preferences.Instance.GetString(Preferences.EntryId.LogFilePath, true);
                 file = new FileInfo(path);
-                file.Create().Close();
+                file.OpenWrite().Close();
             }
             else
             {
