@@ -272,7 +272,8 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
 			
 			// Error messages are shown only while the page is visible.
 			bool showErrorMessage = this.Visible;
-			tmpDocletFiles = this.visioDocument.DocumentationHelper.GetDocletsFromPath(file, showErrorMessage);
+			if (this.visioDocument != null)
+				tmpDocletFiles = this.visioDocument.DocumentationHelper.GetDocletsFromPath(file, showErrorMessage);
 
 			// If no doclets are read, the previous list, path and flag stay as they were. The
 			// buttons are still refreshed.
