@@ -230,8 +230,9 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
                     }
                     if (removeNode)
                     {
-                        // Only the detail entry is removed here; the shapes and elements lists
-                        // keep the shape and element.
+                        // The detail entry and the element are removed here; the shapes list
+                        // keeps the shape.
+                        elements.Remove(pmShape.Element);
                         foreach (DetailElementNode elementNode in elementNodes)
                         {
                             if (elementNode.Element == pmShape.Element)
