@@ -54,8 +54,13 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
 		[DllImport("user32.dll")]
 		protected static extern int GetWindowLong( IntPtr hWnd, int nIndex ); 
 
-		[DllImport("user32.dll")]
-		protected static extern int SetWindowLong( IntPtr hWnd, int nIndex, long dwNewLong ); 
+		[DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+		private static extern int SetWindowLong32( IntPtr hWnd, int nIndex, int dwNewLong );
+
+		protected static int SetWindowLong( IntPtr hWnd, int nIndex, long dwNewLong )
+		{
+			return SetWindowLong32(hWnd, nIndex, unchecked((int)dwNewLong));
+		}
 
 		[DllImport("user32")]
 		public extern static int FindWindow(string lpClassName,string lpWindowName); 
