@@ -377,7 +377,8 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
 		private void targetTreeView_DoubleClick(object sender, System.EventArgs e)
 		{
 			// Double-click adds only leaf target nodes. Nodes with children just expand.
-			if (targetTreeView.SelectedNode is TargetTreeNode && targetTreeView.SelectedNode.Nodes.Count == 0)
+			if (targetTreeView.SelectedNode is TargetTreeNode && targetTreeView.SelectedNode.Nodes.Count == 0
+				&& (allowElementType || targetTreeView.SelectedNode.Text != elementTypeName))
 			{
 				AddColumn();			
 			}
