@@ -424,6 +424,9 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
 			if (e.Node is TargetTreeNode)
 			{
 				((TargetTreeNode)e.Node).Load(checkBoxAlphabeticalOrder.Checked);
+				// A different node needs a filter bound to its own target, so the current one is
+				// dropped before the operations and filter are rebuilt.
+				currentFilter = null;
 				UpdateOperation();
 				UpdateFilter();
 				UpdateControls();
@@ -550,7 +553,7 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
 					start	= stringValueTextBox.SelectionStart;
 					length	= stringValueTextBox.SelectionLength;
 					stringValueTextBox.Text = stringValueBackup;
-					stringValueTextBox.SelectionStart	= start - 1;
+					stringValueTextBox.SelectionStart	= Math.Max(0, start - 1);
 					stringValueTextBox.SelectionLength	= length;
 				}
 
