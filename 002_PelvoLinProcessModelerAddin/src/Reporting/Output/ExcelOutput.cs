@@ -373,9 +373,9 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting.Output
 
                     //the name of the new workseet!
                     newWorkSheet.Name = GetHyperlinkWorksheetName(rpCell);
-                    // An empty address with the sub-address "Name!A1" makes this an in-workbook
+                    // An empty address with the sub-address "'Name'!A1" makes this an in-workbook
                     // link to the new sheet's first cell.
-                    worksheet.Hyperlinks.Add(range, "", newWorkSheet.Name + "!A1", newWorkSheet.Name, rpCell.Column.Name);
+                    worksheet.Hyperlinks.Add(range, "", "'" + newWorkSheet.Name.Replace("'", "''") + "'!A1", newWorkSheet.Name, rpCell.Column.Name);
 
                     int queryRow = 1;
                     if (val != null)
@@ -493,7 +493,14 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting.Output
 
             hyperlinkSheetNameRegistry[name] = refCount;
 
-            return name + '_' + refCount.ToString();
+            // Excel rejects : \ / ? * [ ] in sheet names and limits them to 31 characters.
+            string suffix = "_" + refCount.ToString();
+            string baseName = System.Text.RegularExpressions.Regex.Replace(name, @"[:\\/\?\*\[\]]", "");
+            if (baseName.Length > 31 - suffix.Length)
+            {
+                baseName = baseName.Substring(0, 31 - suffix.Length);
+            }
+            return baseName + suffix;
         }
     }
 }
