@@ -144,7 +144,11 @@ namespace PelvoLin.ProcessModeler.Addin.Reporting
 				// keyed even when no element falls into it.
 				if (grouping.IsGroupElement(element))
 				{
-					elementsByGroup[new RPGroupObject(element)] = new ArrayList();
+					RPGroupObject groupElement = new RPGroupObject(element);
+					if (!elementsByGroup.Contains(groupElement))
+					{
+						elementsByGroup[groupElement] = new ArrayList();
+					}
 				}
 
 				foreach (RPGroupObject group in grouping.GetGroupObjects(element, null, visioDocumentHelper))

@@ -1,4 +1,7 @@
 using System.Collections;
+using System.IO;
+using PelvoLin.ProcessModeler.Addin.Reporting;
+using PelvoLin.ProcessModeler.Addin.Reporting.Output;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Swimlane;
@@ -116,6 +119,30 @@ namespace ProcessModeler.Tests.Core.Reporting
 			finally
 			{
 				RPNumberFormat.FormatNumbers = RPNumberFormat.DefaultFormatNumbers;
+			}
+		}
+
+		[Fact]
+		public void AReportGroupedByPoolsKeepsTheTasksThatComeBeforeTheirPool()
+		{
+			// The report of the task names is created as its dialog creates it, as a CSV file; the tasks
+			// come before their pools.
+			string file = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".csv");
+			RPReport report = new RPReport();
+			report.Table.AddColumn(RPRootTarget.MakeTarget("Bpmn.Task.Name"));
+			report.Grouping = "Pools";
+			try
+			{
+				ReportCreator.Instance.Create(Elements(), null, report, new CSVOutput(file), null);
+
+				string csv = File.ReadAllText(file);
+				Assert.Contains("Check order", csv);
+				Assert.Contains("Ship", csv);
+				Assert.Contains("Check stock", csv);
+			}
+			finally
+			{
+				File.Delete(file);
 			}
 		}
 
