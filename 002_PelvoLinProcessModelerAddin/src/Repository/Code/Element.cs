@@ -312,6 +312,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 			// Every return path below closes this global operation; a new early return must close
 			// it as well.
 			DBAccess.Instance.BeginGlobalOperation();
+			try
+			{
 
 			// Get current elements
 			IList results = elementQuery.GetCurrentElementSearchResultQuery(documentId,searchText,referencingElementName,
@@ -442,6 +444,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 						}
 					}
 				}
+			}
+			}
+			catch
+			{
+				DBAccess.Instance.CloseGlobalOperation();
+				throw;
 			}
 			DBAccess.Instance.CloseGlobalOperation();
 			return resultList;
