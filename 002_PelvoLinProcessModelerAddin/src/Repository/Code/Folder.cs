@@ -31,9 +31,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         }
 
         /// <summary>
-        /// Returns false when nothing may be done: moving onto itself, moving the trash, or a
-        /// same-named sibling already in the target. Otherwise returns true, even when the folder
-        /// id is not found.
+        /// Returns false when nothing may be done: moving onto itself or into its own subtree,
+        /// moving the trash, or a same-named sibling already in the target. Otherwise returns
+        /// true, even when the folder id is not found.
         /// </summary>
         public bool MoveFolder(int folderId, int moveToFolderId)
         {
@@ -53,6 +53,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 }
                 else
                 {
+                    // A folder cannot move into its own subtree.
+                    if (IsFolderInPath(folderId, moveToFolderId))
+                    {
+                        return false;
+                    }
+
                     // The name check ignores case, so "Sales" cannot move into a folder that
                     // already holds "sales".
                     if (HasChildFolderWithName(moveToFolderId, folderData.Name))
@@ -76,7 +82,26 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
                 return;
             }
 
+            // A folder cannot be copied into its own subtree.
+            if (IsFolderInPath(folderId, copyToFolderId))
+            {
+                return;
+            }
+
             CopyFolder(FolderData.GetFolder(folderId), copyToFolderId);
+        }
+
+        private bool IsFolderInPath(int folderId, int pathFolderId)
+        {
+            foreach (FolderData pathFolderData in GetPathFolderDatas(pathFolderId))
+            {
+                if (pathFolderData.FolderId == folderId)
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         /// <summary>
@@ -653,7 +678,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             }
 
             // Copying the document and linking it to the folder run as one global operation. On
-            // error the operation is rolled back and -1 may come back. The operation is closed in
+            // error the operation is rolled back and -1 comes back. The operation is closed in
             // either case.
             DBAccess.Instance.BeginGlobalOperation();
 
@@ -678,6 +703,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             {
                 PMLogger.Instance.Log(exc);
                 DBAccess.Instance.RollbackActiveGlobalOperation();
+                insertedDocumentId = -1;
             }
 
             DBAccess.Instance.CloseGlobalOperation();
