@@ -164,7 +164,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 			catch (Exception ex)
 			{
 				PMLogger.Instance.Log(ex);
-				ExceptionUtil.Instance.ShowException(ex);
+				// The caller shows the error and does not open the dialog, whose OK would store
+				// the unread groups as none.
+				throw;
 			}
 		}
 
