@@ -609,6 +609,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 		{
 			this.repositoryId = repositoryId;
 			this.hideTrash = hideTrash;
+			UpdateTrash();
 
 			// With no child folders and the trash shown, a placeholder keeps the root expandable
 			// so the trash node can be reached.
