@@ -652,13 +652,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 		///	</summary>
 		private void treeViewFolders_BeforeLabelEdit(object sender, NodeLabelEditEventArgs e)
 		{
-			// Editing starts cancelled and is allowed only for a ChildFolderNode with
-			// ChangeProperties permission, so no other node type can be renamed. An exception
-			// keeps the edit cancelled.
+			// Editing starts cancelled and is allowed only outside read-only mode, for a
+			// ChildFolderNode with ChangeProperties permission, so no other node type can be
+			// renamed. An exception keeps the edit cancelled.
 			e.CancelEdit = true;
 			try
 			{
-				if (treeViewFolders.SelectedNode is ChildFolderNode)
+				if (!readOnly && treeViewFolders.SelectedNode is ChildFolderNode)
 				{
 					if (((ChildFolderNode) treeViewFolders.SelectedNode).HasPermission(RepositoryFunction.ChangeProperties))
 					{
