@@ -177,6 +177,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling {
 
     #region handling user-defined events
 
+    void listViewDocuments_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e) {
+      if (e.KeyCode == Keys.Return) {
+        e.IsInputKey = true;
+      }
+    }
+
     void listViewDocuments_KeyDown(object sender, KeyEventArgs e) {
       if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Return) {
         OpenReferencingDocument();
@@ -293,6 +299,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling {
       this.listViewDocuments.DoubleClick += new System.EventHandler(this.listViewDocuments_DoubleClick);
       this.listViewDocuments.MouseUp += new System.Windows.Forms.MouseEventHandler(this.listViewDocuments_MouseUp);
       this.listViewDocuments.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listViewDocuments_KeyDown);
+      this.listViewDocuments.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.listViewDocuments_PreviewKeyDown);
       // 
       // columnHeaderName
       // 
