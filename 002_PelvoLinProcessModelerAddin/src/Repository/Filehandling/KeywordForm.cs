@@ -469,7 +469,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
 			this.buttonHelp.AccessibleName = null;
 			resources.ApplyResources(this.buttonHelp, "buttonHelp");
 			this.buttonHelp.BackgroundImage = null;
-			this.buttonHelp.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.buttonHelp.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.buttonHelp.Font = null;
 			this.buttonHelp.Name = "buttonHelp";
 			this.toolTip.SetToolTip(this.buttonHelp, resources.GetString("buttonHelp.ToolTip"));
