@@ -677,6 +677,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
           {
             // New ids stop the saved copy from sharing element ids with the existing document.
             UniqueCopyHelper.Instance.CreateUniqueIDsForAllElements(visioDocument);
+            this.labelBpdIdData.Text = visioDocument.Diagram.GetId();
           }
           else
           {
@@ -781,7 +782,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Filehandling
         }
         else
         {
-          if (repositoryDocument.FolderDocumentData != null && repositoryDocument.FolderDocumentData.FolderId > 0)
+          if (repositoryDocument != null && repositoryDocument.FolderDocumentData != null && repositoryDocument.FolderDocumentData.FolderId > 0)
           {
             this.selectedFolderId = repositoryDocument.FolderDocumentData.FolderId;
           }

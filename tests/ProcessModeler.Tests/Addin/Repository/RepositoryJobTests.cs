@@ -147,6 +147,39 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void CopyOfAProcessSavedAsANewDocumentGetsAnIdOfItsOwn()
+		{
+			bool createNew = PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument;
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".vsd");
+			try
+			{
+				WithAddin(application =>
+				{
+					// a process kept on disk too, then saved to the repository
+					VisioDocument drawing = NewProcess(application, "Check order");
+					drawing.SaveAs(file);
+					SaveThroughTheMenu(true);
+					string first = RepositoryDocument.Get(drawing).FolderDocumentData.DocumentData.Guid;
+					Answering(() => { drawing.Close(); return 0; });
+
+					// the copy on disk saved through the menu, where the repository always makes a new document
+					PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument = true;
+					VisioDocument copy = Answering(() => application.Documents.Open(file));
+					Idle();
+					SaveThroughTheMenu(true);
+
+					Assert.NotEqual(first, RepositoryDocument.Get(copy).FolderDocumentData.DocumentData.Guid);
+					Assert.Single(new Document().GetHeadDocumentDatasByGuid(first).Cast<object>());
+				});
+			}
+			finally
+			{
+				PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument = createNew;
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void DocumentOpenedForUpdateIsCheckedOutAndItsNewRevisionChecksItIn()
 		{
 			WithAddin(application =>
