@@ -82,7 +82,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
         }
 
         /// <summary>
-        /// Intermediate counts as checked, so with two children, one Intermediate and one
+        /// Intermediate counts toward neither total, so with two children, one Intermediate and one
         /// Unchecked, the parent becomes Intermediate and not Unchecked.
         /// </summary>
         protected virtual void ChildStateChanged( PackageTreeNodeState newState )
@@ -95,7 +95,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
                     switch ( ((PackageTreeNode)node).state )
                     {
                         case PackageTreeNodeState.Checked: no_checked++; break;
-                        case PackageTreeNodeState.Intermediate: no_checked++; break;
+                        case PackageTreeNodeState.Intermediate: break;
                         case PackageTreeNodeState.Unchecked: no_unchecked++; break;
                         case PackageTreeNodeState.Empty: no_unchecked++; break;
                     }
