@@ -661,7 +661,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Preference {
 			if(!initializing) {
 				Configuration.UseRepository = checkBoxUseRepository.Checked;
 				SetActiveConnection();
-				if(listViewConnectionConfigurations.Items.Count > 0) {
+				if(listViewConnectionConfigurations.SelectedItems.Count > 0) {
 					LoadConnectionConfigurationList((String)listViewConnectionConfigurations.SelectedItems[0].Tag);
 				}
 			}
