@@ -34,6 +34,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Transaction
 			backgroundWorker.WorkerSupportsCancellation = true;
 			backgroundWorker.DoWork += new DoWorkEventHandler( OnTransactionStart );
 			backgroundWorker.ProgressChanged += new ProgressChangedEventHandler( OnTransactionProgress );
+			backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( OnTransactionComplete );
 
 			progresscounter = 0;
 
@@ -115,13 +116,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Transaction
 				TransactionStarted( sender, e );
 			}
 
-			// An exception here skips OnTransactionComplete, so the timer keeps running and
-			// TransactionCompleted is not raised.
+			// An exception here is passed to OnTransactionComplete through the
+			// BackgroundWorker's completion, which also stops the timer.
 			DoWork();
 
-			// TransactionCompleted is raised here on the worker thread with a null result and not
-			// cancelled, before the BackgroundWorker's own completion.
-			OnTransactionComplete( sender, new RunWorkerCompletedEventArgs( null, null, false ) );
+			// TransactionCompleted is raised by the BackgroundWorker's RunWorkerCompleted event
+			// on the thread that started the transaction.
 		}
 
 		private void OnTransactionProgress( object sender, ProgressChangedEventArgs e )

@@ -107,9 +107,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Transaction
 		public void WaitUntilTransactionsFinished()
 		{
 			// This polls once a second and returns only when both the running list and the queue
-			// are empty.
+			// are empty. A transaction's completion comes through this thread's messages, so they
+			// are handled while waiting.
 			while (HasTransactions)
 			{
+				Application.DoEvents();
 				try
 				{
 					System.Threading.Thread.Sleep(1000);

@@ -603,8 +603,8 @@ namespace ProcessModeler.Tests.Addin.Repository
 				return true;
 			});
 			TransactionManager.Instance.TransactionAdded -= added;
-			// the job ends with its worker: the transaction leaves the list first, then the worker resets
-			// the monitor and rebuilds the document's menus and attribute explorer
+			// the job ends with its worker; its completion, on this thread, takes the transaction off the
+			// list, resets the monitor and rebuilds the document's menus and attribute explorer
 			DateTime end = DateTime.Now.AddSeconds(30);
 			while (save.IsBusy && DateTime.Now < end)
 			{
