@@ -89,7 +89,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
 				if (selectedFolderId == int.MaxValue) {
 					FolderData rootFolderData = (new Folder()).GetRootFolderData();
 					if (rootFolderData != null) {
-						selectedFolderId = rootFolderData.FolderId;
+						this.selectedFolderId = rootFolderData.FolderId;
 						textBoxFolder.Text = rootFolderData.Name;
 					} else {
 						textBoxFolder.Text = "";
@@ -607,8 +607,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
 		}
 
 		private void textBox_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
-			// Enter in any text box wired to this handler accepts the dialog and closes it.
-			if ((e.KeyCode == Keys.Enter) || (e.KeyCode == Keys.Return)) {
+			// Enter in any text box wired to this handler accepts the dialog and closes it when OK is enabled.
+			if (((e.KeyCode == Keys.Enter) || (e.KeyCode == Keys.Return)) && buttonOK.Enabled) {
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
