@@ -587,6 +587,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
         // display results
         this.listViewRepository.BeginUpdate();
+        try
+        {
         progress.SetProgress();
         Hashtable results = new Hashtable();
         foreach (ElementSearchResult searchResult in searchResults)
@@ -711,7 +713,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
             this.listViewRepository.Items.Add(item);
           }
         }
-        this.listViewRepository.EndUpdate();
+        }
+        finally
+        {
+          this.listViewRepository.EndUpdate();
+        }
 
         progress.SetProgress();
         // Reaching the configured maximum is reported to the user, since more matches may exist
