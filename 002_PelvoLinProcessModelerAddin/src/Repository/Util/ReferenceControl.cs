@@ -58,6 +58,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 				textBoxNewRevision.Enabled = false;
 				buttonEdit.Enabled = false;
 				checkBoxUpdate.Checked = false;
+				checkBoxUpdate.Enabled = false;
 			}
 			else
 			{
