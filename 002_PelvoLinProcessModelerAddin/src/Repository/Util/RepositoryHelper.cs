@@ -118,8 +118,12 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
                         {
                             visioDocument.ObjectModelUpdater.IsIdenticalWith(elementInCurrentDocument.PMShapes[0], targetElement);
                         }
-                        // Every shape of the replaced element, the given one among them, is
-                        // already linked here, so this returns before the single link below.
+                        // Every shape of the replaced element is linked here; the given shape is
+                        // linked as well when it was not among them.
+                        if (!allAffectedShapesSelected)
+                        {
+                            visioDocument.ObjectModelUpdater.IsIdenticalWith(pmShape, targetElement);
+                        }
                         return DialogResult.OK;
                     }
                     else
