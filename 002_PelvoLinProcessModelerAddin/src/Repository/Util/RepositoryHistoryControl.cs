@@ -310,8 +310,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 		{
 			get
 			{
-				// This stays true until the list of planned entries is emptied, and SaveChanges
-				// does not empty it.
+				// This stays true until the list of planned entries is emptied, which a successful
+				// SaveChanges does.
 				return newDocuments.Count > 0;
 			}
 		}
@@ -342,6 +342,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 							document.CreateNewHead(newDocument.DocumentData, newDocument.DocumentData.LnDocument, newDocument.Revision);
 						}
 					}
+					newDocuments.Clear();
 				}
 				catch (Exception ex)
 				{
@@ -958,6 +959,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
 					Folder folder = new Folder();
 					folder.UniqueCopyDocument(visioApplication, selDoc.DocumentData.FolderDocumentData.FolderId, selDoc.DocumentData, selDoc.DocumentData.FolderDocumentData.FolderId);
+					successful = true;
 				}
 				catch (Exception ex)
 				{
@@ -1003,9 +1005,9 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 			if (node.Parent is RepositoryHistoryNode)
 			{
 				node.Parent.Nodes.Add(sibling);
-				// Under a parent, the new row goes right after the given node's row. At root level
-				// it is appended to both the tree and the list.
-				listView.Items.Insert(node.PartnerItem.Index + 1, (RepositoryHistoryItem)sibling.PartnerItem);
+				// Under a parent, the new row goes right after the last visible row before it in
+				// the tree. At root level it is appended to both the tree and the list.
+				listView.Items.Insert(((RepositoryHistoryNode)sibling.PrevVisibleNode).PartnerItem.Index + 1, (RepositoryHistoryItem)sibling.PartnerItem);
 			}
 			else
 			{
