@@ -45,8 +45,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
         /// <summary>
         /// The constructor for unattended use: no caller to refocus, no prompts, since both
-        /// "always" flags start true, and the global operation is committed without showing the
-        /// result dialog.
+        /// "always" flags start true, and the global operation is committed, unless the import
+        /// failed, without showing the result dialog.
         /// </summary>
         public RepositoryImport(bool autoCommit)
         {
@@ -68,12 +68,14 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
         {
             listedImportForm = ListedImportForm.ShowProgressForm(null, CoreResourceHelper.Instance.GetStringValue("pmr.import"),"", CoreResourceHelper.Instance.GetStringValue("pmr.import.cancel"));
             importResultForm = new ImportResultForm();
+            importFailures.Clear();
+            bool canCommit = false;
             try
             {
         		
                 // Every write from this import runs inside one global operation. Only the OK
-                // button of the result dialog (or autoCommit) commits it; any other close rolls it
-                // back.
+                // button of the result dialog (or autoCommit, where OK would be enabled) commits
+                // it; any other close rolls it back.
                 DBAccess.Instance.BeginGlobalOperation();
                 ImportFiles(files, folderId);
                 
@@ -84,7 +86,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
                     importResultForm.setInfo(CoreResourceHelper.Instance.GetStringValue("pmr.error.import.failed"));
                     importResultForm.SetOkButtonEnabled(false);
                 }
-                else if (importFailures.Count == files.Length)
+                else if (CountTopLevelFailures(files) == files.Length)
                 {
                     importResultForm.setInfo(CoreResourceHelper.Instance.GetStringValue("pmr.import.failed.all"));
                     importResultForm.SetOkButtonEnabled(false);
@@ -93,11 +95,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
                 {
                     importResultForm.setInfo(CoreResourceHelper.Instance.GetStringValue("pmr.import.failed.part"));
                     importResultForm.SetOkButtonEnabled(true);
+                    canCommit = true;
                 }
                 else
                 {
                     importResultForm.setInfo(CoreResourceHelper.Instance.GetStringValue("pmr.import.successful"));
                     importResultForm.SetOkButtonEnabled(true);
+                    canCommit = true;
                 }
             }
             catch(Exception ex)
@@ -141,7 +145,14 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
                 if (autoCommit)
                 {
-                    DBAccess.Instance.CloseGlobalOperation();
+                    if (canCommit)
+                    {
+                        DBAccess.Instance.CloseGlobalOperation();
+                    }
+                    else
+                    {
+                        DBAccess.Instance.RollbackActiveGlobalOperation();
+                    }
                 }
                 else
                 {
@@ -813,6 +824,23 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
         private void AddImportFailure(string file, Exception ex)
         {
             importFailures.Add(file + " [" + ex.Message + "]");
+        }
+
+        private int CountTopLevelFailures(string[] files)
+        {
+            int count = 0;
+            foreach (string file in files)
+            {
+                foreach (string failure in importFailures)
+                {
+                    if (failure.StartsWith(file + " [", StringComparison.Ordinal))
+                    {
+                        count++;
+                        break;
+                    }
+                }
+            }
+            return count;
         }
 
         #endregion
