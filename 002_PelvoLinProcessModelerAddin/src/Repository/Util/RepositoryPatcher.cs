@@ -190,9 +190,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
             /// <summary>
             /// The first pass keeps the first entry of each equal group in query order and records
             /// the ids of later entries. The second pass deletes those entries. Both passes run
-            /// inside one global operation, and any exception rolls it back without being rethrown.
+            /// inside one global operation, and any exception rolls it back and is rethrown.
             /// </summary>
             private void DeleteDoubleEntries(IList references){
+                unique.Clear();
+                abandoned.Clear();
                 try{
                     DBAccess.Instance.BeginGlobalOperation();
                     foreach(object obj in references){
@@ -213,6 +215,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util {
                     DBAccess.Instance.CloseGlobalOperation();
                 }catch{
                     DBAccess.Instance.RollbackActiveGlobalOperation();
+                    throw;
                 }
             }
             
