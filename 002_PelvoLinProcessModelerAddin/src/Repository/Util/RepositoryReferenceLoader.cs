@@ -128,7 +128,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 			{
 				// If the element is already in the pool's model, the reference is pointed at the
 				// copy already there, so each repository element is added only once.
-				if (AddRepositoryElement(repositoryTask, refTask.GetPool()))
+				bool added = AddRepositoryElement(repositoryTask, refTask.GetPool());
+				if (added)
 				{
 					refTask.SetTaskRef(repositoryTask);
 
@@ -144,7 +145,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Util
 
 				// Follows chains: a repository task that references another repository is queued
 				// for the outer loop, and a local reference is resolved right away.
-				ImportReferedTask(repositoryTask);
+				if (added)
+					ImportReferedTask(repositoryTask);
 			}
 		}
 
