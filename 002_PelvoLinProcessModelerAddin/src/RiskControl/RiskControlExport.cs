@@ -237,7 +237,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 							}
 							else
 							{
-								writer.Write(value.Val);
+								writer.Write(ToCsvField(value.Val));
 								writer.Write(SEMICOLON);
 								csvColumn++;
 							}
@@ -314,6 +314,20 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 				}
 				return SetNextEnumerator();
 			}
+		}
+
+		private static string ToCsvField(string val)
+		{
+			if (val == null)
+			{
+				return val;
+			}
+			string field = val.Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ');
+			if (field.IndexOf(';') >= 0 || field.IndexOf('"') >= 0)
+			{
+				field = "\"" + field.Replace("\"", "\"\"") + "\"";
+			}
+			return field;
 		}
 
 		private void AddToLinks(HyperlinkCell hyperlinkCell)
@@ -467,10 +481,18 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl
 			if (progressForm == null)
 			{
 				progressForm = ProgressHelper.ShowProgress(this, true, false, string.Format(CoreResourceHelper.Instance.GetStringValue("pm.riskcontrol.export.progress.form.caption"), RiskControlName));
-				// Cancel shows a warning and stops; the Excel instance and temporary CSV are left
-				// as they are at that point.
+				// Cancel closes the CSV writer and the hidden Excel instance, shows a warning and
+				// stops.
 				if (progressForm.ShowDialog() == DialogResult.Cancel)
 				{
+					if (writer != null)
+					{
+						writer.Close();
+					}
+					if (app != null && currentProgress != ProgressState.ExportFinish)
+					{
+						OfficeInterface.Util.ExcelHelper.CloseApplication(app, null, workbook);
+					}
 					MessageBox.Show(CoreResourceHelper.Instance.GetStringValue("pm.exception.riskcontrolimport.canceled"), CoreResourceHelper.Instance.GetStringValue("pm.exception.riskcontrolimport.canceled.title"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return false;
 				}
