@@ -141,6 +141,7 @@ namespace PelvoLin.ProcessModeler.Addin.RiskControl {
       Excel.Range used = worksheet.UsedRange;
       Boolean idFound = false;
       attributeNames = new Hashtable();
+      attributes = new Hashtable();
 
       // The whole used range is read in one call, because reading cell by cell through COM is
       // slow; the array is 1-based.
