@@ -2819,7 +2819,10 @@ namespace PelvoLin.ProcessModeler.Addin
                 }
                 catch { }
 
-                ((VisibleVisioDocument)visioDocument).ShapeAdded(newShape);
+                if (visioDocument is VisibleVisioDocument)
+                {
+                    ((VisibleVisioDocument)visioDocument).ShapeAdded(newShape);
+                }
             }
             catch (Exception ex)
             {
