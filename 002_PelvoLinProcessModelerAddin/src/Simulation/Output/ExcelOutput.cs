@@ -294,6 +294,10 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Output
 					// Data import must come before CreateNamedRanges, because the ranges are sized
 					// from the counts produced by the import.
 					ShowDataInExcel(outputList);
+					if(app == null)
+					{
+						return;
+					}
 					CreateNamedRanges();
 
 					// Leave the first sheet active so the workbook opens on it.
@@ -601,10 +605,12 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Output
 					app.DisplayAlerts = false;
 					ExcelHelper.CloseApplication(app, worksheet, workbook);
 					OnOutputFinished(true);
+					app = null;
+					return;
 				}
 			}
-			// The statistics sheet is imported separately after all result sheets, even if an
-			// earlier import failed.
+			// The statistics sheet is imported separately after all result sheets have been
+			// imported.
 			ShowStatisticData();
 		}
 
