@@ -951,20 +951,20 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario
 
 		private void ButtonAddResource_Click(object sender, System.EventArgs e)
 		{
-			if (this.treeViewPerformers.SelectedNode is ScenarioTreeNode)
+			if ((this.treeViewPerformers.SelectedNode is ScenarioTreeNode) || (this.treeViewPerformers.SelectedNode is FolderTreeNode))
 			{
 				// Selecting the resources folder makes MenuAdd_Click add a resource. Setting
 				// SelectedNode also raises AfterSelect, which reloads the form.
-				this.treeViewPerformers.SelectedNode = this.treeViewPerformers.SelectedNode.Nodes[0];
+				this.treeViewPerformers.SelectedNode = GetScenarioTreeNode(this.treeViewPerformers.SelectedNode).Nodes[0];
 			}
 			MenuAdd_Click(this.treeViewPerformers.SelectedNode);
 		}
 
 		private void ButtonAddGroup_Click(object sender, System.EventArgs e)
 		{
-			if (this.treeViewPerformers.SelectedNode is ScenarioTreeNode)
+			if ((this.treeViewPerformers.SelectedNode is ScenarioTreeNode) || (this.treeViewPerformers.SelectedNode is FolderTreeNode))
 			{
-				this.treeViewPerformers.SelectedNode = this.treeViewPerformers.SelectedNode.Nodes[1];
+				this.treeViewPerformers.SelectedNode = GetScenarioTreeNode(this.treeViewPerformers.SelectedNode).Nodes[1];
 			}
 			MenuAdd_Click(this.treeViewPerformers.SelectedNode);
 		}
