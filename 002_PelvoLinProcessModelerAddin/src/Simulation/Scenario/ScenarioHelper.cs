@@ -297,8 +297,9 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario {
 				return;
 			}
 
-			// With no scenarios nothing is written. Any existing page property is left as it is.
+			// With no scenarios nothing is written. Any existing page property is removed.
 			if (visioDocument.PMDrawing.SimulationScenarios.Count == 0) {
+				RemoveStoredScenarios(visioDocument.Document.Pages[1].PageSheet);
 				return;
 			}
 			string encodedScenarioString = GetScenariosAsBase64EncodedString(visioDocument.PMDrawing);
@@ -309,12 +310,20 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation.Scenario {
 			// falls back to the default.
 			if (encodedScenarioString == encodedDefaultScenarioString) {
 				//encoded factory defaults may not been saved to visio PageSheet
+				RemoveStoredScenarios(visioDocument.Document.Pages[1].PageSheet);
 				return;
 			}
             
             // Visio page collections are one-based, so this is the first page. Scenarios are
             // always stored there.
             ShapeUpdater.UpdateCustomProperty(visioDocument.Document.Pages[1].PageSheet, "Prop.simulationScenarios", encodedScenarioString);
+		}
+
+		private static void RemoveStoredScenarios(Microsoft.Office.Interop.Visio.Shape pageSheet) {
+			if (pageSheet.get_CellExistsU("Prop.simulationScenarios", 0) != 0) {
+				Microsoft.Office.Interop.Visio.Cell cell = pageSheet.get_CellsU("Prop.simulationScenarios");
+				pageSheet.DeleteRow(cell.Section, cell.Row);
+			}
 		}
 
 		public void LoadDefaultSimulationScenarios() {
