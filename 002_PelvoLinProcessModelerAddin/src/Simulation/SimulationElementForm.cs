@@ -240,7 +240,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
                 sdaProbability.Value = 0.0;
             }
 
-            probabilityControl.Probability = (double)sdaProbability.Value;
+            probabilityControl.Probability = Convert.ToDouble(sdaProbability.Value);
         }
 
         private void InitSequenceFlowProbabilities(bool show)
