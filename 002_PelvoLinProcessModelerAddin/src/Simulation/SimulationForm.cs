@@ -1890,7 +1890,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
             this.comboBoxDbTable.SelectedIndexChanged += new System.EventHandler(this.dbCommand_Changed);
             this.comboBoxDbTable.TextChanged += new System.EventHandler(this.dbCommand_Changed);
             this.comboBoxDbTable.DropDown += new System.EventHandler(this.comboBoxDbTable_DropDown);
-            this.comboBoxDbTable.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxDbTable.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDown;
             // 
             // radioButtonDbSql
             // 
@@ -3207,7 +3207,10 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
                     MessageBox.Show(string.Format(GetFormResourceString(CREATE_OUTPUT_AFTER_STOP)), this.Text,
                     MessageBoxButtons.YesNo, MessageBoxIcon.None) == DialogResult.Yes ))
             {
-                AnalysisOutput();
+                if (!AnalysisOutput())
+                {
+                    AnalysisFinishedAfterOutput();
+                }
             }
             else
             {
