@@ -44,9 +44,14 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 		private void Create(BPMNFlowObject bpmnFlowObject, string label, bool visible, TokenShape oldTokenShape)
 		{
 			// An invisible token, a missing flow object, or a first shape that is not 2D removes
-			// the drawn token; the previous flow object is kept in that case.
+			// the drawn token; a hidden token still records a given flow object, otherwise the
+			// previous flow object is kept.
 			if (!visible || bpmnFlowObject == null || bpmnFlowObject.PMShapes.Count == 0 || !(bpmnFlowObject.PMShapes[0] is PMShape2D))
 			{
+				if (!visible && bpmnFlowObject != null)
+				{
+					this.flowObject = bpmnFlowObject;
+				}
 				this.RemoveShapes();
 			}
 			else
