@@ -250,7 +250,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 oleDocument = new PmDsoFileLib.OleDocumentPropertiesClass();
                 // The false argument requests write access. If the file cannot be written, the
                 // option falls back to opening it read-only. Errors from opening, setting or
-                // saving all end in the empty catch, so the method returns normally either way.
+                // saving all end in the catch, which logs them, so the method returns normally either way.
                 oleDocument.Open(currentFilePath, false, PmDsoFileLib.dsoFileOpenOptions.dsoOptionOpenReadOnlyIfNoWriteAccess);
                 // A SummaryName without a case here leaves the properties unchanged, but Save
                 // still runs.
@@ -271,8 +271,10 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 }
                 oleDocument.Save();
             }
-            catch
+            catch (Exception exp)
             {
+                PMLogger.Instance.ErrorLog(GetType(), exp.Message);
+                PMLogger.Instance.DebugLog(exp);
             }
             finally
             {
