@@ -152,25 +152,47 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
      visioDocument.RelatedDocumentHelper.AddTemporaryRelatedDocumentsHyperlinks(Path.GetFileNameWithoutExtension(visioDocument.Document.Name) + "_related\\");
 
-     progress.SetProgress();
-
-     if (progress.UserCanceled)
+     try
       {
-       throw new Exception(progress.CancelText);
+       progress.SetProgress();
+
+       if (progress.UserCanceled)
+        {
+         throw new Exception(progress.CancelText);
+        }
+
+
+       // Save As Web
+       saveAsWeb.AttachToVisioDoc(visioDocument.Document);
+       saveAsWeb.CreatePages();
+
+       settings = null;
+       saveAsWeb = null;
+
+
+       if (progress.UserCanceled)
+        {
+         throw new Exception(progress.CancelText);
+        }
       }
-
-
-     // Save As Web
-     saveAsWeb.AttachToVisioDoc(visioDocument.Document);
-     saveAsWeb.CreatePages();
-
-     settings = null;
-     saveAsWeb = null;
-
-
-     if (progress.UserCanceled)
+     catch
       {
-       throw new Exception(progress.CancelText);
+       // The document stays open with the user, so the temporary hyperlinks are removed again.
+       visioDocument.RelatedDocumentHelper.RemoveTemporaryRelatedDocumentsHyperlinks();
+
+       if (propagate)
+        {
+         try
+          {
+           visioDocument.ShapeUpdater.RemovePropagatedHyperlinksForAllShapes();
+          }
+         catch (Exception ex)
+          {
+           PMLogger.Instance.Log(ex);
+          }
+        }
+
+       throw;
       }
 
 
