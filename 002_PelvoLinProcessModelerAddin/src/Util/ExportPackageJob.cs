@@ -354,9 +354,9 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
        string outputHtmlFilename  = "";
 
-       // folder is a DirectoryInfo and is converted with ToString, so its value is combined with
-       // path a second time; the href at the end of this method uses only documentDir.
-       outputHtmlFilename =  path + "\\" + folder + "\\" + Path.GetFileNameWithoutExtension(visioFilename) +".html";
+       // folder is a DirectoryInfo whose full name already contains path; the href at the end of
+       // this method uses only documentDir.
+       outputHtmlFilename =  folder.FullName + "\\" + Path.GetFileNameWithoutExtension(visioFilename) +".html";
 
        HtmlExportHelper.FillInSettings(webSettings, settings, outputHtmlFilename);
 
