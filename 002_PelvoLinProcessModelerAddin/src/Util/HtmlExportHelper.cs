@@ -59,7 +59,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
             String htmlContent = string.Empty;
 
             // Encoding, falls die Datei BOMs hat
-            Encoding fileEncoding = GetFileEncoding(HTMLTemplatePackage);
+            Encoding fileEncoding = HTMLTemplatePackage != string.Empty ? GetFileEncoding(HTMLTemplatePackage) : Encoding.Default;
             Encoding textEncoding = encoding;
 
             if (HTMLTemplatePackage != string.Empty)
@@ -141,7 +141,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 int metaEntryEndIndex = 0;
 
                 // <meta> alle Zeichen bis zum schließenden Tag des <meta>-Tags holen
-                for (int i = metaEntryIndex + META_ENTRY.Length; i < metaEntryIndex + 100; ++i)
+                for (int i = metaEntryIndex + META_ENTRY.Length; i < retVal.Length; ++i)
                 {
                     string character = retVal.Substring(i, 1);
                     if (character.Equals(">"))
@@ -163,9 +163,12 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 int charsetEndIndex = 0;
                 if (charsetIndex >= 0)
                 {
-                    // 8 is the length of "charset=". The value ends at a space, ';' or quote found
-                    // within the next 12 characters.
-                    for (int i = charsetIndex + 8; i < charsetIndex + 20; ++i)
+                    // 8 is the length of "charset=". A leading quote is skipped. The value ends at a
+                    // space, ';' or quote found within the next 12 characters.
+                    int valueIndex = charsetIndex + 8;
+                    if (metaTag.Substring(valueIndex, 1).Equals("\""))
+                        ++valueIndex;
+                    for (int i = valueIndex; i < valueIndex + 12; ++i)
                     {
                         string character = metaTag.Substring(i, 1);
                         if (character.Equals(" ") || character.Equals(";") || character.Equals("\"")) 
@@ -175,7 +178,6 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                         }
                     }
                     // vorhandenen Wert holen
-                    int valueIndex = charsetIndex + 8;
                     string charsetValue = metaTag.Substring(valueIndex, charsetEndIndex - valueIndex);
                     // Wert ersetzen
                     string replacedCharsetValue = charsetValue.Replace(charsetValue, encoding.WebName);
