@@ -105,6 +105,8 @@ namespace PelvoLin.ProcessModeler.Addin.Util
             {
                 this.GetClientControl().MouseMove += new MouseEventHandler(this.ClientControl_MouseMove);
             }
+
+            base.OnLoad(e);
         }
 
         private void closeButton_Click(object sender, System.EventArgs e)
