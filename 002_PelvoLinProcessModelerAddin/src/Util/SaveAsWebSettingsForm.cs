@@ -434,7 +434,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		{
 			get
 			{
-				if (Convert.ToBoolean(this.publishingOptions.GetItemCheckState(4)))
+				if (this.publishingOptions.Items.Count > 4 && Convert.ToBoolean(this.publishingOptions.GetItemCheckState(4)))
 				{
 					return 1;
 				}
@@ -1096,9 +1096,18 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 			// when OK is pressed. The folder is created first, so the caller finds it existing
 			// when the dialog returns OK.
 			outputPath = this.textBox1.Text;
-			if (!System.IO.Directory.Exists(outputPath))
+			try
 			{
-				System.IO.Directory.CreateDirectory(outputPath);
+				if (!System.IO.Directory.Exists(outputPath))
+				{
+					System.IO.Directory.CreateDirectory(outputPath);
+				}
+			}
+			catch (Exception ex)
+			{
+				PMLogger.Instance.ErrorLog(this.GetType(), ex.Message);
+				PMLogger.Instance.DebugLog(ex);
+				this.DialogResult = DialogResult.None;
 			}
 		}
 
@@ -1138,7 +1147,15 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		{
 			// UpdateControls reads the stored outputPath, not this text, so typing a folder alone
 			// does not change whether OK is enabled.
-			DirectoryInfo info = new DirectoryInfo(this.textBox1.Text);
+			DirectoryInfo info;
+			try
+			{
+				info = new DirectoryInfo(this.textBox1.Text);
+			}
+			catch (Exception)
+			{
+				return;
+			}
 			if (info.Exists)
 			{
 				this.UpdateControls();
