@@ -176,7 +176,10 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                 nameAttr.SetStringAttributeValue(textBoxName.Text);
                 conditionTypeAttr.SetStringAttributeValue(
                     ((ConditionType)comboBoxConditionType.SelectedItem).Name);
-                expressionAttr.SetStringAttributeValue(textBoxExpression.Text);
+                if (expressionAttr != null)
+                {
+                    expressionAttr.SetStringAttributeValue(textBoxExpression.Text);
+                }
             }
         }
 
@@ -194,7 +197,8 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
         private void UpdateControls()
         {
-            if (((ConditionType)comboBoxConditionType.SelectedItem).IsExpressionCondition)
+            if (comboBoxConditionType.SelectedItem != null &&
+                ((ConditionType)comboBoxConditionType.SelectedItem).IsExpressionCondition)
             {
                 textBoxExpression.Visible = true;
             }
