@@ -76,14 +76,20 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		{
 			set
 			{
-				this.Text = value;
+				if (this.InvokeRequired)
+					this.BeginInvoke(new MethodInvoker(delegate { this.Text = value; }));
+				else
+					this.Text = value;
 			}
 		}
 		public string Description
 		{
 			set
 			{
-				this.labelDescription.Text = value;
+				if (this.InvokeRequired)
+					this.BeginInvoke(new MethodInvoker(delegate { this.labelDescription.Text = value; }));
+				else
+					this.labelDescription.Text = value;
 			}
 		}
 		public void ShowWaitDialog()
@@ -128,7 +134,10 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 		}
 		public void CloseWaitDialog()
 		{
-			this.Close();
+			if (this.InvokeRequired)
+				this.BeginInvoke(new DisposeDelegate(this.Close));
+			else
+				this.Close();
 		}
 		#endregion
 		#region Windows Code
