@@ -402,7 +402,9 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
                 if (this.violationProvider.Type == ViolationProviderType.Export &&
                     ((BPMNElement)violation.Owner).ExportDiagramRef == null)
                 {
-                    elementModel = this.visioDocument.ElementModel.GetElementById(violation.Owner.GetId());
+                    elementModel = this.visioDocument != null
+                                       ? this.visioDocument.ElementModel.GetElementById(violation.Owner.GetId())
+                                       : null;
                 }
                 else
                 {
