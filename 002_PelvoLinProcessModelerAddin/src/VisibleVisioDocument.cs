@@ -1625,9 +1625,9 @@ namespace PelvoLin.ProcessModeler.Addin
 					return;
 				}
 
-				// This assumes a repository document is registered for this document. The
-				// related-document temp file is prepared only when it has folder data.
-				FolderDocumentData folderDocumentData = RepositoryDocument.Get(Document).FolderDocumentData;
+				// The related-document temp file is prepared only when a repository document is
+				// registered for this document and it has folder data.
+				FolderDocumentData folderDocumentData = RepositoryDocument.Get(Document) != null ? RepositoryDocument.Get(Document).FolderDocumentData : null;
 				if (folderDocumentData != null)
 				{
 					RelatedDocumentHelper.LoadRelatedDocumentsToTemporaryFile(Diagram);
@@ -1801,21 +1801,23 @@ namespace PelvoLin.ProcessModeler.Addin
 					return;
 				}
 
-				// A shape whose parent is another shape is a member of a group, such as a risk or
-				// control inside a host. Only the risk and control bookkeeping runs for it, and
-				// the model element of the parent is left alone.
-				if (shape.Parent != null && shape.Parent is Office.Shape)
+				// A risk or control inside a host (a member of its group) is no model element: only
+				// the risk and control bookkeeping runs for it, and the model element of the host is
+				// left alone. Other group members, such as elements in a group the user made, go on
+				// to the removal of their elements.
+				if (shape.Parent != null && shape.Parent is Microsoft.Office.Interop.Visio.Shape)
 				{
 					int shapeTypeId = VisioDocumentHelper.GetShapeTypeId(shape);
 					if (shapeTypeId == ShapeIDRisk)
 					{
 						RiskControlHelper.RiskShapeRemoved(shape);
+						return;
 					}
 					else if (shapeTypeId == ShapeIDControl)
 					{
 						RiskControlHelper.ControlShapeRemoved(shape);
+						return;
 					}
-					return;
 				}
 
 				if (LicenseManager.GetInstance().IsExecutable(Feature.ElementNumbering))

@@ -1,17 +1,51 @@
-// Risks and controls as a user keeps them: the risks of the repository exported to a workbook.
+// Risks and controls as a user keeps them: risk shapes in a task, and the risks of the repository
+// exported to a workbook.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using Microsoft.Office.Interop.Visio;
+using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.RiskControl;
+using PelvoLin.ProcessModeler.Core.ObjectModel;
+using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database.ObjectData;
+using PelvoLin.ProcessModeler.Database.Transport;
 using ProcessModeler.Tests.Database;
 using Xunit;
+using Shape = Microsoft.Office.Interop.Visio.Shape;
+using static ProcessModeler.Tests.AddinStart;
 
 namespace ProcessModeler.Tests.Addin.Modelling
 {
 	public partial class ModellingTests
 	{
+		[Fact]
+		public void ARiskShapeDeletedFromItsTaskLeavesTheRiskControlMatrix()
+		{
+			new RepositoryFixture();
+			string riskId = "Risk " + Guid.NewGuid().ToString("N");
+			new PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl(RiskControlData.Type.Risk).InsertRiskControl(new TRisk(riskId));
+			using (Session session = new Session())
+			{
+				// Behind the gate (as in the matrix export test): a risk shape placed in the task gets the risk.
+				Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Ship goods");
+				session.Process.DisableShapeAddedEventHandlerForOneTime();
+				Shape risk = task.Drop(VisioDocumentHelper.GetStencil(session.Application.Documents).Masters["Risk"], 0.5, 0.5);
+				Answering(dialog => AllControls(dialog).OfType<System.Windows.Forms.ListBox>().Single().SelectedItem = riskId,
+					() => { session.Process.RiskControlHelper.ShowEditRiskDialog(risk); return 0; });
+
+				// The user deletes the risk shape: the risk control matrix export writes no row for the task.
+				risk.Delete();
+				Interop.Excel.Worksheet sheet = (Interop.Excel.Worksheet)new Interop.Excel.ApplicationClass().Workbooks.Add(Interop.Excel.XlWBATemplate.xlWBATWorksheet).Worksheets[1];
+				int next = 2;
+				foreach (BPMNElement element in session.Process.Diagram.ElementModel.GetElements())
+					next = (int)typeof(RCMExport).GetMethod("WriteMatrix", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { sheet, next, element });
+				Assert.Equal(2, next);
+			}
+		}
+
 		[Fact]
 		public void ARiskWhoseDescriptionHoldsASemicolonIsExportedInItsOwnCells()
 		{
