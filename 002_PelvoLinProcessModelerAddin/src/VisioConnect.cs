@@ -441,12 +441,12 @@ namespace PelvoLin.ProcessModeler.Addin
       {
         // While the active page window is in full screen the menus are left alone and a rebuild is
         // only flagged; the flag is served by the next idle pass after full screen ends.
-        if (app.ActiveWindow != null && app.ActiveWindow.SubType == (int)tagVisWinSubTypes.visSubTypePage && VisibleVisioDocument.ActiveDocumentInstance.IsFullScreen)
+        if (app.ActiveWindow != null && app.ActiveWindow.SubType == (int)tagVisWinSubTypes.visSubTypePage && VisibleVisioDocument.ActiveDocumentInstance != null && VisibleVisioDocument.ActiveDocumentInstance.IsFullScreen)
         {
           recreateMenuWhenExitFullScreenMode = true;
           return;
         }
-        if (recreateMenuWhenExitFullScreenMode && app.ActiveWindow != null && app.ActiveWindow.SubType == (int)tagVisWinSubTypes.visSubTypePage && !VisibleVisioDocument.ActiveDocumentInstance.IsFullScreen)
+        if (recreateMenuWhenExitFullScreenMode && app.ActiveWindow != null && app.ActiveWindow.SubType == (int)tagVisWinSubTypes.visSubTypePage && (VisibleVisioDocument.ActiveDocumentInstance == null || !VisibleVisioDocument.ActiveDocumentInstance.IsFullScreen))
         {
           VisioMenu.Instance.CreateMainMenusAndToolbars();
           recreateMenuWhenExitFullScreenMode = false;
