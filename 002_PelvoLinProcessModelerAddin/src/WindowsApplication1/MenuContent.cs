@@ -35,7 +35,7 @@ namespace WindowsApplication1
 				stepY = 0;
 				stepX = stepX + spacing;
 			}
-			this.Size = new Size(xCount * xSize, yCount * ySize);
+			this.Size = new Size(xCount * spacing, yCount * spacing + labelMouse.Height);
 			labelMouse.Location = new Point(0, yCount * spacing);
 		}
 
