@@ -349,15 +349,20 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
             string condName = "";
             string condValue = "";
             // A base condition fixes one inherited attribute to a single value. It is read here
-            // and then removed from the node that held it.
+            // and removed only when the extended element itself held it.
             if(baseType.HasBaseCondition()){
                condName = baseType.GetBaseCondition().GetAttributeName().Value;
                condValue = baseType.GetBaseCondition().GetAttributeValue().Value;
-               baseType.RemoveBaseCondition();
+               if(baseType == element)
+                  baseType.RemoveBaseCondition();
             }
 
             for(int i = 0; i < tmp.GetAttributeCount(); i++){
-               SpecAttribute at = tmp.GetAttributeAt(i);
+               // Inserted at position i, so the base attributes come first and in their own order,
+               // ahead of the element's own attributes. Each further base level is inserted in
+               // front again, so the attributes of the deepest base end up first.
+               element.InsertAttributeAt(tmp.GetAttributeAt(i), i);
+               SpecAttribute at = element.GetAttributeAt(i);
                // When no condition is present, condName is "", so only an attribute whose simple
                // name is empty would match.
                if(at.GetSimpleName().Value == condName){
@@ -371,10 +376,6 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
                   allow.AddValue(new SchemaString(condValue));
                   at.AddAllowedValue(allow);
                }
-               // Inserted at position i, so the base attributes come first and in their own order,
-               // ahead of the element's own attributes. Each further base level is inserted in
-               // front again, so the attributes of the deepest base end up first.
-               element.InsertAttributeAt(at, i);
             }
             element.RemoveBaseTypeRefName();
             baseType = tmp;
