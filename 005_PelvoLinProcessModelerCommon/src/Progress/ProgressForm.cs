@@ -365,7 +365,7 @@ namespace PelvoLin.ProcessModeler.Common.Progress
         {
           MethodInvoker updateMethod = new MethodInvoker(UpdateControls);
 
-          while (executor.Next())
+          while (!stopIssued && executor.Next())
           {
             // BeginInvoke posts the update to the UI thread without waiting, because controls must
             // only be touched from the thread that created them.
