@@ -76,8 +76,13 @@ namespace PelvoLin.ProcessModeler.Common.Util
 		[DllImport("user32.dll")]
 		public static extern bool MoveWindow(IntPtr hWnd, int X, int Y, int nWidth, int nHeight, bool bRepaint);
 
-		[DllImport("user32.dll")]
-		public static extern int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
+		[DllImport("user32.dll", EntryPoint="SetWindowLong")]
+		private static extern int SetWindowLong32(IntPtr hWnd, int nIndex, int dwNewLong);
+
+		public static int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong)
+		{
+			return SetWindowLong32(hWnd, nIndex, unchecked((int)dwNewLong));
+		}
 
 		[DllImport("user32.dll")]
 		internal static extern bool SetWindowPos(IntPtr hWnd, UInt32 hWndInsertAfter, 
