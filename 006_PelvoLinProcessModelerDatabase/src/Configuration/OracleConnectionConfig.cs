@@ -234,6 +234,7 @@ namespace PelvoLin.ProcessModeler.Database.Configuration
 				XmlHelper.Instance.ReadStringAttribute(connectionElement, @"\Port".Trim('\\'), ref port);
 				XmlHelper.Instance.ReadStringAttribute(connectionElement, @"\SID".Trim('\\'), ref sid);
 			}
+			XmlHelper.Instance.ReadBoolAttribute(connectionElement, @"\UseAdo".Trim('\\'), ref useAdo);
 			XmlHelper.Instance.ReadStringAttribute(connectionElement, @"\Schema".Trim('\\'), ref schemaName);
 			XmlHelper.Instance.ReadStringAttribute(connectionElement, @"\User".Trim('\\'), ref user);
 			string pwd = null;
