@@ -149,16 +149,18 @@ namespace PelvoLin.ProcessModeler.Database
     /// <param name="autoFlush">true if the session should autoflush</param>
     public static void StartCurrentSession(bool autoFlush)
     {
-      // Only a closed session is reopened and gets a new flush mode. An already open session keeps
-      // whatever flush mode it had. A transaction is begun in both cases.
+      // Only a closed session is reopened. The flush mode is set when no transaction runs yet, so
+      // the starts nested in a global operation keep the mode that it began with. A transaction is
+      // begun in both cases.
       if (CurrentSession.SessionInstance.IsOpen == false)
       {
         ReopenCurrentSession();
-
-        // With FlushMode.Never, changes reach the database only on an explicit Flush.
-        // CloseCurrentSession does that flush before committing.
-        CurrentSession.SessionInstance.FlushMode = autoFlush ? FlushMode.Auto : FlushMode.Never;
       }
+
+      // With FlushMode.Never, changes reach the database only on an explicit Flush.
+      // CloseCurrentSession does that flush before committing.
+      if (!CurrentSession.HasOpenTransaction)
+        CurrentSession.SessionInstance.FlushMode = autoFlush ? FlushMode.Auto : FlushMode.Never;
 
       CurrentSession.StartTransaction();
     }
@@ -176,7 +178,8 @@ namespace PelvoLin.ProcessModeler.Database
                 CurrentSession.CloseSession();
             }
 
-            CurrentSession.OpenSession();
+            if (CurrentSession.SessionInstance.IsOpen == false)
+                CurrentSession.OpenSession();
         }
 
         /// <summary>
@@ -235,7 +238,7 @@ namespace PelvoLin.ProcessModeler.Database
 
                     // After the first CloseSession the thread's entry is gone, so later
                     // CurrentSession calls in this method obtain a fresh DBSession. The finally
-                    // block and the reset below act on that fresh instance.
+                    // block acts on that fresh instance.
                     if (CurrentSession != null)
                         CurrentSession.CloseSession();
                 }
@@ -251,7 +254,6 @@ namespace PelvoLin.ProcessModeler.Database
                     // close session
                     CurrentSession.CloseSession();
                 }
-                CurrentSession.TransactionError = false;
             }
         }
         #endregion

@@ -986,15 +986,17 @@ namespace PelvoLin.ProcessModeler.Database
         {
             // The flag must be cleared before CloseCurrentSession so the close really ends the
             // shared session.
-            DBSession.CurrentSession.RunningGlobal = false;
+            DBSession session = DBSession.CurrentSession;
+            session.RunningGlobal = false;
 
             DBSession.CloseCurrentSession();
 
-            // The error flag is read and then reset, so each global operation reports its own
-            // errors only once.
-            bool globalError = DBSession.CurrentSession.GlobalError;
+            // The error flag is read from the closed session, which CloseCurrentSession removed
+            // from the thread, and then reset, so each global operation reports its own errors
+            // only once.
+            bool globalError = session.GlobalError;
 
-            DBSession.CurrentSession.GlobalError = false;
+            session.GlobalError = false;
 
             return globalError;
         }
