@@ -296,7 +296,10 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
             {
                 DBAccess.Instance.BeginGlobalOperation();
             }
-            DocumentData repDocument = DocumentData.LoadFromDB(this.Location, this.DocumentId);
+            DocumentData repDocument;
+            try
+            {
+            repDocument = DocumentData.LoadFromDB(this.Location, this.DocumentId);
             // Refresh so the change comparison below uses database state, not unsaved in-memory
             // values.
             repDocument.RefreshDocument();
@@ -327,6 +330,15 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
             // Saving with lockedBy null releases the lock; the revision is raised only when the
             // document differs from its restore copy.
             DBAccess.Instance.SaveOrUpdate(repDocument);
+            }
+            catch
+            {
+                if (transaction)
+                {
+                    DBAccess.Instance.RollbackActiveGlobalOperation();
+                }
+                throw;
+            }
 
             if (transaction)
             {
@@ -1268,30 +1280,11 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
         /// <returns>The hash code.</returns>
         public override int GetHashCode()
         {
-            // Uses every field, including mutable ones, while Equals uses only documentId and
-            // Location. So two documents that are equal can have different hash codes, and a hash
-            // code changes when the document is edited.
+            // Uses the same fields as Equals, documentId and Location, so equal documents have
+            // equal hash codes.
             int hash = this.documentId;
             
-            hash = 29 * hash + this.folderId;
-            hash = 29 * hash + this.type;
-            hash = 29 * hash + (name != null ? name.GetHashCode() : 0);
-            hash = 29 * hash + (guid != null ? guid.GetHashCode() : 0);
-            hash = 29 * hash + (author != null ? author.GetHashCode() : 0);
-            hash = 29 * hash + (version != null ? version.GetHashCode() : 0);
-            hash = 29 * hash + (revision_string != null ? revision_string.GetHashCode() : 0);
-            hash = 29 * hash + (filename != null ? filename.GetHashCode() : 0);
-            hash = 29 * hash + (description != null ? description.GetHashCode() : 0);
-            hash = 29 * hash + (keywords != null ? keywords.GetHashCode() : 0);
-            hash = 29 * hash + this.iconId;
-            hash = 29 * hash + createdOn.GetHashCode();
-            hash = 29 * hash + (createdBy != null ? createdBy.GetHashCode() : 0);
-            hash = 29 * hash + modifiedOn.GetHashCode();
-            hash = 29 * hash + (modifiedBy != null ? modifiedBy.GetHashCode() : 0);
-            hash = 29 * hash + lockedOn.GetHashCode();
-            hash = 29 * hash + (lockedBy != null ? lockedBy.GetHashCode() : 0);
-            hash = 29 * hash + (this.ln_icon != null ? ln_icon.GetHashCode() : 0);
-            hash = 29 * hash + (revision != null ? revision.GetHashCode() : 0);
+            hash = 29 * hash + (int)this.Location;
             return hash;
         }
 
