@@ -3,7 +3,7 @@
  * ("User32", "user32.dll"), for Mono on X11, where a window handle of Windows Forms is the X11
  * window's id; Mono keeps a form's window as the only child of an outer top-level X11 window.
  * Only the functions that the add-in's jobs reach: IsIconic, GetWindowRect, FindWindow,
- * BringWindowToTop and GetWindowThreadProcessId. SetParent, MoveWindow and SetWindowLong, with
+ * BringWindowToTop, GetWindowThreadProcessId and DestroyIcon. SetParent, MoveWindow and SetWindowLong, with
  * which the add-in docks its forms into Visio's windows, are left out: a form moved below another
  * window by X11 alone stays hidden to Windows Forms and is never drawn, so the add-in docks it
  * through Windows Forms when they are missing (Addin Util/DockedForm).
@@ -15,6 +15,9 @@
 #include <X11/Xutil.h>
 
 typedef struct { int left, top, right, bottom; } RECT;
+
+/* libgdiplus, which makes Mono's icon handles (Bitmap.GetHicon gives a libgdiplus image). */
+extern int GdipDisposeImage(void *image);
 
 static Display *display(void)
 {
@@ -207,4 +210,10 @@ int GetWindowThreadProcessId(int hwnd, int *process_id)
 		XFree(data);
 	}
 	return 0;
+}
+
+/* Frees an icon handle that Bitmap.GetHicon made: under Mono a libgdiplus image. */
+int DestroyIcon(void *hicon)
+{
+	return hicon != NULL && GdipDisposeImage(hicon) == 0;
 }

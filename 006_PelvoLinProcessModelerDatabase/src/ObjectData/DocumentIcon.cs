@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.Util;
@@ -134,6 +135,9 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
             return bytes;
         }
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         public static System.Drawing.Icon ConvertByteArrayToIcon(byte[] bytes)
         {
             System.Drawing.Icon icon = null;
@@ -144,9 +148,13 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
                 Bitmap bitmap = new Bitmap(memoryStream);
                 if (bitmap != null)
                 {
-                    // The bitmap can be disposed afterwards because the icon is made from a new
-                    // handle obtained by GetHicon.
-                    icon = System.Drawing.Icon.FromHandle(bitmap.GetHicon());
+                    // The bitmap can be disposed afterwards because the icon is an owned copy of
+                    // the new handle obtained by GetHicon.
+                    IntPtr hIcon = bitmap.GetHicon();
+                    System.Drawing.Icon handleIcon = System.Drawing.Icon.FromHandle(hIcon);
+                    icon = (System.Drawing.Icon)handleIcon.Clone();
+                    handleIcon.Dispose();
+                    DestroyIcon(hIcon);
                     bitmap.Dispose();
                 }
                 memoryStream.Close();
