@@ -194,9 +194,10 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 		public static FolderData CreateFolderDataFromExisting( FolderData existing )
 		{
 			FolderData folderInfo = new PelvoLin.ProcessModeler.Database.Transport.TFolder();
-			// The parent is a stub holding only its id, so the copy can be saved under the same
+			// The parent, if any, is a stub holding only its id, so the copy can be saved under the same
 			// parent without loading it.
-			folderInfo.LnParent = new PelvoLin.ProcessModeler.Database.Transport.TFolder( existing.ParentId );
+			if( existing.LnParent != null )
+				folderInfo.LnParent = new PelvoLin.ProcessModeler.Database.Transport.TFolder( existing.ParentId );
 			folderInfo.Grants = existing.Grants;
 			folderInfo.Name = existing.Name;
 			return folderInfo;
