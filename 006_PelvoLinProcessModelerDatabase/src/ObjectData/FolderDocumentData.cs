@@ -507,16 +507,9 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			// Hashes mutable fields, including the modification audit, so a change after insertion
-			// into a hashed collection loses the entry.
-			int result = folderId;
-			result = 29*result + documentId;
-			result = 29*result + (ln_document != null ? ln_document.GetHashCode() : 0);
-			result = 29*result + (ln_folder != null ? ln_folder.GetHashCode() : 0);
-			result = 29*result + modified_on.GetHashCode();
-			result = 29*result + (modified_by != null ? modified_by.GetHashCode() : 0);
-			result = 29*result + (folderFullname != null ? folderFullname.GetHashCode() : 0);
-			result = 29*result + (grants != null ? grants.GetHashCode() : 0);
+			// Hashes only the effective folder id, which Equals also compares, so a change of the
+			// folder after insertion into a hashed collection loses the entry.
+			int result = FolderId;
 			return result;
 		}
 
@@ -525,16 +518,17 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 		/// </summary>
 		public bool Equals(FolderDocumentData folderDocumentData)
 		{
-            // Equality compares only the document and the effective folder id, a narrower set than
-            // the hash uses.
+            // Equality compares only the document and the effective folder id; the hash uses the
+            // folder id alone.
             if (folderDocumentData == null)
             {
                 return false;
             }
 
-            // Reads DocumentData on both sides, so this throws when either has a positive document
-            // id without a loaded document.
-            if (!object.Equals(folderDocumentData.DocumentData, this.DocumentData))
+            // When either side has a positive document id without a loaded document, the document
+            // ids are compared instead of the documents.
+            bool idOnly = (ln_document == null && documentId > 0) || (folderDocumentData.ln_document == null && folderDocumentData.documentId > 0);
+            if (idOnly ? folderDocumentData.DocumentId != DocumentId : !object.Equals(folderDocumentData.DocumentData, this.DocumentData))
             {
                 return false;
             }
