@@ -125,24 +125,25 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 
 		#region Overrides
 		/// <summary>
-		/// Equality uses the process guid, document guid and revision only, and throws if this
-		/// instance has a null guid or revision string.
+		/// Equality uses the process guid, document guid and revision only; null guids compare
+		/// as equal only to null guids.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
 			return (obj is PackageProcessData)
-				&& (ProcessGuid.Equals(((PackageProcessData)obj).ProcessGuid))
-				&& (ProcessDocumentGuid.Equals(((PackageProcessData)obj).ProcessDocumentGuid))
+				&& (string.Equals(ProcessGuid, ((PackageProcessData)obj).ProcessGuid))
+				&& (string.Equals(ProcessDocumentGuid, ((PackageProcessData)obj).ProcessDocumentGuid))
 				&& (ProcessDocumentRevision.Equals(((PackageProcessData)obj).ProcessDocumentRevision));
 		}
 
 		/// <summary>
-		/// Hash uses object identity, so two instances that are equal here can still hash
-		/// differently in hashed collections.
+		/// Hash uses the process guid and document guid, so instances that are equal here
+		/// hash alike in hashed collections.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode ();
+			return (ProcessGuid == null ? 0 : ProcessGuid.GetHashCode())
+				^ (ProcessDocumentGuid == null ? 0 : ProcessDocumentGuid.GetHashCode());
 		}
 		#endregion
 
