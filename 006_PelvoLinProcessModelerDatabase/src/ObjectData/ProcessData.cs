@@ -89,12 +89,16 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
         }
         
         /// <summary>
-        /// Returns the base hash, which is identity based, so equal instances may hash differently
+        /// Combines the hashes of guid and document, so equal instances hash alike
         /// in hash tables.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = ProcessGuid == null ? 0 : ProcessGuid.GetHashCode();
+                return hash * 31 + (DocumentData == null ? 0 : DocumentData.GetHashCode());
+            }
         }
     }
 }
