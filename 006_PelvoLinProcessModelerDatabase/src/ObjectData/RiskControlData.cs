@@ -97,8 +97,10 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 				globalTransactionStarted = true;
 				DBAccess.Instance.BeginGlobalOperation();
 			}
-			// A match returns from inside the loop, so a global operation started here stays open
-			// on that path.
+			// A match returns from inside the loop; the finally block closes a global operation
+			// started here on every path.
+			try
+			{
 			foreach (RiskControlValueData value in LazyValueList)
 			{
 				if (ignorCase)
@@ -119,11 +121,15 @@ namespace PelvoLin.ProcessModeler.Database.ObjectData
 				}
 
 			}
-			if (globalTransactionStarted)
-			{
-				DBAccess.Instance.CloseGlobalOperation();
-			}
 			return null;
+			}
+			finally
+			{
+				if (globalTransactionStarted)
+				{
+					DBAccess.Instance.CloseGlobalOperation();
+				}
+			}
 		}
 		#endregion public methods
 
