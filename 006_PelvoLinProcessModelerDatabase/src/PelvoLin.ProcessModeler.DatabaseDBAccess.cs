@@ -703,7 +703,8 @@ namespace PelvoLin.ProcessModeler.Database
         {
             try
             {
-                UpdateCreatedByAndCreatedOn(obj);
+                if (!(obj is TDocument) || ((TDocument)obj).CreatedBy == null)
+                    UpdateCreatedByAndCreatedOn(obj);
                 UpdateModifiedByAndModifiedOn(obj);
 
                 DBSession.StartCurrentSession();
@@ -728,7 +729,8 @@ namespace PelvoLin.ProcessModeler.Database
         {
             try
             {
-                UpdateCreatedByAndCreatedOn(obj);
+                if (!(obj is TDocument) || ((TDocument)obj).CreatedBy == null)
+                    UpdateCreatedByAndCreatedOn(obj);
                 UpdateModifiedByAndModifiedOn(obj);
 
                 DBSession.StartCurrentSession();
@@ -854,8 +856,8 @@ namespace PelvoLin.ProcessModeler.Database
 
         private void UpdateCreatedByAndCreatedOn(Object obj)
         {
-            // Only TDocument gets creation stamps. They are rewritten on every Insert, Save,
-            // SaveOrUpdate and Evict, not just the first time.
+            // Only TDocument gets creation stamps. They are rewritten on every Insert and Evict;
+            // Save and SaveOrUpdate stamp only when no creator is set yet.
             if (obj is TDocument)
             {
                 ((TDocument)obj).CreatedBy = License.License.Username;
