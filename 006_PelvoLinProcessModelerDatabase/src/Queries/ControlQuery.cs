@@ -52,8 +52,8 @@ namespace PelvoLin.ProcessModeler.Database.Queries
           // A null id is bound as an empty string, so the parameter always has a value.
           idParams.Add("id", id ?? string.Empty);
           IList res = DBAccess.Instance.ExecuteParametarizedQuery(query, idParams);
-          // For a non-null result only the first row is returned; any further matches are ignored.
-          if (res == null)
+          // For a non-empty result only the first row is returned; any further matches are ignored.
+          if (res == null || res.Count == 0)
               return new ArrayList();
           return res[0];
       }
