@@ -1256,9 +1256,9 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 			parameters.Add("author", author);
 			parameters.Add("version", version);
 			if(fromRevision!=null)
-				parameters.Add("from", fromRevision);
+				parameters.Add("from", fromRevision.ToString());
 			if(toRevision!=null)	
-				parameters.Add("to", toRevision);
+				parameters.Add("to", toRevision.ToString());
 			if (created != DateTime.MaxValue) 
 			{
 				// The day window is [midnight of the given day, midnight of the next day), so the
@@ -1353,7 +1353,7 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 			// with them by the fragments' own leading text.
 			query = query + foldersWhere + keywordsWhere;
 
-			// Unlike GetUnreferencedDocuments, the revision bounds are bound here as strings
+			// As in GetUnreferencedDocuments, the revision bounds are bound here as strings
 			// produced by Revision.ToString().
 			if (fromRevision != null)		
 				parameters.Add("from", fromRevision.ToString());			
