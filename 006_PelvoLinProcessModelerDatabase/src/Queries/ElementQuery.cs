@@ -591,10 +591,10 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 					// in "%". They therefore match the whole attribute value.
 					listCategories.Add(strCategory.Replace("_", "[_]").Replace("%", "[%]").Replace("*", "%").Replace("?", "%"));
 
-					// Each category adds its own join to a root attribute named Categories. This
-					// join text opens the where clause itself.
-					categoryJoin += " inner join ec.LazyRootElementList ac" + listCounter +
-						" where ac" + listCounter.ToString() + ".Category = 1 and ac" + listCounter + ".Name = 'Categories' and ac" + listCounter + ".ValueString like :category" + listCounter;
+					// Each category adds its own join to a root attribute named Categories. The
+					// joins come before the conditions, and the first condition opens the where clause.
+					categoryJoin = " inner join ec.LazyRootElementList ac" + listCounter + categoryJoin +
+						(listCounter == 0 ? " where" : " and") + " ac" + listCounter.ToString() + ".Category = 1 and ac" + listCounter + ".Name = 'Categories' and ac" + listCounter + ".ValueString like :category" + listCounter;
 
 					listCounter++;
 				}
@@ -819,8 +819,8 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 					// it matches as a prefix.
 					listCategories.Add(strCategory.Replace("*", "%").Replace("?", "%").Trim() + "%");
 
-					categoryJoin += " inner join er.LazyRootElementList ar" + count + 
-						" where ar" + count + ".Category = 1 and ar" + count + ".Name = 'Categories' and ar" + count + ".ValueString like :category" + count;
+					categoryJoin = " inner join er.LazyRootElementList ar" + count + categoryJoin +
+						(count == 0 ? " where" : " and") + " ar" + count + ".Category = 1 and ar" + count + ".Name = 'Categories' and ar" + count + ".ValueString like :category" + count;
 
 					count++;
 				}
@@ -932,10 +932,10 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 
 			parameters.Add("document_id", documentId);
 
-			parameters.Add("document_name", searchString);
-			parameters.Add("element_name", searchString);
-			parameters.Add("document_version", searchString);
-			parameters.Add("document_author", searchString);
+			parameters.Add("document_name", (searchString.Equals(string.Empty) ? "%" : searchString));
+			parameters.Add("element_name", (searchString.Equals(string.Empty) ? "%" : searchString));
+			parameters.Add("document_version", (searchString.Equals(string.Empty) ? "%" : searchString));
+			parameters.Add("document_author", (searchString.Equals(string.Empty) ? "%" : searchString));
 
 
 			IList result = DBAccess.Instance.ExecuteParametarizedQuery(query, parameters, searchResults);
@@ -1016,8 +1016,8 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 					// The category is trimmed and gets a trailing "%", so it matches as a prefix.
 					listCategories.Add(strCategory.Replace("*", "%").Replace("?", "%").Trim() + "%");
 
-					categoryJoin += " inner join eh.LazyRootElementList ah" + count +
-						" where ah" + count + ".Category = 1 and ah" + count + ".Name = 'Categories' and ah" + count + ".ValueString like :category" + count;
+					categoryJoin = " inner join eh.LazyRootElementList ah" + count + categoryJoin +
+						(count == 0 ? " where" : " and") + " ah" + count + ".Category = 1 and ah" + count + ".Name = 'Categories' and ah" + count + ".ValueString like :category" + count;
 
 					count++;
 				}
