@@ -163,18 +163,22 @@ namespace PelvoLin.ProcessModeler.Database.Queries
         /// </summary>
         public bool RenameFolderQuery(FolderData folderData, string newFolderName)
         {
+            string oldFolderName = folderData.Name;
             folderData.Name = newFolderName;
+            bool updated = false;
             try
             {
-                DBAccess.Instance.Update(folderData);
+                updated = DBAccess.Instance.Update(folderData);
             }
             catch (Exception e)
             {
                 Console.WriteLine(e.StackTrace);
             }
-            // The result is true even when the update throws; the exception only has its stack
-            // trace written to the console, and the new name stays set on the object passed in.
-            return true;
+            // When the update fails (Update logs its error and returns false), the old name is
+            // set back on the object passed in and false is returned.
+            if (!updated)
+                folderData.Name = oldFolderName;
+            return updated;
         }
         #endregion
 
@@ -298,6 +302,10 @@ namespace PelvoLin.ProcessModeler.Database.Queries
         /// <param name="moveToFolderId"></param>
         public void MoveFolderDocumentRelation(int folderId, int documentId, int moveToFolderId)
         {
+            if (folderId == moveToFolderId)
+            {
+                return;
+            }
             // If the target folder already holds the document, the source link is simply removed,
             // so the target keeps its own grants and no duplicate link is created.
             if (HasFolderDocumentRelation(moveToFolderId, documentId))
