@@ -205,7 +205,7 @@ namespace PelvoLin.ProcessModeler.Database.Queries
 				{
 					AttributeData targetAttribute = (AttributeData) attributeMap[sourceAttributeId];
 
-					targetAttribute.LnParent = (AttributeData) attributeMap[sourceParent.AttributeId];
+					targetAttribute.LnParent = (AttributeData) attributeMap[sourceParent.LnParent.AttributeId];
 
 					DBAccess.Instance.Update(targetAttribute);
 				}
