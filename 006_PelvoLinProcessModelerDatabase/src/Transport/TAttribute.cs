@@ -150,8 +150,7 @@ namespace PelvoLin.ProcessModeler.Database.Transport
 			this.value_date       = sourceAttribute.ValueDate;
 			this.value_boolean    = sourceAttribute.ValueBoolean;
 			this.value_float      = sourceAttribute.ValueFloat;
-			// The list value is not copied, and the copy always has a null list value.
-			this.value_list = null;
+			this.value_list = sourceAttribute.ValueList;
 		}
 		
 		#endregion
