@@ -220,9 +220,9 @@ namespace PelvoLin.ProcessModeler.Database.Util
                 if (parent != null)
                 {
                     AttributeData local = (AttributeData)localAttributes[attributeId];
-                    // The parent is found by the AttributeId of the stored source attribute, which
-                    // is the attribute itself, not its LnParent.
-                    local.LnParent = (AttributeData)localAttributes[parent.AttributeId];
+                    // The parent is found by the AttributeId of the stored source attribute's
+                    // LnParent.
+                    local.LnParent = (AttributeData)localAttributes[parent.LnParent.AttributeId];
                     DBAccess.Instance.Update(local);
                 }
             }
