@@ -60,11 +60,17 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL
 		public void Save(string filename, Encoding encoding)
         {
             //Insert Bpel xml declaration and comment
-            this.InsertBefore(CreateXmlDeclaration("1.0",
-                    encoding.WebName, null), this.DocumentElement);
-            // Save adds the declaration and comment each time, so a second Save on the same
-            // document inserts them again.
-            this.InsertBefore(CreateComment(Constants.XML_COMMENT), this.DocumentElement);
+            XmlDeclaration existingDeclaration = this.FirstChild as XmlDeclaration;
+            if (existingDeclaration != null)
+                existingDeclaration.Encoding = encoding.WebName;
+            else
+            {
+                this.InsertBefore(CreateXmlDeclaration("1.0",
+                        encoding.WebName, null), this.DocumentElement);
+                // Save adds the declaration and comment only once; a later Save updates the
+                // encoding of the existing declaration.
+                this.InsertBefore(CreateComment(Constants.XML_COMMENT), this.DocumentElement);
+            }
 
             // Writer is not closed if Save throws.
             StreamWriter streamWriter = new StreamWriter(filename, false, encoding);
