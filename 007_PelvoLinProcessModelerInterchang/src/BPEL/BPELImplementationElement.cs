@@ -226,10 +226,11 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL
 	newSeq.AppendChild(bpelElement);
       }
 
+      XmlNode refNode = bpelElement;
       foreach (BPELImplementationElement implEl in assignedElements)
       {
-	// Each InsertAfter places the element directly after this one, so [a, b] ends as this, b, a.
-	bpelElement.ParentNode.InsertAfter(implEl.bpelElement, bpelElement);
+	// Each InsertAfter places the element after the previously placed one, so [a, b] ends as this, a, b.
+	refNode = bpelElement.ParentNode.InsertAfter(implEl.bpelElement, refNode);
       }
     }
 
