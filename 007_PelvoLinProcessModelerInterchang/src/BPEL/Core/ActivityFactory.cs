@@ -123,6 +123,8 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core {
 				// instead of nesting sequences.
 				if (bpelActivity is BPELSequence) {
 					sequence = (BPELSequence)bpelActivity;
+				} else if (!(useStartAssigns && startAssigns.Count > 0) && !(useEndAssigns && endAssigns.Count > 0)) {
+					return;
 				} else if (bpelActivity.PmId == baseId) {
 					sequence = new BPELSequence(baseId, bpelActivity.BpelDocument);
 					bpelActivity.PmId = document.GetDerivedGuid(baseId);
