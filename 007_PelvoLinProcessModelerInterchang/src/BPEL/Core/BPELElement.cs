@@ -277,10 +277,17 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core
 			return null;
 		}
 
+		private static string XPathLiteral (string value)
+		{
+			if (value == null || value.IndexOf ('\'') < 0) return "'" + value + "'";
+			if (value.IndexOf ('"') < 0) return "\"" + value + "\"";
+			return "concat('" + value.Replace ("'", "',\"'\",'") + "')";
+		}
+
 		public BPELElement GetElementByName (string bpelElementName, string name)
 		{
 			XmlNodeList nodes = this.SelectNodes ("//" + XmlNameUtil.Instance.Name (bpelElementName, "bpws") +
-				"[@name='" + name + "']", this.BpelDocument.BpelNamespaceManager);
+				"[@name=" + XPathLiteral (name) + "]", this.BpelDocument.BpelNamespaceManager);
 			if (nodes.Count > 0) return (BPELElement) nodes[0];
 			return null;
 		}
