@@ -215,6 +215,48 @@ namespace ProcessModeler.Tests.Interchange
 		}
 
 		[Fact]
+		public void BpelExportOfLoops()
+		{
+			// Work, then Fix and Work again while the retry condition holds; and Poll for ever.
+			NewDiagram("Repair");
+			BPMNStartEvent start = Add(factory.CreateStartEvent(), "Start");
+			BPMNGateway merge = Add(factory.CreateExclusiveGateway(), null);
+			BPMNTask work = Add(factory.CreateTask(), "Work");
+			BPMNGateway split = Add(factory.CreateExclusiveGateway(), "Again");
+			BPMNTask fix = Add(factory.CreateTask(), "Fix");
+			BPMNEndEvent end = Add(factory.CreateEndEvent(), "End");
+			Flow(start, merge); Flow(merge, work); Flow(work, split);
+			SupportingTypeUtil.Instance.SetExpressionBody(Flow(split, fix), "retry");
+			Flow(split, end).GetAttributeByName("ConditionType").SetStringAttributeValue("Default");
+			Flow(fix, merge);
+			new PelvoLin.ProcessModeler.Interchange.BPEL.BPELManager(Package(), new ImplementationCollection(), null)
+				.ExportBPELDocuments(folder, Encoding.UTF8, new PelvoLin.ProcessModeler.Interchange.WSDL.WSDLSuite(), false, false, false);
+
+			// The flag starts false and is set true after the first pass, which it forces; then the
+			// retry condition alone decides.
+			XmlDocument bpel = new XmlDocument();
+			bpel.Load(Path.Combine(folder, "Repair.bpel"));
+			XmlNamespaceManager ns = Namespaces(bpel, "b", "http://schemas.xmlsoap.org/ws/2003/03/business-process/");
+			Assert.Equal("false()", ((XmlElement)bpel.SelectSingleNode("/b:process/b:sequence/b:assign/b:copy/b:from", ns)).GetAttribute("expression"));
+			XmlElement loop = (XmlElement)bpel.SelectSingleNode("/b:process/b:sequence/b:while", ns);
+			string flag = ((XmlElement)loop.SelectSingleNode("b:sequence/b:switch/b:case", ns)).GetAttribute("condition");
+			Assert.Equal("(retry) or not(" + flag + ")", loop.GetAttribute("condition"));
+			Assert.Equal("true()", ((XmlElement)loop.SelectSingleNode("b:sequence/b:switch/b:otherwise/b:assign/b:copy/b:from", ns)).GetAttribute("expression"));
+
+			NewDiagram("Watch");
+			start = Add(factory.CreateStartEvent(), "Start");
+			merge = Add(factory.CreateExclusiveGateway(), null);
+			BPMNTask poll = Add(factory.CreateTask(), "Poll");
+			Flow(start, merge); Flow(merge, poll); Flow(poll, merge);
+			new PelvoLin.ProcessModeler.Interchange.BPEL.BPELManager(Package(), new ImplementationCollection(), null)
+				.ExportBPELDocuments(folder, Encoding.UTF8, new PelvoLin.ProcessModeler.Interchange.WSDL.WSDLSuite(), false, false, false);
+			bpel.Load(Path.Combine(folder, "Watch.bpel"));
+			loop = (XmlElement)bpel.SelectSingleNode("/b:process/b:while", ns);
+			Assert.Equal("true()", loop.GetAttribute("condition"));
+			Assert.Equal("Poll", ((XmlElement)loop.SelectSingleNode("b:empty", ns)).GetAttribute("name"));
+		}
+
+		[Fact]
 		public void Xpdl20FileReadBackIntoDiagram()
 		{
 			NewSplitMergeDiagram();

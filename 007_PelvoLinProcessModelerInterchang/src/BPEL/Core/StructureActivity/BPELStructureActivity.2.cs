@@ -111,7 +111,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity
 
 			// The first-cycle flag forces at least one pass through the while even when the loop
 			// condition is false at entry.
-			string condition = "(" + GetLoopCondition() + ") or " + BPELUtil.Instance.GetVariableData (firstCycleVarName);
+			string condition = "(" + GetLoopCondition() + ") or not(" + BPELUtil.Instance.GetVariableData (firstCycleVarName) + ")";
 
 			//create while
 			BPELWhile bpelWhile = new BPELWhile (incomingSequenceFlow.GetExternalId (), faLoop.ExportName(true),condition, document);
@@ -144,7 +144,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity
 			: base("while", faLoop.GetLoopSequenceFlow().GetExternalId (), faLoop.ExportName(true), faLoop, document)
 		{
 			//create while
-			ConditionAttr = "false()";
+			ConditionAttr = "true()";
 
 			if (faLoop.Start is FAMerge)
 			{
