@@ -82,7 +82,7 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity
 
           // A body that ends without a continuing flow, such as a terminate, is not linked back,
           // so no loop edge is drawn for it.
-          if (outgoingFlowObject != null && outgoingSequenceFlow != null) 
+          if (outgoingFlowObject != null) 
           {
             BPMNSequenceFlow bpelWhileNextSequenceFlow = BPMNElementFactory.GetInstance().CreateSequenceFlow();
             BPELUtil.Instance.UpdateConvertedBpmnElement(containingPool, 
@@ -92,7 +92,10 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Core.StructureActivity
 							 outgoingFlowObject);
 
 	          SupportingTypeUtil.Instance.SetExpressionBody(bpelWhileNextSequenceFlow, ConditionAttr);
-            outgoingSequenceFlow.SetTarget(startFlowObject);
+            if (outgoingSequenceFlow != null)
+            {
+              outgoingSequenceFlow.SetTarget(startFlowObject);
+            }
           }
         }
       }
