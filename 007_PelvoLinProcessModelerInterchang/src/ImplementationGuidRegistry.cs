@@ -25,9 +25,11 @@ namespace PelvoLin.ProcessModeler.Interchange
 
 		public ImplementationGuidRegistry(ImplementationGuidRegistry other)
 		{
-			// Hashtable.Clone is shallow, so the derived-guid lists are shared with the source
-			// registry, and appending a guid in one registry shows up in both.
-			baseToDerived = (Hashtable)other.baseToDerived.Clone();
+			// Each derived-guid list is copied, so appending a guid in one registry does not
+			// show up in the other.
+			baseToDerived = new Hashtable();
+			foreach (DictionaryEntry entry in other.baseToDerived)
+				baseToDerived.Add(entry.Key, ((ArrayList)entry.Value).Clone());
 			derivedToBase = (Hashtable)other.derivedToBase.Clone();
 			usedGuids = (Hashtable)other.usedGuids.Clone();
 		}
