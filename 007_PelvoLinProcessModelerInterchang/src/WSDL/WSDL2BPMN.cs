@@ -28,7 +28,7 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL {
             // Error intermediate events get only the fault's prefixed name as their error code.
             // They get no web service or message reference.
             if (bpmnFlowObject is BPMNIntermediateEvent && ((BPMNEvent) ((BPMNIntermediateEvent)bpmnFlowObject)).IsEventTypeError) {
-                ((BPMNSupportingType) ((BPMNEvent) ((BPMNIntermediateEvent)bpmnFlowObject)).GetEventDetail()).GetAttributeByName("ErrorCode").SetStringAttributeValue(fault.GetAttrNameWithBpelPrefix());
+                ((BPMNSupportingType) ((BPMNEvent) ((BPMNIntermediateEvent)bpmnFlowObject)).GetEventDetail()).GetAttributeByName("ErrorCode").SetStringAttributeValue(fault != null ? fault.GetAttrNameWithBpelPrefix() : null);
             } else {
                 if (operation != null && fault != null) {
                     this.InitWebService(wsdlSuite, bpmnFlowObject.GetAttributeByNameIfConditionsFulfilled("WebService"), operation);
