@@ -119,7 +119,7 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL
 
 		public string DisplayLocation
 		{
-			get {return this.location.DisplayLocation;}
+			get {return (this.location != null) ? this.location.DisplayLocation : null;}
 		}
 
 		public bool Loaded
@@ -167,10 +167,18 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL
 
 		public void Save(string filename, Encoding encoding)
 		{
-			// The declaration and comment are inserted before the root on every call, so saving
-			// the same instance twice inserts them again.
-			this.InsertBefore(this.CreateXmlDeclaration("1.0", encoding.WebName, null), this.DocumentElement);
-			this.InsertBefore(this.CreateComment(Constants.XML_COMMENT), this.DocumentElement);
+			// Any existing declaration is replaced, and the comment is inserted before the root
+			// only when it is not already there.
+			if (this.FirstChild is XmlDeclaration)
+			{
+				this.RemoveChild(this.FirstChild);
+			}
+			this.PrependChild(this.CreateXmlDeclaration("1.0", encoding.WebName, null));
+			XmlNode previous = (this.DocumentElement != null) ? this.DocumentElement.PreviousSibling : null;
+			if (!(previous is XmlComment) || previous.Value != Constants.XML_COMMENT)
+			{
+				this.InsertBefore(this.CreateComment(Constants.XML_COMMENT), this.DocumentElement);
+			}
 
 			StreamWriter streamWriter = new StreamWriter(filename, false, encoding);
 			this.Save(streamWriter);
