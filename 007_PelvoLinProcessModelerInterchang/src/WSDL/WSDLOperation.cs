@@ -156,7 +156,7 @@ namespace PelvoLin.ProcessModeler.Interchange.WSDL
         /// </summary>
         public bool ContainsMessage(String messageName)
         {
-            XmlNode message = SelectSingleElement("child::*/@name='" + messageName + "']");
+            XmlNode message = SelectSingleElement("child::*[@message='" + messageName + "']");
             return message != null;
         }
 
