@@ -16,9 +16,18 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.BAM
 		public void Save( string filename, Encoding encoding )
 		{
 			// The declaration and the comment are each inserted before the root, which leaves the
-			// comment between the declaration and the root; each call to Save adds another pair.
-			this.InsertBefore( this.CreateXmlDeclaration( "1.0", encoding.WebName, null ), this.DocumentElement );
-			this.InsertBefore( this.CreateComment( Constants.XML_COMMENT ), this.DocumentElement );
+			// comment between the declaration and the root; a later Save only sets the encoding of
+			// the declaration already there.
+			XmlDeclaration declaration = this.FirstChild as XmlDeclaration;
+			if ( declaration != null )
+			{
+				declaration.Encoding = encoding.WebName;
+			}
+			else
+			{
+				this.InsertBefore( this.CreateXmlDeclaration( "1.0", encoding.WebName, null ), this.DocumentElement );
+				this.InsertBefore( this.CreateComment( Constants.XML_COMMENT ), this.DocumentElement );
+			}
 
 			StreamWriter streamWriter = new StreamWriter( filename, false, encoding );
 			base.Save( streamWriter );
