@@ -390,7 +390,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS.Element.Basic
             }
             else
             {
-                scopeElement = (XLANGSElement)xlangsActivityElement.ParentNode.ReplaceChild(new XLANGSElement("Scope", xlangsActivityElement.XlangsDocument.GetDerivedGuid(bpmnActivity), xlangsActivityElement.XlangsDocument), xlangsActivityElement);
+                scopeElement = new XLANGSElement("Scope", xlangsActivityElement.XlangsDocument.GetDerivedGuid(bpmnActivity), xlangsActivityElement.XlangsDocument);
+                xlangsActivityElement.ParentNode.ReplaceChild(scopeElement, xlangsActivityElement);
                 scopeElement.AppendChild(xlangsActivityElement);
                 new ElementUpdater(xlangsActivityElement).UpdateParentLink();
             }
