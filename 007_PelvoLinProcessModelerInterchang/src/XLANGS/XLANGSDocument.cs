@@ -282,8 +282,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS {
 			else
 				xlangsMetaModel = new XLANGSMetaModel(this,false);
 			
-			// add new MetaModel
-			this.AppendChild(xlangsMetaModel);
+			// replace old MetaModel with new MetaModel
+			this.XlangsMetaModel = xlangsMetaModel;
 
 			// update MetaModel
 			this.XlangsMetaModel.Update();
