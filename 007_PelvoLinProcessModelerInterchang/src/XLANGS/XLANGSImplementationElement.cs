@@ -203,11 +203,13 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS
 
 		public override void MoveToPostAssignable(ArrayList assignedElements)
 		{
+			XmlNode insertAfterNode = xlangsElement;
 			foreach(XLANGSImplementationElement xlangsImplementationElement in assignedElements)
 			{
-				// InsertAfter places each item directly after this shape, so later items end up
-				// ahead of earlier ones.
-				xlangsElement.ParentNode.InsertAfter(xlangsImplementationElement.xlangsElement, xlangsElement);
+				// InsertAfter places each item directly after the previously moved one, so the
+				// list keeps its order.
+				xlangsElement.ParentNode.InsertAfter(xlangsImplementationElement.xlangsElement, insertAfterNode);
+				insertAfterNode = xlangsImplementationElement.xlangsElement;
 				new ElementUpdater(xlangsImplementationElement.xlangsElement).UpdateParentLink();
 			} 
 		}
