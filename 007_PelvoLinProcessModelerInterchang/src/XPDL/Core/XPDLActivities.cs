@@ -25,6 +25,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
     public void Update(FAStart faStart , XPDLWorkflowElement importWorkflowElement , XPDLTransitions xpdlTransitions)
     {
       RemoveAll();
+      bpmnFAObjectRegistry.Clear();
       CreateXPDLActivity(faStart, importWorkflowElement, xpdlTransitions);
     }
 
@@ -133,7 +134,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
       ImportChildElements(bpmnFlowObject.GetExternalId(), importWorkflowElement, out importImplementationElements, out importImplementationTransitions);
       
       //そのような要素がない場合は、ダイレクトに XPDLWorkflowProces にある bpmnFlowObject.GetExternalId() に対応する Activity を検索する
-      if (importImplementationElements.Count == 0 )
+      if (importImplementationElements.Count == 0 && importWorkflowElement != null)
       {
         foreach (XPDLActivity xpdlActivity in importWorkflowElement.MakeOrGetActivities())
         {
