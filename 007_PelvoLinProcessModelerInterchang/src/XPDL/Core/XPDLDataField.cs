@@ -32,6 +32,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
                 if (!dataType.Equals(DataType))
                 {
                     RemoveAll();
+                    SetIdAndName(id, name);
                     InsertChildOrdered(dataType);
                 }
             }
