@@ -353,18 +353,20 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 	
 		public void RemoveChildElementsByName(string xpdlChildElementName)
 		{
-			foreach (XmlNode xpdlElement in GetChildElements(xpdlChildElementName))
+			XmlNodeList xpdlElements = GetChildElements(xpdlChildElementName);
+			for (int i = 0; i < xpdlElements.Count; i++)
 			{
-				RemoveChild(xpdlElement);
+				RemoveChild(xpdlElements[i]);
 			}
 		}
 	
 		public void RemoveChildNodes(string xPath)
 		{
-			foreach (XmlNode xpdlElement in SelectNodes(xPath,
-					XpdlDocument.XpdlNamespaceManager))
+			XmlNodeList xpdlElements = SelectNodes(xPath,
+					XpdlDocument.XpdlNamespaceManager);
+			for (int i = 0; i < xpdlElements.Count; i++)
 			{
-				RemoveChild(xpdlElement);
+				RemoveChild(xpdlElements[i]);
 			}
 		}
 	
@@ -386,7 +388,20 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 		{
 			return SelectSingleElement("child::" + 
 					XmlNameUtil.Instance.Name(xpdlChildElementName, "xpdl") +
-					"[@Name='" + name + "']");
+					"[@Name=" + XPathLiteral(name) + "]");
+		}
+
+		internal static string XPathLiteral(string value)
+		{
+			if (value == null || value.IndexOf('\'') < 0)
+			{
+				return "'" + value + "'";
+			}
+			if (value.IndexOf('"') < 0)
+			{
+				return "\"" + value + "\"";
+			}
+			return "concat('" + value.Replace("'", "',\"'\",'") + "')";
 		}
 	
 		public string GetChildElementsInnerText(string xpdlChildElementName)
