@@ -27,10 +27,14 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL
       foreach (IBPMNGraphicalElementsCollection collection
         in bpmnDiagram.ElementModel.GetGraphicalElementsCollections())
       {
-        // MakeProcess returns null when the flow analyser finds no start, and that null is still
-        // appended here.
-        xpdlPackage.MakeOrGetWorkflowProcesses().AppendChild(
-          MakeProcess(new FlowAnalyser().CreateFAFlow(collection), (BPMNElement)collection));
+        // MakeProcess returns null when the flow analyser finds no start, and that collection is
+        // skipped here.
+        XPDLWorkflowProcess xpdlWorkflowProcess =
+          MakeProcess(new FlowAnalyser().CreateFAFlow(collection), (BPMNElement)collection);
+        if (xpdlWorkflowProcess != null)
+        {
+          xpdlPackage.MakeOrGetWorkflowProcesses().AppendChild(xpdlWorkflowProcess);
+        }
       }
     }
 
