@@ -294,11 +294,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL {
 
         /// <summary>
         /// Only links carrying this activity's own id are dropped from the list. Their id on the
-        /// element itself is kept.
+        /// element itself is cleared as well.
         /// </summary>
         private void RemoveTransitions(XPDLActivity unassign) {
             foreach (XPDLTransition transition in GetTransitions(unassign)) {
                 if (transition.ImplementationId == unassign.ImplementationId) {
+                    transition.ImplementationId = String.Empty;
                     xpdlTransitions.Remove(transition);
                 }
             }
