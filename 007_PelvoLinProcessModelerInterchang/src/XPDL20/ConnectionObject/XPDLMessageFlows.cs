@@ -29,10 +29,15 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.ConnectionObject
 		public void Update(Hashtable bpmnMessageFlows, List<PageInfo> pageInfoRegistry)
 		{
 			// remove all messageflows which have no more graphical elemnt.
-			foreach (XPDLMessageFlow xpdlMessageFlow in GetMessageFlows()) 
+			List<XPDLMessageFlow> xpdlMessageFlows = new List<XPDLMessageFlow>();
+			foreach (XPDLMessageFlow xpdlMessageFlow in GetMessageFlows())
 			{
-				// Removing a child during this loop can change the XmlNodeList being iterated;
-				// keep this in mind before reordering.
+				xpdlMessageFlows.Add(xpdlMessageFlow);
+			}
+			foreach (XPDLMessageFlow xpdlMessageFlow in xpdlMessageFlows) 
+			{
+				// The loop runs over a copy of the child list, so removing a child here does not
+				// affect the iteration.
 				if (!bpmnMessageFlows.Contains(xpdlMessageFlow.Id)) 
 				{
 					// remove messageflow which elements are present in actual page
