@@ -15,7 +15,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
 		#region Update
 
 		/// <summary>
-		/// Rewrites only this tool's entries; infos from other tools are kept.
+		/// Rewrites this tool's entries, and the untagged and partner-tool copies when those options are on; other infos are kept.
 		/// </summary>
 		public void Update (ICollection pmShapes)
 		{
@@ -23,6 +23,16 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             foreach (XPDLConnectorGraphicsInfo info in this.GetPmConnectorGraphicsInfos())
             {
                 this.RemoveChild(info);
+            }
+
+            if (XpdlDocument.VanillaCoordinateInfo)
+            {
+                RemoveConnectorGraphicsInfos("[not(@ToolId) or @ToolId='']");
+            }
+
+            if (XpdlDocument.FujitsuSupport)
+            {
+                RemoveConnectorGraphicsInfos("[@ToolId='Interstage Business Process Manager']");
             }
 
             //then add the new connector graphics infos
@@ -47,6 +57,20 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
 			}
         }
 
+        private void RemoveConnectorGraphicsInfos(string filter)
+        {
+            string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + filter;
+            List<XmlNode> nodes = new List<XmlNode>();
+            foreach (XmlNode node in SelectNodes(xpath, XpdlDocument.XpdlNamespaceManager))
+            {
+                nodes.Add(node);
+            }
+            foreach (XmlNode node in nodes)
+            {
+                RemoveChild(node);
+            }
+        }
+
         #endregion Update
 
         #region Get
@@ -68,7 +92,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         private XmlNodeList GetPmConnectorGraphicsInfos()
         {
             // Selects children whose ToolId marks them as written by this tool; Update removes
-            // exactly these.
+            // these first.
             string xpath = "child::" + XmlNameUtil.Instance.Name("ConnectorGraphicsInfo", "xpdl") + "[@ToolId='" + XPDLConstants.PM_TOOL_ID + "']";
             return SelectNodes(xpath, XpdlDocument.XpdlNamespaceManager);
         }
