@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 
 namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
 {
@@ -22,8 +23,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
         {
             // Written with one decimal place, so 12.345 becomes "12.3" and precision beyond that
             // is lost on save.
-            SetAttribute("XCoordinate", point.X.ToString("0.0"));
-            SetAttribute("YCoordinate", point.Y.ToString("0.0"));
+            SetAttribute("XCoordinate", point.X.ToString("0.0", CultureInfo.InvariantCulture));
+            SetAttribute("YCoordinate", point.Y.ToString("0.0", CultureInfo.InvariantCulture));
         }
 
 
@@ -37,10 +38,10 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             {
                 try
                 {
-                    // Parsing uses the current culture, while Init formats with it too; a file
-                    // written under another decimal separator may fall back to (0,0).
-                    float x = Convert.ToSingle(GetAttribute("XCoordinate"));
-                    float y = Convert.ToSingle(GetAttribute("YCoordinate"));
+                    // Parsing uses the invariant culture, as Init formats with it too, matching
+                    // the xsd:float lexical form.
+                    float x = Convert.ToSingle(GetAttribute("XCoordinate"), CultureInfo.InvariantCulture);
+                    float y = Convert.ToSingle(GetAttribute("YCoordinate"), CultureInfo.InvariantCulture);
                     return new PointF(x, y);
                 }
                 catch
