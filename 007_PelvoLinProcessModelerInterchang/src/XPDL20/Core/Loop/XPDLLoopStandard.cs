@@ -26,7 +26,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Loop
 			}
 			else
 			{
-				RemoveChildElement("LoopMaximum");
+				RemoveAttribute("LoopMaximum");
 			}
 			SetAttribute("TestTime",    bpmnActivity.GetAttributeByName("TestTime").GetStringAttributeValue());			
 		}
