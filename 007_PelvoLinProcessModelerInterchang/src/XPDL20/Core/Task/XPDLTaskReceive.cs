@@ -49,6 +49,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Task
         {
             Boolean ok = true;
             bpmnTask.GetAttributeByName("TaskType").SetStringAttributeValue("Receive");
+            bpmnTask.GetAttributeByName("Instantiate").SetBasicTypeAttributeValue(this.GetBoolAttribute("Instantiate"));
             XPDLUtil.Instance.ImportImplementation(this, bpmnTask.GetAttributeByNameIfConditionsFulfilled("Implementation"));
             ok &= this.MakeOrGetMessage().ImportTo(bpmnTask.GetAttributeByNameIfConditionsFulfilled("MessageRef"));
             return ok;
