@@ -120,7 +120,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 
 			// With no implementation elements recorded, an import activity whose id equals the
 			// external id is reused directly rather than cloned.
-			if (importChildActivities.Count == 0)
+			if (importChildActivities.Count == 0 && importWorkflowElement != null)
 			{
 				foreach (XPDLActivity activity in importWorkflowElement.MakeOrGetActivities())
 				{
@@ -182,6 +182,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 					{
 						childActivity.TransitionRestrictions.RemoveAll();
 					}
+
+					AppendChild(childActivity);
 				}
 			}
 			else
