@@ -368,13 +368,12 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         BPMNSubProcess subProcess = processConvertInfo.GetSubProcess(MakeOrGetBlockActivity().GetAttribute("ActivitySetId"));
         if (subProcess != null)
         {
-          ImportTo(subProcess as BPMNActivity, processConvertInfo.XpdlConverter.XpdlRelationUpdater);
-
           // A subprocess that has no element model yet is placed as it is. If it is already
           // placed, a new subprocess referring to it is created instead, so one activity set can
           // be used by several block activities.
           if (subProcess.ElementModel == null)
           {
+            ImportTo(subProcess as BPMNActivity, processConvertInfo.XpdlConverter.XpdlRelationUpdater);
             processConvertInfo.XpdlConverter.UpdateConvertedBpmnElement (containingPool, containingSubProcess,
               subProcess, this);
             processConvertInfo.RegisterSourceAndTargetActivity(this, subProcess);
@@ -382,6 +381,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
           else
           {
             BPMNSubProcess clonedSubProcess = BPMNElementFactory.GetInstance().CreateSubProcess();
+            ImportTo(clonedSubProcess as BPMNActivity, processConvertInfo.XpdlConverter.XpdlRelationUpdater);
             clonedSubProcess.SetSubProcessRef(subProcess);
             processConvertInfo.XpdlConverter.UpdateConvertedBpmnElement(containingPool, containingSubProcess,
               clonedSubProcess, this);
