@@ -422,10 +422,10 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
         public const string BASIC_TYPE_STRING = "STRING";
         public const string BASIC_TYPE_FLOAT = "FLOAT";
         /// <summary>
-        /// The stored text is "INTERER", and data types are written and matched with exactly this
+        /// The stored text is "INTEGER", and data types are written and matched with exactly this
         /// spelling.
         /// </summary>
-        public const string BASIC_TYPE_INTEGER = "INTERER";
+        public const string BASIC_TYPE_INTEGER = "INTEGER";
         public const string BASIC_TYPE_REFERENCE = "REFERENCE";
         public const string BASIC_TYPE_DATETIME = "DATETIME";
         public const string BASIC_TYPE_BOOLEAN = "BOOLEAN";
