@@ -21,9 +21,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core {
         InsertChildOrdered(dataType);
       } else {
         if (!dataType.Equals(DataType)) {
-          // RemoveAll drops every child and attribute, including Id, Name, InitialValue and
-          // Description, before the new type is inserted.
-          RemoveAll();
+          // Only the current DataType child is removed; Id, Name, InitialValue and
+          // Description are kept before the new type is inserted.
+          RemoveChild(DataType);
           InsertChildOrdered(dataType);
         }
       }
