@@ -319,9 +319,20 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 		//
 		public void RemoveChildElementsByName(String xpdlChildElementName)
 		{
-			foreach(XmlNode child in GetChildElements(xpdlChildElementName))
+			foreach(XmlNode child in ToNodeList(GetChildElements(xpdlChildElementName)))
 				RemoveChild(child);
 
+		}
+
+		//
+		// #ToNodeList
+		//
+		private static List<XmlNode> ToNodeList(XmlNodeList nodes)
+		{
+			List<XmlNode> result = new List<XmlNode>();
+			foreach(XmlNode node in nodes)
+				result.Add(node);
+			return result;
 		}
 
 		//
@@ -329,7 +340,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 		//
 		public void RemoveChildNodes(String xPath)
 		{
-			foreach(XmlNode child in SelectNodes(xPath,XpdlDocument.XpdlNamespaceManager))
+			foreach(XmlNode child in ToNodeList(SelectNodes(xPath,XpdlDocument.XpdlNamespaceManager)))
 				RemoveChild(child);
 		}
 
