@@ -169,17 +169,16 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
                     {
                         foreach (GraphicsInfo2D artifactGi in xpdlArtifact.PMGraphicsInfos)
                         {
-                            // Both rectangles get the same offset, half the width left and half
-                            // the height down, so overlap is compared from a shared reference
-                            // point; for a 200 by 100 shape at (300, 50) the rectangle starts at
-                            // (200, 100).
+                            // Each rectangle is moved half its width left and half its height
+                            // up, so its location becomes its top-left corner; for a 200 by 100
+                            // shape at (300, 50) the rectangle starts at (200, 0).
                             RectangleF poolRectangle = new RectangleF(poolGi.Location, poolGi.Size);
                             poolRectangle.Offset(-poolRectangle.Width / 2,
-                                poolRectangle.Height / 2);
+                                -poolRectangle.Height / 2);
                             RectangleF artifactRectangle = new RectangleF(artifactGi.Location,
                                 artifactGi.Size);
                             artifactRectangle.Offset(-artifactRectangle.Width / 2,
-                                artifactRectangle.Height / 2);
+                                -artifactRectangle.Height / 2);
                             if (poolGi.PageInfo.Equals(artifactGi.PageInfo) &&
                                 poolRectangle.IntersectsWith(artifactRectangle))
                                 return true;
