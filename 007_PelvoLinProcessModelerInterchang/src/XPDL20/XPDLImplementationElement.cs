@@ -489,6 +489,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20
                 if (xpdlTransition.ImplementationId == unassign.ImplementationId)
                 {
                     xpdlTransitions.Remove(xpdlTransition); 
+                    xpdlTransition.ImplementationId = string.Empty;
                 }
             }
         }
