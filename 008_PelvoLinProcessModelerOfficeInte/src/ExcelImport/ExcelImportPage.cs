@@ -444,8 +444,8 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 				bool fail = false;
 				// Duplicate names are resolved by appending k to the Excel shape's name until it
 				// is unique. This renames the shape in the workbook itself. With k = 1 and then 2,
-				// "Box" becomes "Box1" and then "Box12". A rename that throws retries with the
-				// next k.
+				// "Box" becomes "Box1" and then "Box12". A rename that throws ends the renaming;
+				// the shape then keeps its duplicate name.
 				while (shapeRegistry.Contains(ShapeId(excelShape)) || fail)
 				{
 					try 
@@ -456,12 +456,16 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 					catch (Exception e)
 					{
 						fail = true;
+						break;
 					}
 					k++;
 				}
 			}
 
-			shapeRegistry.Add(ShapeId(excelShape), excelImportShape);
+			if (!shapeRegistry.Contains(ShapeId(excelShape)))
+			{
+				shapeRegistry.Add(ShapeId(excelShape), excelImportShape);
+			}
 
 			AddOfficeImportShape(excelImportShape);
 
