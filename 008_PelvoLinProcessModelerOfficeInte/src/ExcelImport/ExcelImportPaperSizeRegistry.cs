@@ -30,7 +30,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 			paperSizeRegistry.Add(XlPaperSize.xlPaperA4Small, MakeFromMm(210,   297));   
 			paperSizeRegistry.Add(XlPaperSize.xlPaperA5, MakeFromMm(148,   210));   
 			paperSizeRegistry.Add(XlPaperSize.xlPaperB4, MakeFromMm(250,   354));   
-			paperSizeRegistry.Add(XlPaperSize.xlPaperB5, MakeFromMm(148,   210));   
+			paperSizeRegistry.Add(XlPaperSize.xlPaperB5, MakeFromMm(182,   257));   
 			paperSizeRegistry.Add(XlPaperSize.xlPaperEnvelope10, MakeFromInch(4.125f, 9.5f));   
 			paperSizeRegistry.Add(XlPaperSize.xlPaperEnvelope11, MakeFromInch(4.5f,  10.375f));   
 			paperSizeRegistry.Add(XlPaperSize.xlPaperEnvelope12, MakeFromInch(4.5f,  11));   
