@@ -55,7 +55,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
       Excel.Interior excelCellInterior = excelRange.Interior;
       // Pattern may come back as another type or DBNull, so it is type-checked before the cast; no
       // fill format is kept for an unpatterned cell.
-      if (excelCellInterior.Pattern is Excel.XlPattern && (Excel.XlPattern) excelCellInterior.Pattern != Excel.XlPattern.xlPatternNone)
+      if ((excelCellInterior.Pattern is int || excelCellInterior.Pattern is Excel.XlPattern) && (Excel.XlPattern) (int) excelCellInterior.Pattern != Excel.XlPattern.xlPatternNone)
         excelImportFillFormat = new ExcelImportFillFormat(excelCellInterior);
     }
 
