@@ -28,9 +28,8 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Util
     {
       CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
       Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-      // This line reads app before the null check below, so a null app with displayAlerts false
-      // throws here.
-      if (!displayAlerts )
+      // This line runs before the null check below, so it checks app itself before reading it.
+      if (!displayAlerts && app != null)
       {
         app.DisplayAlerts = false;
       }
