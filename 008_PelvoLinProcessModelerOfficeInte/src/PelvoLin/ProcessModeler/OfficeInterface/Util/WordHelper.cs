@@ -260,6 +260,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Util
                                 {
                                     return rngFromPrefix;
                                 }
+                                rngFromPrefix.End = range.End;
                             }
                         }
                     }
