@@ -19,7 +19,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
       horizontalFlip = powerPointShape.HorizontalFlip == Office.MsoTriState.msoTrue;
       verticalFlip = powerPointShape.VerticalFlip == Office.MsoTriState.msoTrue;
     }
-    public override OfficeImportMasterId OfficeImportMasterId { get {return new OfficeImportConnectorType(Office.MsoConnectorType.msoConnectorElbow);} }
+    public override OfficeImportMasterId OfficeImportMasterId { get {return new OfficeImportConnectorType(Office.MsoConnectorType.msoConnectorStraight);} }
     /// <summary>
     /// Without flips a line runs from the left top to the right bottom of its box; Y grows upward
     /// on the page, so the top is at Y + Height/2.
