@@ -325,15 +325,19 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
 					}
 					catch
 					{
-						// A rename that fails sets ignore, which forces another pass with the next
-						// suffix.
+						// A rename that fails sets ignore and ends the renaming; the shape then
+						// keeps its duplicate name.
 						ignore = true;
+						break;
 					}
 					addno++;
 				}
 			}
 			// The key is read again after any renaming, so it holds the new unique name.
-			shapeRegistry.Add(ShapeId(powerPointShape), powerPointImportShape);
+			if ( !shapeRegistry.Contains(ShapeId(powerPointShape)) )
+			{
+				shapeRegistry.Add(ShapeId(powerPointShape), powerPointImportShape);
+			}
 			AddOfficeImportShape(powerPointImportShape);
 		}
 
