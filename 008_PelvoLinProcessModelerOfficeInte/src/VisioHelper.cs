@@ -369,7 +369,8 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import
         /// <summary>
         /// Retries until the page accepts a name. On the error marked as "name exists", an
         /// underscore is prefixed: "Main", then "_Main", then "__Main". On any other error a
-        /// counter is appended to the name so far: "Main1", then "Main12".
+        /// counter is appended to the name so far: "Main1", then "Main12". After as many appends
+        /// as the document has pages, the page keeps its current name.
         /// </summary>
         public void SetPageName(Microsoft.Office.Interop.Visio.IVPage page, string name)
         {
@@ -392,6 +393,7 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import
                     }
                     else // other error
                     {
+                        if (i > page.Document.Pages.Count) return; // keep the current page name
                         testName = testName + i.ToString();
                         i++;
                     }
