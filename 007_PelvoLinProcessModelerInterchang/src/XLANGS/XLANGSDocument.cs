@@ -65,10 +65,16 @@ namespace PelvoLin.ProcessModeler.Interchange.XLANGS {
 		                 string preXmlData, string postXmlData)
 		{
 			// Nodes for preXmlData and postXmlData -----------------------
-			this.InsertBefore(CreateXmlDeclaration("1.0", encoding.WebName, null),this.DocumentElement);
-			// Both nodes are inserted before the root on every call, so saving the same instance
-			// twice adds a second declaration and comment.
-			this.InsertBefore(CreateComment(Constants.XML_COMMENT),this.DocumentElement);
+			// Both nodes are inserted before the root only once; saving the same instance again
+			// sets the encoding of the declaration already there.
+			XmlDeclaration existingDeclaration = this.FirstChild as XmlDeclaration;
+			if (existingDeclaration != null)
+				existingDeclaration.Encoding = encoding.WebName;
+			else
+			{
+				this.InsertBefore(CreateXmlDeclaration("1.0", encoding.WebName, null),this.DocumentElement);
+				this.InsertBefore(CreateComment(Constants.XML_COMMENT),this.DocumentElement);
+			}
 		
 			// save
 			StreamWriter outFile = new StreamWriter(filename, false, encoding);
