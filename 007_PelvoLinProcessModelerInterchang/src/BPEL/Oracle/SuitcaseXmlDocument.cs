@@ -12,10 +12,15 @@ namespace PelvoLin.ProcessModeler.Interchange.BPEL.Oracle
         }
 
 		public void Save(string filename, Encoding encoding) {
-			// The declaration and comment go in at save time, so saving the same document twice
-			// would insert them twice.
-			InsertBefore(CreateXmlDeclaration("1.0", encoding.WebName, null), DocumentElement);
-            InsertBefore(CreateComment(Constants.XML_COMMENT), DocumentElement);
+			// The declaration and comment go in at the first save; saving the same document again
+			// sets the encoding of the declaration already there.
+			XmlDeclaration existingDeclaration = FirstChild as XmlDeclaration;
+			if (existingDeclaration != null)
+				existingDeclaration.Encoding = encoding.WebName;
+			else {
+				InsertBefore(CreateXmlDeclaration("1.0", encoding.WebName, null), DocumentElement);
+				InsertBefore(CreateComment(Constants.XML_COMMENT), DocumentElement);
+			}
 			// The writer overwrites the file and uses the same encoding named in the declaration,
 			// keeping the two consistent.
 			StreamWriter sw = new StreamWriter(filename, false, encoding);
