@@ -174,8 +174,11 @@ namespace PelvoLin.ProcessModeler.Addin.Util
             if (hasChanged)
             {
                 nameAttr.SetStringAttributeValue(textBoxName.Text);
-                conditionTypeAttr.SetStringAttributeValue(
-                    ((ConditionType)comboBoxConditionType.SelectedItem).Name);
+                if (comboBoxConditionType.SelectedItem != null)
+                {
+                    conditionTypeAttr.SetStringAttributeValue(
+                        ((ConditionType)comboBoxConditionType.SelectedItem).Name);
+                }
                 if (expressionAttr != null)
                 {
                     expressionAttr.SetStringAttributeValue(textBoxExpression.Text);
