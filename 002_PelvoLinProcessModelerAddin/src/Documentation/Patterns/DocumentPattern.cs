@@ -52,6 +52,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
         private SortCriteria[] sort = new SortCriteria[0];
 
         private int outlineLevel = 1;
+        private static readonly Random bookmarkRandom = new Random();
         
         public enum ParameterKeys { type, description, recursive, elementfilter, sort, 
                                     onlyvisible, onlynumbered, tableautofit, 
@@ -1077,7 +1078,7 @@ namespace PelvoLin.ProcessModeler.Addin.Documentation.Patterns
             }
 
             object r = WordRange.Duplicate;
-            WordDocument.Bookmarks.Add("pm20_" + new Random().Next().ToString(), ref r);
+            WordDocument.Bookmarks.Add("pm20_" + bookmarkRandom.Next().ToString(), ref r);
 
             return true;
         }
