@@ -63,6 +63,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Explorer
 
 						if (item.DocumentId == int.MaxValue)
 						{
+							// A folder cannot be copied into its own subtree.
+							if (item.FolderId != this.targetFolder.FolderId && this.targetFolder.HasAncestor(item.FolderId))
+							{
+								this.successful = false;
+								continue;
+							}
+
 							Hashtable documents = new Hashtable();
 							FolderData folderData = FolderData.GetFolder(item.FolderId);
 							progress.SetInfo(progressText.Replace("{0}", folderData.FullName));

@@ -118,6 +118,21 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void FolderPastedOntoItsOwnSubfolderIsNotCopiedIntoItself()
+		{
+			FolderData parent = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)new Folder().GetRootFolderData(), "Orders " + Guid.NewGuid()));
+			FolderData child = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)parent, "Open orders"));
+			string copied = new ExplorerTransportItemCollection(false, new ExplorerTransportItem(parent.FolderId)).ToString();
+
+			// the explorer's Paste and Paste unique copy of the copied folder on its subfolder, behind
+			// their permission checks
+			Assert.Empty(CloseMessageBoxes(() => ExplorerTransportItemCollection.MakeFromStringAndPasteTo(copied, new TransportTargetFolder(child.FolderId, null))));
+			Assert.Empty(CloseMessageBoxes(() => ExplorerTransportItemCollection.MakeFromStringAndPasteUniqueCopyTo(copied, new TransportTargetFolder(child.FolderId, null))));
+
+			Assert.Empty(new Folder().GetChildFolderDatas(child.FolderId));
+		}
+
+		[Fact]
 		public void ProcessDocumentSavedToTheRepositoryOpensAgainWithItsShapes()
 		{
 			WithAddin(application =>
