@@ -26,6 +26,14 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             {
                 RemoveChild(xpdlNodeGraphicsInfo);
             }
+            if (XpdlDocument.VanillaCoordinateInfo)
+            {
+                RemoveChildNodes("child::" + XmlNameUtil.Instance.Name(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, XPDLConstants.PREFIX_XPDL) + "[not(@ToolId) or @ToolId='']");
+            }
+            if (XpdlDocument.FujitsuSupport)
+            {
+                RemoveChildNodes("child::" + XmlNameUtil.Instance.Name(XPDLConstants.ELEMENT_NODE_GRAPHICS_INFO, XPDLConstants.PREFIX_XPDL) + "[@ToolId='" + XPDLConstants.FUJITSU_TOOL_ID + "']");
+            }
 
             // create new xpdlNodeGraphicsInfos
             foreach (PMShape pmShape in pmShapes)
