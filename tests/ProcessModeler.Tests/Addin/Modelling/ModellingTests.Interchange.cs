@@ -3,12 +3,15 @@
 // "Order handling" whose flow objects are glued in a row.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
+using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Addin.Validation;
@@ -303,6 +306,40 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			}
 			finally
 			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void AnXpdl20FileDrawnUnderADecimalCommaKeepsPlacesSizesAndAReceiveTasksInstantiate()
+		{
+			string file = SavedFile() + ".xpdl";
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order");
+					ShapeMenu(session, shapes[2], null, "pm.menuentry.task.tasktype", "pm.menuentry.task.tasktype.receive");
+					session.Select(shapes[2]);
+					TypeInAttributeExplorer(session, "attributeGridElement", "Instantiate", "True");
+					session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", "XPDL 2.0", file));
+
+					// A user whose decimal separator is a comma draws the file: BPMN menu, "Import".
+					Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+					session.Click(4002, dialog => ChooseFormatOrFile(dialog, "importComboBox", "XPDL 2.0", file));
+					Shape task = session.Application.ActivePage.Shapes.Cast<Shape>().Single(shape => shape.Text == "Check order");
+					Assert.Equal(X(shapes[2]), X(task), 2);
+					Shape pool = session.Application.ActivePage.Shapes.Cast<Shape>().Single(shape => shape.Text == "Order handling");
+					Assert.Equal(shapes[0].get_CellsU("Width").ResultIU, pool.get_CellsU("Width").ResultIU, 2);
+					BPMNElement receive = VisibleVisioDocument.GetInstance(session.Application.ActiveDocument, false).ElementModel
+						.GetElementByShapeId(task.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID));
+					Assert.True(receive.GetAttributeByName("Instantiate").GetBoolAttributeValue());
+				}
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
 				File.Delete(file);
 			}
 		}

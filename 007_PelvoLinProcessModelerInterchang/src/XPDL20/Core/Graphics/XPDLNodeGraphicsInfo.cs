@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.FlowObject;
@@ -48,8 +49,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
             }
 
             // Sizes are written with one decimal place, for example 40 becomes "40.0".
-            SetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT, bounds.Size.Height.ToString("0.0"));
-            SetAttribute(XPDLConstants.ATTRIBUTE_WIDTH, bounds.Size.Width.ToString("0.0"));
+            SetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT, bounds.Size.Height.ToString("0.0", CultureInfo.InvariantCulture));
+            SetAttribute(XPDLConstants.ATTRIBUTE_WIDTH, bounds.Size.Width.ToString("0.0", CultureInfo.InvariantCulture));
             SetAttribute(XPDLConstants.ATTRIBUTE_SHAPE, pmShape2D.Element.Name);
 
             // A new Coordinates child is added on each call, so a node gets it only once, at
@@ -80,8 +81,8 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core.Graphics
                 // exception.
                 try
                 {
-                    float width = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_WIDTH));
-                    float height = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT));
+                    float width = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_WIDTH), CultureInfo.InvariantCulture);
+                    float height = Convert.ToSingle(GetAttribute(XPDLConstants.ATTRIBUTE_HEIGHT), CultureInfo.InvariantCulture);
                     return new SizeF(width, height);
                 }
                 catch
