@@ -99,7 +99,7 @@ namespace PelvoLin.ProcessModeler.Database.Transport
 
         /// <summary>
         /// Copies an attribute into another document: values come from sourceAttribute, links from
-        /// the arguments; the parent link and value_list are always cleared rather than copied.
+        /// the arguments; the parent link is cleared rather than copied.
         /// </summary>
         public TAttributeHi(DocumentData targetDocument, ElementData elementReference, ElementData rootElement, AttributeData sourceAttribute)
         {
@@ -118,7 +118,7 @@ namespace PelvoLin.ProcessModeler.Database.Transport
             value_date = sourceAttribute.ValueDate;
             value_boolean = sourceAttribute.ValueBoolean;
             value_float = sourceAttribute.ValueFloat;
-            value_list = null;
+            value_list = sourceAttribute.ValueList;
         }
 
         #region ITable Members

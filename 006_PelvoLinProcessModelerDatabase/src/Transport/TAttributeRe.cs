@@ -147,7 +147,7 @@ namespace PelvoLin.ProcessModeler.Database.Transport
             this.value_date = sourceAttribute.ValueDate;
             this.value_boolean = sourceAttribute.ValueBoolean;
             this.value_float = sourceAttribute.ValueFloat;
-            this.value_list = null;
+            this.value_list = sourceAttribute.ValueList;
         }
         #endregion
 
