@@ -215,9 +215,10 @@ namespace PelvoLin.ProcessModeler.Database.Transport
 					elementRef = (ElementData) savedElements[ attribute.LnElementReference.Guid ];
 				if(attribute.LnRootElement != null)
 					rootElement = (ElementData) savedElements[ attribute.LnRootElement.Guid ];
-				// Looked up by this attribute's own id, so a parent is found only if it has
-				// already been copied; otherwise it is null.
-				superAttribute = (AttributeData) savedAttributes[ attribute.AttributeId ];
+				// Looked up by the parent's id, so a parent is found only if it has already been
+				// copied; otherwise it is null.
+				if(attribute.LnParent != null)
+					superAttribute = (AttributeData) savedAttributes[ attribute.LnParent.AttributeId ];
 
 				AttributeData tempAttribute = new TAttributeHi( this, elementRef, rootElement, superAttribute, attribute.Category
 				                                                , attribute.Name, attribute.Type, attribute.Format, attribute.ValueGuid, attribute.ValueType, attribute.ValueString

@@ -80,9 +80,11 @@ namespace PelvoLin.ProcessModeler.Database.Transport
 				{
 					rootElement = (ElementData)savedElements[sourceAttribute.LnRootElement.Guid];
 				}
-				// The parent is looked up by the source's own AttributeId before that id is added,
-				// so this lookup finds nothing unless an earlier attribute shared the id.
-				AttributeData parent = (AttributeData)savedAttributes[sourceAttribute.AttributeId];
+				AttributeData parent = null;
+				if (sourceAttribute.LnParent != null)
+				{
+					parent = (AttributeData)savedAttributes[sourceAttribute.LnParent.AttributeId];
+				}
 
 				AttributeData localAttribute = new TAttributeRe( this, refElement, rootElement, parent, sourceAttribute.Category, sourceAttribute.Name, sourceAttribute.Type, sourceAttribute.Format, sourceAttribute.ValueGuid,
 					sourceAttribute.ValueType, sourceAttribute.ValueString, sourceAttribute.ValueInteger, sourceAttribute.ValueDate, sourceAttribute.ValueBoolean, sourceAttribute.ValueFloat, sourceAttribute.ValueList);

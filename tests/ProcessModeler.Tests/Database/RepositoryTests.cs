@@ -138,6 +138,45 @@ namespace ProcessModeler.Tests.Database
 		}
 
 		[Fact]
+		public void CopiesOfADocumentKeepItsAttributeHierarchy()
+		{
+			DocumentData document = SaveNewDocument(NewFolder(), true);
+			XmlOutputQuery output = new XmlOutputQuery();
+			DBAccess.Instance.BeginGlobalOperation();
+			TElement task = output.SaveElementToDatabaseQuery(document, "Check order", "Task", true, Guid.NewGuid().ToString());
+			TAttribute properties = output.InsertAttributeToDatabaseQuery(document, null, task, null, (int)XmlOutputQuery.Category.ElementBPMN,
+				"Properties", "String", string.Empty, null, (int)XmlOutputQuery.ValueType.String, string.Empty, true,
+				int.MaxValue, DateTime.MaxValue, 0, decimal.MaxValue, int.MaxValue);
+			output.InsertAttributeToDatabaseQuery(document, null, task, properties, (int)XmlOutputQuery.Category.ElementBPMN,
+				"Priority", "String", string.Empty, null, (int)XmlOutputQuery.ValueType.String, "High", true,
+				int.MaxValue, DateTime.MaxValue, 0, decimal.MaxValue, 2);
+			Commit();
+
+			// A save with a new revision copies the stored revision into the history.
+			DocumentData second = DocumentData.LoadFromDB(document.DocumentId);
+			DBAccess.Instance.BeginGlobalOperation();
+			second.SaveFileToRepository(true);
+			Commit();
+			AssertPriorityUnderProperties(Assert.Single(DocumentData.LoadFromDB(document.DocumentId).HistoryDocuments.Cast<DocumentData>()));
+
+			// As a new head takes the relations of another revision.
+			DocumentData head = SaveNewDocument(NewFolder(), false);
+			DBAccess.Instance.BeginGlobalOperation();
+			head.RemoveElementRelation();
+			output.CopyXmlRelationQuery(DocumentData.LoadFromDB(document.DocumentId), head);
+			Commit();
+			AssertPriorityUnderProperties(DocumentData.LoadFromDB(head.DocumentId));
+		}
+
+		private static void AssertPriorityUnderProperties(DocumentData copy)
+		{
+			AttributeData[] attributes = copy.Attributes.Cast<AttributeData>().ToArray();
+			AttributeData priority = attributes.Single(a => a.Name == "Priority");
+			Assert.Equal(attributes.Single(a => a.Name == "Properties").AttributeId, priority.LnParent.AttributeId);
+			Assert.Equal(2, priority.ValueList);
+		}
+
+		[Fact]
 		public void InsertWithoutRepositoryLicenceIsRefused()
 		{
 			DocumentData document = DocumentData.CreateEmptyDocumentData();
