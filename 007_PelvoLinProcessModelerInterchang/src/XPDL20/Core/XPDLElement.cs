@@ -381,7 +381,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 		{
 			return SelectSingleElement
 				("child::" + 
-				XmlNameUtil.Instance.Name(xpdlChildElementName, "xpdl") + "[@Name='" + name + "']");
+				XmlNameUtil.Instance.Name(xpdlChildElementName, "xpdl") + "[@Name=" + XPDL.Core.XPDLElement.XPathLiteral(name) + "]");
 		}
 
 		//
