@@ -174,9 +174,15 @@ namespace PelvoLin.ProcessModeler.Addin.Util
             if (hasChanged)
             {
                 nameAttr.SetStringAttributeValue(textBoxName.Text);
-                conditionTypeAttr.SetStringAttributeValue(
-                    ((ConditionType)comboBoxConditionType.SelectedItem).Name);
-                expressionAttr.SetStringAttributeValue(textBoxExpression.Text);
+                if (comboBoxConditionType.SelectedItem != null)
+                {
+                    conditionTypeAttr.SetStringAttributeValue(
+                        ((ConditionType)comboBoxConditionType.SelectedItem).Name);
+                }
+                if (expressionAttr != null)
+                {
+                    expressionAttr.SetStringAttributeValue(textBoxExpression.Text);
+                }
             }
         }
 
@@ -194,7 +200,8 @@ namespace PelvoLin.ProcessModeler.Addin.Util
 
         private void UpdateControls()
         {
-            if (((ConditionType)comboBoxConditionType.SelectedItem).IsExpressionCondition)
+            if (comboBoxConditionType.SelectedItem != null &&
+                ((ConditionType)comboBoxConditionType.SelectedItem).IsExpressionCondition)
             {
                 textBoxExpression.Visible = true;
             }

@@ -118,6 +118,21 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void FolderPastedOntoItsOwnSubfolderIsNotCopiedIntoItself()
+		{
+			FolderData parent = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)new Folder().GetRootFolderData(), "Orders " + Guid.NewGuid()));
+			FolderData child = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)parent, "Open orders"));
+			string copied = new ExplorerTransportItemCollection(false, new ExplorerTransportItem(parent.FolderId)).ToString();
+
+			// the explorer's Paste and Paste unique copy of the copied folder on its subfolder, behind
+			// their permission checks
+			Assert.Empty(CloseMessageBoxes(() => ExplorerTransportItemCollection.MakeFromStringAndPasteTo(copied, new TransportTargetFolder(child.FolderId, null))));
+			Assert.Empty(CloseMessageBoxes(() => ExplorerTransportItemCollection.MakeFromStringAndPasteUniqueCopyTo(copied, new TransportTargetFolder(child.FolderId, null))));
+
+			Assert.Empty(new Folder().GetChildFolderDatas(child.FolderId));
+		}
+
+		[Fact]
 		public void ProcessDocumentSavedToTheRepositoryOpensAgainWithItsShapes()
 		{
 			WithAddin(application =>
@@ -144,6 +159,39 @@ namespace ProcessModeler.Tests.Addin.Repository
 				// the add-in's open handler takes over the link to the repository document
 				Assert.Equal(saved.DocumentData.DocumentId, RepositoryDocument.Get(opened).FolderDocumentData.DocumentData.DocumentId);
 			});
+		}
+
+		[Fact]
+		public void CopyOfAProcessSavedAsANewDocumentGetsAnIdOfItsOwn()
+		{
+			bool createNew = PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument;
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".vsd");
+			try
+			{
+				WithAddin(application =>
+				{
+					// a process kept on disk too, then saved to the repository
+					VisioDocument drawing = NewProcess(application, "Check order");
+					drawing.SaveAs(file);
+					SaveThroughTheMenu(true);
+					string first = RepositoryDocument.Get(drawing).FolderDocumentData.DocumentData.Guid;
+					Answering(() => { drawing.Close(); return 0; });
+
+					// the copy on disk saved through the menu, where the repository always makes a new document
+					PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument = true;
+					VisioDocument copy = Answering(() => application.Documents.Open(file));
+					Idle();
+					SaveThroughTheMenu(true);
+
+					Assert.NotEqual(first, RepositoryDocument.Get(copy).FolderDocumentData.DocumentData.Guid);
+					Assert.Single(new Document().GetHeadDocumentDatasByGuid(first).Cast<object>());
+				});
+			}
+			finally
+			{
+				PelvoLin.ProcessModeler.Database.Configuration.Configuration.AlwaysCreateNewDocument = createNew;
+				File.Delete(file);
+			}
 		}
 
 		[Fact]
@@ -570,8 +618,8 @@ namespace ProcessModeler.Tests.Addin.Repository
 				return true;
 			});
 			TransactionManager.Instance.TransactionAdded -= added;
-			// the job ends with its worker: the transaction leaves the list first, then the worker resets
-			// the monitor and rebuilds the document's menus and attribute explorer
+			// the job ends with its worker; its completion, on this thread, takes the transaction off the
+			// list, resets the monitor and rebuilds the document's menus and attribute explorer
 			DateTime end = DateTime.Now.AddSeconds(30);
 			while (save.IsBusy && DateTime.Now < end)
 			{
