@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace WindowsApplication1
+namespace PelvoLin.ProcessModeler.Addin
 {
 	public partial class MenuContent : UserControl
 	{

@@ -1,4 +1,4 @@
-namespace WindowsApplication1
+namespace PelvoLin.ProcessModeler.Addin
 {
     using System;
     using System.Drawing;
