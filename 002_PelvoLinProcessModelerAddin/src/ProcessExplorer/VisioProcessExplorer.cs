@@ -54,14 +54,6 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
 		[DllImport("user32.dll")]
 		protected static extern int GetWindowLong( IntPtr hWnd, int nIndex ); 
 
-		[DllImport("user32.dll", EntryPoint = "SetWindowLong")]
-		private static extern int SetWindowLong32( IntPtr hWnd, int nIndex, int dwNewLong );
-
-		protected static int SetWindowLong( IntPtr hWnd, int nIndex, long dwNewLong )
-		{
-			return SetWindowLong32(hWnd, nIndex, unchecked((int)dwNewLong));
-		}
-
 		[DllImport("user32")]
 		public extern static int FindWindow(string lpClassName,string lpWindowName); 
 
@@ -196,7 +188,7 @@ namespace PelvoLin.ProcessModeler.Addin.ProcessExplorer
 						// an embedded child of the Visio window, not a separate top-level window.
 						try
 						{
-							SetWindowLong(hWndChild, GWL_STYLE, (WS_CHILD | WS_VISIBLE)); // Make ToolWindow child of Visio Window
+							Common.Util.WinuserHelper.SetWindowLong(hWndChild, GWL_STYLE, (WS_CHILD | WS_VISIBLE)); // Make ToolWindow child of Visio Window
 										
 							// Attach our ToolWindow/TaskPane to Visio Window
 							SetParent(hWndChild, hWndParent );

@@ -31,12 +31,6 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 		[DllImportAttribute("user32.dll")]
 		protected static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
-		[DllImportAttribute("user32.dll")]
-		protected static extern int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
-
-		[DllImportAttribute("user32.dll", EntryPoint = "SetWindowLong")]
-		private static extern int SetWindowLongInt(IntPtr hWnd, int nIndex, int dwNewLong);
-
 		[DllImport("user32", EntryPoint = "FindWindow")]
 		public static extern int FindWindow(string lpClassName, string lpWindowName);
 
@@ -141,7 +135,7 @@ namespace PelvoLin.ProcessModeler.Addin.Simulation
 							{
 								// The form must become a child window before SetParent, otherwise it
 								// keeps its top-level frame inside the docked window.
-								VisioSimulator.SetWindowLongInt(child, GWL_STYLE, (int)(WS_CHILD | WS_VISIBLE));
+								Common.Util.WinuserHelper.SetWindowLong(child, GWL_STYLE, WS_CHILD | WS_VISIBLE);
 								VisioSimulator.SetParent(child, parent);
 								// Moving once with a size one pixel smaller and then to the full size
 								// forces a real size change, so the embedded form relayouts and

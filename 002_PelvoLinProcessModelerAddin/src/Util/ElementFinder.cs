@@ -33,12 +33,6 @@ namespace PelvoLin.ProcessModeler.Addin.Util
         [DllImport("user32.dll")]
         protected static extern int GetWindowLong(IntPtr hWnd, int nIndex);
 
-        [DllImport("user32.dll")]
-        protected static extern int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
-
-        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
-        private static extern int SetWindowLongInt(IntPtr hWnd, int nIndex, int dwNewLong);
-
         [DllImport("user32")]
         public static extern int FindWindow(string lpClassName, string lpWindowName);
 
@@ -157,7 +151,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                             // keeps its top-level frame inside the editor pane.
                             try
                             {
-                                SetWindowLongInt(hwnd, GWL_STYLE, (int)(WS_CHILD | WS_VISIBLE));
+                                Common.Util.WinuserHelper.SetWindowLong(hwnd, GWL_STYLE, WS_CHILD | WS_VISIBLE);
                                 SetParent(hwnd, handle);
                                 // Moving first to a size one pixel smaller, then to the real size,
                                 // makes the size actually change so the form lays itself out again.

@@ -34,10 +34,6 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
 
     [DllImport("user32.dll")]
     protected static extern int GetWindowLong(IntPtr hWnd, int nIndex);
-    [DllImport("user32.dll")]
-    protected static extern int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
-    [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
-    private static extern int SetWindowLongInt(IntPtr hWnd, int nIndex, int dwNewLong);
     [DllImport("user32")]
     public static extern int FindWindow(string lpClassName, string lpWindowName);
 
@@ -118,7 +114,7 @@ namespace PelvoLin.ProcessModeler.Addin.Validation
               // anchor bar instead of as a separate top-level window.
               try
               {
-                SetWindowLongInt(viewHandle, GWL_STYLE, (int)(WS_VISIBLE | WS_CHILD));
+                Common.Util.WinuserHelper.SetWindowLong(viewHandle, GWL_STYLE, WS_VISIBLE | WS_CHILD);
                 SetParent(viewHandle, hwnd);
                 // The initial size is a fixed 100 by 100 in the parent's coordinates, placed at its
                 // top-left corner.
