@@ -330,7 +330,8 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
       /**
        * Get an element type where all attributes defined at the base
        * element types are defined. In order to do so, attributes are 
-       * added and overwritten if a base element defines seme attributes already.
+       * added from the base element types, except those that the element or a nearer base
+       * element type redefines under the same simple name.
        * 
        * @param name The name of the element type to be retrieved 
        *    and completely extended.
@@ -357,12 +358,20 @@ namespace PelvoLin.ProcessModeler.BPMNSpecification {
                   baseType.RemoveBaseCondition();
             }
 
+            int n = 0;
             for(int i = 0; i < tmp.GetAttributeCount(); i++){
-               // Inserted at position i, so the base attributes come first and in their own order,
-               // ahead of the element's own attributes. Each further base level is inserted in
-               // front again, so the attributes of the deepest base end up first.
-               element.InsertAttributeAt(tmp.GetAttributeAt(i), i);
-               SpecAttribute at = element.GetAttributeAt(i);
+               // An attribute of the same simple name that the element or a nearer base defines
+               // redefines the base's, which is then not inserted; the base condition applies to
+               // the one that stands. One found under the base's own qualified name was inserted
+               // just before (an attribute listed several times) and is no redefinition.
+               SpecAttribute at = element.GetAttribute(tmp.GetAttributeAt(i).GetSimpleName().Value);
+               if(at == null || at.GetName().Value == tmp.GetAttributeAt(i).GetName().Value){
+                  // Inserted at position n, so the base attributes come first and in their own
+                  // order, ahead of the element's own attributes. Each further base level is
+                  // inserted in front again, so the attributes of the deepest base end up first.
+                  element.InsertAttributeAt(tmp.GetAttributeAt(i), n);
+                  at = element.GetAttributeAt(n++);
+               }
                // When no condition is present, condName is "", so only an attribute whose simple
                // name is empty would match.
                if(at.GetSimpleName().Value == condName){

@@ -35,6 +35,41 @@ namespace ProcessModeler.Tests.BPMNSpecification
 		}
 
 		[Fact]
+		public void AnAttributeRedefinedByTheElementStandsOnceInPlaceOfTheBaseOne()
+		{
+			SpecBpmn spec = new BPMNSpecificationDoc().LoadFromBPMN11();
+			SpecElementType own = spec.GetTypes().GetElementType(Constants.BPMN_TASK);
+			// Task redefines Documentation of BPMNElement, and ActivityType of Activity, which
+			// Task's base condition fixes to Task.
+			foreach (string[] redefined in new[] { new[] { Constants.BPMN_BPMNELEMENT_DOCUMENTATION, "See the manual" }, new[] { Constants.BPMN_ACTIVITY_ACTIVITYTYPE, "Sub-Process" } })
+			{
+				SpecAttribute attribute = new SpecAttribute();
+				attribute.AddName(new SchemaString(redefined[0]));
+				attribute.AddDefaultValue(new SchemaString(redefined[1]));
+				own.AddAttribute(attribute);
+			}
+
+			SpecElementType task = spec.GetExtendedElementType(Constants.BPMN_TASK);
+
+			int documentation = 0, activityType = 0, loopCounter = 0;
+			for (int i = 0; i < task.GetAttributeCount(); i++)
+			{
+				string name = task.GetAttributeAt(i).GetSimpleName().Value;
+				documentation += name == Constants.BPMN_BPMNELEMENT_DOCUMENTATION ? 1 : 0;
+				activityType += name == Constants.BPMN_ACTIVITY_ACTIVITYTYPE ? 1 : 0;
+				loopCounter += name == Constants.BPMN_ACTIVITY_LOOPCOUNTER_STANDARD ? 1 : 0;
+			}
+			Assert.Equal(1, documentation);
+			Assert.Equal("See the manual", task.GetAttribute(Constants.BPMN_BPMNELEMENT_DOCUMENTATION).GetDefaultValue().Value);
+			Assert.Equal(1, activityType);
+			Assert.Equal("Task.ActivityType", task.GetAttribute(Constants.BPMN_ACTIVITY_ACTIVITYTYPE).GetName().Value);
+			Assert.Equal(Constants.BPMN_ACTIVITY_ACTIVITYTYPE_TASK, task.GetAttribute(Constants.BPMN_ACTIVITY_ACTIVITYTYPE).GetDefaultValue().Value);
+			Assert.Equal(1, task.GetAttribute(Constants.BPMN_ACTIVITY_ACTIVITYTYPE).GetAllowedValueCount());
+			// Activity lists LoopCounter twice, under two conditions: both stay.
+			Assert.Equal(2, loopCounter);
+		}
+
+		[Fact]
 		public void EveryElementTypeWithABaseResolvesItsBaseChain()
 		{
 			SpecBpmn spec = new BPMNSpecificationDoc().LoadFromBPMN11();
