@@ -112,8 +112,9 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.ExcelImport
 
 			if (progress.UserCanceled)
 			{
-				// Cancellation is signalled by throwing, so it takes the same catch path as a
-				// failure and leaves fileName null.
+				// Cancellation is signalled by throwing; this throw, before the try, goes to the
+				// progress form, so fileName is nulled here as the catch path does.
+				fileName = null;
 				throw new Exception(progress.CancelText);
 			}
 

@@ -113,10 +113,13 @@ namespace PelvoLin.ProcessModeler.OfficeInterface.Import.PowerPointImport
 		public void DoImport(Common.BackgroundProgress.AdvancedProgessForm progress)
 		{
 			progress.SetProgress();
-			// Cancelling is reported as an exception, so the catch block below shows and logs it
-			// like an error.
+			// Cancelling is reported as an exception; this one, before the try, goes to the progress
+			// form, which logs it, so fileName is nulled here as the catch block below does.
 			if(progress.UserCanceled)
+			{
+				fileName = null;
 				throw new Exception(progress.CancelText);
+			}
 
 			// Das Powerpoint Object
 			Interop.PowerPoint.Application powerPointApplication = null;

@@ -98,6 +98,19 @@ namespace ProcessModeler.Tests.OfficeImport
 				Connections(page));
 		}
 
+		[Fact]
+		public void ImportCancelledAsSoonAsItsProgressDialogShowsGivesNoFile()
+		{
+			string pptx = Path.Combine(folder, "slides.pptx");
+			WritePresentation(pptx, "Order process", Box(2, "Start", 20, 40, "Order received", "p"));
+			string xlsx = Path.Combine(folder, "process.xlsx");
+			WriteWorkbook(xlsx, "", Box(2, "Order", 20, 40, "Order received"));
+
+			Assert.Null(Import(() => CancelAtOnce(() => new PowerPointImportDocument(true, pptx, null, true).Import()), 0));
+			Assert.Null(Import(() => CancelAtOnce(() => new ExcelImportDocument(true, xlsx, 0, null, true).Import()), 0));
+			Assert.Empty(Directory.GetFiles(folder, "*.vsd"));
+		}
+
 		/// <summary>Runs the import and closes each message box that it shows, which must be as many as expected.</summary>
 		private static string Import(Func<string> import, int expectedMessages)
 		{
@@ -105,6 +118,28 @@ namespace ProcessModeler.Tests.OfficeImport
 			List<string> messages = CloseMessageBoxes(() => path = import());
 			Assert.True(expectedMessages == messages.Count, "The import showed: " + string.Join(" | ", messages));
 			return path;
+		}
+
+		/// <summary>
+		/// Runs the import with a click on the progress dialog's Cancel waiting in the queue: the dialog's
+		/// job runs as soon as it shows, and its first pump handles the click.
+		/// </summary>
+		private static string CancelAtOnce(Func<string> import)
+		{
+			bool clicked = false;
+			using (Control queue = new Control())
+			{
+				queue.CreateControl();
+				queue.BeginInvoke(new MethodInvoker(() =>
+				{
+					Form progress = System.Windows.Forms.Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "AdvancedProgessForm" && f.Visible);
+					((Button)progress.Controls["cancelButton"]).PerformClick();
+					clicked = true;
+				}));
+				string path = import();
+				Assert.True(clicked, "The progress dialog was not there to be cancelled");
+				return path;
+			}
 		}
 
 		/// <summary>
