@@ -62,9 +62,9 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
 
         public void SetUserView(UserView newUserView)
         {
-            // This replaces the shared instance with an empty one. Callers holding the old
+            // This replaces the shared instance with the given one. Callers holding the old
             // reference keep their old state.
-            instance = new UserView();
+            instance = newUserView;
         }
 
         #region Hashtables und hasChanged

@@ -13,6 +13,8 @@ using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
+using PelvoLin.ProcessModeler.Core.Validation;
+using PelvoLin.ProcessModeler.Core.Validation.Violations;
 using Xunit;
 using Application = Microsoft.Office.Interop.Visio.Application;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
@@ -329,6 +331,54 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		private static IEnumerable<Control> Descendants(Control control)
 		{
 			return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
+		}
+
+		/// <summary>Options > Attributes page > Open...: the user picks the template file; the dialog then gets OK.</summary>
+		private static void ChooseTemplate(Session session, string file)
+		{
+			session.Click(2011, dialog =>
+			{
+				if (dialog is PreferencesForm)
+					dialog.BeginInvoke((MethodInvoker)Page<Button>(dialog, "attributesPrefControl", "buttonOpen").PerformClick);
+				else if (dialog.Text == "Open")
+				{
+					FolderListed(dialog);
+					dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					dialog.Controls.Cast<Control>().SelectMany(Descendants).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+				}
+			});
+		}
+
+		private const string UserSeverity = "<validations><validation number=\"BPMN_FLOW_OBJECT_NO_INCOMING_FLOW\">Warning</validation></validations>";
+
+		[Fact]
+		public void TheSeverityThatTheUsersTemplateGivesAViolationHoldsAfterPropagatingTheAttributes()
+		{
+			string template = Preferences.Instance.GetString(Preferences.EntryId.UserTemplateFile);
+			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "template-" + Guid.NewGuid().ToString("N") + ".atx");
+			System.IO.File.WriteAllText(file, "<template version=\"5.0.1200\" bpmn-version=\"1.1\"><user />" + UserSeverity + "</template>");
+			try
+			{
+				using (Session session = new Session())
+				{
+					ChooseTemplate(session, file);
+					session.Drop(SHAPE_TYPES.start_event, 1, 3, "Order received");
+					Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					// Processmodeler > Diagram > Propagate, then Validation
+					session.Click(2015);
+					session.Click(2007);
+
+					Assert.Equal(SyntaxViolation.TSeverity.Warning, session.Process.ElementModel.GetElementByShapeId(task.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID))
+						.GetViolationsCollection().Cast<SyntaxViolation>().Single(v => v.Code == TViolationCode.BPMN_FLOW_OBJECT_NO_INCOMING_FLOW).Severity);
+				}
+			}
+			finally
+			{
+				UserView.Instance.RemoveUserViolation(TViolationCode.BPMN_FLOW_OBJECT_NO_INCOMING_FLOW);
+				Preferences.Instance.SetString(Preferences.EntryId.UserTemplateFile, template);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.UserTemplateFile);
+				System.IO.File.Delete(file);
+			}
 		}
 
 		[Fact]
