@@ -540,13 +540,13 @@ namespace PelvoLin.ProcessModeler.Addin.Preference
 
             XmlElement validations = null;
             XmlNodeList elements = xmlDocument.GetElementsByTagName("validations");
-            // If there is no validations element, one is appended under the document's first
-            // child. If there are several, none is chosen and only the unchanged file is saved
+            // If there is no validations element, one is appended under the document
+            // element. If there are several, none is chosen and only the unchanged file is saved
             // again.
             if (elements.Count == 0)
             {
                 validations = xmlDocument.CreateElement("validations");
-                xmlDocument.FirstChild.AppendChild(validations);
+                xmlDocument.DocumentElement.AppendChild(validations);
             }
             else if (elements.Count == 1)
             {

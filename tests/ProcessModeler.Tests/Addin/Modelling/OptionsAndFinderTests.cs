@@ -382,6 +382,36 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void ClosingVisioSavesTheUsersSeveritiesIntoATemplateThatBeginsWithAnXmlDeclaration()
+		{
+			string template = Preferences.Instance.GetString(Preferences.EntryId.UserTemplateFile);
+			string withSeverity = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "template-" + Guid.NewGuid().ToString("N") + ".atx");
+			string declared = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "template-" + Guid.NewGuid().ToString("N") + ".atx");
+			System.IO.File.WriteAllText(withSeverity, "<template version=\"5.0.1200\" bpmn-version=\"1.1\"><user />" + UserSeverity + "</template>");
+			System.IO.File.WriteAllText(declared, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<template version=\"5.0.1200\" bpmn-version=\"1.1\"><user /></template>");
+			try
+			{
+				// the template with the user's severity, then one made by another tool, which has none
+				using (Session session = new Session())
+				{
+					ChooseTemplate(session, withSeverity);
+					ChooseTemplate(session, declared);
+				}
+
+				Assert.Equal(new[] { "BPMN_FLOW_OBJECT_NO_INCOMING_FLOW Warning" }, System.Xml.Linq.XDocument.Load(declared).Descendants("validation")
+					.Select(v => (string)v.Attribute("number") + " " + v.Value));
+			}
+			finally
+			{
+				UserView.Instance.RemoveUserViolation(TViolationCode.BPMN_FLOW_OBJECT_NO_INCOMING_FLOW);
+				Preferences.Instance.SetString(Preferences.EntryId.UserTemplateFile, template);
+				Preferences.Instance.StoreToRegistry(Preferences.EntryId.UserTemplateFile);
+				System.IO.File.Delete(withSeverity);
+				System.IO.File.Delete(declared);
+			}
+		}
+
+		[Fact]
 		public void TheElementFinderListsADroppedTask()
 		{
 			using (Session session = new Session())
