@@ -252,7 +252,7 @@ namespace PelvoLin.ProcessModeler.Addin
 
             if (visApp != null)
             {
-                version = Convert.ToDouble(visApp.Version);
+                version = Convert.ToDouble(visApp.Version, System.Globalization.CultureInfo.InvariantCulture);
             }
             else if (!onlyCheckIfRunning)
             {
@@ -261,7 +261,7 @@ namespace PelvoLin.ProcessModeler.Addin
                     // Starting an invisible instance is slow, and its Quit is skipped if reading
                     // the version throws.
                     Visio.InvisibleApp visInvApp = new Visio.InvisibleApp();
-                    version = Convert.ToDouble(visInvApp.Version);
+                    version = Convert.ToDouble(visInvApp.Version, System.Globalization.CultureInfo.InvariantCulture);
                     visInvApp.Quit();
                 }
                 catch

@@ -144,6 +144,28 @@ namespace ProcessModeler.Tests.Addin.Modelling
 			}
 		}
 
+		[Fact]
+		public void UnderAFrenchLocaleTheOptionsDialogOpensWithoutErrorBoxes()
+		{
+			// Visio's version "12.0" read by the add-in where the decimal separator is a comma
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> dialogs = new List<string>();
+					session.Click(2011, dialog => dialogs.Add(dialog.GetType().Name));
+
+					Assert.Equal(new[] { "PreferencesForm" }, dialogs);
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
 		/// <summary>The control of a page of the dialog (by their field names), the page shown as the user clicks its tab.</summary>
 		private static T Page<T>(Form dialog, string page, string field)
 		{
