@@ -65,7 +65,7 @@ namespace PelvoLin.ProcessModeler.Addin.Util
                     // PowerPoint's frame class name contains the rounded major version, so for
                     // example "15.0" gives "PP15FrameClass". If the version cannot be parsed, 10
                     // is used instead.
-                    version = Math.Round(Convert.ToDouble(value.Version),0);
+                    version = Math.Round(Convert.ToDouble(value.Version, System.Globalization.CultureInfo.InvariantCulture),0);
                 }
                 catch (Exception exc)
                 {
