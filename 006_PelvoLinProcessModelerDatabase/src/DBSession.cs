@@ -207,8 +207,8 @@ namespace PelvoLin.ProcessModeler.Database
                         else
                         {
                             // If the commit fails and the inner message starts with ORA-01031,
-                            // nothing is logged or rolled back here. Any other failure is logged
-                            // and rolled back.
+                            // nothing is logged or rolled back here. Any other failure is logged,
+                            // rolled back and reported as the operation's error.
                             try
                             {
                                 //if in manual flush mode
@@ -230,6 +230,7 @@ namespace PelvoLin.ProcessModeler.Database
                                     //we have to log this!
                                     //Else everything happen silently and the client gets a strange error...
                                     PMLogger.Instance.Log(ex);
+                                    CurrentSession.GlobalError = true;
                                     CurrentSession.SessionInstance.Transaction.Rollback();
                                 }
                             }
@@ -323,8 +324,8 @@ namespace PelvoLin.ProcessModeler.Database
         }
 
         /// <summary>
-        /// A failing commit sets transactionError and is logged, not thrown. A missing or inactive
-        /// transaction is left untouched.
+        /// A failing commit sets transactionError, is logged and is thrown on to the caller. A
+        /// missing or inactive transaction is left untouched.
         /// </summary>
         public void CommitTransaction()
         {
@@ -340,6 +341,7 @@ namespace PelvoLin.ProcessModeler.Database
             {
                 this.transactionError = true;
                 PMLogger.Instance.Log(exc);
+                throw;
             }
         }
 

@@ -138,6 +138,28 @@ namespace ProcessModeler.Tests.Database
 		}
 
 		[Fact]
+		public void SaveThatTheRepositoryRefusesAtTheCommitIsReportedAsFailed()
+		{
+			// keywords longer than the 255 characters that the repository's column holds: the row is
+			// written at the end of the operation, where the database refuses it
+			DocumentData document = SaveNewDocument(NewFolder(), true);
+			string keywords = string.Join(";", Enumerable.Repeat("order", 60));
+			// the save's operation, and one that writes at the commit (as a check-in's does)
+			foreach (bool autoFlush in new[] { false, true })
+			{
+				DocumentData second = DocumentData.LoadFromDB(document.DocumentId);
+				second.Keywords = keywords;
+				DBAccess.Instance.BeginGlobalOperation(autoFlush);
+				second.SaveFileToRepository(true);
+				Assert.False(DBAccess.Instance.GlobalOperationErrorOccured);
+				Assert.True(DBAccess.Instance.CloseGlobalOperation(), "The failed save was reported as done, flushing " + (autoFlush ? "at the commit" : "before it"));
+				DocumentData stored = DocumentData.LoadFromDB(document.DocumentId);
+				Assert.Null(stored.Keywords);
+				Assert.Empty(stored.HistoryDocuments);
+			}
+		}
+
+		[Fact]
 		public void CopiesOfADocumentKeepItsAttributeHierarchy()
 		{
 			DocumentData document = SaveNewDocument(NewFolder(), true);
