@@ -259,7 +259,11 @@ namespace PelvoLin.ProcessModeler.Database.Configuration
 		public override ConnectionConfig Clone()
 		{			
 			ConnectionConfig workingCopy;
-			workingCopy = new OracleConnectionConfig(Id, Name, Host, Port, SID, UserLogin, Password, UseAdo);
+			if (NetService != String.Empty)
+				workingCopy = new OracleConnectionConfig(Id, Name, PmUserPassword, PromptForPmUserPassword, NetService, UserLogin, Password, UseAdo);
+			else
+				workingCopy = new OracleConnectionConfig(Id, Name, PmUserPassword, PromptForPmUserPassword, Host, Port, SID, UserLogin, Password, UseAdo);
+			workingCopy.SchemaName = SchemaName;
 			return workingCopy;
 		}
 	}
