@@ -141,9 +141,9 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Carnot
 
 
         /// <summary>
-        /// The match is a prefix test on the Id, so both the plain id and indexed ids derived from
-        /// it are found, but so is any other trigger whose id merely begins with the same text. The
-        /// id goes into the XPath unescaped, so a single quote in it breaks the query.
+        /// Finds the trigger with the plain id and the indexed ones made from it (the id, the
+        /// separator and an index), but no other trigger whose id merely begins with the same
+        /// text. The id goes into the XPath unescaped, so a single quote in it breaks the query.
         /// </summary>
         public XmlNodeList GetChildTriggers(string id)
         {
@@ -151,7 +151,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Carnot
                 "child::" +
                 XmlNameUtil.Instance.Name(
                     "Trigger", "carnot") +
-                "[starts-with(@Id, '" + id + "')]",
+                "[@Id='" + id + "' or starts-with(@Id, '" + id + XmlElementWrapper.IndexedIdSeparator + "')]",
                 XpdlDocument.XpdlNamespaceManager);
         }
 

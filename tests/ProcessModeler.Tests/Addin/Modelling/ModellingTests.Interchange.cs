@@ -228,6 +228,48 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void ChangingTheTriggerOfAStartEventDropsOnlyItsOwnStoredCarnotTriggers()
+		{
+			string stem = SavedFile();
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape[] shapes = OrderHandling(session, "Check order");
+					Shape mail = session.Drop(SHAPE_TYPES.start_event, 1, 5);
+					session.Connect(new[] { mail, shapes[2] });
+					// The user gives the two start events the ids that the process engine knows them by.
+					session.Select(shapes[1]);
+					TypeInAttributeExplorer(session, "attributeGridElement", "ExternalId", "1");
+					session.Select(mail);
+					TypeInAttributeExplorer(session, "attributeGridElement", "ExternalId", "10");
+					session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", "XPDL 1.0", stem + ".xpdl"));
+					// The engine adds its trigger of each start event to the file; Diagram menu, "Import" of it stores the definition.
+					XNamespace xpdl = "http://www.wfmc.org/2002/XPDL1.0", carnot = "http://www.carnot.ag/xpdl/3.1";
+					XDocument file = XDocument.Load(stem + ".xpdl");
+					file.Descendants(xpdl + "WorkflowProcess").Single().Element(xpdl + "ExtendedAttributes").Add(new XElement(xpdl + "ExtendedAttribute", new XAttribute("Name", "CarnotExt"),
+						new XElement(carnot + "WorkflowProcess", new XElement(carnot + "Triggers",
+							new XElement(carnot + "Trigger", new XAttribute("Id", "1"), new XAttribute("Type", "jms")),
+							new XElement(carnot + "Trigger", new XAttribute("Id", "10"), new XAttribute("Type", "mail"))))));
+					file.Save(stem + ".xpdl");
+					session.Click(2003, dialog => ChooseFormatOrFile(dialog, "importComboBox", "XPDL 1.0", stem + ".xpdl"));
+
+					// Shape menu Trigger > Message of the start event "1", then "Export" again: "1" gets a new trigger, "10" keeps its own.
+					session.RightClick(shapes[1], bar => ((CommandBarPopup)bar.Controls.Cast<CommandBarControl>().First(control => control.Caption == "Trigger")).Controls.Cast<CommandBarControl>()
+						.First(control => control.Caption.Replace("&", "") == CoreResourceHelper.Instance.GetStringValue("pm.menuentry.event.trigger.message")).Execute());
+					session.Click(2004, dialog => ChooseFormatOrFile(dialog, "exportComboBox", "XPDL 1.0", stem + "again.xpdl"));
+					Assert.Equal(new[] { "1 jms", "10 mail" }, XDocument.Load(stem + "again.xpdl").Descendants(carnot + "Trigger")
+						.Select(trigger => (string)trigger.Attribute("Id") + " " + (string)trigger.Attribute("Type")).OrderBy(trigger => trigger));
+				}
+			}
+			finally
+			{
+				foreach (string file in Directory.GetFiles(Path.GetDirectoryName(stem), Path.GetFileName(stem) + "*"))
+					File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void AnXpdlFileExportedAgainAfterItsDiagramImportHoldsEachExtendedAttributeOnce()
 		{
 			string stem = SavedFile();
@@ -428,8 +470,10 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				session.Click(2005);
 			SourceGrid.Grid grid = Field<SourceGrid.Grid>(Field<object>(session.Process.AttributeExplorer, "attributeGridForm"), gridName);
 			Func<int> row = () => Enumerable.Range(0, grid.Rows.Count).FirstOrDefault(r => grid[r, 1] is SourceGrid.Cells.Cell && attribute.Equals(((SourceGrid.Cells.Cell)grid[r, 1]).Value));
-			if (row() == 0)
-				((UserViewCell)Enumerable.Range(0, grid.Rows.Count).Select(r => grid[r, 1]).First(cell => cell is UserViewCell)).Toggle();
+			// Each section has its own toggle: the sections are shown in full one after the other until the row shows.
+			foreach (UserViewCell toggle in Enumerable.Range(0, grid.Rows.Count).Select(r => grid[r, 1]).OfType<UserViewCell>().ToList())
+				if (row() == 0)
+					toggle.Toggle();
 			((SourceGrid.Cells.Cell)grid[row(), 2]).Value = value;
 		}
 
