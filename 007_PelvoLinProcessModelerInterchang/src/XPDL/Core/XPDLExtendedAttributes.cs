@@ -70,7 +70,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL.Core
 		{
 			if (bpmnAttributeValue is BPMNBasicType) // eine Instanz von BPMNBasicType (String, Int, Bool)
 			{
-				AppendChild(new XPDLExtendedAttribute(bpmnAttribute.GetFullQualifiedName('.', true), bpmnAttribute.ToString(), this.XpdlDocument));
+				AppendChild(new XPDLExtendedAttribute(bpmnAttribute.GetFullQualifiedName('.', true), bpmnAttributeValue.ToString(), this.XpdlDocument));
 			}
 			else if (bpmnAttributeValue is BPMNSupportingType)
 			{

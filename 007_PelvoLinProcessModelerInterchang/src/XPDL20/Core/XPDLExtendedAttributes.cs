@@ -79,7 +79,7 @@ namespace PelvoLin.ProcessModeler.Interchange.XPDL20.Core
 		private void ExportBPMNAttributeValue(BPMNAttribute bpmnAttribute, IBPMNAttributeValue bpmnAttributeValue)
 		{
 	        if ( bpmnAttributeValue is BPMNBasicType )
-	        	AppendChild(new XPDLExtendedAttribute(bpmnAttribute.GetFullQualifiedName('.', true), bpmnAttribute.ToString(), XpdlDocument));
+	        	AppendChild(new XPDLExtendedAttribute(bpmnAttribute.GetFullQualifiedName('.', true), bpmnAttributeValue.ToString(), XpdlDocument));
 	        else if ( bpmnAttributeValue is BPMNSupportingType )
 	        {
 	            // Supporting types recurse into their child attributes, so nested values appear as

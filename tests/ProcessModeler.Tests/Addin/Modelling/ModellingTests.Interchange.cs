@@ -193,7 +193,7 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
-		public void XpdlExportsWithExtendedAttributesWriteEachSystemAttributeOnceAndEachGateWithItsOwnValues()
+		public void XpdlExportsWithExtendedAttributesWriteEachSystemAttributeOnceAndEachGateAndPerformerWithItsOwnValues()
 		{
 			string stem = SavedFile();
 			try
@@ -206,6 +206,9 @@ namespace ProcessModeler.Tests.Addin.Modelling
 					session.Connect(new[] { shapes[1], gateway }, new[] { gateway, shapes[2] }, new[] { gateway, shapes[3] });
 					List<string> gates = ((BPMNGateway)session.Element(gateway)).GetGates().Cast<BPMNGate>()
 						.SelectMany(gate => new[] { gate.GetAttributeByName("GateId").ToString(), gate.GetOutgoingSequenceFlow().GetExternalId() }).ToList();
+					// The task gets two performers.
+					session.Select(shapes[2]);
+					AddInAttributeExplorer(session, "Performers", "Clerk", "Manager");
 					foreach (string format in new[] { "XPDL 1.0", "XPDL 2.0" })
 					{
 						string file = stem + format.Replace(" ", "") + ".xpdl";
@@ -217,6 +220,9 @@ namespace ProcessModeler.Tests.Addin.Modelling
 						// Each gate once, with its own id and flow.
 						Assert.Equal(gates, attributes.Where(element => new[] { "bpmn.Gates.GateId", "bpmn.Gates.OutgoingSequenceFlowRef" }.Contains((string)element.Attribute("Name")))
 							.Select(element => (string)element.Attribute("Value")));
+						// The task's performers: their count, then each with its own value.
+						Assert.Equal(new[] { "2", "Clerk", "Manager" }, attributes.Where(element => (string)element.Attribute("Name") == "bpmn.Performers")
+							.Select(element => (string)element.Attribute("Value")).SkipWhile(value => value != "2").Take(3));
 					}
 				}
 			}
@@ -475,6 +481,24 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				if (row() == 0)
 					toggle.Toggle();
 			((SourceGrid.Cells.Cell)grid[row(), 2]).Value = value;
+		}
+
+		/// <summary>
+		/// The user adds values to a multi-valued attribute of the selected element in the attribute
+		/// explorer: "Add" in the menu of the attribute's row, then the value typed into the new row.
+		/// </summary>
+		private static void AddInAttributeExplorer(Session session, string attribute, params string[] values)
+		{
+			if (!session.Process.AttributeExplorer.IsVisible())
+				session.Click(2005);
+			SourceGrid.Grid grid = Field<SourceGrid.Grid>(Field<object>(session.Process.AttributeExplorer, "attributeGridForm"), "attributeGridElement");
+			for (int i = 0; i < values.Length; i++)
+			{
+				CaptionCell caption = Enumerable.Range(0, grid.Rows.Count).Select(r => grid[r, 1]).OfType<CaptionCell>().First(cell => attribute.Equals(cell.Value));
+				PelvoLin.ProcessModeler.Addin.AttributeExplorer.SourceGridExt.Cells.Controllers.AttributeContextMenu.Make(caption.AttributeRow).MenuItems.Cast<MenuItem>()
+					.First(item => item.Text == CoreResourceHelper.Instance.GetStringValue("pm.attributeexplorer.contextmenu.add")).PerformClick();
+				TypeInAttributeExplorer(session, "attributeGridElement", "[" + (i + 1) + "] String", values[i]);
+			}
 		}
 
 		/// <summary>
