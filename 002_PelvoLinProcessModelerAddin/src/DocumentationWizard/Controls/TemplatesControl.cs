@@ -1076,11 +1076,12 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 		/// <param name="e">the event aruments</param>
 		private void treeViewTemplates_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// Delete still asks for confirmation. F2 edits still pass through BeforeLabelEdit. F5
-			// only refreshes in template mode.
+			// Delete still asks for confirmation and, like the context menu, deletes only templates
+			// of the custom tree. F2 edits still pass through BeforeLabelEdit. F5 only refreshes in
+			// template mode.
 			if(e.KeyValue == (int)Keys.Delete) //delete
 			{
-				if(treeViewTemplates.SelectedNode is FileNode) 
+				if(treeViewTemplates.SelectedNode is FileNode && IsInCustomTree(treeViewTemplates.SelectedNode)) 
 					DeleteNode((FileNode)treeViewTemplates.SelectedNode);	
 			} 
 			else if(e.KeyValue == (int)Keys.F2) //f2

@@ -15,6 +15,7 @@ using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Visio;
 using PelvoLin.ProcessModeler.Addin;
 using PelvoLin.ProcessModeler.Addin.Documentation.Patterns;
+using PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls;
 using PelvoLin.ProcessModeler.Addin.Preference;
 using PelvoLin.ProcessModeler.Addin.Util;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
@@ -103,12 +104,12 @@ namespace ProcessModeler.Tests.Addin.Docs
 				return Process.ElementModel.GetElementByShapeId(shape.get_UniqueID((short)VisUniqueIDArgs.visGetOrMakeGUID));
 			}
 
-			/// <summary>Clicks the menu entry with the tag while the user answers the dialogs that open.</summary>
-			public List<string> Click(int tag, Func<Form, bool> answer)
+			/// <summary>Clicks the menu entry with the tag while the user answers the dialogs that open (Yes to the questions, where told).</summary>
+			public List<string> Click(int tag, Func<Form, bool> answer, bool yes = false)
 			{
 				CommandBarButton button = (CommandBarButton)Application.CommandBars.ActiveMenuBar.FindControl(Tag: tag.ToString(), Recursive: true);
 				Assert.NotNull(button);
-				return Answering(answer, () => button.Execute());
+				return Answering(answer, () => button.Execute(), yes);
 			}
 
 			public void Dispose()
@@ -119,11 +120,11 @@ namespace ProcessModeler.Tests.Addin.Docs
 
 		/// <summary>
 		/// Runs the action while the user answers each new modal dialog: the evaluation screens get
-		/// "evaluate" and OK until they close; a message box is noted and closed; any other dialog goes to the answer
-		/// (true when it handled the dialog, else it is asked again). The texts of the message boxes (and the
-		/// failures of the answers) are returned.
+		/// "evaluate" and OK until they close; a message box is noted and closed (a question answered Yes, where
+		/// told); any other dialog goes to the answer (true when it handled the dialog, else it is asked again). The
+		/// texts of the message boxes (and the failures of the answers) are returned.
 		/// </summary>
-		private static List<string> Answering(Func<Form, bool> answer, Action action)
+		private static List<string> Answering(Func<Form, bool> answer, Action action, bool yes = false)
 		{
 			List<string> messages = new List<string>();
 			HashSet<Form> seen = new HashSet<Form>();
@@ -141,7 +142,11 @@ namespace ProcessModeler.Tests.Addin.Docs
 					{
 						if (first)
 							messages.Add(Field<string>(dialog, "msgbox_text"));
-						dialog.Close();
+						Button yesButton = Controls(dialog).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+						if (yes && yesButton != null)
+							yesButton.PerformClick();
+						else
+							dialog.Close();
 					}
 					else if (dialog.GetType().Name == "StartupForm")
 					{
@@ -279,6 +284,51 @@ namespace ProcessModeler.Tests.Addin.Docs
 			Until(() => patterns.Items.Count > 1);
 			docletsPage(wizard);
 			return true;
+		}
+
+		/// <summary>
+		/// Process documentation, Wizard: the action works in the wizard's template tree, then the wizard and the
+		/// dialog are cancelled. The texts of the message boxes are returned (the questions answered Yes).
+		/// </summary>
+		private static List<string> InTemplateTree(Session session, Action<TreeView> action)
+		{
+			return session.Click(MenuProcessDocumentation, dialog =>
+			{
+				if (dialog.GetType().Name == "CreateDocumentationForm")
+				{
+					Press(Named<Button>(dialog, "buttonWizard"));
+					Named<Button>(dialog, "buttonCancel").PerformClick();
+					return true;
+				}
+				if (dialog.GetType().Name != "DocumentationWizardForm")
+					return false;
+				action(Named<TreeView>(dialog, "treeViewTemplates"));
+				Named<Button>(dialog, "buttonCancel").PerformClick();
+				return true;
+			}, true);
+		}
+
+		private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				yield return node;
+				foreach (TreeNode child in Nodes(node.Nodes))
+					yield return child;
+			}
+		}
+
+		/// <summary>The template (or the folder) of the tree with the name, once the tree shows it (it is filled a moment after the wizard opens).</summary>
+		private static TreeNode TemplateNode(TreeView tree, string name, bool folder = false)
+		{
+			Func<TreeNode> node = () => Nodes(tree.Nodes).FirstOrDefault(n => n.Text == name && n is DirectoryNode == folder);
+			Until(() => node() != null);
+			return node();
+		}
+
+		private static string TemplatesFolder()
+		{
+			return Path.Combine(VisioDocumentHelper.GetApplicationDataPath(), "Templates", "Process Documentation");
 		}
 
 		private static string DocumentText(string file)
@@ -519,6 +569,30 @@ namespace ProcessModeler.Tests.Addin.Docs
 			Assert.Equal(new[] { false, false }, saveBeforeChange);
 			string text = DocumentText(file);
 			Assert.True(text.IndexOf("Ship goods", text.IndexOf("Activities")) > text.IndexOf("Check order", text.IndexOf("Activities")));
+		}
+
+		[Fact]
+		public void TheDeleteKeyInTheWizardsTemplateTreeLeavesTheShippedTemplate()
+		{
+			string shipped = Path.Combine(TemplatesFolder(), "default.dot");
+			try
+			{
+				using (Session session = new Session())
+				{
+					// the user selects the shipped template and presses Delete (Yes, if asked)
+					List<string> messages = InTemplateTree(session, tree =>
+					{
+						tree.SelectedNode = TemplateNode(tree, "default");
+						Call(tree, "OnKeyUp", new KeyEventArgs(Keys.Delete));
+					});
+					Assert.Empty(messages);
+				}
+				Assert.True(File.Exists(shipped));
+			}
+			finally
+			{
+				FirstStartNext();
+			}
 		}
 
 		[Fact]
