@@ -74,9 +74,22 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
                 selectedFile.Directory.Delete(true);
             }
 
-            // The tree is updated only after the disk moves succeed, by moving the whole parent
-            // folder node.
-            ParentNode.Parent.Nodes.Remove(ParentNode);
+            // The tree is updated only after the disk moves succeed, and as the disk changed: the
+            // whole parent folder node moves, with its new path, when the old folder is gone; when
+            // the old folder stays (something else is left in it, such as another template's
+            // folder), only this node moves, in a node of its new folder.
+            Tag = currentFile.FullName;
+            if (selectedFile.Directory.Exists)
+            {
+                ParentNode.Nodes.Remove(this);
+                ParentNode = new DirectoryNode(currentFile.Directory, false);
+                ParentNode.Nodes.Add(this);
+            }
+            else
+            {
+                ParentNode.Tag = currentFile.Directory.FullName;
+                ParentNode.Parent.Nodes.Remove(ParentNode);
+            }
             destination.Nodes.Add(ParentNode);
         }
 

@@ -4,6 +4,7 @@
 // stand-ins) read back.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -326,6 +327,46 @@ namespace ProcessModeler.Tests.Addin.Docs
 			return node();
 		}
 
+		/// <summary>The user right-clicks the node and clicks the entry of the context menu that opens.</summary>
+		private static void ContextMenuEntry(TreeView tree, TreeNode node, string entry)
+		{
+			Form wizard = tree.FindForm();
+			Timer clicker = new Timer { Interval = 100 };
+			clicker.Tick += delegate
+			{
+				object tracker = typeof(Control).GetProperty("ActiveTracker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard, null);
+				if (tracker == null)
+					return;
+				clicker.Stop();
+				Menu menu = (Menu)tracker.GetType().GetField("TopMenu").GetValue(tracker);
+				MenuItem item = menu.MenuItems.Cast<MenuItem>().FirstOrDefault(i => i.Text == entry);
+				// the menu closes and the entry runs, as a click on it does (a missing entry: the menu just closes)
+				if (item == null)
+					tracker.GetType().GetMethod("Deactivate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tracker, null);
+				else
+					tracker.GetType().GetMethod("ExecFocusedItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tracker, new object[] { menu, item });
+			};
+			clicker.Start();
+			node.EnsureVisible();
+			Rectangle bounds = node.Bounds;
+			Call(tree, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0));
+			clicker.Stop();
+		}
+
+		/// <summary>The user drags the template and drops it on the node.</summary>
+		private static void Drop(TreeView tree, TreeNode template, TreeNode target)
+		{
+			target.EnsureVisible();
+			Rectangle bounds = target.Bounds;
+			Point point = tree.PointToScreen(new Point(bounds.X + 5, bounds.Y + bounds.Height / 2));
+			Call(tree, "OnDragDrop", new DragEventArgs(new DataObject(template), 0, point.X, point.Y, DragDropEffects.Move, DragDropEffects.Move));
+		}
+
+		private static List<string> Paths(TreeView tree)
+		{
+			return Nodes(tree.Nodes).Select(n => n.FullPath).OrderBy(p => p).ToList();
+		}
+
 		private static string TemplatesFolder()
 		{
 			return Path.Combine(VisioDocumentHelper.GetApplicationDataPath(), "Templates", "Process Documentation");
@@ -592,6 +633,44 @@ namespace ProcessModeler.Tests.Addin.Docs
 			finally
 			{
 				FirstStartNext();
+			}
+		}
+
+		[Fact]
+		public void TemplatesMovedInTheWizardsTemplateTreeAreShownAndDeletedWhereTheyAreOnDisk()
+		{
+			string customFolder = CoreResourceHelper.Instance.GetStringValue("pm.processdoc.custom.folder");
+			List<string> shown = null, onDisk = null;
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> messages = InTemplateTree(session, tree =>
+					{
+						// a copy of the shipped template, a copy of the copy and a new template in the custom folder
+						ContextMenuEntry(tree, TemplateNode(tree, "default"), "Copy");
+						ContextMenuEntry(tree, TemplateNode(tree, "Copy of default"), "Copy");
+						ContextMenuEntry(tree, TemplateNode(tree, customFolder, true), "New template");
+						// the new template dragged onto the copy, the copy of the copy into the new template's folder,
+						// and the new template back to the custom folder (the copy of the copy stays in the folder it went to)
+						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, "Copy of default"));
+						Drop(tree, TemplateNode(tree, "Copy of Copy of default"), TemplateNode(tree, "New template", true));
+						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, customFolder, true));
+						// then deleted with the Delete key; the tree shows what it shows once it is read anew (F5)
+						tree.SelectedNode = TemplateNode(tree, "New template");
+						Call(tree, "OnKeyUp", new KeyEventArgs(Keys.Delete));
+						shown = Paths(tree);
+						Call(tree, "OnKeyUp", new KeyEventArgs(Keys.F5));
+						onDisk = Paths(tree);
+					});
+					Assert.Equal(new[] { "Delete the template?" }, messages);
+				}
+				Assert.Empty(Directory.GetFiles(Path.Combine(TemplatesFolder(), customFolder), "New template.*", SearchOption.AllDirectories));
+				Assert.Equal(onDisk, shown);
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(TemplatesFolder(), customFolder), true);
 			}
 		}
 
