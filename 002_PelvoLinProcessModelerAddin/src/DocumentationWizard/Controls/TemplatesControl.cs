@@ -1209,6 +1209,10 @@ namespace PelvoLin.ProcessModeler.Addin.DocumentationWizard.Controls
 
 			try
 			{
+				// Only templates of the custom tree move, and only within it, as deleting and
+				// renaming are kept to it; a template dropped onto itself or its own folder stays.
+				if(!sourceNode.CanBeMoved || !IsInCustomTree(node) || node == sourceNode.ParentNode)
+					return;
 				sourceNode.Move(node);
 				// A template moves together with its folder node. If that folder was the only
 				// child of its parent, the parent node is removed as well.

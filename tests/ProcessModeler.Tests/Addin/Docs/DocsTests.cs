@@ -640,7 +640,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 		public void TemplatesMovedInTheWizardsTemplateTreeAreShownAndDeletedWhereTheyAreOnDisk()
 		{
 			string customFolder = CoreResourceHelper.Instance.GetStringValue("pm.processdoc.custom.folder");
-			List<string> shown = null, onDisk = null;
+			List<string> moved = null, unmoved = null, shown = null, onDisk = null;
 			try
 			{
 				using (Session session = new Session())
@@ -656,6 +656,12 @@ namespace ProcessModeler.Tests.Addin.Docs
 						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, "Copy of default"));
 						Drop(tree, TemplateNode(tree, "Copy of Copy of default"), TemplateNode(tree, "New template", true));
 						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, customFolder, true));
+						// dragged from or to the shipped templates, or onto itself, a template stays where it is
+						moved = Paths(tree);
+						Drop(tree, TemplateNode(tree, "default"), TemplateNode(tree, customFolder, true));
+						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, "default"));
+						Drop(tree, TemplateNode(tree, "New template"), TemplateNode(tree, "New template"));
+						unmoved = Paths(tree);
 						// then deleted with the Delete key; the tree shows what it shows once it is read anew (F5)
 						tree.SelectedNode = TemplateNode(tree, "New template");
 						Call(tree, "OnKeyUp", new KeyEventArgs(Keys.Delete));
@@ -665,12 +671,15 @@ namespace ProcessModeler.Tests.Addin.Docs
 					});
 					Assert.Equal(new[] { "Delete the template?" }, messages);
 				}
+				Assert.Equal(moved, unmoved);
+				Assert.True(File.Exists(Path.Combine(TemplatesFolder(), "default.dot")));
 				Assert.Empty(Directory.GetFiles(Path.Combine(TemplatesFolder(), customFolder), "New template.*", SearchOption.AllDirectories));
 				Assert.Equal(onDisk, shown);
 			}
 			finally
 			{
 				Directory.Delete(Path.Combine(TemplatesFolder(), customFolder), true);
+				FirstStartNext();
 			}
 		}
 
