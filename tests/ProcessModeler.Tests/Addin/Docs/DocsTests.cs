@@ -304,7 +304,7 @@ namespace ProcessModeler.Tests.Addin.Docs
 				if (dialog.GetType().Name != "DocumentationWizardForm")
 					return false;
 				action(Named<TreeView>(dialog, "treeViewTemplates"));
-				Named<Button>(dialog, "buttonCancel").PerformClick();
+				Press(Named<Button>(dialog, "buttonCancel"));
 				return true;
 			}, true);
 		}
@@ -680,6 +680,33 @@ namespace ProcessModeler.Tests.Addin.Docs
 			{
 				Directory.Delete(Path.Combine(TemplatesFolder(), customFolder), true);
 				FirstStartNext();
+			}
+		}
+
+		[Fact]
+		public void ATemplateCopiedTwiceAndTwoNewTemplatesInTheWizardGetNamesOfTheirOwn()
+		{
+			string customFolder = CoreResourceHelper.Instance.GetStringValue("pm.processdoc.custom.folder");
+			List<string> templates = null;
+			try
+			{
+				using (Session session = new Session())
+				{
+					List<string> messages = InTemplateTree(session, tree =>
+					{
+						ContextMenuEntry(tree, TemplateNode(tree, "default"), "Copy");
+						ContextMenuEntry(tree, TemplateNode(tree, "default"), "Copy");
+						ContextMenuEntry(tree, TemplateNode(tree, customFolder, true), "New template");
+						ContextMenuEntry(tree, TemplateNode(tree, customFolder, true), "New template");
+						templates = Nodes(tree.Nodes).Where(n => n is FileNode).Select(n => n.Text).OrderBy(t => t, StringComparer.Ordinal).ToList();
+					});
+					Assert.Empty(messages);
+				}
+				Assert.Equal(new[] { "(1) Copy of default", "(1) New template", "Copy of default", "New template", "default" }, templates);
+			}
+			finally
+			{
+				Directory.Delete(Path.Combine(TemplatesFolder(), customFolder), true);
 			}
 		}
 
