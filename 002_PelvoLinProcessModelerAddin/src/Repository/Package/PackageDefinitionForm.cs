@@ -791,18 +791,21 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
 				// The computed revision is the current head, or one step past it when a new
 				// revision is requested. It differs from the displayed one when the head moved
 				// after the dialog was filled, so the user must confirm before that head is
-				// overwritten.
+				// overwritten. No rolls back the operation, with the checkout made in it, and keeps
+				// the dialog open.
 				if(revision.DisplayRevision != textBoxRevision.Text)
 					if(MessageBox.Show(this, CoreResourceHelper.Instance.GetStringValue("pmr.confirm.overwrite.head.revision"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
 					{
-						this.DialogResult = DialogResult.OK;
+						DBAccess.Instance.RollbackActiveGlobalOperation();
 						return;
 					}
 
-				// The folder may have been deleted since it was chosen. The selection falls back
-				// to the root folder and the user has to press OK again.
+				// The folder may have been deleted since it was chosen. The operation is rolled
+				// back, the selection falls back to the root folder and the user has to press OK
+				// again.
 				if(FolderData.GetFolder(selectedFolderId) == null)
 				{
+					DBAccess.Instance.RollbackActiveGlobalOperation();
 					MessageBox.Show(this, CoreResourceHelper.Instance.GetStringValue("pmr.error.folderNotFound"), CoreResourceHelper.Instance.GetStringValue("pmr.repository"));
 					FolderData folderData = new Folder().GetRootFolderData();
 					selectedFolderId = folderData.FolderId;

@@ -462,6 +462,59 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void PackageDialogThatSavesNothingStaysOpenAndKeepsNoOperationOpen()
+		{
+			FolderData folder = NewFolder();
+			DocumentData package = SaveNewPackage(folder);
+			FolderData other = new FolderQuery().InsertFolderQuery(new TFolder((TFolder)new Folder().GetRootFolderData(), "Orders " + Guid.NewGuid()));
+			List<string> states = new List<string>();
+			// the explorer's Open of the package (open for update is off); OK passes over the licence's
+			// save permission
+			Answering(() => { new Document().OpenDocument(FolderDocumentData.LoadFromDB(package.DocumentId, folder.FolderId).DocumentData, true); return 0; }, dialog =>
+			{
+				if (dialog.GetType().Name == "MessageBoxForm")
+				{
+					// No to the question whether to overwrite the head revision, OK to the others
+					Button no = Descendants(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "&No" || b.Text == "No");
+					if (no != null)
+						no.PerformClick();
+					return no != null;
+				}
+				bool closed = false;
+				dialog.FormClosed += delegate { closed = true; };
+				Button ok = Field<Button>(dialog, "buttonOK");
+				ok.Enabled = true;
+				Func<string> state = () => (closed ? "closed" : "open") + (DBAccess.Instance.GlobalOperationIsRunning ? ", operation running" : "") + (DocumentData.LoadFromDB(package.DocumentId).CheckedOut ? ", checked out" : "");
+				// the user types another folder, which another user deletes, then OK
+				TextBox folderBox = Field<TextBox>(dialog, "textBoxFolder");
+				folderBox.Text = other.FullName;
+				Call(folderBox, "OnLeave", EventArgs.Empty);
+				new FolderQuery().DeleteFolderQuery(other);
+				ok.PerformClick();
+				states.Add(state());
+				// an operation left running would take in the steps below: the user cancels
+				if (states[0] != "open")
+				{
+					dialog.DialogResult = DialogResult.Cancel;
+					return true;
+				}
+				// a new revision of the package is saved meanwhile; OK, and No to the question
+				DBAccess.Instance.BeginGlobalOperation();
+				DocumentData again = DocumentData.LoadFromDB(package.DocumentId);
+				again.RevisionString = again.Revision.CreateIncrement().ToString();
+				again.SavePackageToRepository(true);
+				Commit();
+				ok.PerformClick();
+				states.Add(state());
+				dialog.DialogResult = DialogResult.Cancel;
+				return true;
+			});
+
+			Assert.Equal(new[] { "open", "open" }, states);
+			Assert.Equal("2", DocumentData.LoadFromDB(package.DocumentId).Revision.DisplayRevision);
+		}
+
+		[Fact]
 		public void TransactionProgressShowsTheSaveThatRuns()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "pmlog-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -730,6 +783,30 @@ namespace ProcessModeler.Tests.Addin.Repository
 			folderDocument.SaveFolderDocumentData();
 			Commit();
 			return document;
+		}
+
+		/// <summary>
+		/// A package (without processes) saved into the folder as the package dialog stores a new one,
+		/// checked in.
+		/// </summary>
+		private static DocumentData SaveNewPackage(FolderData folder)
+		{
+			DocumentData package = DocumentData.CreateEmptyDocumentData();
+			package.Name = "Package " + Guid.NewGuid();
+			package.Guid = Guid.NewGuid().ToString();
+			package.RevisionString = new Revision().ToString();
+			FolderDocumentData folderDocument = FolderDocumentData.CreateEmptyFolderDocumentData();
+			folderDocument.DocumentData = package;
+			folderDocument.FolderData = folder;
+			TDocumentPackage content = new TDocumentPackage();
+			content.LnDocument = package;
+
+			DBAccess.Instance.BeginGlobalOperation();
+			package.SavePackageToRepository(true);
+			folderDocument.SaveFolderDocumentData();
+			DBAccess.Instance.Insert(content);
+			Commit();
+			return package;
 		}
 
 		/// <summary>
