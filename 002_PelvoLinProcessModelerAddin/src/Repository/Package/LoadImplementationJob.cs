@@ -144,9 +144,10 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Package
     DocumentBinaryXmlData documentBinaryXmlData = document.GetDocumentBinaryXmlData(documentData);
     bpmnDiagram = documentBinaryXmlData.CreateDiagram();
     // Registered before the null check below, so a document that gives no diagram is not parsed a
-    // second time.
+    // second time; such a document gets no pool list, since it has no pools to export.
     diagramRegistry.Add(documentData, bpmnDiagram);
-    bpmnDiagramPools.Add(bpmnDiagram, new ArrayList());
+    if(bpmnDiagram != null)
+     bpmnDiagramPools.Add(bpmnDiagram, new ArrayList());
     // Null when the document holds no implementation data; then its pools are exported without
     // implementations.
     diagramImplementations = DiagramImplementations.MakeFromXml(documentBinaryXmlData.XmlBacksyncNode);

@@ -23,6 +23,7 @@ using PelvoLin.ProcessModeler.Addin.Repository.Explorer;
 using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Repository.Transaction;
 using PelvoLin.ProcessModeler.Addin.RiskControl;
+using PelvoLin.ProcessModeler.Addin.Util;
 using RiskControls = PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
@@ -512,6 +513,48 @@ namespace ProcessModeler.Tests.Addin.Repository
 
 			Assert.Equal(new[] { "open", "open" }, states);
 			Assert.Equal("2", DocumentData.LoadFromDB(package.DocumentId).Revision.DisplayRevision);
+		}
+
+		[Fact]
+		public void PackageWhoseProcessDocumentHoldsNoDiagramIsExported()
+		{
+			// a process document whose binary data holds no BPMN diagram, with a pool and its process,
+			// in a package
+			FolderData folder = NewFolder();
+			DocumentData process = SaveNewDocument(folder, "first");
+			XmlOutputQuery output = new XmlOutputQuery();
+			DBAccess.Instance.BeginGlobalOperation();
+			TElement processElement = output.SaveElementToDatabaseQuery(process, "Order", "Process", true, Guid.NewGuid().ToString());
+			TElement pool = output.SaveElementToDatabaseQuery(process, "Sales", "Pool", true, Guid.NewGuid().ToString());
+			output.InsertAttributeToDatabaseQuery(process, processElement, pool, null, 0, "Process", "Process", "", processElement.Guid, 0, "", false, 0, DateTime.Now, 0, 0, 0);
+			Commit();
+			DocumentData package = SaveNewPackage(folder);
+			DBAccess.Instance.BeginGlobalOperation();
+			DBAccess.Instance.Insert(new TDocumentPackageProcess(package, process.Guid, process.Revision.ToString(), processElement.Guid));
+			Commit();
+
+			// in Visio, the explorer's Export of the package, behind its permission check: Simple XML into
+			// the chosen folder
+			List<string> messages = new List<string>();
+			DialogResult result = DialogResult.None;
+			WithAddin(application => result = Answering(() =>
+			{
+				using (ExportForm exportForm = new ExportForm())
+					return exportForm.ShowDialog(null, FolderDocumentData.LoadFromDB(package.DocumentId, folder.FolderId).DocumentData);
+			}, dialog =>
+			{
+				if (dialog.GetType().Name == "MessageBoxForm")
+					messages.Add(MessageText(dialog));
+				if (!(dialog is ExportForm))
+					return dialog.GetType().Name == "AdvancedProgessForm";
+				ComboBox exports = Field<ComboBox>(dialog, "exportComboBox");
+				exports.SelectedItem = exports.Items.Cast<object>().Single(i => i.ToString() == ((ExportForm)dialog).GetFormResourceString(ExportForm.EXPORT_TO_SIMPLE_XML));
+				Field<Button>(dialog, "buttonExport").PerformClick();
+				return true;
+			}));
+
+			Assert.Empty(messages);
+			Assert.Equal(DialogResult.OK, result);
 		}
 
 		[Fact]
