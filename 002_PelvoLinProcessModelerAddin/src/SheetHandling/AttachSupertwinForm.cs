@@ -448,13 +448,14 @@ namespace PelvoLin.ProcessModeler.Addin.SheetHandling
                     return;
                 }
                 visioDocument.ObjectModelUpdater.IsIdenticalWith(pmShape, (PMShape)listViewTwins.SelectedItems[0].Tag);
+                DialogResult = DialogResult.OK;
             }
             else
             {
                 RepositoryHelper helper = new RepositoryHelper(visioDocument);
+                // None (no element chosen, or the revision question cancelled) keeps the dialog open.
                 DialogResult = helper.SetRespositoryIdentical(pmShape, elementSearchControl.SelectedElement, Text);
             }
-            DialogResult = DialogResult.OK;
 		}
 
 		/// <summary>

@@ -558,6 +558,62 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void IdenticalDialogStaysOpenWhenNoRepositoryElementIsChosen()
+		{
+			string name = "Invoice " + Guid.NewGuid();
+			DocumentData saved = SaveNewDocument(new FolderQuery().InsertFolderQuery(new TFolder((TFolder)new Folder().GetRootFolderData(), "Orders " + Guid.NewGuid())), "first");
+			DBAccess.Instance.BeginGlobalOperation();
+			new XmlOutputQuery().SaveElementToDatabaseQuery(saved, name, "DataObject", true, Guid.NewGuid().ToString());
+			Commit();
+			// the add-in keeps the shape menu bar of the first Visio it met (Visio runs once a process)
+			typeof(PelvoLin.ProcessModeler.Addin.VisioApplication).GetField("drawObjSelContextMenuCommandBar", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			WithAddin(application =>
+			{
+				NewProcess(application, "Check order");
+				Microsoft.Office.Interop.Visio.Shape dataObject = application.ActivePage.Drop(VisioDocumentHelper.GetMaster((int)SHAPE_TYPES.data_object, VisioDocumentHelper.GetStencil(application.Documents)), 6, 3);
+				application.ActiveWindow.Select(dataObject, (short)Microsoft.Office.Interop.Visio.VisSelectArgs.visDeselectAll | (short)Microsoft.Office.Interop.Visio.VisSelectArgs.visSelect);
+				int rows = 0;
+				bool open = false;
+				// the data object's shape menu: Is identical with; on the repository tab the user finds the
+				// saved data object, chooses its row and takes it back (Ctrl+click), then presses OK
+				List<string> messages = new List<string>();
+				application.CommandBars.PopupHandler = (bar, x, y) => ((Microsoft.Office.Core.CommandBarButton)bar.FindControl(Tag: "17", Recursive: true)).Execute();
+				Answering(() => { application.OnMouseUp((int)Microsoft.Office.Interop.Visio.VisKeyButtonFlags.visMouseRight, 0, 6, 3); return 0; }, dialog =>
+				{
+					if (dialog.GetType().Name == "MessageBoxForm")
+						messages.Add(MessageText(dialog));
+					if (dialog.GetType().Name != "AttachSupertwinForm")
+						return dialog.GetType().Name == "AdvancedProgessForm";
+					// behind the licence gate: the repository tab and its list's handler, as the form sets
+					// them up when the repository is in use
+					TabControl tabs = Field<TabControl>(dialog, "tabControlScope");
+					UserControl search = Field<UserControl>(dialog, "elementSearchControl");
+					ListView list = Field<ListView>(search, "listViewRepository");
+					tabs.TabPages.Add(Field<TabPage>(dialog, "tabPageRepository"));
+					MethodInfo handler = dialog.GetType().GetMethod("listViewRepository_SelectedIndexChanged", BindingFlags.Instance | BindingFlags.NonPublic);
+					list.SelectedIndexChanged += (sender, e) => handler.Invoke(dialog, new[] { sender, e });
+					tabs.SelectedTab = Field<TabPage>(dialog, "tabPageRepository");
+					Field<TextBox>(search, "textBoxSearch").Text = name;
+					Field<Button>(search, "buttonSearch").PerformClick();
+					rows = list.Items.Count;
+					list.Items[0].Selected = true;
+					list.Items[0].Selected = false;
+					bool closed = false;
+					dialog.FormClosed += delegate { closed = true; };
+					Field<Button>(dialog, "buttonOK").PerformClick();
+					open = !closed;
+					dialog.DialogResult = DialogResult.Cancel;
+					return true;
+				});
+
+				Assert.Empty(messages);
+				Assert.Equal(1, rows);
+				Assert.True(open, "The dialog closed with nothing linked");
+				Assert.False(VisibleVisioDocument.GetInstance(application.ActiveDocument, false).ElementModel.GetElementByShapeId(dataObject.get_UniqueID((short)Microsoft.Office.Interop.Visio.VisUniqueIDArgs.visGetOrMakeGUID)).IsRepositoryIdentical);
+			});
+		}
+
+		[Fact]
 		public void TransactionProgressShowsTheSaveThatRuns()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "pmlog-" + Guid.NewGuid().ToString("N") + ".txt");
