@@ -388,7 +388,7 @@ namespace PelvoLin.ProcessModeler.Core.ObjectModel
 		}
 
 		/// <summary>Prefix of an attribute text that refers to a related document.</summary>
-		public const string RELATED_DOCUMENT_PREFIX = "relateddocument:";
+		public const string RELATED_DOCUMENT_PREFIX = "<RelatedDoc;";
 
 		/// <summary>Whether an attribute text refers to a related document.</summary>
 		public static bool IsRelatedDocument(string value)

@@ -16,6 +16,7 @@ using VisioApplication = Microsoft.Office.Interop.Visio.Application;
 using VisioDocument = Microsoft.Office.Interop.Visio.Document;
 
 using PelvoLin.ProcessModeler.Addin;
+using PelvoLin.ProcessModeler.Addin.AttributeExplorer;
 using PelvoLin.ProcessModeler.Addin.Menu;
 using PelvoLin.ProcessModeler.Addin.Repository;
 using PelvoLin.ProcessModeler.Addin.Repository.Code;
@@ -307,6 +308,23 @@ namespace ProcessModeler.Tests.Addin.Repository
 			Assert.Equal(referencing.Name, listed.Name);
 			Assert.Equal("Approve order", listed.ReferencingObjectName);
 			Assert.Empty(new Document().GetReferencingDocuments(referencing));
+		}
+
+		[Fact]
+		public void ProcessWhoseTaskRefersToARelatedDocumentIsListedAmongItsReferencingDocuments()
+		{
+			DocumentData related = SaveNewDocument(NewFolder(), "first");
+			WithAddin(application =>
+			{
+				VisioDocument drawing = NewProcess(application, "Check order");
+				// the task's documentation refers to the document, as the text dialog's related-document tab sets it
+				Microsoft.Office.Interop.Visio.Shape task = application.ActivePage.Shapes.Cast<Microsoft.Office.Interop.Visio.Shape>().Single(s => s.Text == "Check order");
+				VisibleVisioDocument.GetInstance(drawing, false).ElementModel.GetElementByShapeId(task.get_UniqueID((short)Microsoft.Office.Interop.Visio.VisUniqueIDArgs.visGetOrMakeGUID))
+					.GetAttributeByName("Documentation").SetStringAttributeValue(RelatedDocumentHelper.GetAttributeValueFromGUID(related.Guid, related.Revision));
+				SaveThroughTheMenu(true, "Order " + Guid.NewGuid());
+			});
+
+			Assert.Single(new Document().GetReferencingDocuments(related).Cast<object>());
 		}
 
 		[Fact]
