@@ -800,11 +800,20 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 
         /// <summary>
         /// Reverts the document, then each document referenced by a related-document attribute
-        /// value of the reverted data. The recursion has no visited set, so two documents that
-        /// reference each other are reverted again and again without end.
+        /// value of the reverted data. Each document is reverted once, so two documents that
+        /// reference each other end the recursion.
         /// </summary>
         public void RevertDocument(DocumentData documentData)
         {
+            RevertDocument(documentData, new Hashtable());
+        }
+
+        private void RevertDocument(DocumentData documentData, Hashtable revertedDocuments)
+        {
+            if (revertedDocuments.Contains(documentData.DocumentId))
+                return;
+            revertedDocuments.Add(documentData.DocumentId, documentData);
+
             documentData = documentData.RevertDocument();
 
             ArrayList relatedDocuments = new ArrayList();
@@ -828,7 +837,7 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             
             foreach (DocumentData relatedDocumentData in relatedDocuments)
             {
-                RevertDocument(relatedDocumentData);
+                RevertDocument(relatedDocumentData, revertedDocuments);
             }
         }
 

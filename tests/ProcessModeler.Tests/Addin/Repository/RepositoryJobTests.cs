@@ -351,6 +351,33 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void RevertOfADocumentWhoseRelatedDocumentRefersBackToItEnds()
+		{
+			FolderData folder = NewFolder();
+			DocumentData first = SaveNewDocument(folder, "first");
+			DocumentData second = SaveNewDocument(folder, "first");
+			// each refers to the other through a related-document attribute value; the first is checked out
+			XmlOutputQuery output = new XmlOutputQuery();
+			DBAccess.Instance.BeginGlobalOperation();
+			foreach (DocumentData[] pair in new[] { new[] { first, second }, new[] { second, first } })
+			{
+				TElement process = output.SaveElementToDatabaseQuery(pair[0], "Order", "Process", true, Guid.NewGuid().ToString());
+				output.InsertAttributeToDatabaseQuery(pair[0], process, process, null, 0, "Documentation", "String", "", "", 0, RelatedDocumentHelper.GetAttributeValueFromGUID(pair[1].Guid, pair[1].Revision), false, 0, DateTime.Now, 0, 0, 0);
+			}
+			Commit();
+			Document code = new Document();
+			Assert.True(code.CheckoutDocument(DocumentData.LoadFromDB(first.DocumentId)));
+
+			// in the operation of the menu's Revert
+			DBAccess.Instance.BeginGlobalOperation();
+			code.RevertDocument(DocumentData.LoadFromDB(first.DocumentId));
+			Commit();
+
+			Assert.False(DocumentData.LoadFromDB(first.DocumentId).CheckedOut);
+			Assert.Null(DocumentData.LoadFromDB(first.DocumentId).RestoreDocumentData);
+		}
+
+		[Fact]
 		public void DeletedDocumentLeavesItsFolderForTheTrash()
 		{
 			FolderData folder = NewFolder();
