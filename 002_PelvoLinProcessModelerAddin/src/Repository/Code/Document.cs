@@ -969,15 +969,13 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         }
 
         /// <summary>
-        /// Returns an entry for each folder it is filed in, with FolderId set. But rows are read
-        /// only when there is exactly one, so a document filed in two folders gives an empty
-        /// result.
+        /// Returns an entry for each folder it is filed in, with FolderId set.
         /// </summary>
         public ICollection GetHeadDocumentDatas(int documentId)
         {
             ArrayList documentDatas = new ArrayList();
             IList documentShortcutList = documentQuery.GetDocumentDataQuery(documentId, true);
-            if (documentShortcutList != null && documentShortcutList.Count == 1)
+            if (documentShortcutList != null && documentShortcutList.Count > 0)
             {
                 DocumentData documentData;
                 foreach (IList documentShortcutData in documentShortcutList)

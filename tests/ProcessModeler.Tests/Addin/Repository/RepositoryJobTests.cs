@@ -287,6 +287,17 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void DocumentFiledInTwoFoldersHasAHeadEntryInEach()
+		{
+			DocumentData document = SaveNewDocument(NewFolder(), "first");
+			DBAccess.Instance.BeginGlobalOperation();
+			new DocumentQuery().InsertFolderRelationQuery(document, NewFolder());
+			Commit();
+
+			Assert.Equal(2, new Document().GetHeadDocumentDatas(document.DocumentId).Count);
+		}
+
+		[Fact]
 		public void DocumentsWhoseElementsReferenceADocumentAreListed()
 		{
 			FolderData folder = NewFolder();
