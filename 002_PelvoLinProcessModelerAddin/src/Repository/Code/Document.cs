@@ -22,6 +22,7 @@ using PelvoLin.ProcessModeler.Addin.Repository.Filehandling;
 using PelvoLin.ProcessModeler.Addin.Repository.License;
 using PelvoLin.ProcessModeler.Core.ObjectModel;
 using PelvoLin.ProcessModeler.Core.Util;
+using PelvoLin.ProcessModeler.Core.Exception;
 using PelvoLin.ProcessModeler.Common.Util;
 using PelvoLin.ProcessModeler.Common.Logger;
 using PelvoLin.ProcessModeler.Common.Localization;
@@ -1419,9 +1420,11 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
         {
             if (packageDocumentData.Type == 2000)
             {
-                // The return value is ignored, so a package locked by another user is still
-                // updated.
-                CheckoutDocument(packageDocumentData);
+                // A package locked by another user is left as it is.
+                if (!CheckoutDocument(packageDocumentData))
+                    throw new RepositoryException(CoreResourceHelper.Instance.GetStringValue("pmr.error.document.locked")
+                        .Replace("{0}", packageDocumentData.LockedBy)
+                        .Replace("{1}", packageDocumentData.LockedOn.ToString()));
                 ICollection processDatas = GetProcessDatas(packageDocumentData);
 
                 foreach (ProcessData processData in processDatas)

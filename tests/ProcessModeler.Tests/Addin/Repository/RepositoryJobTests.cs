@@ -27,6 +27,7 @@ using PelvoLin.ProcessModeler.Addin.RiskControl;
 using PelvoLin.ProcessModeler.Addin.Util;
 using RiskControls = PelvoLin.ProcessModeler.Addin.Repository.Code.RiskControl.RiskControl;
 using PelvoLin.ProcessModeler.Common.Logger;
+using PelvoLin.ProcessModeler.Core.Exception;
 using PelvoLin.ProcessModeler.Core.ObjectModel.Graphic;
 using PelvoLin.ProcessModeler.Core.Util;
 using PelvoLin.ProcessModeler.Database;
@@ -295,6 +296,27 @@ namespace ProcessModeler.Tests.Addin.Repository
 			Commit();
 
 			Assert.Equal(2, new Document().GetHeadDocumentDatas(document.DocumentId).Count);
+		}
+
+		[Fact]
+		public void PackageCheckedOutByAnotherUserIsNotUpdatedToTheHeadRevisions()
+		{
+			DocumentData package = SaveNewPackage(NewFolder());
+			// the other user's checkout, with its restore copy
+			Assert.True(new Document().CheckoutDocument(DocumentData.LoadFromDB(package.DocumentId)));
+			DocumentData.CheckOutDocument(package.DocumentId, "another-user");
+
+			// as the package import ends, in its operation, with a new package revision
+			DBAccess.Instance.BeginGlobalOperation();
+			RepositoryException refused = Assert.Throws<RepositoryException>(() => new Document().UpdatePackageToHeadRevisions(DocumentData.LoadFromDB(package.DocumentId), true));
+			DBAccess.Instance.RollbackActiveGlobalOperation();
+			DBAccess.Instance.CloseGlobalOperation();
+
+			Assert.StartsWith("The document is locked by another-user", refused.Message);
+			DocumentData after = DocumentData.LoadFromDB(package.DocumentId);
+			Assert.Equal("another-user", after.LockedBy);
+			Assert.Equal("1", after.Revision.DisplayRevision);
+			Assert.NotNull(after.RestoreDocumentData);
 		}
 
 		[Fact]
