@@ -2006,8 +2006,7 @@ namespace PelvoLin.ProcessModeler.Addin.AttributeExplorer
             openFileDialog.Filter = ((ResourceHelper)CoreResourceHelper.Instance).GetStringValue("pm.filedialog.filter.all") +"|*.*";
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                // Only the file name, not its folder, is passed to the control.
-                relDocEditControl.Import(Path.GetFileName(openFileDialog.FileName));
+                relDocEditControl.Import(openFileDialog.FileName);
                 this.UpdateVisibilityOfControls();
             }           
         }

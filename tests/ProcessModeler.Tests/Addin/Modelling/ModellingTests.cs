@@ -584,6 +584,60 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		}
 
 		[Fact]
+		public void AFileRelatedToATasksDocumentationOpensAgainOnTheRelatedDocumentTab()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+			File.WriteAllText(file, "Order specification");
+			object field(object owner, string name)
+			{
+				Type type = owner.GetType();
+				while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+					type = type.BaseType;
+				return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+			}
+			try
+			{
+				using (Session session = new Session())
+				{
+					Shape task = session.Drop(SHAPE_TYPES.task, 3, 3, "Check order");
+					// the shape menu's Documentation: on the related-document tab, an existing document from a
+					// file, Relate; the file chosen in the file dialog; OK
+					List<string> boxes = session.ShapeMenu(task, 679, dialog =>
+					{
+						if (dialog.GetType().Name == "DialogForm")
+						{
+							((ComboBox)field(field(dialog, "owner"), "fileNameComboBox")).Text = file;
+							dialog.BeginInvoke((Action)((Button)field(field(dialog, "owner"), "openSaveButton")).PerformClick);
+							return;
+						}
+						((TabControl)field(dialog, "tabControlDoc")).SelectedTab = (TabPage)field(dialog, "tabPageRelatedDoc");
+						((RadioButton)field(field(dialog, "relDocNewControl"), "radioButtonRelateExisting")).Checked = true;
+						((RadioButton)field(field(dialog, "relDocNewControl"), "radioButtonFileImport")).Checked = true;
+						dialog.BeginInvoke((Action)delegate
+						{
+							((Button)field(dialog, "buttonRelate")).PerformClick();
+							((Button)field(dialog, "buttonOK")).PerformClick();
+						});
+					});
+					string tab = null;
+					boxes.AddRange(session.ShapeMenu(task, 679, dialog =>
+					{
+						tab = ((TabControl)field(dialog, "tabControlDoc")).SelectedTab.Name;
+						dialog.DialogResult = DialogResult.Cancel;
+					}));
+
+					Assert.Empty(boxes);
+					Assert.StartsWith("<RelatedDoc;", session.Element(task).GetAttributeByName("Documentation").GetStringAttributeValue());
+					Assert.Equal("tabPageRelatedDoc", tab);
+				}
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void AnIconChosenInTheIconDialogIsShownOnTheTask()
 		{
 			string image = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
