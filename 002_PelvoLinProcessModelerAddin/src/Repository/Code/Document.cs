@@ -1343,6 +1343,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
 
             documentQuery.DeleteDocumentRestoreQuery(documentData);
 
+            DBAccess.Instance.FlushSession();
+
             documentData.CheckInDocument();
         }
 
@@ -1407,6 +1409,8 @@ namespace PelvoLin.ProcessModeler.Addin.Repository.Code
             documentQuery.UpdatePackageDocumentQuery(documentData, processDatas, null);
 
             documentQuery.DeleteDocumentRestoreQuery(documentData);
+
+            DBAccess.Instance.FlushSession();
 
             documentData.CheckInDocument();
         }

@@ -299,6 +299,31 @@ namespace ProcessModeler.Tests.Addin.Repository
 		}
 
 		[Fact]
+		public void PackageImportChecksInTheDiagramAndThePackageWithTheirNewRevisions()
+		{
+			FolderData folder = NewFolder();
+			DocumentData diagram = SaveNewDocument(folder, "first");
+			DocumentData package = SaveNewPackage(folder);
+			Document code = new Document();
+			// in the import's operation: the job's check-in of the diagram with its new implementation,
+			// then the handler's update of the package
+			DBAccess.Instance.BeginGlobalOperation();
+			DocumentData imported = DocumentData.LoadFromDB(diagram.DocumentId);
+			Assert.True(code.CheckoutDocument(imported));
+			code.UpdateBinaryDocumentRevisionForImport(imported, imported.Revision.CreateIncrement(), Encoding.UTF8.GetBytes("Imported"), "<diagram/>", "<backsync/>");
+			code.UpdatePackageToHeadRevisions(DocumentData.LoadFromDB(package.DocumentId), true);
+			Commit();
+
+			foreach (DocumentData document in new[] { diagram, package })
+			{
+				DocumentData after = DocumentData.LoadFromDB(document.DocumentId);
+				Assert.Equal("2", after.Revision.DisplayRevision);
+				Assert.False(after.CheckedOut);
+			}
+			Assert.Equal("Imported", Encoding.UTF8.GetString(DocumentData.LoadFromDB(diagram.DocumentId).DocumentBinaryData.Content));
+		}
+
+		[Fact]
 		public void PackageCheckedOutByAnotherUserIsNotUpdatedToTheHeadRevisions()
 		{
 			DocumentData package = SaveNewPackage(NewFolder());
