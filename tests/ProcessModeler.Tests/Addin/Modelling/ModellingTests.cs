@@ -239,9 +239,13 @@ namespace ProcessModeler.Tests.Addin.Modelling
 				answer(dialog);
 		}
 
+		/// <summary>The private field of that name, declared by the owner's type or one of its bases.</summary>
 		private static T Field<T>(object owner, string name)
 		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+			Type type = owner.GetType();
+			while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+				type = type.BaseType;
+			return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 		}
 
 		[Fact]
@@ -588,13 +592,6 @@ namespace ProcessModeler.Tests.Addin.Modelling
 		{
 			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
 			File.WriteAllText(file, "Order specification");
-			object field(object owner, string name)
-			{
-				Type type = owner.GetType();
-				while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-					type = type.BaseType;
-				return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-			}
 			try
 			{
 				using (Session session = new Session())
@@ -606,23 +603,23 @@ namespace ProcessModeler.Tests.Addin.Modelling
 					{
 						if (dialog.GetType().Name == "DialogForm")
 						{
-							((ComboBox)field(field(dialog, "owner"), "fileNameComboBox")).Text = file;
-							dialog.BeginInvoke((Action)((Button)field(field(dialog, "owner"), "openSaveButton")).PerformClick);
+							Field<ComboBox>(Field<object>(dialog, "owner"), "fileNameComboBox").Text = file;
+							dialog.BeginInvoke((Action)Field<Button>(Field<object>(dialog, "owner"), "openSaveButton").PerformClick);
 							return;
 						}
-						((TabControl)field(dialog, "tabControlDoc")).SelectedTab = (TabPage)field(dialog, "tabPageRelatedDoc");
-						((RadioButton)field(field(dialog, "relDocNewControl"), "radioButtonRelateExisting")).Checked = true;
-						((RadioButton)field(field(dialog, "relDocNewControl"), "radioButtonFileImport")).Checked = true;
+						Field<TabControl>(dialog, "tabControlDoc").SelectedTab = Field<TabPage>(dialog, "tabPageRelatedDoc");
+						Field<RadioButton>(Field<object>(dialog, "relDocNewControl"), "radioButtonRelateExisting").Checked = true;
+						Field<RadioButton>(Field<object>(dialog, "relDocNewControl"), "radioButtonFileImport").Checked = true;
 						dialog.BeginInvoke((Action)delegate
 						{
-							((Button)field(dialog, "buttonRelate")).PerformClick();
-							((Button)field(dialog, "buttonOK")).PerformClick();
+							Field<Button>(dialog, "buttonRelate").PerformClick();
+							Field<Button>(dialog, "buttonOK").PerformClick();
 						});
 					});
 					string tab = null;
 					boxes.AddRange(session.ShapeMenu(task, 679, dialog =>
 					{
-						tab = ((TabControl)field(dialog, "tabControlDoc")).SelectedTab.Name;
+						tab = Field<TabControl>(dialog, "tabControlDoc").SelectedTab.Name;
 						dialog.DialogResult = DialogResult.Cancel;
 					}));
 
